@@ -1,0 +1,40 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
+
+namespace DelegateBinding
+{
+    internal class DelegateBinder
+    {
+        internal delegate void ObjectCallback(object o);
+
+        internal static Module ManifestModule;//module
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public DelegateBinder()
+        {
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static DelegateBinder()
+        {
+            ManifestModule = typeof(DelegateBinder).Assembly.ManifestModule;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void BindDelegates(int typemdt)
+        {
+            // Adding 0x02000000 makes typemdt a TypeDef row number in this module.
+            Type t = ManifestModule.ResolveType(0x02000000 + typemdt);
+            FieldInfo[] aT = t.GetFields();
+            foreach (FieldInfo a in aT)
+            {
+                // A field token (0x04 table) plus 0x06000000 lands in table 0x0A, the MemberRef
+                // row with the field's index.
+                MethodInfo method = (MethodInfo)ManifestModule.ResolveMethod(a.MetadataToken + 0x06000000);
+                // The null target requires static fields.
+                a.SetValue(null, Delegate.CreateDelegate(t, method));
+            }
+        }
+    }
+
+}

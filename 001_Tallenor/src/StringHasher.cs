@@ -1,0 +1,28 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Drawing.Design;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+internal sealed class StringHasher
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    internal static uint ComputeStringHash(string s)
+    {
+        uint num = 0u;
+        // Null hashes to 0.
+        if (s != null)
+        {
+            // 32-bit FNV-1a: offset basis 2166136261, prime 16777619, wrapping modulo 2^32.
+            num = 2166136261u;
+            int i = 0;
+            while (i < s.Length)
+            {
+                num = ((uint)s[i] ^ num) * 16777619u;
+                i++;
+            }
+        }
+        return num;
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using Tallenor.Framework.SDK;
+using System.Threading;
+using System.Windows.Forms;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework;
+
+namespace Tallenor.Qqunguanjia
+{
+    public partial class QqunguanjiaPlugin : Plugin
+    {
+        private sealed partial class KickoutWorker
+        {
+            internal void RunKickout(dynamic c)
+            {
+                // SleepKickout is in seconds, so 5 becomes 5000 ms. This thread stays blocked for
+                // the whole delay.
+                Thread.Sleep(Config.SleepKickout*1000);
+                if (Plugin.KnitYSNONd.DaJo0Iwajf(c))
+                {
+                    Plugin.KnitYSNONd.ExcExpTotalStarts(c);
+                    // A warning is recorded only when this option is on; otherwise nothing is
+                    // stored.
+                    if (Config.SleepTimeout)
+                    {
+                        Plugin.alpcYy2MH7c3iGZyh2(c.ClusterId, c.GroupId);
+                        ClusterWarn ow = new ClusterWarn();
+                        ow.Comments =TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(20436));
+                        ow.ExternalId = c.ClusterId;
+                        ow.Message = c.gvspoDIibHeFfxPrT2;
+                        ow.QQ = c.GroupId;
+                        // Stored as local time, not UTC.
+                        ow.AddTime = DateTime.Now;
+                        ClusterData.ClusterRepository.InsertWarning(ow);
+                    }
+                }
+            }
+        }
+
+        private sealed class ClusterContext
+        {
+            public Cluster cluster;
+        }
+
+        private sealed class ClusterFilter
+        {
+            public uint Mask;
+            public ClusterContext Holder;
+
+            internal bool Matches(dynamic t)
+            {
+                // Both the cluster id and the group number must match; a match on only one is
+                // rejected.
+                return t.ClusterId == Holder.cluster.ExternalId && t.GroupId == Mask;
+            }
+        }
+
+        private sealed partial class ClusterMemberFilter
+        {
+            public uint Hash;
+            public ClusterContext Context;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using Tallenor.Framework.SDK;
+
+namespace Tallenor.Robot
+{
+	public class RobotConfig:PluginConfig
+	{
+		public string AddFriend { get; set; }
+
+		public string AddFriendNote { get; set; }
+
+		public string ClusterInvite { get; set; }
+
+		public string ClusterInviteNote { get; set; }
+
+		public string ClusterNeedAuth { get; set; }
+
+		public string ClusterNeedAuthNote { get; set; }
+
+		public string AddFriendReply { get; set; }
+		public string SigChangeReply { get; set; }
+
+		public string VibrationReply { get; set; }
+		public string FirstMessage { get; set; }
+
+		public string FriendMessage { get; set; }
+
+		public string AddCluster { get; set; }
+
+		public string TempReply { get; set; }
+		/// <summary>
+		/// Request rules start at table entry 32, an option the handlers match directly, so
+		/// requests are answered before any settings are saved. FriendMessage and the notes start
+		/// null, so those replies stay off until set.
+		/// </summary>
+		public RobotConfig()
+		{
+			AddFriend = StringTable.StringTable.T79R8bv7fY(32);
+			ClusterInvite = StringTable.StringTable.T79R8bv7fY(32);
+			ClusterNeedAuth = StringTable.StringTable.T79R8bv7fY(32);
+			AddFriendReply = StringTable.StringTable.T79R8bv7fY(1238);
+			SigChangeReply = StringTable.StringTable.T79R8bv7fY(1296);
+			VibrationReply = StringTable.StringTable.T79R8bv7fY(1376);
+			AddCluster = StringTable.StringTable.T79R8bv7fY(1420);
+			TempReply = StringTable.StringTable.T79R8bv7fY(1488);
+			FirstMessage = StringTable.StringTable.T79R8bv7fY(1564);
+		}
+	}
+}

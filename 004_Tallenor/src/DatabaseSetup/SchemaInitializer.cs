@@ -1,0 +1,35 @@
+using System.Data.SqlClient;
+using Tallenor.Framework.Utils;
+
+namespace DatabaseSetup
+{
+    using Dapper;
+    internal class SchemaInitializer : DbBase
+    {
+        private static readonly object SyncRoot;
+        private static string connectionString;
+
+        /// <summary>
+        /// The static constructor runs once, before the type is first used, so the SolarTerms table
+        /// is created only when missing and otherwise left unchanged.
+        /// </summary>
+        static SchemaInitializer()
+        {
+            SyncRoot = new object();
+            connectionString = string.Format(Strings.StringTable.HjRLYqGOR(0),
+                Util.MapFile(Strings.StringTable.HjRLYqGOR(100)));
+            lock (SyncRoot)
+            {
+                using (var db = new SchemaInitializer())
+                {
+                    if (
+                        !DapperExtensions.TableExists(db.Conn,
+                            "SolarTerms"))
+                    {
+                        db.Conn.Execute(Strings.StringTable.HjRLYqGOR(176));
+                    }
+                }
+            }
+        }
+    }
+}

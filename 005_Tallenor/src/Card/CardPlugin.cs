@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using Tallenor.Framework.SDK;
+using System.Windows.Forms;
+using Tallenor.Framework;
+using Microsoft.Win32;
+using System.Xml.Serialization;
+using System.Xml.XPath;
+
+namespace Tallenor.Card
+{
+    public class CardPlugin : Plugin
+    {
+        public CardConfig config;
+
+        public CardPlugin()
+        {
+            PluginName = "卡密销售";
+            Description = "[说明]\r\n\r\n[命令]\r\n机器人自动判断";
+        }
+
+        public override bool ShowForm()
+        {
+            // Entries are shown without the outer [换行] markers while editing, then wrapped again
+            // so GetCard's lookup still finds the first and last entry.
+            lock (this)
+            {
+                config.Card = config.Card.Trim();
+                new FormConfig(config, "说明").ShowDialog();
+                config.Card = "[换行]" + config.Card.Trim() + "[换行]";
+            }
+            return base.ShowForm();
+        }
+
+        public override bool Start()
+        {
+            config = PluginConfig.Init<CardConfig>("");
+            // Wrapping both ends means every entry starts with "[换行]name----" and ends before a
+            // [换行]; GetCard relies on both.
+            config.Card = "[换行]" + config.Card.Trim() + "[换行]";
+
+
+            ReceiveClusterIM += new EventHandler<ReceiveClusterIMQQEventArgs>(CardPlugin_ReceiveClusterIM);
+            ReceiveNormalIM += new EventHandler<ReceiveNormalIMQQEventArgs>(CardPlugin_ReceiveNormalIM);
+            return base.Start();
+
+        }
+
+        /// <summary>
+        /// extId 0 marks a private chat, so the code itself is returned as the reply.
+        /// </summary>
+        void CardPlugin_ReceiveNormalIM(object o, ReceiveNormalIMQQEventArgs t)
+        {
+            string res = GetCard(0, t.QQ, t.Message);
+            if (!string.IsNullOrWhiteSpace(res))
+            {
+                Reply(t, res);
+            }
+        }
+
+        string GetCard(uint extId, uint qq, string msg)
+        {
+            // The name must match a whole entry name: "邀请" does not match "邀请码----". With
+            // duplicate names, the first entry is sold.
+            var ci = config.Card.IndexOf("[换行]" + msg + "----");
+            if (ci >= 0)
+            {
+                // Starting at ci + 1 skips this entry's own leading marker, so the match ends at
+                // the next one.
+                var ci2 = config.Card.IndexOf("[换行]", ci + 1);
+                if (ci2 > ci)
+                {
+                    var se = config.Card.Substring(ci, ci2 - ci).Split(new string[] { "----" }, StringSplitOptions.RemoveEmptyEntries);
+                    // se[0] is "[换行]name". Parse throws if the price text is not a number.
+                    decimal price = decimal.Parse(se[1]);
+                    string card = se[2];
+
+                    var v = Dapper.TallenorDb.GetQQPay(qq);
+                    if (v.Money >= price)
+                    {
+                        // Charge, cut the entry and save before sending, so the same code is never
+                        // sold twice. The cut keeps the next entry's leading marker.
+                        Dapper.TallenorDb.UpdateQQPay(qq, -price);
+                        config.Card = config.Card.Remove(ci, ci2 - ci);
+                        config.Save();
+                        if (config.Mail)
+                        {
+                            SendMail(qq + "_卡密提取", card, card);
+                        }
+                        // In a group the code goes privately, and the group sees only config.OK.
+                        if (extId > 0)
+                        {
+                            SendTempMessage(extId, qq, card);
+                            card = config.OK;
+
+                        }
+                        return card;
+                    }
+                    else
+                    {
+                        return string.Format(config.余额不足, price);
+                    }
+                }
+            }
+            // Null when no item matches, so the handlers send nothing.
+            return null;
+        }
+
+        void CardPlugin_ReceiveClusterIM(object o, ReceiveClusterIMQQEventArgs t)
+        {
+            string res = GetCard(t.Cluster.ExternalId, t.ClusterMember.QQ, t.Message);
+            if (!string.IsNullOrWhiteSpace(res))
+            {
+                Reply(t, res);
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+/*
+ * Builds the byte request for a kind-59 group message from the cluster info, sequence and font
+ * style set through the accessors. The body is assembled in its own buffer so its length can be
+ * written into the outer buffer after the kind, the fixed values 1 and 0 and the cluster id, and
+ * before the body bytes.
+ */
+using System;
+using System.Runtime.CompilerServices;
+using Tallenor.Framework;
+using Tallenor.Framework.ClusterMessages;
+using Tallenor.Framework.Entities;
+using CyH1MEnCKSxV3wWyNv;
+using Protocol3;
+
+namespace App.Net.ClusterDetails
+{
+	internal class ClusterDetailsPacket : ClusterRequest
+	{
+		private uint sequence;
+
+		private ClusterIM clusterInfo;
+
+		private FontStyle fontStyle;
+
+		public uint GetSequence()
+		{
+			return this.sequence;
+		}
+
+		public void SetSequence(uint a)
+		{
+			this.sequence = a;
+		}
+
+		public ClusterIM GetClusterInfo()
+		{
+			return this.clusterInfo;
+		}
+
+		public void SetClusterInfo(ClusterIM a)
+		{
+			this.clusterInfo = a;
+		}
+
+		public FontStyle GetFontStyle()
+		{
+			return this.fontStyle;
+		}
+
+		public void SetFontStyle(FontStyle a)
+		{
+			this.fontStyle = a;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ClusterDetailsPacket(QQClient a) : base(a, (ClusterKind)59)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override byte[] ReceiveData()
+		{
+			PacketBuffer buffer = new PacketBuffer();
+			buffer.DwYxQSLfMb((byte)GetKind());
+			buffer.DwYxQSLfMb(1);
+			buffer.z4DxTJHN1L(0U);
+			buffer.z4DxTJHN1L(ClusterId);
+			PacketBuffer body = new PacketBuffer();
+			body.ALZxtDptZL(new byte[]
+			{
+				0,
+				1
+			});
+			// The cluster info must be set before this method runs, because a null value throws
+			// here.
+			body.DwYxQSLfMb(GetClusterInfo().GetContentType());
+			body.DwYxQSLfMb(GetClusterInfo().Cogp3IaCJC());
+			body.ALZxtDptZL(new byte[]
+			{
+				0,
+				0,
+				0,
+				0,
+				0,
+				0,
+				77,
+				83,
+				71,
+				0,
+				0,
+				0,
+				0,
+				0
+			});
+			body.jvAx2CpmeW(DateTime.Now);
+			body.z4DxTJHN1L(GetSequence());
+			// A missing font style is replaced by a default one, which stays in the field and is
+			// reused by later calls.
+			if (GetFontStyle() == null)
+			{
+				SetFontStyle(new FontStyle());
+			}
+			GetFontStyle().Write(body);
+			body.ALZxtDptZL(GetClusterInfo().GetPayload());
+			// The body length is cast to ushort, so a body longer than 65535 units would wrap.
+			buffer.jHlx5EKwuc((ushort)body.URiZCCVB3x());
+			buffer.ALZxtDptZL(body.XikxXRHrU8());
+			return buffer.XikxXRHrU8();
+		}
+	}
+}

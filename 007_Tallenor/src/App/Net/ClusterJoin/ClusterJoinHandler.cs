@@ -1,0 +1,159 @@
+/*
+ * Parses a kind-114 reply about a group the user has joined and makes sure that group is in the
+ * user's cluster list. It then reads the group's members into that entry. The status byte decides
+ * whether parsing continues, and the mode value decides which header fields come before the member
+ * list. ReadNewMembers always runs last, on the same buffer.
+ */
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Tallenor.Framework.Entities;
+using ClientPackets;
+using CyH1MEnCKSxV3wWyNv;
+using Packets;
+using Protocol3;
+
+namespace App.Net.ClusterJoin
+{
+	internal class ClusterJoinHandler : ClusterPacket
+	{
+		private byte state;
+
+		private Cluster cluster;
+
+		private uint mode;
+
+		private uint markerId;
+
+		private bool isFinished;
+
+		public byte GetState()
+		{
+			return this.state;
+		}
+
+		public void SetState(byte a)
+		{
+			this.state = a;
+		}
+
+		public Cluster GetCluster()
+		{
+			return this.cluster;
+		}
+
+		public void SetCluster(Cluster a)
+		{
+			this.cluster = a;
+		}
+
+		public uint GetMode()
+		{
+			return this.mode;
+		}
+
+		public void SetMode(uint a)
+		{
+			this.mode = a;
+		}
+
+		public uint GetMarkerId()
+		{
+			return this.markerId;
+		}
+
+		public void SetMarkerId(uint a)
+		{
+			this.markerId = a;
+		}
+
+		public bool GetIsFinished()
+		{
+			return this.isFinished;
+		}
+
+		public void SetIsFinished(bool a)
+		{
+			this.isFinished = a;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ClusterJoinHandler(ClusterPacket a) : base((ClusterKind)114, a)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void OnSend()
+		{
+			ClusterFilter filter = new ClusterFilter();
+			PacketBuffer buffer = new PacketBuffer(Payload());
+			// The first value is skipped, and only the second is kept as the state.
+			buffer.k5AxmO5ARu();
+			SetState(buffer.k5AxmO5ARu());
+			// Any nonzero state ends parsing and leaves the cluster list and its members
+			// unchanged.
+			if (GetState() != 0)
+			{
+				return;
+			}
+			filter.ClusterId = buffer.yZBxggjxtR();
+			uint externalId = buffer.yZBxggjxtR();
+			// The lock covers only the lookup and the insert, so two replies handled under it
+			// cannot both add an entry for the same id. The cluster is used without the lock
+			// afterwards.
+			lock (User().Clusters)
+			{
+				SetCluster(User().Clusters.FirstOrDefault(new Func<Cluster, bool>(filter.MatchesCluster)));
+				if (GetCluster() == null)
+				{
+					SetCluster(new Cluster
+					{
+						ClusterId = filter.ClusterId,
+						ExternalId = externalId
+					});
+					User().Clusters.Add(GetCluster());
+				}
+				else
+				{
+					GetCluster().ExternalId = externalId;
+				}
+			}
+			SetMode(buffer.yZBxggjxtR());
+			// In mode 3 the marker is read from six units before the end of the buffer. The scan
+			// then returns to the saved position and moves forward until it reads that marker
+			// again or four or fewer units remain. A following value of 0 sets the finished flag.
+			if (GetMode() == 3U)
+			{
+				GetCluster().ReadClusterInfo(buffer);
+				uint position = buffer.URiZCCVB3x();
+				buffer.knDZIU4v97(buffer.Length - 6U);
+				SetMarkerId(buffer.yZBxggjxtR());
+				buffer.knDZIU4v97(position);
+				while (buffer.UYuZk7EKAY() > 4U && buffer.yZBxggjxtR() != GetMarkerId())
+				{
+					// Each unmatched read restarts the scan three units before where that read
+					// ended.
+					buffer.knDZIU4v97(buffer.URiZCCVB3x() - 3U);
+				}
+				SetIsFinished(buffer.k5AxmO5ARu() == 0);
+			}
+			else if (GetMode() == 2U)
+			{
+				SetMarkerId(buffer.yZBxggjxtR());
+				SetIsFinished(buffer.k5AxmO5ARu() == 0);
+			}
+			GetCluster().ReadNewMembers(buffer);
+		}
+
+		private sealed class ClusterFilter
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			internal bool MatchesCluster(Cluster p)
+			{
+				return p.ClusterId == this.ClusterId;
+			}
+
+			public uint ClusterId;
+		}
+	}
+}

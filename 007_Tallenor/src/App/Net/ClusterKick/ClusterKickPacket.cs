@@ -1,0 +1,42 @@
+/*
+ * Builds the kind-114 request that removes one member from a group. It holds the kind byte, the
+ * cluster id and the member id set through SetMemberId, with no length prefix or other fields.
+ */
+using System.Runtime.CompilerServices;
+using Tallenor.Framework;
+using Tallenor.Framework.ClusterMessages;
+using Protocol3;
+using CyH1MEnCKSxV3wWyNv;
+
+namespace App.Net.ClusterKick
+{
+	internal class ClusterKickPacket : ClusterRequest
+	{
+		private uint memberId;
+
+		public uint GetMemberId()
+		{
+			return this.memberId;
+		}
+
+		public void SetMemberId(uint a)
+		{
+			this.memberId = a;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ClusterKickPacket(QQClient a) : base(a, (ClusterKind)114)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override byte[] ReceiveData()
+		{
+			PacketBuffer buffer = new PacketBuffer();
+			buffer.DwYxQSLfMb((byte)GetKind());
+			buffer.z4DxTJHN1L(ClusterId);
+			buffer.z4DxTJHN1L(GetMemberId());
+			return buffer.XikxXRHrU8();
+		}
+	}
+}

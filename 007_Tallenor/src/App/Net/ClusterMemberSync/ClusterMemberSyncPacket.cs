@@ -1,0 +1,101 @@
+/*
+ * Parses a kind-115 reply that carries one member entry and stores it in the user's list from
+ * wWS6Jvyeax. Older matching entries are replaced, so repeated updates for the same member do not
+ * pile up duplicates.
+ */
+using System;
+using System.Runtime.CompilerServices;
+using Messages;
+using ClientPackets;
+using CyH1MEnCKSxV3wWyNv;
+using Packets;
+using Protocol3;
+
+namespace App.Net.ClusterMemberSync
+{
+	internal class ClusterMemberSyncPacket : ClusterPacket
+	{
+		private byte action;
+
+		private uint clusterId;
+
+		private uint externalId;
+
+		private MessageHeader member;
+
+		public byte GetAction()
+		{
+			return this.action;
+		}
+
+		public void SetAction(byte a)
+		{
+			this.action = a;
+		}
+
+		public uint ClusterId
+		{
+			get
+			{
+				return this.clusterId;
+			}
+			set
+			{
+				this.clusterId = value;
+			}
+		}
+
+		public uint ExternalId
+		{
+			get
+			{
+				return this.externalId;
+			}
+			set
+			{
+				this.externalId = value;
+			}
+		}
+
+		public MessageHeader GetMember()
+		{
+			return this.member;
+		}
+
+		public void SetMember(MessageHeader a)
+		{
+			this.member = a;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ClusterMemberSyncPacket(ClusterPacket a) : base((ClusterKind)115, a)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void OnSend()
+		{
+			PacketBuffer buffer = new PacketBuffer(Payload());
+			buffer.k5AxmO5ARu();
+			SetAction(buffer.k5AxmO5ARu());
+			// A nonzero action byte stops parsing and leaves the list as it was.
+			if (GetAction() != 0)
+			{
+				return;
+			}
+			SetMember(new MessageHeader());
+			GetMember().ReadFrom(buffer);
+			// Removed entries are those whose ropdZXv9Ai() is 512 and whose ClusterId and Receive
+			// match the new member. The new entry is added whatever its own ropdZXv9Ai() value is.
+			User().wWS6Jvyeax().RemoveAll(new Predicate<MessageHeader>(this.IsSameMember));
+			User().wWS6Jvyeax().Add(GetMember());
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private bool IsSameMember(MessageHeader a)
+		{
+			// This depends on the member being set, which OnSend does before calling RemoveAll.
+			return a.ropdZXv9Ai() == 512 && a.ClusterId == this.GetMember().ClusterId && a.Receive == this.GetMember().Receive;
+		}
+	}
+}

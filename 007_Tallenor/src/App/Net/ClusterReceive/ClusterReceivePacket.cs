@@ -1,0 +1,44 @@
+/*
+ * Builds the kind-115 request from the kind byte, the cluster id and the Receive value, in that
+ * order, with no length prefix. Receive stays 0 if it is never set.
+ */
+using System.Runtime.CompilerServices;
+using Tallenor.Framework;
+using Tallenor.Framework.ClusterMessages;
+using Protocol3;
+using CyH1MEnCKSxV3wWyNv;
+
+namespace App.Net.ClusterReceive
+{
+	internal class ClusterReceivePacket : ClusterRequest
+	{
+		private uint receive;
+
+		public uint Receive
+		{
+			get
+			{
+				return this.receive;
+			}
+			set
+			{
+				this.receive = value;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ClusterReceivePacket(QQClient a) : base(a, (ClusterKind)115)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override byte[] ReceiveData()
+		{
+			PacketBuffer buffer = new PacketBuffer();
+			buffer.DwYxQSLfMb((byte)GetKind());
+			buffer.z4DxTJHN1L(ClusterId);
+			buffer.z4DxTJHN1L(Receive);
+			return buffer.XikxXRHrU8();
+		}
+	}
+}

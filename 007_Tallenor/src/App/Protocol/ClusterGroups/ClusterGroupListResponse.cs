@@ -1,0 +1,38 @@
+/*
+ * Replaces the user's group category list with the groups parsed from the reply body.
+ */
+namespace App.Protocol.ClusterGroups
+{
+    using Protocol3;
+    using Packets;
+    using global::Protocol;
+    using Tallenor.Framework;
+    using Tallenor.Framework.Entities;
+    using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
+
+    internal class ClusterGroupListResponse : Packet
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ClusterGroupListResponse(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void OnSend()
+        {
+            PacketBuffer tipUnpacker = new PacketBuffer(Payload());
+            tipUnpacker.xYTxY5hNAr(10);
+            tipUnpacker.k5AxmO5ARu();
+            // A new list is assigned on every reply, so earlier categories are dropped instead of
+            // merged.
+            base.User().ClusterGroups = new List<Tallenor.Framework.Entities.Group>();
+            // The loop stops once UYuZk7EKAY() returns 2 or less. Each pass hands the byte array
+            // from YBcx35380g to Group.Parse.
+            while (tipUnpacker.UYuZk7EKAY() > 2)
+            {
+                base.User().ClusterGroups.Add(new Tallenor.Framework.Entities.Group().Parse(tipUnpacker.YBcx35380g()));
+            }
+        }
+    }
+}

@@ -1,0 +1,51 @@
+/*
+ * Builds the keep-alive request sent under command code 0x134. ReceiveData returns the bytes to
+ * send: eight zero bytes, the command id, two fixed bytes and a sixteen-byte zero block.
+ */
+namespace App.Protocol.KeepAlive
+{
+    using Protocol3;
+    using global::Protocol;
+    using CommandId;
+    using Tallenor.Framework;
+    using System.Runtime.CompilerServices;
+
+    internal class KeepAliveRequest : PendingRequest
+    {
+        /// <summary>
+        /// Written into the request body; it stays 0 unless SetCommandId is called before
+        /// ReceiveData.
+        /// </summary>
+        private ushort commandId;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ushort GetCommandId()
+        {
+            return 
+commandId;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetCommandId(ushort a)
+        {
+            
+commandId=a;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public KeepAliveRequest(QQClient a) : base(a, (CommandCode) 0x134)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override byte[] ReceiveData()
+        {
+            PacketBuffer buffer = new PacketBuffer();
+            buffer.ALZxtDptZL(new byte[8]);
+            buffer.jHlx5EKwuc(this.GetCommandId());
+            buffer.ALZxtDptZL(new byte[] { 3, 0xe8 });
+            buffer.CP8xd6r5Ed(new byte[0x10]);
+            return buffer.XikxXRHrU8();
+        }
+    }
+}

@@ -1,0 +1,104 @@
+/*
+ * Reads the user profile reply into a nickname, a level and an avatar block, and also an extra
+ * block when the reply type is 1. OnSend calls RequestPacket first and then reads from Payload()
+ * in a fixed order. The getters hold reply values only after OnSend has run.
+ */
+namespace App.Protocol.UserInfo
+{
+    using Protocol3;
+    using Packets;
+    using global::Protocol;
+    using Tallenor.Framework;
+    using System.Runtime.CompilerServices;
+
+    internal class UserInfoResponse : Packet
+    {
+        private ushort level;
+        private byte[] avatarData;
+        private byte[] extraData;
+        private string nickname;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string GetNickname()
+        {
+            return 
+nickname;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetNickname(string a)
+        {
+            
+nickname=a;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ushort GetLevel()
+        {
+            return 
+level;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetLevel(ushort a)
+        {
+            
+level=a;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] GetAvatarData()
+        {
+            return 
+avatarData;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetAvatarData(byte[] a)
+        {
+            
+avatarData=a;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public byte[] GetExtraData()
+        {
+            return 
+extraData;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetExtraData(byte[] a)
+        {
+            
+extraData=a;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UserInfoResponse(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void OnSend()
+        {
+            this.RequestPacket();
+            PacketBuffer tipUnpacker = new PacketBuffer(Payload());
+            // The first byte is kept as the reply type, and the second is read and discarded.
+            byte replyType = tipUnpacker.k5AxmO5ARu();
+            tipUnpacker.k5AxmO5ARu();
+            tipUnpacker.xYTxY5hNAr(5);
+            // Nickname, level and avatar are read in this order for every reply type. Reordering
+            // these calls would misread every field after them.
+            this.SetNickname(tipUnpacker.sybxzaP0rI());
+            this.SetLevel(tipUnpacker.fCXx0xXEo3());
+            this.SetAvatarData(tipUnpacker.YBcx35380g());
+            // For any reply type other than 1, extraData keeps its earlier value, which is null on
+            // a new instance.
+            if (replyType == 1)
+            {
+                this.SetExtraData(tipUnpacker.YBcx35380g());
+            }
+        }
+    }
+}

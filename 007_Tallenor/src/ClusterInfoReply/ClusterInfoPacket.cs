@@ -1,0 +1,104 @@
+/*
+ * Builds the outgoing group message request: the kind byte and group id, then one inner block.
+ * That block holds two content bytes, a fixed header, the send time, the sequence number, the font
+ * style and the message payload. A message must be set before ReceiveData is called, because its
+ * content type, its Cogp3IaCJC byte and its payload are read without a null check.
+ */
+using System;
+using Tallenor.Framework.ClusterMessages;
+using Protocol3;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+namespace ClusterInfoReply
+{
+	internal class ClusterInfoPacket : Tallenor.Framework.ClusterMessages.ClusterRequest
+	{
+		private uint sequence;
+
+		private Tallenor.Framework.Entities.ClusterIM message;
+
+		private Tallenor.Framework.Entities.FontStyle fontStyle;
+
+		public uint GetSequence()
+		{
+			return this.sequence;
+		}
+
+		public void SetSequence(uint value)
+		{
+			this.sequence = value;
+		}
+
+		public Tallenor.Framework.Entities.ClusterIM GetMessage()
+		{
+			return this.message;
+		}
+
+		public void SetMessage(Tallenor.Framework.Entities.ClusterIM value)
+		{
+			this.message = value;
+		}
+
+		public Tallenor.Framework.Entities.FontStyle GetFontStyle()
+		{
+			return this.fontStyle;
+		}
+
+		public void SetFontStyle(Tallenor.Framework.Entities.FontStyle value)
+		{
+			this.fontStyle = value;
+		}
+
+		public ClusterInfoPacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)42)
+		{
+		}
+
+		public override byte[] ReceiveData()
+		{
+			PacketBuffer buffer = new PacketBuffer();
+			buffer.DwYxQSLfMb((byte)this.GetKind());
+			buffer.z4DxTJHN1L(this.ClusterId);
+			PacketBuffer inner = new PacketBuffer();
+			inner.ALZxtDptZL(new byte[]
+			{
+				0,
+				1
+			});
+			inner.DwYxQSLfMb(this.GetMessage().GetContentType());
+			inner.DwYxQSLfMb(this.GetMessage().Cogp3IaCJC());
+			inner.ALZxtDptZL(new byte[]
+			{
+				0,
+				0,
+				0,
+				0,
+				0,
+				0,
+				77,
+				83,
+				71,
+				0,
+				0,
+				0,
+				0,
+				0
+			});
+			// The time is taken from the local clock when the packet is serialised, not when the
+			// message was set.
+			inner.jvAx2CpmeW(DateTime.Now);
+			inner.z4DxTJHN1L(this.GetSequence());
+			if (this.GetFontStyle() == null)
+			{
+				// A missing font style is replaced by a default one and stored on the instance, so
+				// later calls reuse that same object.
+				this.SetFontStyle(new Tallenor.Framework.Entities.FontStyle());
+			}
+			this.GetFontStyle().Write(inner);
+			inner.ALZxtDptZL(this.GetMessage().GetPayload());
+			// The finished inner block is added through CP8xd6r5Ed, not through the ALZxtDptZL
+			// call used for the raw byte arrays.
+			buffer.CP8xd6r5Ed(inner.XikxXRHrU8());
+			return buffer.XikxXRHrU8();
+		}
+	}
+}

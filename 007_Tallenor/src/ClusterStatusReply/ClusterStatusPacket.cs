@@ -1,0 +1,43 @@
+/*
+ * Builds a group status query of kind 50: the kind byte, a byte of 1, a 32-bit zero, then the
+ * group id from this class's own ClusterId property.
+ */
+using Tallenor.Framework;
+using Tallenor.Framework.ClusterMessages;
+using Protocol3;
+using Tallenor.Framework.Entities;
+
+namespace ClusterStatusReply
+{
+	internal class ClusterStatusPacket : Tallenor.Framework.ClusterMessages.ClusterRequest
+	{
+		private uint clusterId;
+
+		public uint ClusterId
+		{
+			get
+			{
+				return this.clusterId;
+			}
+			set
+			{
+				this.clusterId = value;
+			}
+		}
+
+		public ClusterStatusPacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)50)
+		{
+		}
+
+		public override byte[] ReceiveData()
+		{
+			PacketBuffer buffer = new PacketBuffer();
+			buffer.DwYxQSLfMb((byte)this.GetKind());
+			buffer.DwYxQSLfMb(1);
+			buffer.z4DxTJHN1L(0u);
+			// Only ClusterId changes between requests; every byte before it is fixed.
+			buffer.z4DxTJHN1L(this.ClusterId);
+			return buffer.XikxXRHrU8();
+		}
+	}
+}

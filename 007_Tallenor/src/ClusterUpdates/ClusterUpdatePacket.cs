@@ -1,0 +1,85 @@
+/*
+ * Serialises a member-update request for a group: the kind byte and the group id, then one 32-bit
+ * id per member, then one per entry of the id list, and last the single QQ value. Members and the
+ * id list are both optional. When both are set, the member ids come first with nothing between the
+ * two runs, so the reader cannot tell where one list ends and the other begins.
+ */
+using System.Collections.Generic;
+using Tallenor.Framework.ClusterMessages;
+using Protocol3;
+using Tallenor.Framework;
+namespace ClusterUpdates
+{
+	internal class ClusterUpdatePacket : Tallenor.Framework.ClusterMessages.ClusterRequest
+	{
+		private uint qq;
+
+		private List<uint> qqList;
+
+		private List<Tallenor.Framework.Entities.ClusterMember> members;
+
+		public uint QQ
+		{
+			get
+			{
+				return this.qq;
+			}
+			set
+			{
+				this.qq = value;
+			}
+		}
+
+		public List<uint> GetQQList()
+		{
+			return this.qqList;
+		}
+
+		public void SetQQList(List<uint> value)
+		{
+			this.qqList = value;
+		}
+
+		public List<Tallenor.Framework.Entities.ClusterMember> GetMembers()
+		{
+			return this.members;
+		}
+
+		public void SetMembers(List<Tallenor.Framework.Entities.ClusterMember> value)
+		{
+			this.members = value;
+		}
+
+		public ClusterUpdatePacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)12)
+		{
+		}
+
+		public override byte[] ReceiveData()
+		{
+			PacketBuffer buffer = new PacketBuffer();
+			buffer.DwYxQSLfMb((byte)this.GetKind());
+			buffer.z4DxTJHN1L(this.ClusterId);
+			if (this.GetMembers() != null)
+			{
+				this.GetMembers().ForEach(delegate(Tallenor.Framework.Entities.ClusterMember m)
+				{
+					buffer.z4DxTJHN1L(m.QQ);
+				});
+			}
+			if (this.GetQQList() != null)
+			{
+				this.GetQQList().ForEach(delegate(uint t)
+				{
+					buffer.z4DxTJHN1L(t);
+				});
+			}
+			// A QQ of 0, the default, or any value up to 10000 is left out, so the packet can end
+			// right after the list entries.
+			if (this.QQ > 10000u)
+			{
+				buffer.z4DxTJHN1L(this.QQ);
+			}
+			return buffer.XikxXRHrU8();
+		}
+	}
+}

@@ -1,0 +1,652 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework.SDK;
+using Tallenor.Framework.Utils;
+using Tallenor.Framework.Encoding;
+using Ionic.Zlib;
+using ProtoBuf;
+using Protocol3;
+using c63Njk9IPsDCurHelo6;
+using Avatars;
+using CommandId;
+using xPOaORHlxEPQOu9bKo;
+using StringResources;
+
+namespace Messaging2
+{
+    class MessageHandler
+    {
+        #region protobuf
+        [ProtoContract]
+        class PayloadEnvelope
+        {
+            [ProtoMember(24)]
+            public EnvelopeData Data { get; set; }
+        }
+        [ProtoContract]
+        class EnvelopeData
+        {
+            [ProtoMember(1)]
+            public EnvelopeDetail Detail { get; set; }
+        }
+        [ProtoContract]
+        class EnvelopeDetail
+        {
+            [ProtoMember(1)]
+            public uint QQ { get; set; }
+            [ProtoMember(2)]
+            public PaymentInfo Payment { get; set; }
+        }
+        [ProtoContract]
+        class PaymentInfo
+        {
+            [ProtoMember(3)]
+            public string Fee { get; set; }
+            [ProtoMember(4)]
+            public string Currency { get; set; }
+            [ProtoMember(5)]
+            public string Intro { get; set; }
+            [ProtoMember(6)]
+            public string Link { get; set; }
+        }
+        #endregion
+
+        QQClient client;
+        public QQClient GetClient()
+        {
+            return client;
+        }
+        public void SetClient(QQClient value)
+        {
+            client = value;
+        }
+
+        static ushort sequence = 0;
+        private static ushort NextSequence()
+        {
+            sequence++;
+            sequence &= 0x7FFF;
+            if (sequence == 0)
+            {
+                sequence++;
+            }
+            return sequence;
+        }
+
+        uint fromUin;
+        public uint GetFromUin()
+        {
+            return fromUin;
+        }
+        public void SetFromUin(uint value)
+        {
+            fromUin = value;
+        }
+
+        uint toUin;
+        public uint GetToUin()
+        {
+            return toUin;
+        }
+        public void SetToUin(uint value)
+        {
+            toUin = value;
+        }
+
+        uint extraId;
+        internal uint GetExtraId()
+        {
+            return extraId;
+        }
+        internal void SetExtraId(uint value)
+        {
+            extraId = value;
+        }
+
+        bool fragmented;
+        public bool IsFragmented()
+        {
+            return fragmented;
+        }
+        public void SetFragmented(bool value)
+        {
+            fragmented = value;
+        }
+
+        OpCode opCode;
+        internal OpCode GetOpCode()
+        {
+            return opCode;
+        }
+        internal void SetOpCode(OpCode value)
+        {
+            opCode = value;
+        }
+
+        bool statusNotice;
+        public bool IsStatusNotice()
+        {
+            return statusNotice;
+        }
+        public void SetStatusNotice(bool value)
+        {
+            statusNotice = value;
+        }
+
+        byte pieceCount;
+        internal byte GetPieceCount()
+        {
+            return pieceCount;
+        }
+        internal void SetPieceCount(byte value)
+        {
+            pieceCount = value;
+        }
+        byte pieceIndex;
+        internal byte GetPieceIndex()
+        {
+            return pieceIndex;
+        }
+        internal void SetPieceIndex(byte value)
+        {
+            pieceIndex = value;
+        }
+        uint messageId;
+        internal uint GetMessageId()
+        {
+            return messageId;
+        }
+        internal void SetMessageId(uint value)
+        {
+            messageId = value;
+        }
+
+        DateTime time;
+        public DateTime GetTime()
+        {
+            return time;
+        }
+        public void SetTime(DateTime value)
+        {
+            time = value;
+        }
+
+        string message;
+        public string Message
+        {
+            get
+            {
+                return message;
+            }
+            set
+            {
+                message = value;
+            }
+        }
+        FontStyle fontStyle;
+        public FontStyle GetFontStyle()
+        {
+            return fontStyle;
+        }
+        public void SetFontStyle(FontStyle value)
+        {
+            fontStyle = value;
+        }
+
+        byte[] rawData;
+        internal byte[] GetRawData()
+        {
+            return rawData;
+        }
+        internal void SetRawData(byte[] value)
+        {
+            rawData = value;
+        }
+
+        internal Dictionary<string, string> Attributes = new Dictionary<string, string>();
+
+        private MessageHandler()
+        {
+            SetPieceCount(1);
+            SetPieceIndex(0);
+        }
+
+        public MessageHandler(QQClient client)
+        {
+            SetClient(client);
+        }
+
+        internal static MessageHandler Merge(List<MessageHandler> messages)
+        {
+            MessageHandler merged = null;
+            try
+            {
+                if (messages.Count() == 0)
+                {
+                    return null;
+                }
+                var builder = new StringBuilder();
+                messages.ForEach(m =>
+                {
+                    builder.Append(m.Message);
+                });
+                var result = new MessageHandler();
+                result.SetFragmented(messages[0].IsFragmented());
+                result.SetFromUin(messages[0].GetFromUin());
+                result.SetTime(messages[0].GetTime());
+                result.Message = builder.ToString();
+                merged = result;
+            }
+            catch (Exception ex)
+            {
+                QQLog.Error(StringTable.nAhFaVXAiS(560542), ex);
+            }
+            return merged;
+        }
+
+        internal static List<byte[]> BuildMessageData(QQClient client, string[] parts, uint target)
+        {
+            List<byte[]> result = new List<byte[]>();
+            try
+            {
+                var packet = new PacketBuffer();
+                for (int i = 0; i < parts.Length; i++) {
+                    Match match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289712), RegexOptions.IgnoreCase);
+                    if (match.Success) {
+                        if ((packet.URiZCCVB3x() + 12) > 699) {
+                            result.Add(packet.XikxXRHrU8());
+                            packet = new PacketBuffer();
+                        }
+                        packet.ALZxtDptZL(new byte[] {2, 0, 9, 1, 0, 1, byte.Parse(match.Groups[1].Value), 255, 0, 2, 20, (byte)(65 + byte.Parse(match.Groups[1].Value))});
+                        continue;
+                    }
+                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289754), RegexOptions.IgnoreCase);
+                    if (match.Success && Utf8EmojiDecoder.emojiCodes.Contains(match.Groups[1].Value.ToUpper())) {
+                        var emojiBytes = Util.ToBytes(match.Groups[1].Value);
+                        packet.ALZxtDptZL(new byte[] {1, 0, (byte)(emojiBytes.Length + 3), 1});
+                        packet.CP8xd6r5Ed(emojiBytes);
+                        continue;
+                    }
+                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289802), RegexOptions.IgnoreCase);
+                    if (match.Success) {
+                        var mention = match.Groups[1].Value;
+                        if (string.IsNullOrWhiteSpace(mention) == false) {
+                            client.SendMessage(target, client.PmUKSMGNmA(mention), null, false);
+                        }
+                        continue;
+                    }
+                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(560566), RegexOptions.IgnoreCase);
+                    if (match.Success) {
+                        var request = new AvatarUploadRequest(client);
+                        request.SetUploadType(1);
+                        request.SetFileSize(target);
+                        request.SetSource(match.Groups[1].Value);
+                        byte[] buffer = null;
+                        if (request.TryLoadSource()) {
+                            var response = client.WIpKcT69xf(request, 60000) as FileTransferPacket;
+                            if (response is FileTransferPacket && response.GetPayload() != null)
+                            {
+                                buffer = response.GetPayload();
+                            }
+                        }
+                        if (buffer != null)
+                        {
+                            if ((packet.URiZCCVB3x() + buffer.Length) > 699)
+                            {
+                                result.Add(packet.XikxXRHrU8());
+                                packet = new PacketBuffer();
+                            }
+                            packet.ALZxtDptZL(buffer);
+                            continue;
+                        }
+                        parts[i] = StringTable.nAhFaVXAiS(289894);
+                    }
+                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(560602), RegexOptions.IgnoreCase);
+                    if (match.Success)
+                    {
+                        if (client.SendAudio(target, match.Groups[1].Value)) continue;
+                        parts[i] = StringTable.nAhFaVXAiS(560638);
+                    }
+                    {
+                        var remaining = (uint)(699 - packet.URiZCCVB3x());
+                        var text = new PacketBuffer();
+                        var part = parts[i];
+                        for (int j = 0; j < part.Length; j++)
+                        {
+                            var character = part[j];
+                            var characterBytes = Encoding.UTF8.GetBytes(character.ToString());
+                            if ((text.URiZCCVB3x() + characterBytes.Length) > remaining)
+                            {
+                                packet.DwYxQSLfMb(1);
+                                packet.jHlx5EKwuc((ushort)(text.URiZCCVB3x() + 3));
+                                packet.DwYxQSLfMb(1);
+                                packet.jHlx5EKwuc((ushort)text.URiZCCVB3x());
+                                packet.ALZxtDptZL(text.XikxXRHrU8());
+                                result.Add(packet.XikxXRHrU8());
+                                packet = new PacketBuffer();
+                                text = new PacketBuffer();
+                            }
+                            text.ALZxtDptZL(characterBytes);
+                        }
+                        if (text.URiZCCVB3x() > 0) {
+                            packet.DwYxQSLfMb(1);
+                            packet.jHlx5EKwuc((ushort)(text.URiZCCVB3x() + 3));
+                            packet.DwYxQSLfMb(1);
+                            packet.jHlx5EKwuc((ushort)text.URiZCCVB3x());
+                            packet.ALZxtDptZL(text.XikxXRHrU8());
+                        }
+                    }
+                }
+                if (packet.URiZCCVB3x() > 0)
+                {
+                    result.Add(packet.XikxXRHrU8());
+                }
+            }
+            catch (Exception ex)
+            {
+                QQLog.Error(StringTable.nAhFaVXAiS(560654), ex);
+            }
+            return result;
+        }
+
+        internal void Parse(QQClient client, PacketBuffer buffer, CommandCode command)
+        {
+            ushort headerLength = buffer.fCXx0xXEo3();
+            buffer.xYTxY5hNAr(headerLength);
+            ushort messageType = buffer.fCXx0xXEo3();
+            SetFromUin(buffer.yZBxggjxtR());
+            SetToUin(buffer.yZBxggjxtR());
+            buffer.xYTxY5hNAr(16);
+            SetOpCode((OpCode)buffer.fCXx0xXEo3());
+            if (GetOpCode() == (OpCode)1)
+            {
+                buffer.fCXx0xXEo3();
+                SetTime(buffer.WGNx1qtkdt());
+                buffer.xYTxY5hNAr(23);
+                Message = buffer.WbIxLMZhNJ();
+                return;
+            }
+            else if (GetOpCode() == (OpCode)73)
+            {
+                return;
+            }
+            if (command == (CommandCode)23)
+            {
+                switch (messageType)
+                {
+                    case 3095:
+                    {
+                        buffer.fCXx0xXEo3();
+                        SetTime(buffer.WGNx1qtkdt());
+                        if (headerLength == 10)
+                        {
+                            buffer.xYTxY5hNAr(11);
+                        }
+                        else
+                        {
+                            buffer.fCXx0xXEo3();
+                            buffer.WGNx1qtkdt();
+                            buffer.xYTxY5hNAr(5);
+                            SetPieceCount(1);
+                            SetPieceIndex(0);
+                            SetFragmented(false);
+                        }
+                        var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
+                        PacketBuffer text = new PacketBuffer();
+                        PacketBuffer raw = new PacketBuffer();
+                        while (buffer.URiZCCVB3x() < buffer.Length - trailerLength)
+                        {
+                            var value = buffer.k5AxmO5ARu();
+                            raw.DwYxQSLfMb(value);
+                            if (value == 20)
+                            {
+                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.k5AxmO5ARu() - 65)));
+                            }
+                            else
+                            {
+                                text.DwYxQSLfMb(value);
+                            }
+                        }
+                        SetRawData(raw.XikxXRHrU8());
+                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.XikxXRHrU8());
+                        SetFontStyle(new FontStyle().ReadCompact(buffer));
+                        break;
+                    }
+                    case 3593:
+                    {
+                        buffer.fCXx0xXEo3();
+                        SetTime(buffer.WGNx1qtkdt());
+                        buffer.fCXx0xXEo3();
+                        buffer.yZBxggjxtR();
+                        var count = buffer.k5AxmO5ARu();
+                        var index = buffer.k5AxmO5ARu();
+                        SetPieceCount(count);
+                        SetPieceIndex(index);
+                        buffer.xYTxY5hNAr(3);
+                        SetFragmented(false);
+                        var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
+                        PacketBuffer text = new PacketBuffer();
+                        while (buffer.URiZCCVB3x() < buffer.Length - trailerLength)
+                        {
+                            var value = buffer.k5AxmO5ARu();
+                            if (value == 20)
+                            {
+                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.k5AxmO5ARu() - 65)));
+                            }
+                            else
+                            {
+                                text.DwYxQSLfMb(value);
+                            }
+                        }
+                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.XikxXRHrU8());
+                        SetFontStyle(new FontStyle().ReadCompact(buffer));
+                        break;
+                    }
+                    default:
+                    {
+                        buffer.fCXx0xXEo3();
+                        SetTime(buffer.WGNx1qtkdt());
+                        buffer.fCXx0xXEo3();
+                        switch (GetOpCode())
+                        {
+                            case (OpCode)11:
+                            {
+                                buffer.xYTxY5hNAr(3);
+                                buffer.k5AxmO5ARu();
+                                var count = buffer.k5AxmO5ARu();
+                                var index = buffer.k5AxmO5ARu();
+                                SetPieceCount(count);
+                                SetPieceIndex(index);
+                                buffer.fCXx0xXEo3();
+                                SetFragmented(buffer.k5AxmO5ARu() == 2);
+                                buffer.xYTxY5hNAr(8);
+                                SetTime(buffer.WGNx1qtkdt());
+                                SetMessageId(buffer.yZBxggjxtR());
+                                SetFontStyle(new FontStyle().Read(buffer));
+                                Message = ParseContent(GetFromUin(), buffer);
+                                break;
+                            }
+                            case (OpCode)175:
+                            {
+                                SetStatusNotice(buffer.UYuZk7EKAY() == 4);
+                                break;
+                            }
+                        }
+                        break;
+                    }
+                }
+            }
+            else if (command == (CommandCode)206)
+            {
+                if (messageType == 3095)
+                {
+                    buffer.fCXx0xXEo3();
+                    SetTime(buffer.WGNx1qtkdt());
+                    buffer.fCXx0xXEo3();
+                    SetTime(buffer.WGNx1qtkdt());
+                    buffer.xYTxY5hNAr(5);
+                    buffer.xYTxY5hNAr(8);
+                    SetTime(buffer.WGNx1qtkdt());
+                    SetMessageId(buffer.yZBxggjxtR());
+                    SetFontStyle(new FontStyle().Read(buffer));
+                    Message = ParseContent(GetFromUin(), buffer).TrimEnd(new char[1]);
+                }
+                else
+                {
+                    buffer.fCXx0xXEo3();
+                    SetTime(buffer.WGNx1qtkdt());
+                    buffer.fCXx0xXEo3();
+                    switch (GetOpCode())
+                    {
+                        case (OpCode)11:
+                        {
+                            buffer.yZBxggjxtR();
+                            var count = buffer.k5AxmO5ARu();
+                            var index = buffer.k5AxmO5ARu();
+                            SetPieceCount(count);
+                            SetPieceIndex(index);
+                            buffer.fCXx0xXEo3();
+                            SetFragmented(buffer.k5AxmO5ARu() == 2);
+                            buffer.xYTxY5hNAr(8);
+                            SetTime(buffer.WGNx1qtkdt());
+                            SetMessageId(buffer.yZBxggjxtR());
+                            SetFontStyle(new FontStyle().Read(buffer));
+                            Message = ParseContent(GetFromUin(), buffer);
+                            break;
+                        }
+                        case (OpCode)175:
+                        {
+                            SetStatusNotice(buffer.UYuZk7EKAY() == 4);
+                            break;
+                        }
+                    }
+
+                }
+            }
+        }
+
+        internal string ParseContent(uint uin, PacketBuffer buffer)
+        {
+            var builder = new StringBuilder();
+            while (buffer.kO3ZZLZmVC())
+            {
+                byte tag = buffer.k5AxmO5ARu();
+                byte[] data = buffer.YBcx35380g();
+                switch (tag)
+                {
+                    case 1:
+                        {
+                            var textBuffer = new PacketBuffer(data);
+                            textBuffer.k5AxmO5ARu();
+                            var text = Utf8EmojiDecoder.Decode(textBuffer.YBcx35380g());
+                            builder.Append(text);
+                            break;
+                        }
+                    case 2:
+                        {
+                            var faceBuffer = new PacketBuffer(data);
+                            faceBuffer.xYTxY5hNAr(3);
+                            builder.AppendFormat(StringTable.nAhFaVXAiS(6130), faceBuffer.k5AxmO5ARu());
+                            faceBuffer.xYTxY5hNAr(5);
+                            break;
+                        }
+                    case 6:
+                        {
+                            var pluginBuffer = new PacketBuffer(data);
+                            string pluginName = null, pluginContent = null;
+                            while (pluginBuffer.kO3ZZLZmVC())
+                            {
+                                switch (pluginBuffer.k5AxmO5ARu())
+                                {
+                                    case 2:
+                                        {
+                                            pluginName = Encoding.UTF8.GetString(pluginBuffer.YBcx35380g());
+                                            break;
+                                        }
+                                    case 4:
+                                        {
+                                            pluginContent = Encoding.UTF8.GetString(pluginBuffer.YBcx35380g());
+                                            break;
+                                        }
+                                }
+                            }
+                            if (string.IsNullOrWhiteSpace(pluginName) == false && string.IsNullOrWhiteSpace(pluginContent) == false)
+                            {
+                                File.WriteAllText(Path.Combine(Path.GetTempPath(), Path.GetFileName(pluginName)), pluginContent);
+                                builder.AppendFormat(StringTable.nAhFaVXAiS(7634), pluginName);
+                            }
+                            else
+                            {
+                                QQLog.Write(StringTable.nAhFaVXAiS(560678), Util.ToHex(data, "", StringTable.nAhFaVXAiS(2826)));
+                            }
+                            break;
+                        }
+                    case 20:
+                        {
+                            var richBuffer = new PacketBuffer(data);
+                            while (richBuffer.kO3ZZLZmVC())
+                            {
+                                byte innerTag = richBuffer.k5AxmO5ARu();
+                                byte[] innerData = richBuffer.YBcx35380g();
+                                if (innerTag == 1)
+                                {
+                                    var contentBuffer = new PacketBuffer(innerData);
+                                    var compressed = contentBuffer.tbgxP4kJbo();
+                                    var content = contentBuffer.vgpxDPbP31();
+                                    if (compressed)
+                                    {
+                                        builder.Append(ZlibStream.UncompressString(content));
+                                    }
+                                    else
+                                    {
+                                        builder.Append(Encoding.UTF8.GetString(content));
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                    case 25:
+                        {
+                            var paymentBuffer = new PacketBuffer(data);
+                            while (paymentBuffer.kO3ZZLZmVC())
+                            {
+                                byte innerTag = paymentBuffer.k5AxmO5ARu();
+                                byte[] innerData = paymentBuffer.YBcx35380g();
+                                if (innerTag == 1)
+                                {
+                                    try
+                                    {
+                                        var envelope = Serializer.Deserialize<PayloadEnvelope>(new MemoryStream(innerData));
+                                        var payment = envelope.Data.Detail.Payment;
+                                        var linkParts = payment.Link.Split('=');
+                                        var id = linkParts[linkParts.Length - 1];
+                                        var args = new QQPayEventArgs()
+                                        {
+                                            Fee = decimal.Parse(payment.Fee.Replace(StringTable.nAhFaVXAiS(560702), "")),
+                                            Id = id,
+                                            Intro = payment.Intro,
+                                            QQ = envelope.Data.Detail.QQ
+                                        };
+                                        GetClient().gZXKvuZ8rk(GetClient(), args);
+                                        return string.Empty;
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        QQLog.Error(ex, StringTable.nAhFaVXAiS(560708), Util.ToHex(data, "", StringTable.nAhFaVXAiS(2826)));
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                }
+            }
+            return builder.ToString();
+        }
+    }
+}

@@ -1,0 +1,43 @@
+/*
+ * Describes an outgoing cluster request. It always goes out with command code
+ * CommandId.CommandCode.b0Uq5mD8U3 and records a ClusterKind along with a ClusterId.
+ */
+using CyH1MEnCKSxV3wWyNv;
+using Protocol;
+
+namespace Tallenor.Framework.ClusterMessages
+{
+	internal class ClusterRequest : PendingRequest
+	{
+		private ClusterKind kind;
+
+		/// <summary>
+		/// ClusterId stays 0 until a caller assigns it, because no constructor sets it.
+		/// </summary>
+		public uint ClusterId
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get;
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			set;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
+		public ClusterKind GetKind()
+		{
+			return this.kind;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
+		public void SetKind(ClusterKind value)
+		{
+			this.kind = value;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public ClusterRequest(QQClient client, ClusterKind kind) : base(client, CommandId.CommandCode.b0Uq5mD8U3)
+		{
+			this.SetKind(kind);
+		}
+	}
+}

@@ -1,0 +1,67 @@
+/*
+ * Reads a cluster reply payload into a status code and then, depending on that status, either a
+ * ClusterId or an error Message.
+ */
+using CyH1MEnCKSxV3wWyNv;
+using ClientPackets;
+using v04BDtzkOU8qY3gKh2;
+
+namespace Tallenor.Framework.ClusterResponses
+{
+	internal class ClusterResponse : ClusterPacket
+	{
+		private ResultCode status;
+
+		public uint ClusterId
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get;
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			set;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
+		public ResultCode GetStatus()
+		{
+			return this.status;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
+		public void SetStatus(ResultCode value)
+		{
+			this.status = value;
+		}
+
+		public string Message
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get;
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			set;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public ClusterResponse(ClusterPacket packet) : base(ClusterKind.b0Uq5mD8U3, packet)
+		{
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public override void OnSend()
+		{
+			// The buffer reads the payload in order, so the sequence of reads here has to follow
+			// the layout of the payload.
+			Protocol3.PacketBuffer buffer = new Protocol3.PacketBuffer(this.Payload());
+			// The first value is read and thrown away so that the next read lands on the status.
+			buffer.k5AxmO5ARu();
+			this.SetStatus((ResultCode)buffer.k5AxmO5ARu());
+			// When the status is u1vSHBqHWS, only ClusterId is filled and Message stays null. For
+			// any other status, Message is decoded as UTF-8 and ClusterId stays 0.
+			if (this.GetStatus() == ResultCode.u1vSHBqHWS)
+			{
+				this.ClusterId = buffer.yZBxggjxtR();
+				return;
+			}
+			this.Message = System.Text.Encoding.UTF8.GetString(buffer.vgpxDPbP31());
+		}
+	}
+}

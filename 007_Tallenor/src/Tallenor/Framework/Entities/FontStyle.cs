@@ -1,0 +1,197 @@
+/*
+ * Holds a chat font style and moves it between three forms: a semicolon-separated string through
+ * the string constructor and ToString, a fixed binary layout through Write and Read, and a packed
+ * layout through ReadCompact. The parameterless constructor supplies the defaults. When Read or
+ * ReadCompact catch an exception, fields not yet reached keep their earlier values. Both return
+ * the same instance, so the calls can be chained.
+ */
+using System;
+using System.Drawing;
+using Tallenor.Framework.Utils;
+
+namespace Tallenor.Framework.Entities
+{
+    /// <summary>
+    /// QQ字体风格
+    /// </summary>
+    public class FontStyle
+    {
+        /// <summary>
+        /// 随机颜色(群中最多255种不同颜色,默认GRB)
+        /// </summary>
+        public bool RandColor
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// 字体名称
+        /// </summary>
+        public string FontName
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// 字体大小(包括flag和size,范围0-15,默认9)
+        /// </summary>
+        public byte FontSize
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// 字体颜色
+        /// </summary>
+        public Color Color
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// 字体附加flag
+        /// </summary>
+        public FontFlag FontFlag
+        {
+            get;
+            set;
+        }
+
+        public FontStyle()
+        {
+            this.FontName = "宋体";
+            this.FontSize = 9;
+            this.Color = Color.Black;
+            this.FontFlag = FontFlag.NONE;
+            this.RandColor = false;
+        }
+
+        /// <summary>
+        /// Parses the five fields in the order ToString writes them, adding a leading # to the
+        /// color when it has none. Blank input keeps every default. Fewer than five entries, or a
+        /// field that fails to parse, throws here uncaught. Empty fields are dropped by
+        /// RemoveEmptyEntries, which shifts the later fields left.
+        /// </summary>
+        public FontStyle(string value)
+            : this()
+        {
+            if (!string.IsNullOrWhiteSpace(value))
+            {
+                var list = value.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                this.FontName = list[0];
+                this.FontSize = byte.Parse(list[1]);
+                this.Color = ColorTranslator.FromHtml(list[2].StartsWith("#") ? list[2] : "#" + list[2]);
+                this.FontFlag = (FontFlag)Enum.Parse(typeof(FontFlag), list[3]);
+                this.RandColor = bool.Parse(list[4]);
+            }
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0};{1};{2};{3};{4}",
+                this.FontName,this.FontSize,ColorTranslator.ToHtml(this.Color),this.FontFlag,this.RandColor);
+        }
+
+        #region 内部使用
+        internal void Write(Protocol3.PacketBuffer a)
+        {
+            try
+            {
+                // Layout: a zero byte, then color as B, G, R, then size, the flag byte, three
+                // fixed bytes, a one-byte name length, the UTF-8 font name and two zero bytes.
+                // Read consumes the same order.
+                a.DwYxQSLfMb(0);//无效属性
+                if (this.RandColor)
+                {
+                    // With RandColor set, each Write replaces the stored Color with a new random
+                    // one.
+                    this.Color = Util.GetRandomColor();
+                }
+                a.DwYxQSLfMb(this.Color.B);
+                a.DwYxQSLfMb(this.Color.G);
+                a.DwYxQSLfMb(this.Color.R);
+                a.DwYxQSLfMb(this.FontSize);
+                a.DwYxQSLfMb((byte)this.FontFlag);
+                a.ALZxtDptZL(new byte[] { 0x86, 0x02, 0x00 });
+                var buffer = System.Text.Encoding.UTF8.GetBytes(this.FontName);
+                a.DwYxQSLfMb((byte)buffer.Length);
+                a.ALZxtDptZL(buffer);
+                a.ALZxtDptZL(new byte[2]);
+            }
+            catch (Exception exp)
+            {
+                // The exception is logged and swallowed, so the buffer may hold a partly written
+                // style.
+                QQLog.Error("Font_New_Build.Build", exp);
+            }
+        }
+
+        internal FontStyle Read(Protocol3.PacketBuffer a)
+        {
+            try
+            {
+                a.k5AxmO5ARu();//0               
+                var b = a.k5AxmO5ARu();
+                var r = a.k5AxmO5ARu();
+                var g = a.k5AxmO5ARu();
+                // The local names are crossed: b, r and g receive the wire's B, G and R bytes, and
+                // FromArgb(g, r, b) passes them on as red, green and blue. For example, wire bytes
+                // 10 20 30 give R=30, G=20, B=10.
+                this.Color = Color.FromArgb(g, r, b);
+                this.FontSize = a.k5AxmO5ARu();
+                this.FontFlag = (FontFlag)a.k5AxmO5ARu();
+                a.xYTxY5hNAr(3);//86 02 00
+                var length = a.k5AxmO5ARu();
+                this.FontName = a.Ucjxj1Vmt4(length);
+                a.YBcx35380g();//2个00
+            }
+            catch (Exception exp)
+            {
+                QQLog.Error(string.Format("Font.Decode->Invaild font encoding {0}", a.XikxXRHrU8().ToHex()), exp);
+            }
+
+            return this;
+        }
+
+        /// <summary>
+        /// 版本2660007
+        /// </summary>
+        /// <param name="a"></param>
+        /// <returns></returns>
+        internal FontStyle ReadCompact(Protocol3.PacketBuffer a)
+        {
+            try
+            {
+                a.xYTxY5hNAr(2);
+                var bt = a.k5AxmO5ARu();
+                // One byte packs flag and size: the top three bits are the flag and the low four
+                // are the size. For example, 0x29 gives flag 1 and size 9. Bit 4 is ignored.
+                this.FontFlag = (FontFlag)(bt >> 5);
+                this.FontSize = (byte)(bt & 0x0F);//其他的字体大小
+                var b = a.k5AxmO5ARu();
+                var r = a.k5AxmO5ARu();
+                var g = a.k5AxmO5ARu();
+                // Same B, G, R wire order as in Read.
+                this.Color = Color.FromArgb(g, r, b);
+                a.k5AxmO5ARu();
+                a.xYTxY5hNAr(2);
+                // The font name takes everything left except one final byte, measured as Length
+                // minus URiZCCVB3x minus one. That last byte is then read and dropped.
+                this.FontName = a.HstxuEEF2k(a.Length - a.URiZCCVB3x() - 1);
+                a.k5AxmO5ARu();
+            }
+            catch (Exception exp)
+            {
+                QQLog.Error("Font_New.FontDecode", exp);
+            }
+
+            return this;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+namespace Tallenor.Chat
+{
+    using System;
+    using System.Windows.Forms;
+
+    public partial class Form1 : Form
+    {
+        private ChatPlugin chatPlugin;
+
+        public Form1()
+        {
+            InitializeComponent();
+        }
+
+        public Form1(ChatPlugin plugin)
+            : this()
+        {
+            this.chatPlugin = plugin;
+        }
+
+        private void Form1_Load(object sender, EventArgs e)
+        {
+            // The five fixed rows precede the user's clusters; each row's first column must parse
+            // as a uint, because the double-click handler reads it back as the cluster id.
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1668), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1674), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1686), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1692), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1700), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1706), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1714), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1720), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1732), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1738), mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1668)}));
+            // Appends one row per cluster after the fixed rows, so the bot's own groups always
+            // appear below them.
+            this.chatPlugin.User.Clusters.ForEach(new Action<Tallenor.Framework.Entities.Cluster>(this.AddClusterItem));
+        }
+
+        /// <summary>
+        /// Only the first selected row is used. The id is re-read from the row text, so a first
+        /// column that is not a uint makes uint.Parse throw here.
+        /// </summary>
+        private void listViewClusters_DoubleClick(object sender, EventArgs e)
+        {
+            if (this.listViewClusters.SelectedItems.Count > 0)
+            {
+                uint clusterId = uint.Parse(this.listViewClusters.SelectedItems[0].SubItems[0].Text);
+                // ShowDialog blocks until the editor closes, and the editor saves the
+                // configuration on closing.
+                new FormConfig(this.chatPlugin.config.GetClusterConfig(clusterId), this.chatPlugin).ShowDialog();
+            }
+        }
+    }
+}
