@@ -6,11 +6,8 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using Tallenor.Framework.Attributes;
 using Tallenor.Framework;
-using Tallenor.Framework.TroopPackets;
 using Tallenor.Framework.Entities;
-using Tallenor.Framework.Entities.TroopManage;
 
 using Protocol;
 using Protocol3;

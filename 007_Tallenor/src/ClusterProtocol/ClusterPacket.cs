@@ -4,7 +4,7 @@
  * Payload(): three uints, a block from xYTxY5hNAr(4u) and two ushorts. It then switches on the
  * second ushort as a CommandId and reads that command's own layout from the same PacketBuffer.
  * Many branches also change state owned by User(): they look clusters up in User().Clusters, may
- * add or remove clusters and members, and append SessionInfo records to User().OmHxI2UELI. Each
+ * add or remove clusters and members, and append SessionInfo records to User().Sessions. Each
  * branch fills only its own fields, so readers must check GetOpcode before trusting a getter.
  */
 using System;
@@ -21,12 +21,13 @@ using Packets;
 using Protocol;
 using ProtoBuf;
 using Sessions;
-using CommandId = Commands.CommandId;
 using PacketBuffer = Protocol3.PacketBuffer;
 using StringTable = StringResources.StringTable;
 
 namespace ClusterProtocol
 {
+	using CommandId = Commands.CommandId;
+
 	/// <summary>
 	/// Only the base constructor runs on creation. Every field below stays at its default until
 	/// OnSend is called, and fields that belong to other commands are left null or zero.
@@ -509,7 +510,7 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				this.Message = new MessageHandler(this.Client());
-				this.Message.i0lTj2GN2C(this.Client(), buffer, this.Command());
+				this.Message.Parse(this.Client(), buffer, this.Command());
 				return;
 			}
 			case CommandId.MemberJoined:
@@ -786,7 +787,7 @@ namespace ClusterProtocol
 					session.ExternalId = externalid7;
 					session.UserId = this.GetTargetMember().QQ;
 					session.SetPayload(this.GetSessionKey());
-					this.User().OmHxI2UELI.Add(session);
+					this.User().Sessions.Add(session);
 					return;
 				}
 				if (b4 == 5)
@@ -797,7 +798,7 @@ namespace ClusterProtocol
 					session.ExternalId = externalid7;
 					session.UserId = this.GetSenderMember().QQ;
 					session.SetPayload(this.GetSessionKey());
-					this.User().OmHxI2UELI.Add(session);
+					this.User().Sessions.Add(session);
 					return;
 				}
 				return;
@@ -851,7 +852,7 @@ namespace ClusterProtocol
 						QQ = this.QQ
 					});
 				}
-				this.GetFriend().Signature.Ifk2zB9EVg(buffer);
+				this.GetFriend().Signature.ReadFullSignature(buffer);
 				return;
 			}
 			// Rich group message. ParseRichMessage reads the body, and the cluster is then found
@@ -941,7 +942,7 @@ namespace ClusterProtocol
 				session.ExternalId = externalid8;
 				session.UserId = this.GetOperatorQQ();
 				session.SetPayload(this.GetSignatureBytes());
-				this.User().OmHxI2UELI.Add(session);
+				this.User().Sessions.Add(session);
 				return;
 			}
 			// The cluster is found or created and then added under the same lock as in

@@ -21,9 +21,9 @@ namespace Dapper
 	public partial class TallenorDb : DbBase
 	{
 		/// <summary>
-		/// A null config, or GlobalExtcredits false, keeps balances separate per ExternalId.
+		/// The host settings; GlobalExtcredits false keeps balances separate per ExternalId.
 		/// </summary>
-		public static TallenorConfig config;
+		public static TallenorConfig config = TallenorConfig.Me;
 		/// <summary>
 		/// Monitor locks are reentrant per thread, so UpdateExtcredits and UpdateQQPay can call
 		/// GetExtcredits and GetQQPay while already holding this lock.
@@ -31,8 +31,13 @@ namespace Dapper
 		public static readonly object lockDb = new object();
 		private static string data;
 
+		public TallenorDb() : base(data)
+		{
+		}
+
 		static TallenorDb()
 		{
+			Util.MapPath("Data", true);
 			data = string.Format(@"Data Source={0}", Util.MapFile(@"Data\Data.db"));
 			try
 			{

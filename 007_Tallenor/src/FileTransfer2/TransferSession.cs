@@ -197,7 +197,7 @@ namespace FileTransfer2
             this._connection = new PacketConnection(GetClient(), System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             this._connection.AddPacketReceived(new EventHandler<PacketEventArgs<Packet, PendingRequest>>(_connection_Received));
             this._connection.AddPacketExpired(new EventHandler<PacketEventArgs<Packet, PendingRequest>>(OnSocketError));
-            this._connection.Connect(server);
+            this._connection.Login(server);
         }
 
         private void OnSocketError(object sender, PacketEventArgs<Packet, PendingRequest> e)
@@ -229,7 +229,7 @@ namespace FileTransfer2
                         login.SetVersion(_fileSize);
                         login.SetToken(_md5);
                         login.SetDeviceId(GetToken());
-                        login.SetSequence(GetSequence());
+                        login.SetNonce(GetSequence());
                         connection.SendPacket(login);
                         break;
                     }
@@ -261,7 +261,7 @@ namespace FileTransfer2
                         while (buffer.HasRemaining())
                         {
                             var offlinesend = new LoginMessage(GetClient());
-                            offlinesend.SetSequence(GetSequence());
+                            offlinesend.SetNonce(GetSequence());
                             offlinesend.SetRawPayload(buffer.ReadBytes(buffer.Remaining() > 1024u ? 1024u : buffer.Remaining()));
                             this._connection.SendPacket(offlinesend);
                         }

@@ -8,14 +8,14 @@ using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
-using Tallenor.Framework.Encoding;
+using Tallenor.Framework.Encodings;
 using Ionic.Zlib;
 using ProtoBuf;
 using Protocol3;
 using c63Njk9IPsDCurHelo6;
 using Avatars;
 using CommandId;
-using xPOaORHlxEPQOu9bKo;
+using Transfers;
 using StringResources;
 
 namespace Messaging2

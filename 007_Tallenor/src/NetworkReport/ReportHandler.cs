@@ -14,7 +14,6 @@ using System.Text;
 using Tallenor.Framework;
 using Tallenor.Framework.Utils;
 using ProtoBuf;
-using AvatarSync;
 using Packets;
 using Protocol;
 using Protocol3;
@@ -493,7 +492,7 @@ namespace NetworkReport
 			object obj = this.RequestPacket();
 			// The rest of the method reads image data, size, dimensions and content key from this
 			// packet.
-			AvatarUploadPacket avatarPacket = obj as AvatarUploadPacket;
+			Avatars.AvatarUploadRequest avatarPacket = obj as Avatars.AvatarUploadRequest;
 			PacketBuffer response = new PacketBuffer();
 			PacketBuffer reader = new PacketBuffer(this.Payload());
 			// The header is a skipped 4-byte field, the 4-byte body length, 4 more skipped bytes,
@@ -545,7 +544,7 @@ namespace NetworkReport
 								str.ToUpper(),
 								avatarPacket.GetDataLength(),
 								this.Client().User.QQ,
-								avatarPacket.ExternalId
+								avatarPacket.GetTargetId()
 							});
 							using (WebClient webClient = new HttpWebClient
 							{
@@ -571,7 +570,7 @@ namespace NetworkReport
 				response.WriteInt16(0);
 				response.WriteByte(2);
 				// Record tag 2 holds the content key as UTF-8, preceded by its length.
-				response.WriteBytesWithLength(Encoding.UTF8.GetBytes(avatarPacket.GetContentKey()));
+				response.WriteBytesWithLength(Encoding.UTF8.GetBytes(avatarPacket.GetFileKey()));
 				response.WriteByte(4);
 				response.WriteUInt16(4);
 				// Tags 4, 5 and 6 each have a 2-byte length of 4 and a 32-bit value: ticks, first
@@ -613,10 +612,10 @@ namespace NetworkReport
 				response.WriteUInt16(4);
 				// Tags 21, 22 and 24 carry width, height and data length as 32-bit values in the
 				// same tag, length, value form.
-				response.WriteUInt32((uint)avatarPacket.GetWidth());
+				response.WriteUInt32((uint)avatarPacket.GetImageWidth());
 				response.WriteByte(22);
 				response.WriteUInt16(4);
-				response.WriteUInt32((uint)avatarPacket.GetHeight());
+				response.WriteUInt32((uint)avatarPacket.GetImageHeight());
 				response.WriteByte(24);
 				response.WriteUInt16(4);
 				response.WriteUInt32(avatarPacket.GetDataLength());
@@ -665,7 +664,7 @@ namespace NetworkReport
 					32,
 					32
 				});
-				extra.WriteBytes(Encoding.UTF8.GetBytes(avatarPacket.GetContentKey()));
+				extra.WriteBytes(Encoding.UTF8.GetBytes(avatarPacket.GetFileKey()));
 				extra.WriteByte(65);
 				// Tag 255 wraps the nested buffer, written with its own length prefix.
 				response.WriteByte(255);
@@ -704,7 +703,7 @@ namespace NetworkReport
 								new IPAddress(reportRequest.SecondaryHost.Addresses[j]),
 								str2.ToUpper(),
 								avatarPacket.GetDataLength(),
-								Util.ToHex(avatarPacket.md5, "", StringTable.GetString(1618))
+								Util.ToHex(avatarPacket.Md5Hash, "", StringTable.GetString(1618))
 							});
 							using (WebClient webClient2 = new HttpWebClient
 							{
@@ -730,7 +729,7 @@ namespace NetworkReport
 				response.WriteByte(10);
 				response.WriteInt16(0);
 				response.WriteByte(2);
-				response.WriteBytesWithLength(Encoding.UTF8.GetBytes(avatarPacket.GetContentKey()));
+				response.WriteBytesWithLength(Encoding.UTF8.GetBytes(avatarPacket.GetFileKey()));
 				response.WriteBytes(new byte[]
 				{
 					4,
@@ -832,7 +831,7 @@ namespace NetworkReport
 					32,
 					32
 				});
-				extra2.WriteBytes(Encoding.UTF8.GetBytes(avatarPacket.GetContentKey()));
+				extra2.WriteBytes(Encoding.UTF8.GetBytes(avatarPacket.GetFileKey()));
 				extra2.WriteByte(65);
 				response.WriteByte(255);
 				response.WriteBytesWithLength(extra2.ToArray());

@@ -9,9 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Net;
 
 using Tallenor.Framework;
-using Tallenor.Framework.Attributes;
 using Tallenor.Framework.Entities;
-using Tallenor.Framework.Entities.TroopManage;
 
 using Protocol;
 using Protocol3;

@@ -8,7 +8,6 @@
  */
 using System.Windows.Forms;
 using Tallenor.Framework;
-using Tallenor.Framework.Packets;
 
 namespace Messages.Cluster2
 {

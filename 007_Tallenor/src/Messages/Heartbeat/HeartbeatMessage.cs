@@ -6,7 +6,6 @@
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using Tallenor.Framework;
-using Tallenor.Framework.Packets;
 
 namespace Messages.Heartbeat
 {

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using System.Linq;
 using Tallenor.Framework;
 using Tallenor.Framework.Utils;
-using Tallenor.Framework.Packets;
 
 namespace Messages.Login
 {

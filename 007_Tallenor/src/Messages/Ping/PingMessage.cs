@@ -5,7 +5,6 @@
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using Tallenor.Framework;
-using Tallenor.Framework.Packets;
 
 namespace Messages.Ping
 {

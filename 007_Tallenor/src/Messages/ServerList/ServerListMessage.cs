@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using Tallenor.Framework;
-using Tallenor.Framework.Packets;
 
 namespace Messages.ServerList
 {

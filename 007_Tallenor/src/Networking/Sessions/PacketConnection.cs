@@ -28,7 +28,6 @@ using Network.Packets;
 using Networking2;
 using Packets;
 using Protocol;
-using RawPayloads;
 using StringResources;
 
 namespace Networking.Sessions
@@ -327,9 +326,9 @@ namespace Networking.Sessions
                                 // HandleSendCompleted never tracks it.
                                 case CommandCode.IN_LOGIN_TOKEN_EX:
                                 case CommandCode.IN_LOGIN_TOKEN:
-                                    var rmp = new RawPayloadPacket(_qqClient, packetContent.Command);
+                                    var rmp = new Messaging.ClientPayloadMessage(_qqClient, packetContent.Command);
                                     rmp.Sequence(packetContent.Sequence);
-                                    rmp.SetPayload(buffer);
+                                    rmp.Content = buffer;
                                     SendPacket(rmp);
                                     break;
                             }
@@ -455,7 +454,7 @@ namespace Networking.Sessions
                 var packet = ar.AsyncState as PendingRequest;
                 _socket.EndSend(ar);
                 // Raw payload replies are sent once and never enter the pending list.
-                if (packet is RawPayloadPacket) return;
+                if (packet is Messaging.ClientPayloadMessage) return;
                 packet.Timestamp(DateTime.Now);
                 // Status works as a retry count, e.g. Status 2: the first send leaves 1 with
                 // deadline D1, the timer resends after D1 and leaves 0 with D2, and after D2 the

@@ -27,7 +27,9 @@ namespace Tallenor.Framework
         /// <param name="e"></param>
         private void FormBase_Load(object sender, EventArgs e)
         {
-            this.Icon = new System.Drawing.Icon(new MemoryStream(Convert.FromBase64String(SDK.SoftOEM.Instance.ICON)));
+            // ICON holds a Base64 icon; with none set the form keeps its default icon.
+            if (!string.IsNullOrEmpty(SDK.SoftOEM.Instance.ICON))
+                this.Icon = new System.Drawing.Icon(new MemoryStream(Convert.FromBase64String(SDK.SoftOEM.Instance.ICON)));
         }
 
         #region 设计器代码

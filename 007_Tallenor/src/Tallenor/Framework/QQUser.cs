@@ -22,7 +22,7 @@ using Downloads;
 using Endpoints;
 
 namespace Tallenor.Framework {
-public class QQUser
+public partial class QQUser
 {
 	/// <summary>
 	/// Set to DateTime.MinValue by the constructor, so that value means no end time has been

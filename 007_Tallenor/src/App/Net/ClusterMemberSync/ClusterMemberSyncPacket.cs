@@ -87,15 +87,15 @@ namespace App.Net.ClusterMemberSync
 			GetMember().ReadFrom(buffer);
 			// Removed entries are those whose ropdZXv9Ai() is 512 and whose ClusterId and Receive
 			// match the new member. The new entry is added whatever its own ropdZXv9Ai() value is.
-			User().wWS6Jvyeax().RemoveAll(new Predicate<MessageHeader>(this.IsSameMember));
-			User().wWS6Jvyeax().Add(GetMember());
+			User().GetGroups().RemoveAll(new Predicate<MessageHeader>(this.IsSameMember));
+			User().GetGroups().Add(GetMember());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsSameMember(MessageHeader a)
 		{
 			// This depends on the member being set, which OnSend does before calling RemoveAll.
-			return a.ropdZXv9Ai() == 512 && a.ClusterId == this.GetMember().ClusterId && a.Receive == this.GetMember().Receive;
+			return a.GetCommand() == 512 && a.ClusterId == this.GetMember().ClusterId && a.Receive == this.GetMember().Receive;
 		}
 	}
 }

@@ -9,7 +9,6 @@
 using System;
 using Packets;
 using Protocol;
-using ClusterTypes;
 using CommandCode = CommandId.CommandCode;
 using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
@@ -207,7 +206,7 @@ namespace App.Net.Factory
 						packet = new NetworkReport.ReportHandler(client, request, data);
 						break;
 					case CommandCode.FileTransfer:
-						packet = new FileTransfers.FileTransferPacket(client, request, data);
+						packet = new Transfers.FileTransferPacket(client, request, data);
 						break;
 					// Kept apart from the default branch, so this code yields null rather than a
 					// no-op packet.

@@ -7,7 +7,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Tallenor.Framework.Encoding
+namespace Tallenor.Framework.Encodings
 {
     /// <summary>
     /// QQ网名过滤器

@@ -29,7 +29,7 @@ namespace Tallenor.Framework.Entities
             // GroupId keeps only the second byte.
             GroupId = reader.ReadByte();
             GroupId = reader.ReadByte();
-            Name = reader.ReadString();
+            Name = System.Text.Encoding.UTF8.GetString(reader.ReadString());
             return this;
         }
         internal Group Parse(byte[] data)
@@ -37,7 +37,7 @@ namespace Tallenor.Framework.Entities
             var reader = new Protocol3.PacketBuffer(data);
             GroupId = reader.ReadByte();
             GroupId = reader.ReadByte();
-            Name = reader.ReadString();
+            Name = System.Text.Encoding.UTF8.GetString(reader.ReadString());
             return this;
         }
     }

@@ -47,9 +47,9 @@ namespace Tallenor.Framework.SDK
             if (string.IsNullOrWhiteSpace(_FileName))
             {
                 Util.MapPath(StringResources.StringTable.GetString(21194), true);
-                // The default name is built from a string-table format filled with the full name
+                // The default name is built from the same string-table format as Init and Save, filled with the full name
                 // of T.
-                _FileName = Util.MapFile(string.Format(StringResources.StringTable.GetString(21210), typeof(T).ToString()));
+                _FileName = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(T).ToString()));
             }
             else if (!Path.IsPathRooted(_FileName))
             {

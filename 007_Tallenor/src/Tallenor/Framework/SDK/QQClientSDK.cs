@@ -69,6 +69,9 @@ namespace Tallenor.Framework.SDK
         /// Event suffix that the field and the event carry.
         /// </summary>
         private EventHandler<QQPayEventArgs> qqPayEvent;
+        private EventHandler<SignQQEventArgs> signQQEvent;
+        private EventHandler<RecallEventArgs> recallQQEvent;
+        private EventHandler<OutputReplaceEventArgs> outputReplace;
 
         /// <summary>
         /// Subscribing stores the handler in loginSuccessed, and OnLoginSuccessed later calls it.
@@ -1448,5 +1451,122 @@ namespace Tallenor.Framework.SDK
                 this.receiveShuoShuo(sender, e);
             }
         }
-    }
+    
+        public event EventHandler<SignQQEventArgs> SignQQEvent
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                EventHandler<SignQQEventArgs> eventHandler = this.signQQEvent;
+                EventHandler<SignQQEventArgs> eventHandler2;
+                do
+                {
+                    eventHandler2 = eventHandler;
+                    EventHandler<SignQQEventArgs> value2 = (EventHandler<SignQQEventArgs>)Delegate.Combine(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<SignQQEventArgs>>(ref this.signQQEvent, value2, eventHandler2);
+                }
+                while (eventHandler != eventHandler2);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                EventHandler<SignQQEventArgs> eventHandler = this.signQQEvent;
+                EventHandler<SignQQEventArgs> eventHandler2;
+                do
+                {
+                    eventHandler2 = eventHandler;
+                    EventHandler<SignQQEventArgs> value2 = (EventHandler<SignQQEventArgs>)Delegate.Remove(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<SignQQEventArgs>>(ref this.signQQEvent, value2, eventHandler2);
+                }
+                while (eventHandler != eventHandler2);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void OnSignQQEvent(object sender, SignQQEventArgs e)
+        {
+            if (this.signQQEvent != null)
+            {
+                this.signQQEvent(sender, e);
+            }
+        }
+
+        public event EventHandler<RecallEventArgs> RecallQQEvent
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                EventHandler<RecallEventArgs> eventHandler = this.recallQQEvent;
+                EventHandler<RecallEventArgs> eventHandler2;
+                do
+                {
+                    eventHandler2 = eventHandler;
+                    EventHandler<RecallEventArgs> value2 = (EventHandler<RecallEventArgs>)Delegate.Combine(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<RecallEventArgs>>(ref this.recallQQEvent, value2, eventHandler2);
+                }
+                while (eventHandler != eventHandler2);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                EventHandler<RecallEventArgs> eventHandler = this.recallQQEvent;
+                EventHandler<RecallEventArgs> eventHandler2;
+                do
+                {
+                    eventHandler2 = eventHandler;
+                    EventHandler<RecallEventArgs> value2 = (EventHandler<RecallEventArgs>)Delegate.Remove(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<RecallEventArgs>>(ref this.recallQQEvent, value2, eventHandler2);
+                }
+                while (eventHandler != eventHandler2);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void OnRecallQQEvent(object sender, RecallEventArgs e)
+        {
+            if (this.recallQQEvent != null)
+            {
+                this.recallQQEvent(sender, e);
+            }
+        }
+
+        public event EventHandler<OutputReplaceEventArgs> OutputReplace
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                EventHandler<OutputReplaceEventArgs> eventHandler = this.outputReplace;
+                EventHandler<OutputReplaceEventArgs> eventHandler2;
+                do
+                {
+                    eventHandler2 = eventHandler;
+                    EventHandler<OutputReplaceEventArgs> value2 = (EventHandler<OutputReplaceEventArgs>)Delegate.Combine(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<OutputReplaceEventArgs>>(ref this.outputReplace, value2, eventHandler2);
+                }
+                while (eventHandler != eventHandler2);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                EventHandler<OutputReplaceEventArgs> eventHandler = this.outputReplace;
+                EventHandler<OutputReplaceEventArgs> eventHandler2;
+                do
+                {
+                    eventHandler2 = eventHandler;
+                    EventHandler<OutputReplaceEventArgs> value2 = (EventHandler<OutputReplaceEventArgs>)Delegate.Remove(eventHandler2, value);
+                    eventHandler = Interlocked.CompareExchange<EventHandler<OutputReplaceEventArgs>>(ref this.outputReplace, value2, eventHandler2);
+                }
+                while (eventHandler != eventHandler2);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void OnOutputReplace(object sender, OutputReplaceEventArgs e)
+        {
+            if (this.outputReplace != null)
+            {
+                this.outputReplace(sender, e);
+            }
+        }
+}
 }

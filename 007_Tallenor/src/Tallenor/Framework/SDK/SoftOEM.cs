@@ -25,7 +25,7 @@ namespace Tallenor.Framework.SDK
             // With ShowLicence true, the Licenece text starts as the trial-version label.
             this.ShowLicence = true;
             this.Licenece = "试用版";
-            this.ICON = "logo.png";
+            this.ICON = null;
         }
         /// <summary>
         /// 皮肤

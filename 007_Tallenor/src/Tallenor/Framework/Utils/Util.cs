@@ -157,7 +157,7 @@ namespace Tallenor.Framework.Utils
         /// <param name="bs"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string ToHex(byte[] bs, string NewLine = "", string Format = "{0} ")
+        public static string ToHex(this byte[] bs, string NewLine = "", string Format = "{0} ")
         {
             if (bs == null)
             {

@@ -1,0 +1,155 @@
+/*
+ * The protocol's big-endian byte buffer: one class that the files name PacketBuffer, Protocol3.PacketBuffer
+ * and PacketReader. One position serves reads and writes: a write overwrites the bytes at the position and
+ * appends past the end, so a length can be patched in after a Seek; the obfuscated names the callers use
+ * stand beside the plain ones and do the same work.
+ */
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace Protocol3
+{
+	public class PacketBuffer
+	{
+		private readonly List<byte> data;
+		private int position;
+
+		public PacketBuffer()
+		{
+			data = new List<byte>();
+		}
+
+		public PacketBuffer(byte[] bytes)
+		{
+			data = new List<byte>(bytes ?? new byte[0]);
+		}
+
+		// reads
+		public byte ReadByte() => data[position++];
+		public ushort ReadUInt16() => (ushort)((ReadByte() << 8) | ReadByte());
+		public uint ReadUInt32() => ((uint)ReadUInt16() << 16) | ReadUInt16();
+		public byte[] ReadBytes(long count)
+		{
+			int n = (int)Math.Max(0, Math.Min(count, Remaining()));
+			byte[] result = data.GetRange(position, n).ToArray();
+			position += n;
+			return result;
+		}
+		public byte[] ReadBytes() => ReadBytes(Remaining());
+		/// <summary>u16 length, then that many bytes</summary>
+		public byte[] ReadBlock() => ReadBytes(ReadUInt16());
+		public string ReadString(long count) => Encoding.UTF8.GetString(ReadBytes(count));
+		/// <summary>u16 length, then that many bytes</summary>
+		public byte[] ReadString() => ReadBlock();
+		/// <summary>u16 length, then the address text</summary>
+		public string ReadAddress() => Encoding.UTF8.GetString(ReadBlock());
+		public DateTime ReadTime() => Tallenor.Framework.Utils.Util.GetDateTime((int)ReadUInt32());
+		public bool ReadBoolean() => ReadByte() != 0;
+		public byte Readbyte() => ReadByte();
+		public ushort Readushort() => ReadUInt16();
+		public uint Readuint() => ReadUInt32();
+		public DateTime Readtime() => ReadTime();
+		public byte[] Readbytes(long count) => ReadBytes(count);
+
+		// position
+		public uint Remaining() => (uint)(data.Count - position);
+		public uint ReadableBytes => Remaining();
+		public bool HasRemaining() => Remaining() > 0;
+		public uint Length => (uint)data.Count;
+		public uint Position() => (uint)position;
+		public void Seek(long offset) => position = (int)offset;
+		public void SetPosition(long offset) => position = (int)offset;
+		public void Skip(long count) => position += (int)count;
+		public void SkipBlock() => Skip(ReadUInt16());
+		public byte this[int index] => data[index];
+
+		// writes
+		public PacketBuffer WriteByte(byte value)
+		{
+			if (position < data.Count)
+			{
+				data[position] = value;
+			}
+			else
+			{
+				data.Add(value);
+			}
+			position++;
+			return this;
+		}
+		public PacketBuffer WriteUInt8(byte value) => WriteByte(value);
+		public PacketBuffer WriteInt16(short value) { WriteUInt16((ushort)value); return this; }
+		public PacketBuffer WriteUInt16(ushort value)
+		{
+			WriteByte((byte)(value >> 8));
+			return WriteByte((byte)value);
+		}
+		public PacketBuffer WriteUInt32(uint value)
+		{
+			WriteUInt16((ushort)(value >> 16));
+			return WriteUInt16((ushort)value);
+		}
+		public PacketBuffer WriteUInt(uint value) { WriteUInt32(value); return this; }
+		public PacketBuffer WriteBytes(byte[] value)
+		{
+			foreach (byte b in value ?? new byte[0])
+			{
+				WriteByte(b);
+			}
+			return this;
+		}
+		/// <summary>u16 length, then the bytes</summary>
+		public PacketBuffer WriteBlock(byte[] value)
+		{
+			WriteUInt16((ushort)(value?.Length ?? 0));
+			return WriteBytes(value);
+		}
+		public PacketBuffer WriteBytesWithLength(byte[] value) { WriteBlock(value); return this; }
+		public PacketBuffer WritePrefixedBytes(byte[] value) { WriteBlock(value); return this; }
+		public PacketBuffer WriteString(string value) { WriteBytes(Encoding.UTF8.GetBytes(value ?? "")); return this; }
+		/// <summary>one marker byte</summary>
+		public PacketBuffer WriteMarker(byte value) { WriteByte(value); return this; }
+		public PacketBuffer WriteBoolean(bool value) { WriteByte((byte)(value ? 1 : 0)); return this; }
+		public PacketBuffer WriteTime(DateTime value) { WriteUInt32(Tallenor.Framework.Utils.Util.GetTimeSpan(value)); return this; }
+		public PacketBuffer Write(byte[] value) { WriteBytes(value); return this; }
+		public PacketBuffer AppendByte(byte value) { WriteByte(value); return this; }
+		public PacketBuffer AppendBytes(byte[] value) { WriteBytes(value); return this; }
+		public PacketBuffer AppendUInt32(uint value) { WriteUInt32(value); return this; }
+
+		// output
+		public byte[] ToArray() => data.ToArray();
+		public byte[] ToBytes() => ToArray();
+		public byte[] ToByteArray() => ToArray();
+		public byte[] ToPacket() => ToArray();
+
+		// the obfuscated names the callers use
+		public byte k5AxmO5ARu() => ReadByte();
+		public ushort fCXx0xXEo3() => ReadUInt16();
+		public uint yZBxggjxtR() => ReadUInt32();
+		public byte[] xYTxY5hNAr(long count) => ReadBytes(count);
+		public byte[] YBcx35380g() => ReadBlock();
+		public byte[] vgpxDPbP31() => ReadBlock();
+		public string Ucjxj1Vmt4(long count) => ReadString(count);
+		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
+		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
+		public string HstxuEEF2k(long count) => ReadString(count);
+		public DateTime WGNx1qtkdt() => ReadTime();
+		public bool tbgxP4kJbo() => ReadBoolean();
+		public uint UYuZk7EKAY() => Remaining();
+		public bool kO3ZZLZmVC() => HasRemaining();
+		public uint URiZCCVB3x() => Position();
+		public void knDZIU4v97(long offset) => Seek(offset);
+		public byte ViLZH3VSTg(long index) => this[(int)index];
+		public PacketBuffer DwYxQSLfMb(byte value) { WriteByte(value); return this; }
+		public PacketBuffer xkpxWxo8fQ(byte value) { WriteByte(value); return this; }
+		public PacketBuffer jHlx5EKwuc(ushort value) { WriteUInt16(value); return this; }
+		public PacketBuffer npUxGRBl2G(ushort value) { WriteUInt16(value); return this; }
+		public PacketBuffer z4DxTJHN1L(uint value) { WriteUInt32(value); return this; }
+		public PacketBuffer jvAx2CpmeW(DateTime value) { WriteTime(value); return this; }
+		public PacketBuffer ALZxtDptZL(byte[] value) { WriteBytes(value); return this; }
+		public PacketBuffer CP8xd6r5Ed(byte[] value) { WriteBlock(value); return this; }
+		public PacketBuffer Kf0x4Rw5OZ(string value) { WriteString(value); return this; }
+		public byte[] XikxXRHrU8() => ToArray();
+	}
+}

@@ -1,0 +1,23 @@
+/*
+ * Fixed values of the protocol header and transport, and the two role bits of a group member's role
+ * byte (ClusterMember.IsAdmin tests MinorVersion, IsSpecialRole MajorVersion).
+ */
+namespace Defaults
+{
+	public static class ProtocolConstants
+	{
+		/// <summary>how many times a request is sent before it expires</summary>
+		public const int HeaderSize = 3;
+		public const ushort DefaultSessionId = 0x3635;
+		public const uint ClientRevision = 0x00010101;
+		public const uint HeaderSeed = 0x00006644;
+		public const ushort ClientVersion = 0x3635;
+		public const int IdleTimeoutMs = 5000;
+		/// <summary>receive buffer size</summary>
+		public const int MaxPortValue = 65535;
+		/// <summary>owner bit of the role byte</summary>
+		public const byte MajorVersion = 0x02;
+		/// <summary>admin bit of the role byte</summary>
+		public const byte MinorVersion = 0x01;
+	}
+}

@@ -1,0 +1,74 @@
+/*
+ * The program's start: it loads the host settings, creates the client of the account given on the
+ * command line (Tallenor.exe <QQ> <password>), makes a plugin from every library in the Plugins folder
+ * (managed assemblies through PluginUtil, native ones through DLLPlugin), hands each the client,
+ * installs and starts it, and opens the main window.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Tallenor.Framework.SDK;
+using Tallenor.Framework.Utils;
+
+namespace Tallenor.Framework
+{
+    public static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            var config = TallenorConfig.Me;
+            var client = new QQClient(args.Length > 0 ? uint.Parse(args[0]) : 0, args.Length > 1 ? args[1] : "");
+            var plugins = LoadPlugins(client);
+            Application.EnableVisualStyles();
+            Application.Run(new FormMain(client, plugins));
+        }
+
+        /// <summary>
+        /// 载入插件文件夹里的所有插件，交给客户端并启动
+        /// </summary>
+        public static List<Plugin> LoadPlugins(QQClient client)
+        {
+            // A plugin's own libraries lie beside it in the Plugins folder.
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+            {
+                var file = Path.Combine(Plugin.PluginPath, new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            var plugins = new List<Plugin>();
+            foreach (var file in Directory.GetFiles(Plugin.PluginPath, "*.dll"))
+            {
+                Plugin plugin;
+                try
+                {
+                    var name = AssemblyName.GetAssemblyName(file);
+                    plugin = PluginUtil.CreatePluginInstance(Assembly.Load(name));
+                    if (plugin == null)
+                    {
+                        continue;
+                    }
+                    plugin.FileName = Path.GetFileName(file);
+                    plugin.InitQQClient(client);
+                }
+                catch (BadImageFormatException)
+                {
+                    // not a managed assembly: a native plugin
+                    plugin = new DLLPlugin(client, Path.GetFileName(file));
+                }
+                try
+                {
+                    plugin.Install();
+                    plugin.Start();
+                    plugins.Add(plugin);
+                }
+                catch (Exception e)
+                {
+                    QQLog.Error(file, e);
+                }
+            }
+            return plugins;
+        }
+    }
+}
