@@ -240,8 +240,6 @@ namespace Tallenor.Shishicai
             }
             var sb = new StringBuilder(TallenorLanguage.GetLang("<font size=\"20\" color=\"red\" style=\"stHeiti\">"));
             kl8.codes.ForEach(d => sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), d.issue.Substring(6), d.Numbers.Replace(TallenorLanguage.GetLang(","), TallenorLanguage.GetLang("")), d.h3Style));
-            var kl8qkj = kl8.codes[kl8.codes.Count() - 1];
-            sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), kl8qkj.issue.Substring(6), kl8qkj.Numbers.Replace(",", ""), kl8qkj.h3Style);
             var message = sb.ToString();
             OnLog(message);
             // ToList snapshots the enabled groups before sending. The half-second pause spaces out
@@ -261,8 +259,6 @@ namespace Tallenor.Shishicai
             }
             var sb = new StringBuilder(TallenorLanguage.GetLang("<font size=\"20\" color=\"red\" style=\"stHeiti\">"));
             ssc.codes.ForEach(d => sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), d.issue.Substring(6), d.Numbers.Replace(",", ""), d.h3Style));
-            var qkj = ssc.codes[ssc.codes.Count() - 1];
-            sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), qkj.issue.Substring(6), qkj.Numbers.Replace(",", ""), qkj.h3Style);
             var message = sb.ToString();
             OnLog(message);
             // This game goes to groups with OldStatus.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Tallenor.Framework.Data;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework;
 

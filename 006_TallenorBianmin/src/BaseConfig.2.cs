@@ -12,7 +12,7 @@ namespace Tallenor.Bianmin
     {
         public QQ3Config()
         {
-            this.Name = "";
+            this.Name = "话题";
             // 话题 must be followed directly by whitespace, so longer commands such as 话题例文 never
             // match here.
             this.Command = @"^(?:\/|\\)?话题\s+(.+)";
@@ -50,7 +50,7 @@ namespace Tallenor.Bianmin
     {
         public QQ4Config()
         {
-            this.Name = "";
+            this.Name = "话题例文";
             this.Command = "^(?:\\/|\\\\)?话题例文\\s+(.+)";
             this.Description = "";
         }
@@ -85,7 +85,7 @@ namespace Tallenor.Bianmin
     {
         public QQ5Config()
         {
-            this.Name = "";
+            this.Name = "话题辩论";
             this.Command = "^(?:\\/|\\\\)?话题辩论\\s+(.+)";
             this.Description = "";
         }
@@ -129,7 +129,7 @@ namespace Tallenor.Bianmin
     {
         public QQ6Config()
         {
-            this.Name = "";
+            this.Name = "话题故事";
             this.Command = "^(?:\\/|\\\\)?话题故事\\s+(.+)";
             this.Description = "";
         }
@@ -164,7 +164,7 @@ namespace Tallenor.Bianmin
     {
         public QQ7Config()
         {
-            this.Name = "";
+            this.Name = "话题问答";
             this.Command = "^(?:\\/|\\\\)?话题问答\\s+(.+)";
             this.Description = "";
         }
@@ -203,7 +203,7 @@ namespace Tallenor.Bianmin
     {
         public MobileConfig()
         {
-            this.Name = "";
+            this.Name = "手机归属地";
             // The literal 手机 is captured as group 1, so the number is in group 2.
             this.Command = @"^(?:\/|\\)?(手机)\s+(.+)";
             this.Description = "手机归属地查询，例如 手机 137375";
@@ -221,7 +221,7 @@ namespace Tallenor.Bianmin
 
             string ret = null;
             var Page = new HttpWebClient().DownloadString(@"http://www.ip138.com/sj/?sj=" + Target + @"&action=guishu");
-            var o = Page.IndexOf(@"<div class=""part1"">") + 2;
+            var o = Page.IndexOf(@"<div class=""part1"">") + 19;
             var e = Page.IndexOf(@"<table class=""etable"">");
             if (o > 0 && e > o)
             {
@@ -248,7 +248,7 @@ namespace Tallenor.Bianmin
     {
         public HistoryConfig()
         {
-            this.Name = "";
+            this.Name = "历史上的今天";
             // There is no end anchor, so any message starting with 历史 matches and trailing text is
             // ignored.
             this.Command = @"^(?:\/|\\)?(历史上的今天|历史)";
@@ -274,7 +274,7 @@ namespace Tallenor.Bianmin
     {
         public IdcardConfig()
         {
-            this.Name = "";
+            this.Name = "身份证查询";
             this.Command = @"^(?:\/|\\)?(身份证)\s+(.+)";
             this.Description = "身份证查询，例如 身份证 110101199003070000";
         }
@@ -292,7 +292,7 @@ namespace Tallenor.Bianmin
             }
             string ret = String.Empty;
             var Page = new HttpWebClient().DownloadString(@"http://www.ip138.com/sfz/?action=idcard&idcard=" + Target + "");
-            var o = Page.IndexOf("</td></tr></table>") + 13;
+            var o = Page.IndexOf("</td></tr></table>") + 18;
             // The end marker is searched only from o onward, so it must come after the start
             // marker. Otherwise e is -1 or not past o, and the handler falls back.
             var e = Page.IndexOf("<div align=\"right\">地理查询 by", o);

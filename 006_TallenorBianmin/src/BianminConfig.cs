@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Web.Script.Serialization;
 using Tallenor.Framework;
 using Tallenor.Framework.SDK;
-using Tallenor.Framework.Sys;
 using Tallenor.Framework.Utils;
 using System.Linq;
 using System;

@@ -1,4 +1,3 @@
-using Tallenor.Framework.Data;
 using Tallenor.Framework.SDK;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,8 @@ namespace Tallenor.Bianmin
     public class BianminPlugin : Plugin
     {
 
-        internal BianminConfig Config;
+        internal BianminConfig go7nJHrvq;
+        EventHandler<ReceiveClusterIMQQEventArgs> onClusterIM;
         public BianminPlugin()
         {
             this.PluginName = "编闽源创";
@@ -24,11 +24,11 @@ namespace Tallenor.Bianmin
 
         public override bool Start()
         {
-            // This Config field hides base.Config; base.Config is still used for admin QQs and
+            // go7nJHrvq holds this plugin's settings; base.Config is used for admin QQs and
             // credit type names.
-            Config = PluginConfig.Init<BianminConfig>("");
-            Config.IniFun(); ;
-            this.ReceiveClusterIM += (o, e) =>
+            go7nJHrvq = PluginConfig.Init<BianminConfig>("");
+            go7nJHrvq.IniFun(); ;
+            this.ReceiveClusterIM += onClusterIM = (o, e) =>
             {
                 var result = "";
                 // Only the bot's admin QQs, the group creator or group admins reach these
@@ -41,15 +41,15 @@ namespace Tallenor.Bianmin
                         var cc = new ClusterConfig { ExternalId = e.Cluster.ExternalId, functions = new List<string>() };
                         // Each group keeps at most one entry, so the old one is dropped before the
                         // new list is added.
-                        Config.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
+                        go7nJHrvq.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
                         // Only functions whose Status is on are enabled; later changes to Status
                         // do not update this saved list.
-                        Config.functions.Where(t => t.Status).ToList().ForEach(t =>
+                        go7nJHrvq.functions.Where(t => t.Status).ToList().ForEach(t =>
                         {
                             cc.functions.Add(t.Name);
                         });
-                        Config.ClusterConfigs.Add(cc);
-                        Config.Save();
+                        go7nJHrvq.ClusterConfigs.Add(cc);
+                        go7nJHrvq.Save();
                         result = string.Format("已启用功能:{0}", string.Join("|", cc.functions));
                         Reply(e, result);
                         return;
@@ -58,8 +58,8 @@ namespace Tallenor.Bianmin
                     else if (e.Message == ".关闭功能")
                     {
 
-                        Config.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
-                        Config.Save();
+                        go7nJHrvq.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
+                        go7nJHrvq.Save();
                         result = "已关闭功能。";
                         Reply(e, result);
                         return;
@@ -67,7 +67,7 @@ namespace Tallenor.Bianmin
                     }
                     else if (e.Message == ".功能列表")
                     {
-                        var cc = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                        var cc = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                         if (cc == null || cc.functions == null || cc.functions.Count == 0)
                         {
                             Reply(e, "功能未启用！");
@@ -78,38 +78,38 @@ namespace Tallenor.Bianmin
                     }
                     else if (e.Message.StartsWith(".启用 "))
                     {
-                        var name = e.Message.Substring(2).Trim();
+                        var name = e.Message.Substring(3).Trim();
                         // Only functions whose Status is on can be enabled, but closing below
                         // accepts any known name.
-                        var c = Config.functions.FirstOrDefault(t => t.Name == name && t.Status);
+                        var c = go7nJHrvq.functions.FirstOrDefault(t => t.Name == name && t.Status);
                         if (c != null)
                         {
-                            var cc = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                            var cc = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                             if (cc == null)
                             {
                                 cc = new ClusterConfig { ExternalId = e.Cluster.ExternalId, functions = new List<string>() };
-                                Config.ClusterConfigs.Add(cc);
+                                go7nJHrvq.ClusterConfigs.Add(cc);
                             }
                             // Removing before adding keeps each name in the list once, even when
                             // it is enabled twice.
                             cc.functions.Remove(c.Name);
                             cc.functions.Add(c.Name);
-                            Config.Save();
+                            go7nJHrvq.Save();
                             Reply(e, name + "已启用。");
                             return;
                         }
                     }
                     else if (e.Message.StartsWith(".关闭 "))
                     {
-                        var name = e.Message.Substring(2).Trim();
-                        var c = Config.functions.FirstOrDefault(t => t.Name == name);
+                        var name = e.Message.Substring(3).Trim();
+                        var c = go7nJHrvq.functions.FirstOrDefault(t => t.Name == name);
                         if (c != null)
                         {
-                            var cc = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                            var cc = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                             if (cc != null && cc.functions != null)
                             {
                                 cc.functions.Remove(c.Name);
-                                Config.Save();
+                                go7nJHrvq.Save();
                             }
                             Reply(e, name + "已关闭。");
                             return;
@@ -118,21 +118,21 @@ namespace Tallenor.Bianmin
                 }
 
                 // Groups with no entry get no commands at all, including non-admin messages.
-                var cc1 = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                var cc1 = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                 if (cc1 == null || cc1.functions == null) return;
                 var Message = e.Message.Trim();
 
                 // Every enabled function whose pattern matches runs, so one message can trigger
                 // several replies.
-                Config.functions.Where(t => t.Status && cc1.functions.Contains(t.Name)).ToList().ForEach((c) =>
+                go7nJHrvq.functions.Where(t => t.Status && cc1.functions.Contains(t.Name)).ToList().ForEach((c) =>
                 {
                     if (c.IsMatch(Message))
                     {
                         // The balance is checked before the command runs. When FeeExtcredits is 0
                         // or less, nothing is checked or charged.
-                        if (Config.FeeExtcredits > 0 && Dapper.TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ).Get(Config.FeeExtcreditsType) < Config.FeeExtcredits)
+                        if (go7nJHrvq.FeeExtcredits > 0 && Dapper.TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ).Get(go7nJHrvq.FeeExtcreditsType) < go7nJHrvq.FeeExtcredits)
                         {
-                            Reply(e, string.Format("余额不足，本次操作需要{0}{1}，请先去领取积分吧！", base.Config.ExtcreditsType[Config.FeeExtcreditsType], Config.FeeExtcredits));
+                            Reply(e, string.Format("余额不足，本次操作需要{0}{1}，请先去领取积分吧！", base.Config.ExtcreditsType[go7nJHrvq.FeeExtcreditsType], go7nJHrvq.FeeExtcredits));
                             // This return leaves only the current function's lambda; other
                             // matching functions still run.
                             return;
@@ -143,16 +143,16 @@ namespace Tallenor.Bianmin
                         {
                             // Plain-text results are wrapped in the reply template with [msg]
                             // replaced. JSON results skip the template and the charge.
-                            result = Config.Reply.Replace("[msg]", result);
-                            if (Config.FeeExtcredits > 0)
+                            result = go7nJHrvq.Reply.Replace("[msg]", result);
+                            if (go7nJHrvq.FeeExtcredits > 0)
                             {
                                 // The charge is made after Process returns, so a plain-text
                                 // fallback reply is charged too. Example: fee 2 takes 2 of the
                                 // chosen credit type.
-                                Dapper.TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, Config.FeeExtcreditsType, -1 * Config.FeeExtcredits);
+                                Dapper.TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, go7nJHrvq.FeeExtcreditsType, -1 * go7nJHrvq.FeeExtcredits);
                                 // [extcredits] becomes the amount followed by the credit type
                                 // name, such as "2" plus the name.
-                                result = result.Replace("[extcredits]", Config.FeeExtcredits + base.Config.ExtcreditsType[Config.FeeExtcreditsType]);
+                                result = result.Replace("[extcredits]", go7nJHrvq.FeeExtcredits + base.Config.ExtcreditsType[go7nJHrvq.FeeExtcreditsType]);
                             }
                         }
                         Reply(e, result);
@@ -160,6 +160,12 @@ namespace Tallenor.Bianmin
                 });
             };
             return base.Start();
+        }
+
+        public override bool Stop()
+        {
+            this.ReceiveClusterIM -= onClusterIM;
+            return base.Stop();
         }
 
     }

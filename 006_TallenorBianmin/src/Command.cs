@@ -120,7 +120,7 @@ namespace Tallenor.Bianmin
         public chepaiConfig()
         {
             Name = "车牌号";
-            Command = "#车牌号 流程为：如果（正则匹配（车牌号1, 车牌号2）,车牌号：循环（A2的所有A1值,循环变量C,如果（C正则匹配（^$）,结束当前循环，​C,填充值（C+A3.URL转码(‘UTF-8’).替换（车,）+A3）））)";
+            Command = @"^#(车牌号)\s+(.+)$";
             Description = "输入“#车牌号 A1”返回A1车牌信息";
         }
 

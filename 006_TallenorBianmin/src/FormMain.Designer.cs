@@ -86,7 +86,7 @@ namespace Tallenor.Bianmin
             this.tabPageNCNeed.Padding = new System.Windows.Forms.Padding(3);
             this.tabPageNCNeed.Size = new System.Drawing.Size(754, 518);
             this.tabPageNCNeed.TabIndex = 0;
-            this.tabPageNCNeed.Text = "";
+            this.tabPageNCNeed.Text = "基本设置";
             this.tabPageNCNeed.UseVisualStyleBackColor = true;
             // 
             // buttonSave
@@ -95,7 +95,7 @@ namespace Tallenor.Bianmin
             this.buttonSave.Name = "buttonSave";
             this.buttonSave.Size = new System.Drawing.Size(75, 23);
             this.buttonSave.TabIndex = 42;
-            this.buttonSave.Text = "";
+            this.buttonSave.Text = "保存";
             this.buttonSave.UseVisualStyleBackColor = true;
             this.buttonSave.Click += new System.EventHandler(this.buttonSave_Click);
             // 
@@ -116,7 +116,7 @@ namespace Tallenor.Bianmin
             this.lbReply.Name = "lbReply";
             this.lbReply.Size = new System.Drawing.Size(89, 12);
             this.lbReply.TabIndex = 40;
-            this.lbReply.Text = "";
+            this.lbReply.Text = "回复模板";
             // 
             // comboBoxNCType
             // 
@@ -146,7 +146,7 @@ namespace Tallenor.Bianmin
             this.lbFee.Name = "lbFee";
             this.lbFee.Size = new System.Drawing.Size(89, 12);
             this.lbFee.TabIndex = 0;
-            this.lbFee.Text = "";
+            this.lbFee.Text = "每次收费";
             // 
             // tabPageNC
             // 
@@ -156,7 +156,7 @@ namespace Tallenor.Bianmin
             this.tabPageNC.Padding = new System.Windows.Forms.Padding(3);
             this.tabPageNC.Size = new System.Drawing.Size(754, 518);
             this.tabPageNC.TabIndex = 1;
-            this.tabPageNC.Text = "";
+            this.tabPageNC.Text = "功能设置";
             this.tabPageNC.UseVisualStyleBackColor = true;
             // 
             // dataGridViewNC
@@ -185,26 +185,26 @@ namespace Tallenor.Bianmin
             // 
             // columnState
             // 
-            this.columnState.HeaderText = "";
+            this.columnState.HeaderText = "名称";
             this.columnState.Name = "State";
             this.columnState.ReadOnly = true;
             // 
             // columnDescription
             // 
-            this.columnDescription.HeaderText = "";
+            this.columnDescription.HeaderText = "说明";
             this.columnDescription.Name = "Description";
             this.columnDescription.ReadOnly = true;
             this.columnDescription.Width = 300;
             // 
             // columnCommand
             // 
-            this.columnCommand.HeaderText = "";
+            this.columnCommand.HeaderText = "指令";
             this.columnCommand.Name = "Command";
             this.columnCommand.Width = 200;
             // 
             // columnData
             // 
-            this.columnData.HeaderText = "";
+            this.columnData.HeaderText = "数据";
             this.columnData.Name = "Data";
             // 
             // FormMain
@@ -214,7 +214,7 @@ namespace Tallenor.Bianmin
             this.ClientSize = new System.Drawing.Size(762, 544);
             this.Controls.Add(this.tabControlNC);
             this.Name = "FormNCNeed";
-            this.Text = "";
+            this.Text = "编闽源创";
             this.Load += new System.EventHandler(this.FormMain_Load);
             this.tabControlNC.ResumeLayout(false);
             this.tabPageNCNeed.ResumeLayout(false);

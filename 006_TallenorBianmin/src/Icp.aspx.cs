@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Web;
 using System.Web.UI;
@@ -74,7 +73,7 @@ namespace Tallenor.Bianmin
 		public icpConfig()
 		{
 			this.Name = @"icp备案查询";
-			this.Command = @"icp";
+			this.Command = @"^(icp)\s*(.+)$";
 			this.Description = @"";
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Web;
 using System.Web.UI;
@@ -15,7 +14,7 @@ namespace Tallenor.Bianmin
 		public JisuanConfig()
 		{
 			this.Name = "简单的计算";
-			this.Command = "计算";
+			this.Command = @"^计算\s*(.+)$";
 			this.Description = "";
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Web;
 using System.Web.UI;
@@ -15,7 +14,7 @@ namespace Tallenor.Bianmin
 		public Md5Config()
 		{
 			this.Name = @"md5计算器";
-			this.Command = @"md5";
+			this.Command = @"^(md5)\s*(.+)$";
 			this.Description = @"";
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Linq;
 using System.Web;
@@ -18,7 +17,7 @@ namespace Tallenor.Bianmin
 		public RenpinConfig()
 		{
 			this.Name = @"今日人品";
-			this.Command = @"人品";
+			this.Command = @"^(人品)\s*(.+)$";
 			this.Description = @"";
 		}
 
@@ -119,7 +118,7 @@ namespace Tallenor.Bianmin
 		public YuceConfig()
 		{
 			this.Name = "运势";
-			this.Command = "运势";
+			this.Command = @"^(运势)\s*(.+)$";
 			this.Description = "";
 		}
 
@@ -195,7 +194,7 @@ namespace Tallenor.Bianmin
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string Process(string Message)
 		{
-		    string result = Message;
+		    string result = System.Text.RegularExpressions.Regex.Replace(Message, @"^彩票\s+", "");
 		    
 		    string value = string.Empty;
 		    

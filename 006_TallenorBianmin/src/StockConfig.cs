@@ -20,7 +20,7 @@ namespace Tallenor.Bianmin
             {
 
                 var stock = m.Groups[2].Value.Trim();
-                var fd = $"http://hq.sinajs.cn/list={stock}";
+                var fd = $"http://qt.gtimg.cn/q={stock}";
 
                 var wc = new Tallenor.Framework.Utils.HttpWebClient();
 
@@ -28,7 +28,7 @@ namespace Tallenor.Bianmin
                 // names depend on the host's locale.
                 var result = Encoding.Default.GetString(wc.DownloadData(fd));
 
-                if (!string.IsNullOrWhiteSpace(result) && result.StartsWith("var hq_str_"))
+                if (!string.IsNullOrWhiteSpace(result) && result.StartsWith("v_"))
                 {
                     // The fields are read by position up to index 46. A shorter reply throws here,
                     // and the catch turns that into the default reply.

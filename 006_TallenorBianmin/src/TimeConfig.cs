@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Sys;
 using Tallenor.Framework.Utils;
 using System.Web.Script.Serialization;
 using System.Text;

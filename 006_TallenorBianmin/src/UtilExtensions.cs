@@ -86,9 +86,9 @@ namespace Tallenor.Bianmin
             // This only catches a span opening with no closing '>' that the tag passes left
             // behind.
             Htmlstring = Regex.Replace(Htmlstring, @"<span", "", RegexOptions.IgnoreCase);
-            Htmlstring.Replace("<", "");
-            Htmlstring.Replace(">", "");
-            Htmlstring.Replace("\r\n", "");
+            Htmlstring = Htmlstring.Replace("<", "");
+            Htmlstring = Htmlstring.Replace(">", "");
+            Htmlstring = Htmlstring.Replace("\r\n", "");
             // Encoding comes last, so decoded characters are encoded again: "&amp;" ends as
             // "&amp;". Trim applies to the encoded text.
             Htmlstring = HttpUtility.HtmlEncode(Htmlstring).Trim();
@@ -98,21 +98,16 @@ namespace Tallenor.Bianmin
         /// <summary>
         /// 返回 fromTag 与 toTag 之间的字符串
         /// </summary>
-        public static string SubstringByTag(this string html, string end, params string[] start)
+        public static string SubstringByTag(this string html, string start, params string[] end)
         {
-            // Every start tag must be present or the result is null. Each is searched from
-            // position 0, so the last one sets the start.
-            int startPos = -1;
-            foreach (var t in start)
+            // The start tag must be present or the result is null. Callers pass one end tag.
+            int startPos = html.IndexOf(start);
+            if (startPos < 0)
             {
-                startPos = html.IndexOf(t);
-                if (startPos < 0)
-                {
-                    return null;
-                }
-                startPos += t.Length;
+                return null;
             }
-            int endPos = html.IndexOf(end, startPos);
+            startPos += start.Length;
+            int endPos = html.IndexOf(end[0], startPos);
             // Empty content between the tags returns null, not "": "<b></b>" gives null.
             if (endPos > startPos)
             {

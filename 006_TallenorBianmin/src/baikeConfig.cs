@@ -10,7 +10,7 @@ namespace Tallenor.Bianmin
         public baikeConfig()
         {
             this.Name = "baike";
-            this.Command = @"baike|百科";
+            this.Command = @"^(?:baike|百科)\s*(.+)$";
             this.Description = @"baike; 百科";
         }
 

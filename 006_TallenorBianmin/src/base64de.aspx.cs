@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Web;
 using System.Web.UI;
@@ -15,7 +14,7 @@ namespace Tallenor.Bianmin
 		public base64decodeConfig()
 		{
 			this.Name = @"base64解密";
-			this.Command = @"b64d";
+			this.Command = @"^(b64d)\s*(.+)$";
 			this.Description = @"";
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Linq;
 using System.Web;
@@ -17,7 +16,7 @@ namespace Tallenor.Bianmin
 		public ctsConfig()
 		{
 			this.Name = "今日电影";
-			this.Command = "电影";
+			this.Command = @"^(电影)\s*(.+?)(\s+\w+-\w+)?$";
 			this.Description = @"";
 		}
 
@@ -36,7 +35,7 @@ namespace Tallenor.Bianmin
 				var lan = !string.IsNullOrWhiteSpace(m.Groups[3].Value) ? m.Groups[3].Value.Trim() : "zh-en";
 				// The query is URL-encoded as GB2312 and the response is decoded as GB2312, so
 				// both sides must stay in step.
-				var Url = string.Format("http://fy.ff2g.cn/api/lan.php?q={0}&from={1}&to={2}", HttpUtility.UrlEncode(m.Groups[2].Value, Encoding.GetEncoding("gb2312")), lan[0], lan[1], lan[2]);
+				var Url = string.Format("http://fy.ff2g.cn/api/lan.php?q={0}&from={1}&to={2}", HttpUtility.UrlEncode(m.Groups[2].Value, Encoding.GetEncoding("gb2312")), lan.Split('-')[0], lan.Split('-')[1]);
 				
 				var json = Encoding.GetEncoding("gb2312").GetString(new Tallenor.Framework.Utils.HttpWebClient().DownloadData(Url));
 				

@@ -7,7 +7,7 @@ namespace Tallenor.Bianmin
         public dwzConfig()
         {
             Name = "DWZ";
-            Command = "^DWZ.*";
+            Command = @"^(DWZ)\s*(.+)$";
             Description = "DWZ 原始网址";
         }
 

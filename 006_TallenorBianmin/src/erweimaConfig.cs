@@ -9,7 +9,7 @@ namespace Tallenor.Bianmin
         public erweimaConfig()
         {
             Name = "二维码";
-            Command = "^NR{1,}";
+            Command = @"^(NR)\s*(.+)$";
             Description = "NR+二维码内容（如链接）";
         }
 

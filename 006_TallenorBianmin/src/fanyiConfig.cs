@@ -11,7 +11,7 @@ namespace Tallenor.Bianmin
         public fanyiConfig()
         {
             Name = "百度翻译";
-            Command = "^fy ..*";
+            Command = @"^(fy) (.+)";
             Description = "fy \\w+翻译英译中,中文翻译英文";
             this.data = "http://api.fanyi.baidu.com/api/trans/vip/translate?q={0}&from=auto&to=auto&appid=YOUR_APP_ID&salt=1435660288&sign=YOUR_SIGN";
         }
@@ -38,7 +38,7 @@ namespace Tallenor.Bianmin
 
                         var ret = JSON.Deserialize<jsonRet>(result);
                         if (ret != null)
-                            return string.Join("\n", ret.translation);
+                            return string.Join("\n", ret.trans_result.Select(t => t.dst));
                     }
                 }
             }
@@ -51,7 +51,12 @@ namespace Tallenor.Bianmin
 
         public class jsonRet
         {
-            public string[] translation { get; set; }
+            public jsonItem[] trans_result { get; set; }
+        }
+
+        public class jsonItem
+        {
+            public string dst { get; set; }
         }
     }
 }

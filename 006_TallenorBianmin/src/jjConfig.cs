@@ -10,7 +10,7 @@ namespace Tallenor.Bianmin
         public jjConfig()
         {
             Name = "jj";
-            Command = "^jj ..*";
+            Command = @"^(jj) (.+)";
             Description = "jj 基金代码";
         }
 

@@ -25,8 +25,8 @@ namespace Tallenor.Bianmin
         {
             try
             {
-                var kuaidiName = m.Groups[1].Value;
-                var kuaidiNo = m.Groups[2].Value;
+                var kuaidiName = m.Groups[2].Value;
+                var kuaidiNo = m.Groups[3].Value;
                 // Keys are matched exactly, with the default ordinal, case-sensitive comparer.
                 // Several keys may share one code.
                 var shortName = new Dictionary<string, string>()

@@ -1,5 +1,4 @@
 using System;
-using Tallenor.Framework.Infrastructure;
 using Tallenor.Framework.Utils;
 using System.Web;
 using System.Web.UI;
@@ -15,7 +14,7 @@ namespace Tallenor.Bianmin
 		public sha1Config()
 		{
 			this.Name = @"sha1加密算法";
-			this.Command = @"sha1";
+			this.Command = @"^(sha1)\s*(.+)$";
 			this.Description = @"";
 		}
 

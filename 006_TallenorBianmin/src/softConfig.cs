@@ -13,7 +13,7 @@ namespace Tallenor.Bianmin
 		public softConfig() : base()
 		{
 			Name = "紫先锋软件";
-			Command = "软件";
+			Command = @"^(软件)\s*(.+)$";
 			Description = "回复’软件+关键词’，即可获得相关软件信息，如：软件 记事本";
 		}
 		

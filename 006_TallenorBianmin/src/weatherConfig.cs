@@ -10,7 +10,7 @@ namespace Tallenor.Bianmin
 	{
 		public weatherConfig() :base(){
 			Name = "紫先锋天气预报";
-			Command = "天气";
+			Command = @"^(天气)\s*(.+)$";
 			Description = "回复’天气+地点’，即可获得发当地天气，如：天气 北京";
 		}
 		

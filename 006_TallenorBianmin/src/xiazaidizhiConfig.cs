@@ -8,7 +8,7 @@ namespace Tallenor.Bianmin
         public xiazaidizhiConfig()
         {
             this.Name = "xiazaidizhi";
-            this.Command = @"^(eMule|asd|thunder)\s+(ed2k|magnet|thunder).*?$";
+            this.Command = @"^(eMule|asd|thunder)\s+((?:ed2k|magnet|thunder).*?)$";
             this.Description = @"thunder ed2k://|file|杀破狼2.HD1080P国语中英双字.mkv|8188813134|D308B7FE6ECC29F0805002CA36970E97|/; 链接转换";
         }
 

@@ -67,7 +67,7 @@ namespace Tallenor.Bianmin
                 var html = client.DownloadString("http://api.jisuapi.com/astro/fortune?appkey=YOUR_APPKEY");
                 // Astro names are compared with ordinal equality. No match gives null, which leads
                 // to the default reply.
-                var result = Tallenor.Framework.Utils.JSON.Deserialize<xzret[]>(html).FirstOrDefault(c => c.astro == m.Groups[1].Value);
+                var result = Tallenor.Framework.Utils.JSON.Deserialize<xzret[]>(html).FirstOrDefault(c => c.astro == m.Groups[2].Value);
 
                 if (result != null)
                 {

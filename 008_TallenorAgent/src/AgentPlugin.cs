@@ -24,6 +24,11 @@ namespace Tallenor.Agent {
             ReceiveClusterIM += OnReceiveClusterIM;
             return base.Start();
         }
+        public override bool Stop() {
+            ReceiveNormalIM -= OnReceiveNormalIM;
+            ReceiveClusterIM -= OnReceiveClusterIM;
+            return base.Stop();
+        }
         void OnReceiveClusterIM(object sender, Framework.SDK.ReceiveClusterIMQQEventArgs e) {
             var retMsg = MatchMessage(e.ClusterMember.QQ, e.Message);
             if (!String.IsNullOrWhiteSpace(retMsg)) {

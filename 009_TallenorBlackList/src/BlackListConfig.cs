@@ -20,14 +20,13 @@ namespace Tallenor.BlackList
             // Defaults: a warning at 15 messages in one minute, and a block at 20.
             Count1 = 15;
             Black1 = 20;
-            // An empty warning text still replaces the outgoing message when the warn count is
-            // hit.
-            Warn1="";
+            // The warning text replaces the outgoing message when the warn count is hit.
+            Warn1 = "你1分钟内发送消息过多，请稍后再试";
 
             // Defaults: a warning at 40 messages in five minutes, and a block at 45.
             Count5 = 40;
             Black5 = 45;
-            Warn5 = "";
+            Warn5 = "你5分钟内发送消息过多，请稍后再试";
             // The lists start empty, not null. Command handling and counting call Contains on them
             // directly.
             this.BlackList = new List<uint>();

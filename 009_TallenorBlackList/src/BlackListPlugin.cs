@@ -100,7 +100,7 @@ namespace Tallenor.BlackList
                 {
                     return "请查看黑名单菜单";
                 }
-                else if (message.Equals("查白名单"))
+                else if (message.Equals("查黑名单"))
                 {
                     if (config.BlackList.Count == 0)
                     {

@@ -9,10 +9,9 @@ namespace Tallenor.ChaIP
         public ChaIPConfig()
         {
             // Used as a string.Format template whose argument {0} is the scraped result block.
-            // This default has no {0}, so the reply is the template text unchanged.
             XML = "<index><url>" +
                   "</url>" +
-                  "<data><![CDATA[<p>Hello, ChaIP!</p>]]></data>" +
+                  "<data><![CDATA[<p>Hello, ChaIP!</p>{0}]]></data>" +
                   "</index>";
         }
 

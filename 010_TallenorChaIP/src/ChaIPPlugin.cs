@@ -32,6 +32,13 @@ namespace Tallenor.ChaIP
             return base.Start();
         }
 
+        public override bool Stop()
+        {
+            ReceiveClusterIM -= OnReceiveClusterIM;
+            ReceiveNormalIM -= OnReceiveNormalIM;
+            return base.Stop();
+        }
+
         public override bool ShowForm()
         {
             FormConfig d = new FormConfig(chaIPConfig, "点查IP插件");
@@ -67,9 +74,8 @@ namespace Tallenor.ChaIP
         private string BuildReply(uint senderQQ, string message, uint clusterId = 0)
         {
             var Name = TallenorLanguage.GetLang("ChaIP");
-            // The message is upper-cased before comparison, so it can only match if the localized
-            // name is itself upper case.
-            if (message.ToUpper() == Name)
+            // Both sides are upper-cased, so the comparison ignores case.
+            if (message.ToUpper() == Name.ToUpper())
             {
                 // Groups[1] is a repeated group, so it holds only the last inner div it captured.
                 // If the page does not match, this is an empty string.
@@ -99,7 +105,7 @@ namespace Tallenor.ChaIP
                 if (match.Success)
                     return Encoding.UTF8.GetString(new HttpWebClient().DownloadData(string.Format(
                                                             "https://ipquery.example/query.aspx?q={0}",
-                                                            match.Groups[1].Value)));
+                                                            match.Groups["ip"].Value)));
             }
             return null;
         }
@@ -112,7 +118,7 @@ namespace Tallenor.ChaIP
             string ht = Encoding.UTF8.GetString(new HttpWebClient().DownloadData(
                                                     string.Format(
                                                         "https://ipquery.example/query.aspx?q={0}",
-                                                        XX1[2])));
+                                                        Uri.EscapeDataString(XX1[2]))));
             // The follow-up goes to the group by its id alone, not to the member.
             SendClusterMessage(uint.Parse(XX1[0]), ht, null);
         }

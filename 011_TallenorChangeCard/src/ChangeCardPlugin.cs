@@ -43,6 +43,10 @@ namespace Tallenor.ChangeCard
 ""WhiteList"" TEXT, PRIMARY KEY(""Id""));"
 );
                     }
+                    if (!db.Conn.TableExists("Cards"))
+                    {
+                        db.Conn.Execute(@"CREATE TABLE Cards (""Id"" INTEGER NOT NULL PRIMARY KEY, ""ExternalId"" INTEGER NOT NULL, ""OwnerId"" INTEGER NOT NULL, ""Card"" TEXT);");
+                    }
                 }
             }
             return base.Install();
@@ -120,7 +124,7 @@ namespace Tallenor.ChangeCard
                 {
                     // Each non-empty line after the prefix is read as "key=value". Lines without
                     // '=' and unknown keys are skipped, so a bad line never stops the others.
-                    e.Message.Substring(4).Trim().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(u =>
+                    e.Message.Substring(5).Trim().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(u =>
                     {
                         if (!string.IsNullOrWhiteSpace(u))
                         {
@@ -246,7 +250,7 @@ namespace Tallenor.ChangeCard
                 using (var db = new DbBase())
                 {
                     // Ids are passed as long to match SQLite's 64-bit INTEGER columns.
-                    return db.Conn.Query<Cards>("select * from Cards where QQ=@QQ and ExternalId=@ExternalId", new { ExternalId = (long)ExternalId, QQ = (long)QQ }).FirstOrDefault();
+                    return db.Conn.Query<Cards>("select * from Cards where OwnerId=@QQ and ExternalId=@ExternalId", new { ExternalId = (long)ExternalId, QQ = (long)QQ }).FirstOrDefault();
                 }
             }
         }
@@ -256,7 +260,7 @@ namespace Tallenor.ChangeCard
             {
                 using (var db = new DbBase())
                 {
-                    Cards cards = db.Conn.Query<Cards>("select * from Cards where QQ=@QQ and ExternalId=@ExternalId", new { ExternalId = (long)ExternalId, QQ = (long)QQ }).FirstOrDefault();
+                    Cards cards = db.Conn.Query<Cards>("select * from Cards where OwnerId=@QQ and ExternalId=@ExternalId", new { ExternalId = (long)ExternalId, QQ = (long)QQ }).FirstOrDefault();
                     if (cards == null)
                     {
                         db.Conn.Insert(new Cards { ExternalId = ExternalId, OwnerId = QQ, Card = Card });

@@ -113,7 +113,7 @@ namespace Tallenor.ChangeCard
             this.label3.Size = new System.Drawing.Size(113, 12);
             this.label3.TabIndex = 2;
             // 文本
-            this.label3.Text = "违规警告私聊消息:";
+            this.label3.Text = "违规警告消息:";
             //
             // label6
             //
@@ -165,7 +165,7 @@ namespace Tallenor.ChangeCard
             this.label4.Size = new System.Drawing.Size(113, 12);
             this.label4.TabIndex = 2;
             // 文本
-            this.label4.Text = "违规踢出私聊消息:";
+            this.label4.Text = "违规踢出消息:";
             //
             // txtKickout
             //

@@ -121,6 +121,7 @@ namespace Tallenor.Chat
                 if (msg.StartsWith(TallenorLanguage.GetLang("删除所有群聊天")))
                 {
                     var d = config.Clusters.RemoveAll(t => t.ExternalId > 10000);
+                    config.Save();
                     return string.Format(TallenorLanguage.GetLang("成功删除了{0}个群配置"), d);
                 }
                 else if (msg.StartsWith(TallenorLanguage.GetLang("应用设置到群")))
@@ -129,6 +130,7 @@ namespace Tallenor.Chat
                     if (ids.Count > 1)
                     {
                         var c = config.Clusters.RemoveAll(t => t.ExternalId > 10000 && ids.Contains(t.ExternalId));
+                        config.Save();
                         if (c > 0) return string.Format(TallenorLanguage.GetLang("已删除{0}个群配置，现在开始同步设置..."), c);
                     }
                     return TallenorLanguage.GetLang("开始群配置同步...");
@@ -344,7 +346,7 @@ namespace Tallenor.Chat
                                 {
                                     if (!string.IsNullOrWhiteSpace(t.icon))
                                         sb.AppendFormat(TallenorLanguage.GetLang("\r\n[icon]{0}"), t.icon);
-                                    sb.AppendFormat(TallenorLanguage.GetLang("\r\n[{0}]{1}次列车\r\n[{2}]过后不能乘坐\r\n[dotted]{3}"), t.start, t.starttime, t.terminal, t.endtime, t.detailurl);
+                                    sb.AppendFormat(TallenorLanguage.GetLang("\r\n[{0}]{1}次列车\r\n[{2}]过后不能乘坐\r\n[dotted]{3}"), t.start, t.trainnum, t.starttime, t.detailurl);
                                 }
                             });
                             return sb.ToString();

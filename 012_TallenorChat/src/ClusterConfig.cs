@@ -44,7 +44,7 @@ namespace Tallenor.Chat
         /// The "Text" properties are ScriptIgnore, so they never reach the JSON. Only the parsed
         /// arrays and lists beside them are saved.
         /// </summary>
-        [Description("图灵、小i、小鸡鸡、文本、正则、全局文本、全局正则，自由搭配，例如：全局文本|全局正则|小i，全局文本和全局正则词库在机器人软件目录下plugin文件夹里面，可自行修改")]
+        [Description("AIML语料库、银行问题、完全匹配、正则匹配、讯飞聊天、图灵聊天、智能回复，自由搭配，例如：完全匹配|正则匹配|智能回复，AIML语料库和银行问题词库在机器人软件目录下model文件夹里面，可自行修改")]
         [ScriptIgnore]
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
         [Category("设置"), DisplayName("词库")]
@@ -56,7 +56,7 @@ namespace Tallenor.Chat
         [Browsable(false)]
         public string[] ChatDatabase { get; set; }
 
-        [Description("自定义的文本词库，一行问题，一行回答，多条问答用空行分隔，例如：你好\r\n你也好\r\n\r\n在吗\r\n在的")]
+        [Description("自定义的文本词库，一行一条：问题$#$回答，例如：你好$#$你也好\r\n在吗$#$在的")]
         [ScriptIgnore]
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
         [Category("设置"), DisplayName("文本词库")]
@@ -64,7 +64,7 @@ namespace Tallenor.Chat
         [Browsable(false)]
         public List<string[]> Text { get; set; }
 
-        [Description("自定义的正则词库，一行问题，一行回答，多条问答用空行分隔，例如：你好\r\n你也好\r\n\r\n在吗\r\n在的")]
+        [Description("自定义的正则词库，一行一条：问题$#$回答，例如：你好$#$你也好\r\n在吗$#$在的")]
         [ScriptIgnore]
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
         [Category("设置"), DisplayName("正则词库")]
@@ -72,14 +72,14 @@ namespace Tallenor.Chat
         [Browsable(false)]
         public List<string[]> Regex { get; set; }
 
-        [Description("回复之前做替换，例如替换广告，正则表达式语法，不懂勿设置，一行被替换内容，一行替换的结果，多条用空行分隔，例如：xiaoi\r\n小二\r\n\r\ntuling\r\nbaidu")]
+        [Description("回复之前做替换，例如替换广告，正则表达式语法，不懂勿设置，一行一条：被替换内容$#$替换的结果，例如：xiaoi$#$小二\r\ntuling$#$baidu")]
         [ScriptIgnore]
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
         [Category("设置"), DisplayName("输出替换")]
         public string ReplaceText { get; set; }
 
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
-        [Description("回复格式可以自定义，例如：机器人自动回复：[回复]")]
+        [Description("回复格式可以自定义，例如：机器人自动回复：{msg}")]
         [Category("设置"), DisplayName("回复模板")]
         public string ReplyTemplate { get; set; }
         [Browsable(false)]

@@ -71,7 +71,7 @@ namespace Tallenor.Chat
         /// </summary>
         private void FormConfig_FormClosing(object sender, FormClosingEventArgs e)
         {
-            this.clusterConfig.ChatDatabase = this.clusterConfig.ChatDatabaseText.Split(mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1188).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            this.clusterConfig.ChatDatabase = this.clusterConfig.ChatDatabaseText.Split(mcUcSIMkJWuo1Z35wD.reMdcHEW3oftaILFXV.QHfj5oJh0S(1882).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             this.clusterConfig.Regex = this.plugin.ParseRules(this.clusterConfig.RegexText);
             this.clusterConfig.Replace = this.plugin.ParseRules(this.clusterConfig.ReplaceText);
             this.clusterConfig.Text = this.plugin.ParseRules(this.clusterConfig.TextText);

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Tallenor.Framework.BotPlugin;
-using Tallenor.Framework.Model;
 using Dapper;
-using Tallenor.Framework.ViewModel;
-using Tallenor.Framework.Helper;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
 using System.IO;
@@ -20,7 +16,7 @@ namespace Tallenor.choujiang
         
 
 
-        private static string RecordFile = Util.MapFile(@"data\Choujiang.txt");
+        private static string RecordFile = Path.Combine(Util.MapPath("Data"), "Choujiang.txt");
 
          private static readonly object lock_cmd = new object();
 
@@ -47,11 +43,10 @@ namespace Tallenor.choujiang
                 {
                     var sb = new StringBuilder(TallenorLanguage.GetLang("抽奖情况"));
                     // This total is the whole pool, including entries equal to the no-prize text.
-                    sb.AppendFormat(TallenorLanguage.GetLang("剩余X个奖品"), config.Items.Count);
-                    // Substring(4) assumes the admin command plus separator is exactly four
-                    // characters; a shorter message throws here. The rest is split on "|" with
-                    // empty entries dropped, so "统计 铁剑||铁靴子" counts two categories.
-                    var items = ex.Message.Substring(4).Trim().Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    sb.AppendFormat(TallenorLanguage.GetLang("\n剩余{0}个奖品"), config.Items.Count);
+                    // The rest after the command is split on "|" with empty entries dropped, so
+                    // "统计 铁剑||铁靴子" counts two categories.
+                    var items = ex.Message.Substring(TallenorLanguage.GetLang("统计").Length).Trim().Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     var counts = new List<int>(items.Length);
                     for (var i = 0; i < items.Length; i++)
                         counts.Add(0);
@@ -64,7 +59,7 @@ namespace Tallenor.choujiang
                                 counts[i]++;
                     });
                     for (var i = 0; i < items.Length; i++)
-                        sb.AppendFormat(TallenorLanguage.GetLang("奖项剩余"), items[i], counts[i]);
+                        sb.AppendFormat(TallenorLanguage.GetLang("\n{0}奖项剩余{1}"), items[i], counts[i]);
                     Reply(ex, sb.ToString());
                 }
                 else
@@ -124,7 +119,7 @@ namespace Tallenor.choujiang
                                 else
                                 {
 
-                                    Reply(ex, config.积分不足);
+                                    Reply(ex, config.积分不足.Replace("[-积分数量-]", config.Point + base.Config.ExtcreditsType[config.PointType]));
                                 }
                             }
                             else
@@ -224,9 +219,7 @@ namespace Tallenor.choujiang
             中奖回复 = @"已经保存物品到文件，
              抽奖话题：http://forum.example/forum.php?mod=viewthread&tid=967 请复制一条抽奖信息晒单，以免奖品跑丢了！";
             未中奖回复 = @"未中奖  谢谢参与，欢迎亲下次参加！您已经消耗[-积分数量-],祝下次好运！";
-            // Splitting on "," while the default uses "|" yields one single entry holding the
-            // whole string.
-            Items = "铁剑|铁头盔|铁胸甲|铁护腿|铁靴子|铁剑|铁头盔|铁胸甲|铁护腿|铁靴子".Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
+            Items = "铁剑|铁头盔|铁胸甲|铁护腿|铁靴子|铁剑|铁头盔|铁胸甲|铁护腿|铁靴子".Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
             ExternalIds = Util.ToUintList("123456789");
         }
     }

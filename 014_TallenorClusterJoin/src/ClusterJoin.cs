@@ -84,9 +84,7 @@ namespace Tallenor.ClusterJoin
             // A new GUID per rule gives each one a distinct hidden id, since Id is not shown in
             // the grid.
             Id = System.Guid.NewGuid().ToString();
-            // The default template uses [群名] and [群号], which the handlers never replace, so these
-            // tokens stay in forwarded text as written.
-            Format = "[群名]([群号])  [名片] 说：\n[消息内容]";
+            Format = "[原群名]([原群号])  [名片] 说：\n[消息内容]";
             // Lists start empty rather than null because the handlers call Contains and Count on
             // them without checks.
             ExternalId1 = new List<uint>();

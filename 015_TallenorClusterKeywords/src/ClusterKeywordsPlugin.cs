@@ -47,7 +47,7 @@ namespace Tallenor.ClusterKeywords
                 var files = new List<string>();
                 this.User.Clusters.ForEach(c =>
                 {
-                    var save = Path.Combine(this.config.SavePath, string.Format("{0}/聊天记录_{1}.txt", now.ToString("yyyy-MM-dd"), c.ExternalId));
+                    var save = Path.Combine(Util.MapPath(this.config.SavePath, false), string.Format("{0}/聊天记录_{1}.txt", now.ToString("yyyy-MM-dd"), c.ExternalId));
                     if (File.Exists(save)) files.Add(save);
                 });
                 if (files.Count > 0)
@@ -112,7 +112,7 @@ QQ昵称：{2} QQ号：{3}
                 var files = new List<string>();
                 this.User.Clusters.ForEach(c =>
                 {
-                    var save = Path.Combine(this.config.SavePath, string.Format("{0}/聊天记录_{1}.txt", now.ToString("yyyy-MM-dd"), c.ExternalId));
+                    var save = Path.Combine(Util.MapPath(this.config.SavePath, false), string.Format("{0}/聊天记录_{1}.txt", now.ToString("yyyy-MM-dd"), c.ExternalId));
                     if (File.Exists(save)) files.Add(save);
                 });
                 if (files.Count > 0)

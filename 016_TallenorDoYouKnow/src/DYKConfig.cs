@@ -96,9 +96,9 @@ namespace Tallenor.DoYouKnow
 			SendAll = false;
 			ExternalIds = new List<uint>();
 			Content = Util.ToStringList(StringTable.UbijgoZPX(0));
-			// Starts one past the current hour; the plugin wraps it to 0 when the increment
-			// reaches the entry count, e.g. with 24 entries, 24 becomes 25 and then 0.
-			Index = DateTime.Now.Hour + 1;
+			// Starts at the current hour, so the next hour's post, advanced first, is that hour's
+			// entry; the plugin wraps it to 0 when the increment reaches the entry count.
+			Index = DateTime.Now.Hour;
 		}
 	}
 }

@@ -239,7 +239,7 @@ namespace Tallenor.Faq
 			{
 				// Log file entries are tab-separated, with the time, channel or group, and QQ
 				// followed by the message text.
-				File.AppendAllText(Util.MapFile(@"Data/Faq/Log/log.txt"), string.Format(@"时间:{0}\t群:{1}\tQQ:{2}\r\n{3}\r\n\r\n", DateTime.Now, externalId, qq, msg));
+				File.AppendAllText(Path.Combine(Util.MapPath(@"Data/Faq/Log"), "log.txt"), string.Format("时间:{0}\t群:{1}\tQQ:{2}\r\n{3}\r\n\r\n", DateTime.Now, externalId, qq, msg));
 			}
 		}
 
@@ -354,7 +354,7 @@ namespace Tallenor.Faq
 				if (Message.StartsWith("+答"))
 				{
 					int count = 0;
-					var list = Util.ToStringArrList(Message.Substring(4));
+					var list = Util.ToStringArrList(Message.Substring(2));
 					for (int i = 0; i < list.Count; i++)
 					{
 						if (list[i] != null && list[i].Length == 2)
@@ -385,7 +385,7 @@ namespace Tallenor.Faq
 				{
 					// Deletes only the single best match for the given text, not every entry that
 					// matches.
-					var list = SearchDocuments(Message.Substring(4));
+					var list = SearchDocuments(Message.Substring(2));
 					if (list != null && list.Count > 0)
 					{
 						DeleteFaq(list[0].Get("Id"));
@@ -412,14 +412,14 @@ namespace Tallenor.Faq
 				{
 					return null;
 				}
-				Message = Message.Substring(config.Prefix.Length);
+				Message = Message.Substring((config.Prefix ?? "").Length);
 			}
 
 			var msg = GetAnswer(Message);
 
 			if (!string.IsNullOrWhiteSpace(msg))
 			{
-				msg = config.ReplyTemplate.Replace("#答[结果]", msg);
+				msg = config.ReplyTemplate.Replace("[结果]", msg);
 			}
 			else
 			{

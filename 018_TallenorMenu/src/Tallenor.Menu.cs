@@ -15,9 +15,9 @@ namespace Tallenor.Menu
         public Config()
         {
             // Defaults answer every group, with one sample keyword reply and a pattern entry that
-            // matches anything.
+            // matches anything but has no reply.
             this.ExternalIds = Util.ToUintList("0");
-            this.Text = Util.ToStringArrList("你好\n你也好");
+            this.Text = Util.ToStringArrList("你好\t你也好");
             this.Regex = Util.ToStringArrList(".*");
         }
 
@@ -25,13 +25,13 @@ namespace Tallenor.Menu
         [Description("一行一个群号\r\n0表示所有群\r\n1表示私聊\r\n2表示临时会话\r\n3表示讨论组\r\n其它群号"), Editor(typeof(PropertyGridRichText), typeof(System.Drawing.Design.UITypeEditor))]
         public List<uint> ExternalIds { get; set; }
 
-        [Description("一行关键字，一行回复，多条之间使用空行分隔"),
+        [Description("一行一条，关键字和回复之间使用TAB分隔"),
         DisplayName("文本词库"),
         Editor(typeof(PropertyGridRichText), typeof(System.Drawing.Design.UITypeEditor))]
         public List<String[]> Text { get; set; }
 
         [DisplayName("正则词库")]
-        [Description("一行关键字，一行回复，多条之间使用空行分隔")]
+        [Description("一行一条，关键字和回复之间使用TAB分隔")]
         [Editor(typeof(PropertyGridRichText), typeof(System.Drawing.Design.UITypeEditor))]
         public List<String[]> Regex { get; set; }
     }
@@ -105,14 +105,14 @@ namespace Tallenor.Menu
             {
                 if (t.StartsWith("菜单添加"))
                 {
-                    var ss = Util.ToStringArrList(t.Substring(6).Trim());
+                    var ss = Util.ToStringArrList(t.Substring(4).Trim());
                     config.Text.AddRange(ss);
                     config.Save();
                     return String.Format("菜单添加{0}条\n总共{1}条", ss.Count, config.Text.Count);
                 }
                 if (t.StartsWith("菜单删除"))
                 {
-                    var list = t.Substring(6).Trim().Split(new char[] { ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    var list = t.Substring(4).Trim().Split(new char[] { ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     // Entries are removed when their keyword equals one of the given words exactly
                     // and case-sensitively, so every duplicate with that keyword goes.
                     var c = config.Text.RemoveAll(s => list.Contains(s[0]));
@@ -121,7 +121,7 @@ namespace Tallenor.Menu
                 }
                 if (t.StartsWith("菜单正添加"))
                 {
-                    var ss = Util.ToStringArrList(t.Substring(6).Trim());
+                    var ss = Util.ToStringArrList(t.Substring(5).Trim());
                     config.Regex.AddRange(ss);
                     config.Save();
                     return String.Format("菜单正则添加{0}条\n总共{1}条", ss.Count, config.Regex.Count);
@@ -129,7 +129,7 @@ namespace Tallenor.Menu
                 if (t.StartsWith("菜单正删除"))
                 {
                     var count = 0;
-                    t.Substring(6).Trim().Split(new char[] { ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(x =>
+                    t.Substring(5).Trim().Split(new char[] { ' ', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(x =>
                     {
                         // Each word is tested as input against the stored patterns, not compared
                         // with them as text, and removes only the first entry whose pattern
@@ -171,8 +171,8 @@ namespace Tallenor.Menu
 
             for (int i = 0; i < config.Regex.Count; i++)
             {
-                // IsMatch finds the pattern anywhere in the message unless it is anchored, so the
-                // default ".*" entry answers every message.
+                // IsMatch finds the pattern anywhere in the message unless it is anchored, so a
+                // ".*" entry with a reply answers every message.
                 if (config.Regex[i].Length >= 2 && Regex.IsMatch(t, config.Regex[i][0]))
                     return config.Regex[i][1];
             }

@@ -14,9 +14,8 @@ namespace Tallenor.Point
     {
         public PointConfig()
         {
-            // Reply texts hold bracketed tokens such as [余额] as variables. Renaming a token in a
-            // default reply means the text no longer matches the variable names listed in the
-            // descriptions.
+            // GetMoneyReply and GetPointReply hold bracketed tokens such as [余额] as variables;
+            // the other replies are string.Format texts filled in PointPlugin's argument order.
             QQPayReply = "已自动录入你的充值，链接后即可查询余额。";
             QQPayAdmin = true;
             // Per the description, 1 allows every group and 0 allows private chat with the bot;
@@ -35,28 +34,29 @@ namespace Tallenor.Point
             // which is why 0 comes last here.
             GetPointReply = "[这是你的积分，买物资才用得着它]\r\n金钱：[积分1]\r\n物品：[积分2]\r\n经验：[积分0]\r\n威望：[积分3]";
 
-            PayPointCmd = "买积分";
-            PayPointReply = "1、已经用余额购买[类型] [数量]点；\r\n2、原余额：[原余额] 现余额：[现余额]，原积分：[原积分] 现积分：[现积分]；\r\n3、如有问题，余额变化没记录，可到bbs.forum.example联系siteadmin或私信siteadmin";
+            PayPointCmd = @"^买(\d+(?:\.\d+)?)(元?)(.+)$";
+            PayPointReply = "1、已经用余额￥{0}购买{2} {1}点；\r\n2、现余额：{3} 现积分：{4}；\r\n3、如有问题，余额变化没记录，可到bbs.forum.example联系siteadmin或私信siteadmin";
 
             // Points bought with one unit of balance, one entry per point type in point-type
             // order. An entry of 100 means a purchase of 10 units of balance yields 1000 points of
             // that type.
             Money2Point = new List<int>() { 10, 100, 1 };
 
-            ConvertCmd = "兑换";
-            ConvertReply = "1、已经将[积分][原数]点[原类型]兑换成[现数]点[现类型]；\r\n2、原积分：[原积分] 现积分：[现积分]；\r\n3、如有问题，积分变化没记录，可以发帖联系 http://bbs.forum.example/thread-568340-1-1.html 里面的ADMIN进行补偿";
+            // The first kind named is the one received (fromCetype), the second the one paid (toCetype).
+            ConvertCmd = @"^兑换(?<fromCetype>\D+?)\s*(?<num>\d+)(?<toCetype>\D+)$";
+            ConvertReply = "1、已经将{0}点{1}兑换成{2}点{3}，手续费{6}；\r\n2、现{1}：{4} 现{3}：{5}；\r\n3、如有问题，积分变化没记录，可以发帖联系 http://bbs.forum.example/thread-568340-1-1.html 里面的ADMIN进行补偿";
             // A single fee applies to every conversion, unlike the transfer fees, which are set
             // per point type.
             ConvertFee = 0.1;
 
-            TransferCmd = "转账";
-            TransferReply = "1、已经转账[类型] [数量]点；\r\n2、原积分：[原积分] 现积分：[现积分]；\r\n3、如有问题，积分变化没记录，可到http://bbs.forum.example/thread-568340-1-1.html 联系ADMIN进行补偿";
+            TransferCmd = @"^转账\s*(?<qq>\d+)\s+(?<num>\d+)(?<cee>\D+)$";
+            TransferReply = "1、已经转账{1} {0}点给{4}，手续费{2}；\r\n2、现积分：{3}；\r\n3、如有问题，积分变化没记录，可到http://bbs.forum.example/thread-568340-1-1.html 联系ADMIN进行补偿";
             // One fee per point type, aligned by position with the point types, so this list needs
             // as many entries as there are point types in use.
             TransferFee = new List<double>() { 0.1, 0.1, 0.1 };
 
-            QunTransferCmd = "跨群转账";
-            QunTransferReply = "1、已经漂洋过海[类型] [数量]点；\r\n2、原积分：[原积分] 现积分：[现积分]；\r\n3、如有问题，积分变化没记录，可到http://bbs.forum.example/thread-568340-1-1.html 联系ADMIN进行补偿";
+            QunTransferCmd = @"^跨群转账\s*(?<g>\d+)\s+(?<qq>\d+)\s+(?<num>\d+)(?<cee>\D+)$";
+            QunTransferReply = "1、已经漂洋过海{1} {0}点给群{4}的{5}，手续费{2}；\r\n2、现积分：{3}；\r\n3、如有问题，积分变化没记录，可到http://bbs.forum.example/thread-568340-1-1.html 联系ADMIN进行补偿";
             // Kept separate from TransferFee so cross-group transfers can be charged differently.
             // It uses the same one-entry-per-point-type layout.
             QunTransferFee = new List<double>() { 0.1, 0.1, 0.1 };
@@ -76,7 +76,7 @@ namespace Tallenor.Point
         public bool QQPayAdmin { get; set; }
 
         [DisplayName("允许使用插件的群号")]
-        [Description("一行一个群号，填写1允许所有群，填写0表示允许私聊机器人使用积分指令，否则填写允许的群号\r\n机主指令：\r\n查余额+QQ，例如：查余额 11111\r\n改余额+QQ+金额，例如：改余额 11111 10\r\n开启积分+群号\r\n关闭积分+群号")]
+        [Description("一行一个群号，填写1允许所有群，填写0表示允许私聊机器人使用积分指令，否则填写允许的群号\r\n机主指令：\r\n查余额+QQ，例如：查余额 11111\r\n支付宝+QQ+金额，例如：支付宝 11111 10\r\n积分 增加+群号\r\n积分 删除+群号")]
         [Editor(typeof(PropertyGridRichText), typeof(System.Drawing.Design.UITypeEditor))]
         public List<uint> ExternalIds { get; set; }
 

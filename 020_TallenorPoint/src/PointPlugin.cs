@@ -133,10 +133,16 @@ namespace Tallenor.Point
                 return null;
 
             if (!string.IsNullOrWhiteSpace(this.config.GetMoneyCmd) && this.config.GetMoneyCmd == message)
-                return this.config.GetMoneyReply;
+                return this.config.GetMoneyReply.Replace("[余额]", Dapper.TallenorDb.GetQQPay(qq).Money.ToString());
 
             if (!string.IsNullOrWhiteSpace(this.config.GetPointCmd) && this.config.GetPointCmd == message)
-                return this.config.GetPointReply;
+            {
+                var reply = this.config.GetPointReply;
+                var extcred = Dapper.TallenorDb.GetExtcredits(gourpId, qq);
+                for (int i = 0; i < 10; i++)
+                    reply = reply.Replace("[积分" + i + "]", extcred.Get(i).ToString());
+                return reply;
+            }
 
             if (!string.IsNullOrWhiteSpace(this.config.PayPointCmd))
             {
@@ -294,8 +300,8 @@ namespace Tallenor.Point
 
                     if (extcred.Get(cee) >= num && num > 0)
                     {
-                        var fee = (long)(num * this.config.TransferFee[cee]);
-                        if (fee == 0 && this.config.TransferFee[cee] != 0)
+                        var fee = (long)(num * this.config.QunTransferFee[cee]);
+                        if (fee == 0 && this.config.QunTransferFee[cee] != 0)
                             fee = 1;
 
                         var num2 = num - fee;

@@ -23,7 +23,7 @@ namespace Tallenor.QunTime
             // Starts empty so the window and the plugin can enumerate groups without a null check
             // on first run.
             Clusters = new List<ClusterTime>();
-            开通指令 = "开通";
+            开通指令 = @"^开通(\d+)$";
             开通成功回复 = "授权成功";
             开通失败回复 = "请充值后再使用本功能充值的QQ要跟机器人在一个群内才可以开通哦！如果需要开发票请加QQ10001 联系 zenronix，信息网络传播视听节目许可证（许可证号：1909505）Copyright 2008-2016 放心开发票满意再付款本公司所有服务均备案无票不发货，不仅能养鱼还能外包APP，微商城，APP定制开发，具体流程：shop.example ";
             RejectMsg = "请联系超维序列，客服QQ：10002申请QQ控制 续费RALNELIN";
@@ -107,5 +107,20 @@ namespace Tallenor.QunTime
         [Editor(typeof(PropertyGridRichText), typeof(UITypeEditor))]
         [Category("设置")]
         public bool Exit { get; set; }
+        // The settings below are read by QunTimePlugin.OnMessage and were defined nowhere; their
+        // defaults follow the command help there. DaySplit goes through Regex.Split, so it is a
+        // character with no regex meaning.
+        [Category("指令")] [DisplayName("设置期限分隔符")] [Description("例：/群号,群号/天数 或 /群号/截至时间；/,/天数 改全部群")]
+        public string DaySplit { get; set; } = "/";
+        [Category("指令")] [DisplayName("多个群号分隔符")]
+        public string MultiSplit { get; set; } = ",";
+        [Category("指令")] [DisplayName("删除群指令")] [Description("正则，消息中的数字都作群号")]
+        public string DelFormat { get; set; } = "^群删除";
+        [Category("指令")] [DisplayName("群备注指令")] [Description("正则，第1组群号，第2组备注")]
+        public string CommentsFormat { get; set; } = @"^群备注\s*([\d,]+)\s+(.+)$";
+        [Category("指令")] [DisplayName("群人数指令")] [Description("正则，第1组群号，第2组人数")]
+        public string groupnumFormat { get; set; } = @"^群人数\s*([\d,]+)\s+(\d+)$";
+        [Category("指令")] [DisplayName("群管理员指令")] [Description("正则，第1组群号，第2组管理员QQ")]
+        public string adminFormat { get; set; } = @"^群管理员\s*([\d,]+)\s+(\d+)$";
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Tallenor.Framework;
-using Tallenor.Framework.Operate;
 using System.ComponentModel;
 using System.Windows.Forms.Design;
 using Tallenor.Framework.SDK;

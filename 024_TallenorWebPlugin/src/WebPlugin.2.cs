@@ -27,7 +27,7 @@ namespace Tallenor.WebPlugin
                 if (!string.IsNullOrWhiteSpace(this.Config.Url) && this.Config.Url.Length > 10)
                 {
                     //允许解析多个URL回调
-                    foreach (var item in this.Config.Url.Split("$$".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                    foreach (var item in this.Config.Url.Split(new string[] { "$$" }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         if (Call2(item, args))
                             return true;
@@ -262,12 +262,12 @@ namespace Tallenor.WebPlugin
                                 ret.result.Add(frs);
                                 break;
                             case "Dapper.GetExtcredits":
-                                var ex = Tallenor.Dapper.TallenorDb.GetExtcredits(uint.Parse(p[1]), uint.Parse(p[2]));
+                                var ex = Dapper.TallenorDb.GetExtcredits(uint.Parse(p[1]), uint.Parse(p[2]));
                                 this.Call("e.type", "Dapper.GetExtcredits", "Extcredits0", ex.Extcredits0, "Extcredits1", ex.Extcredits1, "Extcredits2", ex.Extcredits2, "Extcredits3", ex.Extcredits3, "Extcredits4", ex.Extcredits4, "Extcredits5", ex.Extcredits5, "Extcredits6", ex.Extcredits6, "Extcredits7", ex.Extcredits7, "Extcredits8", ex.Extcredits8, "Extcredits9", ex.Extcredits9);
                                 ret.result.Add(ex);
                                 break;
                             case "Dapper.UpdateExtcredits":
-                                Tallenor.Dapper.TallenorDb.UpdateExtcredits(long.Parse(p[1]), long.Parse(p[2]), long.Parse(p[3]), long.Parse(p[4]));
+                                Dapper.TallenorDb.UpdateExtcredits(long.Parse(p[1]), long.Parse(p[2]), long.Parse(p[3]), long.Parse(p[4]));
                                 ret.result.Add("0");
                                 break;
                             case "Silenced":
@@ -316,7 +316,7 @@ namespace Tallenor.WebPlugin
 
                 var Encoding = System.Text.Encoding.GetEncoding(this.Config.Encode);
 
-                var urls = this.Config.Url.Split("$$".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                var urls = this.Config.Url.Split(new string[] { "$$" }, StringSplitOptions.RemoveEmptyEntries);
 
                 for (int i = 0; i < urls.Length; i++)
                 {

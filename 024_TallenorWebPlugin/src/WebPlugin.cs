@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using System.Threading;
 using Tallenor;
 using Tallenor.Framework;
-using Tallenor.Framework.Controls;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
 using System.Net;
-using KVvTGlsuTBDGAe7Zk9;
 
 namespace Tallenor.WebPlugin
 {

@@ -51,7 +51,7 @@ namespace DravoLin.QQUnrecalled
 
         void QQUnrecalled_ReceiveClusterIM(object sender, ReceiveClusterIMQQEventArgs e)
         {
-            if (e.ClusterMember.IsAdmin() || e.ClusterMember.QQ == e.Cluster.Creator || Base.Config.AdminQQs.Contains(e.ClusterMember.QQ))
+            if (e.ClusterMember.IsAdmin() || e.ClusterMember.QQ == e.Cluster.Creator || base.Config.AdminQQs.Contains(e.ClusterMember.QQ))
             {
                 if (e.Message == "开启防撤回")
                 {
@@ -87,7 +87,7 @@ namespace DravoLin.QQUnrecalled
             {
                 // Admins here are the same three groups that may run the on/off commands: group
                 // admins, the group creator and the bot's configured admins.
-                if (e.ClusterIM.ClusterMember.IsAdmin() || e.ClusterIM.ClusterMember.QQ == e.ClusterIM.Cluster.Creator || Base.Config.AdminQQs.Contains(e.ClusterIM.ClusterMember.QQ))
+                if (e.ClusterIM.ClusterMember.IsAdmin() || e.ClusterIM.ClusterMember.QQ == e.ClusterIM.Cluster.Creator || base.Config.AdminQQs.Contains(e.ClusterIM.ClusterMember.QQ))
                 {
                     if (C.IgnoreAdmin)
                     {

@@ -24,9 +24,11 @@ namespace ClusterData
         /// ClusterConfigs list in GetConfig.
         /// </summary>
         public static readonly Object StoreLock = new Object();
-        private static String SERVICE_CONFIG_DB = String.Format("Data Source={0};Version=3;UseUTF16Encoding=True;datetimeformat=CurrentCulture;Pooling=true;Max Pool Size=100;", Util.MapFile(@"Data/Cache.dat"));
+        private static String SERVICE_CONFIG_DB = String.Format("Data Source={0};Version=3;UseUTF16Encoding=True;datetimeformat=CurrentCulture;Pooling=true;Max Pool Size=100;", System.IO.Path.Combine(Util.MapPath("Data"), "Cache.dat"));
         public static List<ClusterConfig> ClusterConfigs = new List<ClusterConfig>();
         private static _history history;
+
+        public ClusterRepository() : base(SERVICE_CONFIG_DB) { }
 
         /// <summary>
         /// Runs once, before first use. It holds StoreLock, so no other store call runs while the
@@ -39,13 +41,15 @@ namespace ClusterData
                 using (var conn = new ClusterRepository())
                 {
                     //检查表是否存在，如果不存在，说明是首次加载,则首次配置
-                    if (!conn.Conn.TableExists("history"))
+                    if (!conn.Conn.TableExists("_history"))
                     {
                         // Row 1 holds the version and the JSON of every config; all later reads
                         // and updates use id 1.
                         conn.Conn.Execute(@"
-                        create table [history] ([id] INTEGER NOT NULL PRIMARY KEY AUTOINCREMENT , [Ver] NVARCHAR([32]) NOT NULL,[Config] ntext NOT NULL);
-                        insert into [history](Ver,Config) values('1.0.0','');");
+                        create table [_history] ([id] INTEGER NOT NULL PRIMARY KEY AUTOINCREMENT , [Ver] NVARCHAR(32) NOT NULL,[Config] ntext NOT NULL,[AddTime] datetime);
+                        insert into [_history](Ver,Config) values('1.1.0','');
+                        create table if not exists [ClusterWarn] ([Id] INTEGER NOT NULL PRIMARY KEY AUTOINCREMENT, [ExternalId] INTEGER NOT NULL, [QQ] INTEGER NOT NULL, [Message] ntext, [Comments] ntext, [AddTime] datetime NOT NULL);
+                        create table if not exists [cluster_member] ([GroupCode] INTEGER NOT NULL, [UIN] INTEGER NOT NULL, [Mute] INTEGER);");
 
                         history = conn.Conn.Get<_history>(1);
                         ClusterConfigs = new List<ClusterConfig>();
@@ -80,6 +84,7 @@ insert into ClusterConfig(ExternalId, Status)select id as ExternalId, 0 as Statu
                         // A config that is one quoted word becomes one enabled entry: "12345"
                         // turns into {"ExternalId":12345,"Status":true}.
                         history.Config = Regex.Replace(history.Config, "^\"(\\w+)\"$", "{\"ExternalId\":$1,\"Status\":true}");
+                        history.Ver = "1.1.0";
                         conn.Conn.Update(history);
                     }
 
@@ -184,8 +189,7 @@ insert into ClusterConfig(ExternalId, Status)select id as ExternalId, 0 as Statu
         }
 
         /// <summary>
-        /// Deletes all of the member's warnings in the group, then returns the 1 from the trailing
-        /// select.
+        /// Counts the member's warnings in the group.
         /// </summary>
         internal static long QueryFirstLong(long ExternalId, long QQ)
         {
@@ -193,7 +197,7 @@ insert into ClusterConfig(ExternalId, Status)select id as ExternalId, 0 as Statu
             {
                 using (var conn = new ClusterRepository())
                 {
-                    return conn.Conn.Query<long>(string.Format(@"delete from ClusterWarn where ExternalId = {0} and QQ={1};select 1;",
+                    return conn.Conn.Query<long>(string.Format(@"select count(*) from ClusterWarn where ExternalId = {0} and QQ={1};",
                         ExternalId, QQ)).FirstOrDefault();
 
                 }
@@ -210,7 +214,7 @@ insert into ClusterConfig(ExternalId, Status)select id as ExternalId, 0 as Statu
             {
                 using (var conn = new ClusterRepository())
                 {
-                    return conn.Conn.Query<object>(string.Format(@"select QQ,count(QQ) as 'Count',group_concat(Message) as Message from ClusterWarn where ExternalId = {0} group by QQ order by 'Count' desc limit {1},{2}",
+                    return conn.Conn.Query<object>(string.Format(@"select QQ,count(QQ) as 'Count',group_concat(Message) as Message from ClusterWarn where ExternalId = {0} group by QQ order by count(QQ) desc limit {1},{2}",
                         ExternalId, (--page * size), size)).ToList();
 
                 }
@@ -239,7 +243,7 @@ insert into ClusterConfig(ExternalId, Status)select id as ExternalId, 0 as Statu
                 using (var conn = new ClusterRepository())
                 {
                     // Dapper expands @ids into one parameter for each element of the list.
-                    return conn.Conn.Execute(string.Format(@"update cluster_member set `Mute` = `unix_timestamp(date('now','start of month','+1 month'))` where GroupCode = {0} and UIN in @ids",
+                    return conn.Conn.Execute(string.Format(@"update cluster_member set `Mute` = strftime('%s', date('now','start of month','+1 month')) where GroupCode = {0} and UIN in @ids",
                         ExternalId), new { ids = qq });
 
                 }

@@ -122,7 +122,7 @@ namespace ClusterEditing
             modifyCardTextBox.Text = config.ModifyCard;
             // Setting Value throws ArgumentOutOfRangeException when the number is below the
             // control's Minimum (0 by default) or above its Maximum. Every numeric setting read
-            // here must already lie in its control's range, for example 0 to 180 for SleepKickout.
+            // here must already lie in its control's range, for example 0 to 999999 for SleepKickout.
             validateCardTimeNumeric.Value = config.ValidateCardTime;
             cardPatternTextBox.Text = config.CardPattern;
             cardOkTextBox.Text = config.CardOK;
@@ -684,7 +684,7 @@ namespace ClusterEditing
             sleepKeywordsTextBox.Size = new Size(529, 72);
             sleepKeywordsTextBox.TabIndex = 3;
             sleepKickoutNumeric.Location = new Point(128, 1657);
-            sleepKickoutNumeric.Maximum = new decimal(new int[4] { 180, 0, 0, 0 });
+            sleepKickoutNumeric.Maximum = new decimal(new int[4] { 999999, 0, 0, 0 });
             sleepKickoutNumeric.Name = ResourceStrings.StringTable.Get(7324);
             sleepKickoutNumeric.Size = new Size(64, 21);
             sleepKickoutNumeric.TabIndex = 13;

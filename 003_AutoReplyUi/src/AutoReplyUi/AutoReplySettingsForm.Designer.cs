@@ -138,7 +138,7 @@ namespace AutoReplyUi
             this.labelLeastMsg.Name = "labelLeastMsg";
             this.labelLeastMsg.Size = new System.Drawing.Size(113, 12);
             this.labelLeastMsg.TabIndex = 0;
-            this.labelLeastMsg.Text = "最近消息回复：";
+            this.labelLeastMsg.Text = "首次对话回复：";
             this.textBoxFriendReply.Location = new System.Drawing.Point(133, 100);
             this.textBoxFriendReply.Multiline = true;
             this.textBoxFriendReply.Name = "textBoxfriendRaply";
@@ -150,7 +150,7 @@ namespace AutoReplyUi
             this.labelFirstMsg.Name = "labelFirstMsg";
             this.labelFirstMsg.Size = new System.Drawing.Size(113, 12);
             this.labelFirstMsg.TabIndex = 0;
-            this.labelFirstMsg.Text = "首次对话回复：";
+            this.labelFirstMsg.Text = "最近消息回复：";
             this.textBoxClusterReply.Location = new System.Drawing.Point(468, 100);
             this.textBoxClusterReply.Multiline = true;
             this.textBoxClusterReply.Name = "textBoxClusterRaply";

@@ -9,8 +9,10 @@ namespace DatabaseSetup
         private static readonly object SyncRoot;
         private static string connectionString;
 
+        public SchemaInitializer() : base(connectionString) { }
+
         /// <summary>
-        /// The static constructor runs once, before the type is first used, so the SolarTerms table
+        /// The static constructor runs once, before the type is first used, so the Qiushibaike table
         /// is created only when missing and otherwise left unchanged.
         /// </summary>
         static SchemaInitializer()
@@ -24,7 +26,7 @@ namespace DatabaseSetup
                 {
                     if (
                         !DapperExtensions.TableExists(db.Conn,
-                            "SolarTerms"))
+                            "Qiushibaike"))
                     {
                         db.Conn.Execute(Strings.StringTable.HjRLYqGOR(176));
                     }

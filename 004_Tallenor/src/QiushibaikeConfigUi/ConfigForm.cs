@@ -130,7 +130,7 @@ namespace QiushibaikeConfigUi
                 case 0:
                 case 2:
                 case 3:
-                    this.lv.ListViewItemSorter = new ListViewSort(y.Column, this.lv.Columns[y.Column].Tag, SortType.Number);
+                    this.lv.ListViewItemSorter = new ListViewSort(y.Column, this.lv.Columns[y.Column].Tag, SortType.Value);
                     break;
                 default:
                     this.lv.ListViewItemSorter = new ListViewSort(y.Column, this.lv.Columns[y.Column].Tag, SortType.String);

@@ -21,13 +21,13 @@ namespace Tallenor.Card
 
         public override bool ShowForm()
         {
-            // Entries are shown without the outer [换行] markers while editing, then wrapped again
+            // Entries are shown without the outer line breaks while editing, then wrapped again
             // so GetCard's lookup still finds the first and last entry.
             lock (this)
             {
                 config.Card = config.Card.Trim();
                 new FormConfig(config, "说明").ShowDialog();
-                config.Card = "[换行]" + config.Card.Trim() + "[换行]";
+                config.Card = "\n" + config.Card.Trim() + "\n";
             }
             return base.ShowForm();
         }
@@ -35,9 +35,9 @@ namespace Tallenor.Card
         public override bool Start()
         {
             config = PluginConfig.Init<CardConfig>("");
-            // Wrapping both ends means every entry starts with "[换行]name----" and ends before a
-            // [换行]; GetCard relies on both.
-            config.Card = "[换行]" + config.Card.Trim() + "[换行]";
+            // Wrapping both ends means every entry (one a line) starts with "\nname----" and ends
+            // before a line break; GetCard relies on both.
+            config.Card = "\n" + config.Card.Trim() + "\n";
 
 
             ReceiveClusterIM += new EventHandler<ReceiveClusterIMQQEventArgs>(CardPlugin_ReceiveClusterIM);
@@ -62,18 +62,18 @@ namespace Tallenor.Card
         {
             // The name must match a whole entry name: "邀请" does not match "邀请码----". With
             // duplicate names, the first entry is sold.
-            var ci = config.Card.IndexOf("[换行]" + msg + "----");
+            var ci = config.Card.IndexOf("\n" + msg + "----");
             if (ci >= 0)
             {
                 // Starting at ci + 1 skips this entry's own leading marker, so the match ends at
                 // the next one.
-                var ci2 = config.Card.IndexOf("[换行]", ci + 1);
+                var ci2 = config.Card.IndexOf("\n", ci + 1);
                 if (ci2 > ci)
                 {
                     var se = config.Card.Substring(ci, ci2 - ci).Split(new string[] { "----" }, StringSplitOptions.RemoveEmptyEntries);
-                    // se[0] is "[换行]name". Parse throws if the price text is not a number.
+                    // se[0] is "\nname". Parse throws if the price text is not a number.
                     decimal price = decimal.Parse(se[1]);
-                    string card = se[2];
+                    string card = se[2].Trim().Replace("[换行]", "\r\n");
 
                     var v = Dapper.TallenorDb.GetQQPay(qq);
                     if (v.Money >= price)
@@ -85,7 +85,7 @@ namespace Tallenor.Card
                         config.Save();
                         if (config.Mail)
                         {
-                            SendMail(qq + "_卡密提取", card, card);
+                            SendMail(qq + "@qq.com", card, card);
                         }
                         // In a group the code goes privately, and the group sees only config.OK.
                         if (extId > 0)

@@ -6,6 +6,7 @@ namespace Tallenor.Card
     /// <summary>
     /// One row of the Cards table.
     /// </summary>
+    [Table("Cards")]
     public class ClusterTime
     {
         [Key]

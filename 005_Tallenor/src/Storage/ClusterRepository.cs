@@ -21,6 +21,8 @@ namespace Tallenor.Storage
         static string connStr = string.Format("data source={0}", Util.MapFile("FR/Tallenor.Card.dat"));
         static List<ClusterTime> ClusterList = null;
 
+        ClusterRepository() : base(connStr) { }
+
         /// <summary>
         /// Creates the table on first use and loads all rows once. Rows changed outside this class
         /// are not seen afterward.

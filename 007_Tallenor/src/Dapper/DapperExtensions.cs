@@ -1,5 +1,5 @@
 /*
- * The project's own CRUD layer over Dapper: one table per class, named after the class, one column per
+ * The project's own CRUD layer over Dapper: one table per class, named after the class (or its [Table]), one column per
  * public property that is not marked [NoSQL]; the key is the [Key] property (else Id). Values always go
  * in as parameters.
  */
@@ -27,21 +27,35 @@ namespace Dapper
 	{
 	}
 
+	/// <summary>
+	/// 类存在另一个名字的表里
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public class TableAttribute : Attribute
+	{
+		public TableAttribute(string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; }
+	}
+
 	public static class DapperExtensions
 	{
-		public static bool TableExists(IDbConnection conn, string table)
+		public static bool TableExists(this IDbConnection conn, string table)
 		{
 			return conn.ExecuteScalar<long>("SELECT COUNT(1) FROM sqlite_master WHERE type = 'table' AND name = @table", new { table }) > 0;
 		}
 
 		public static T Get<T>(this IDbConnection conn, object id) where T : class
 		{
-			return conn.Query<T>(string.Format("SELECT * FROM [{0}] WHERE [{1}] = @id", typeof(T).Name, Key(typeof(T)).Name), new { id }).FirstOrDefault();
+			return conn.Query<T>(string.Format("SELECT * FROM [{0}] WHERE [{1}] = @id", Table(typeof(T)), Key(typeof(T)).Name), new { id }).FirstOrDefault();
 		}
 
 		public static IEnumerable<T> GetAll<T>(this IDbConnection conn) where T : class
 		{
-			return conn.Query<T>(string.Format("SELECT * FROM [{0}]", typeof(T).Name));
+			return conn.Query<T>(string.Format("SELECT * FROM [{0}]", Table(typeof(T))));
 		}
 
 		/// <summary>
@@ -51,7 +65,7 @@ namespace Dapper
 		{
 			var key = Key(typeof(T));
 			var columns = Columns(typeof(T)).Where(p => p != key).Select(p => p.Name).ToList();
-			var sql = string.Format("INSERT INTO [{0}] ({1}) VALUES ({2}); SELECT last_insert_rowid();", typeof(T).Name,
+			var sql = string.Format("INSERT INTO [{0}] ({1}) VALUES ({2}); SELECT last_insert_rowid();", Table(typeof(T)),
 				string.Join(", ", columns.Select(c => "[" + c + "]")), string.Join(", ", columns.Select(c => "@" + c)));
 			return conn.ExecuteScalar<long>(sql, entity);
 		}
@@ -60,9 +74,11 @@ namespace Dapper
 		{
 			var key = Key(typeof(T));
 			var columns = Columns(typeof(T)).Where(p => p != key).Select(p => string.Format("[{0}] = @{0}", p.Name));
-			var sql = string.Format("UPDATE [{0}] SET {1} WHERE [{2}] = @{2}", typeof(T).Name, string.Join(", ", columns), key.Name);
+			var sql = string.Format("UPDATE [{0}] SET {1} WHERE [{2}] = @{2}", Table(typeof(T)), string.Join(", ", columns), key.Name);
 			return conn.Execute(sql, entity) > 0;
 		}
+
+		private static string Table(Type type) => type.GetCustomAttribute<TableAttribute>()?.Name ?? type.Name;
 
 		private static List<PropertyInfo> Columns(Type type)
 		{

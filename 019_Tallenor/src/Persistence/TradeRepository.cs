@@ -14,7 +14,9 @@ namespace Persistence
         /// <summary>
         /// The database file path is resolved once, when the class is first used.
         /// </summary>
-        static string ConnString = string.Format("Data Source={0};Version=3;", Util.MapFile("db/Pay.db"));
+        static string ConnString = string.Format("Data Source={0};Version=3;", System.IO.Path.Combine(Util.MapPath("db"), "Pay.db"));
+
+        TradeRepository() : base(ConnString) { }
 
         /// <summary>
         /// Runs once per process, before any static member is used, and creates the trade table if

@@ -154,7 +154,9 @@ namespace TradeLogApp
             // toolStripMenuItem1
             // 
             this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(32, 19);
+            this.toolStripMenuItem1.Size = new System.Drawing.Size(112, 22);
+            this.toolStripMenuItem1.Text = "支付宝";
+            this.toolStripMenuItem1.Click += new System.EventHandler(this.BnAddZfbClick);
             // 
             // toolStripMenuItem2
             // 
@@ -190,7 +192,8 @@ namespace TradeLogApp
             // menuAdd
             // 
             this.menuAdd.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.menuAddLogin});
+            this.menuAddLogin,
+            this.toolStripMenuItem1});
             this.menuAdd.Name = "menuAdd";
             this.menuAdd.Size = new System.Drawing.Size(44, 21);
             this.menuAdd.Text = "添加";
@@ -278,9 +281,12 @@ namespace TradeLogApp
             this.comboBoxWhere.FormattingEnabled = true;
             this.comboBoxWhere.Items.AddRange(new object[] {
             "全部",
+            "编号",
+            "时间",
             "信息",
             "交易号",
             "用户名",
+            "用户ID",
             "金额",
             "状态",
             "到账状态",

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Tallenor.Pay;
-using ConfigEditor;
 using LoginBrowser;
 using Persistence;
 using SessionBrowser;
@@ -70,7 +69,7 @@ namespace TradeLogApp
         /// <param name="e"></param>
         private void MenuConfigClick(object sender, EventArgs e)
         {
-            ConfigEditorForm form = new ConfigEditorForm(_Config);
+            Tallenor.Framework.FormConfig form = new Tallenor.Framework.FormConfig(_Config);
             form.ShowDialog();
         }
 
@@ -216,8 +215,8 @@ namespace TradeLogApp
                         break;
                     }
                     // Both ends keep only the day part in yyyy-MM-dd form, so any time of day
-                    // typed in is dropped.
-                    _TradeWhere = "[TradeTime] BETWEEN '" + beginTime.ToString("yyyy-MM-dd") + "' AND '" + endTime.ToString("yyyy-MM-dd") + "'";
+                    // typed in is dropped; the end is the next day's start, so the end day counts.
+                    _TradeWhere = "[TradeTime] BETWEEN '" + beginTime.ToString("yyyy-MM-dd") + "' AND '" + endTime.AddDays(1).ToString("yyyy-MM-dd") + "'";
                     break;
                 case "信息":
                     _TradeWhere += "[Info]='" + EscapeSql(txtWhere.Text.Trim()) + "'";

@@ -204,14 +204,14 @@ namespace ClusterSigning
                 case 8:
                 case 11:
                 case 12:
-                    lvRanking.ListViewItemSorter = new ListViewSort(e.Column, lvRanking.Columns[e.Column].Tag, SortType.SORT_NUMERIC);
+                    lvRanking.ListViewItemSorter = new ListViewSort(e.Column, lvRanking.Columns[e.Column].Tag, SortType.Value);
                     break;
                 case 7:
                 case 10:
-                    lvRanking.ListViewItemSorter = new ListViewSort(e.Column, lvRanking.Columns[e.Column].Tag, SortType.SORT_DATETIME);
+                    lvRanking.ListViewItemSorter = new ListViewSort(e.Column, lvRanking.Columns[e.Column].Tag, SortType.DateTime);
                     break;
                 default:
-                    lvRanking.ListViewItemSorter = new ListViewSort(e.Column, lvRanking.Columns[e.Column].Tag, SortType.SORT_STRING);
+                    lvRanking.ListViewItemSorter = new ListViewSort(e.Column, lvRanking.Columns[e.Column].Tag, SortType.String);
                     break;
             }
             BindRanking(cmbPage.SelectedIndex + 1);

@@ -22,6 +22,8 @@ namespace ClusterStorage
 		
 		private static string connectionString;
 		
+		public ClusterRepository() : base(connectionString) { }
+		
 		/// <summary>
 		/// Runs once per process under syncLock: creates the history table and seed rows on first
 		/// run, applies upgrades keyed on the stored version, then loads every config into memory.
@@ -31,6 +33,8 @@ namespace ClusterStorage
 			syncLock = new object();
 			clusterConfigs = new List<ClusterConfig>();
 			signCache = new List<ClusterSign>();
+			// The store's folder: SQLite does not create it.
+			Util.MapPath("App_Data");
 			connectionString =
 				string.Format("data source={0};initial catalog=TallenorSign;persist security info=False;user id=sa", Util.MapFile("App_Data\\localhost.mdb"));
 			lock (syncLock)
@@ -41,7 +45,9 @@ namespace ClusterStorage
 					Version version2;
 					if (!((DapperExtensions.TableExists(db.Conn, "_history")))){
 						db.Conn.Execute(
-							"CREATE TABLE [_history]  (   [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,   [Ver] nvarchar(4000)  ) ; Insert Into _history Values ('0.0.0.0') ");
+							"CREATE TABLE [_history]  (   [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,   [Ver] nvarchar(4000)  ) ; Insert Into _history Values (1,'0.0.0.0') ");
+						// The store's own tables, which nothing else creates.
+						db.Conn.Execute("CREATE TABLE ClusterConfig (Id integer NOT NULL PRIMARY KEY, ExternalId bigint NOT NULL, ConfigJSON ntext); CREATE TABLE ClusterSign (Id integer NOT NULL PRIMARY KEY, ExternalId bigint NOT NULL, QQ bigint NOT NULL, Nick ntext, SignCount bigint, MonthSignCount bigint, Continue bigint, LastSignTime datetime, Extcredits bigint, Level int, AddTime datetime, LastSentTime datetime, SentCount bigint, MonthSentCount bigint);");
 						// Seed rows: ExternalId 0 is the template copied for new groups, and
 						// ExternalId 1 is the global override, created with Status false so it
 						// starts inactive.
@@ -61,11 +67,11 @@ namespace ClusterStorage
 					}
 					// Only row 1 of _history is read; its Ver string must parse as a Version, or
 					// the type initializer throws and the class cannot be used.
-					version = new Version(db.Conn.Get<_history>(1L).Ver);
+					version = new Version(db.Conn.Get<Dapper._history>(1L).Ver);
 					version2 = new Version("1.1.1606.01");
 					if (((version < version2))){
 						db.Conn.Execute(
-							"CREATE TABLE [configdescript] (   [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,   [ExternalId] bigint NOT NULL DEFAULT((0)),  [ConfigJSON] nvarchar(max) NULL DEFAULT(NULL)) ;");
+							"CREATE TABLE [configdescript] (   [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,   [ExternalId] bigint NOT NULL DEFAULT((0)),  [ConfigJSON] ntext NULL DEFAULT(NULL)) ;");
 						DapperExtensions.GetAll<ClusterConfig>(db.Conn).ToList()
 							.ForEach(delegate(ClusterConfig config)
 							         {
@@ -78,6 +84,7 @@ namespace ClusterStorage
 									         "\"Tags\":[\"$1\"],\"$2\":$3}");
 								         DapperExtensions.Update(db.Conn, config);
 							         });
+						db.Conn.Execute("Update _history Set Ver=@ver Where Id=1", new { ver = version2.ToString() });
 					}
 					clusterConfigs = (from _ in DapperExtensions.GetAll<ClusterConfig>(db.Conn)
 								  select _).ToList();
@@ -166,7 +173,8 @@ namespace ClusterStorage
 			{
 				using (ClusterRepository db = new ClusterRepository())
 				{
-					return db.Conn.Execute("Delete From ClusterSign Where ExternalId=@ids",
+					db.Conn.Execute("Delete From ClusterConfig Where ExternalId>10000 And ExternalId In @ids", new { ids });
+					return db.Conn.Execute("Delete From ClusterSign Where ExternalId In @ids",
 						new
 						{
 							ids = ids
@@ -181,7 +189,7 @@ namespace ClusterStorage
 			{
 				using (ClusterRepository db = new ClusterRepository())
 				{
-					return db.Conn.Execute("Update ClusterSign Set LastSentTime=@dt Where ExternalId=@id",
+					return db.Conn.Execute("Delete From ClusterSign Where ExternalId=@id And LastSentTime<@dt",
 						new
 						{
 							id = externalId,
@@ -198,7 +206,7 @@ namespace ClusterStorage
 				using (ClusterRepository db = new ClusterRepository())
 				{
 					return db.Conn.Execute(
-						"Insert Into ClusterSign(Id,ExternalId,LastSentTime)Values(NEWID(),@id,@dt)", new
+						"Delete From ClusterSign Where ExternalId=@id And (LastSignTime Is Null Or LastSignTime<@dt)", new
 						                                                                              {
 							                                                                              id = externalId,
 							                                                                              dt = sentTime
@@ -224,7 +232,7 @@ namespace ClusterStorage
 			{
 				using (ClusterRepository db = new ClusterRepository())
 				{
-					return db.Conn.Query<long>("Select Count(*) From ClusterSign Where ExternalId=@id And LastSentTime>@dt", new
+					return db.Conn.Query<long>("Select Count(*) From ClusterSign Where ExternalId=@id And LastSignTime>@dt", new
 					{
 						id = (long)externalId,
 						dt = since
@@ -239,8 +247,7 @@ namespace ClusterStorage
 			{
 				using (ClusterRepository db = new ClusterRepository())
 				{
-					// Counts distinct QQ values across all rows rather than returning an id.
-					return db.Conn.Query<long>("Select Count(Distinct QQ) From ClusterSign").FirstOrDefault();
+						return db.Conn.Query<long>("Select Count(*) From ClusterSign").FirstOrDefault();
 				}
 			}
 		}
@@ -303,8 +310,8 @@ namespace ClusterStorage
 		}
 		
 		/// <summary>
-		/// count is put straight into the SQL text as TOP n, so it must be a non-negative integer.
-		/// ORDER BY NEWID() returns a different random set on each call.
+		/// count is put straight into the SQL text as LIMIT n, so it must be a non-negative integer.
+		/// Latest check-ins first.
 		/// </summary>
 		internal static List<ClusterSign> GetRecentClusterSigns(long headid, int count)
 		{
@@ -314,7 +321,7 @@ namespace ClusterStorage
 				{
 					return
 						db.Conn.Query<ClusterSign>(
-							$"SELECT top {count} * FROM ClusterSign WHERE ExternalId=@id ORDER BY NEWID()", new
+							$"SELECT * FROM ClusterSign WHERE ExternalId=@id ORDER BY LastSignTime DESC LIMIT {count}", new
 							                                                                               {
 								                                                                               id = headid
 							                                                                               }).ToList();
@@ -323,8 +330,7 @@ namespace ClusterStorage
 		}
 		
 		/// <summary>
-		/// Picks random members of this group whose last send was at or before sendVS, meaning not
-		/// messaged since that time.
+		/// Members of this group who sent since sendVS, most messages this month first.
 		/// </summary>
 		internal static List<ClusterSign> GetClusterSignsSince(long headid, int count, DateTime sendVS)
 		{
@@ -334,7 +340,7 @@ namespace ClusterStorage
 				{
 					return
 						db.Conn.Query<ClusterSign>(
-							$"SELECT top {count} * FROM ClusterSign WHERE ExternalId=@id And LastSentTime<=@tag ORDER BY NEWID()", new
+							$"SELECT * FROM ClusterSign WHERE ExternalId=@id And LastSentTime>=@tag ORDER BY MonthSentCount DESC LIMIT {count}", new
 							                                                                                                     {
 								                                                                                                     id = headid,
 								                                                                                                     tag = sendVS
@@ -344,7 +350,7 @@ namespace ClusterStorage
 		}
 		
 		/// <summary>
-		/// Uses &lt;&gt;, so it draws random rows from every group except headid.
+		/// Members of this group, most check-ins first.
 		/// </summary>
 		internal static List<ClusterSign> GetClusterSignPage(long headid, int count)
 		{
@@ -354,7 +360,7 @@ namespace ClusterStorage
 				{
 					return
 						db.Conn.Query<ClusterSign>(
-							$"SELECT top {count} * FROM ClusterSign WHERE ExternalId<>@id ORDER BY NEWID()", new
+							$"SELECT * FROM ClusterSign WHERE ExternalId=@id ORDER BY SignCount DESC LIMIT {count}", new
 							                                                                               {
 								                                                                               id = headid
 							                                                                               }).ToList();
@@ -370,7 +376,7 @@ namespace ClusterStorage
 				{
 					return
 						db.Conn.Query<ClusterSign>(
-							$"SELECT top {count} * FROM ClusterSign WHERE ExternalId<>@id And LastSentTime<=@tag ORDER BY NEWID()", new
+							$"SELECT * FROM ClusterSign WHERE ExternalId=@id And LastSentTime>=@tag ORDER BY MonthSignCount DESC LIMIT {count}", new
 							                                                                                                      {
 								                                                                                                      id = headid,
 								                                                                                                      tag = sendVS
@@ -380,7 +386,7 @@ namespace ClusterStorage
 		}
 		
 		/// <summary>
-		/// The reverse of the filter above: rows from other groups sent after sendVS.
+		/// Members of this group who sent after sendVS, longest streak first.
 		/// </summary>
 		internal static List<ClusterSign> GetClusterSignsBefore(long headid, int count, DateTime sendVS)
 		{
@@ -390,7 +396,7 @@ namespace ClusterStorage
 				{
 					return
 						db.Conn.Query<ClusterSign>(
-							$"SELECT top {count} * FROM ClusterSign WHERE ExternalId<>@id And LastSentTime>@tag ORDER BY NEWID()", new
+							$"SELECT * FROM ClusterSign WHERE ExternalId=@id And LastSentTime>@tag ORDER BY Continue DESC LIMIT {count}", new
 							                                                                                                     {
 								                                                                                                     id = headid,
 								                                                                                                     tag = sendVS

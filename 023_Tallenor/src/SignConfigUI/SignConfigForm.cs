@@ -99,8 +99,8 @@ namespace SignConfigUI {
             settings.Days = Util.ToIntList(txtDays.Text);
             settings.Levels = txtLevels.Text.Trim().Split(lineSeparators, StringSplitOptions.RemoveEmptyEntries).ToList();
             settings.Hellos = txtHellos.Text.Trim().Split(lineSeparators, StringSplitOptions.RemoveEmptyEntries).ToList();
-            // SelectedIndex is -1 when nothing is selected, and that value is saved as it is.
-            settings.Type = cboType.SelectedIndex;
+            // SelectedIndex is -1 when nothing is selected; the first credit type is saved then.
+            settings.Type = Math.Max(0, cboType.SelectedIndex);
             settings.Min = (int)numMin.Value;
             settings.Max = (int)numMax.Value;
             settings.Add = (int)numAdd.Value;
@@ -111,7 +111,7 @@ namespace SignConfigUI {
             settings.SignTime = Util.ToIntList(txtSignTime.Text);
             settings.Top = (int)numTop.Value;
             settings.Random = (int)numRandom.Value;
-            settings.RndType = cboRndType.SelectedIndex;
+            settings.RndType = Math.Max(0, cboRndType.SelectedIndex);
             settings.RndMin = (int)numRndMin.Value;
             settings.RndMax = (int)numRndMax.Value;
             // The settings object is the same one taken from clusterConfig in the constructor, so

@@ -54,16 +54,16 @@ namespace PluginLauncher
                 // through every case and only the save below runs.
                 switch(lviItem.SubItems[0].Text)
                 {
-                    case "接龙":
+                    case "小花":
                         new CreditPluginUi.SettingsForm(plugin, cConfig as XiaohuaConfig).ShowDialog();
                         break;
-                    case "一站到底":
+                    case "一战到底1V1":
                         new NX8qdmbqLdEdVrft1e.YizhandaodiDialog(plugin, cConfig as YizhandaodiConfig).ShowDialog();
                         break;
-                    case "抽签":
+                    case "抽签和解签":
                         new App.Chouqian.Forms.ChouqianConfigForm(plugin, cConfig as ChouqianConfig).ShowDialog();
                         break;
-                    case "猜数字":
+                    case "神猜数字":
                         new BullsCowsSettingsUi.SettingsForm(plugin, cConfig as BullsCowsConfig).ShowDialog();
                         break;
                     case "成语接龙":
@@ -75,21 +75,21 @@ namespace PluginLauncher
                     case "三公":
                         new App.Sangong.Forms.SangongSettingsForm(plugin, cConfig as SangongConfig).ShowDialog();
                         break;
-                    case "抢车位":
+                    case "抢劫系统":
                         new RobSettingsUi.RobConfigForm(plugin, cConfig as RobConfig).ShowDialog();
                         break;
-                    case "游戏道具":
+                    case "游玩乐园":
                         new Form道具(plugin, cConfig as PlayConfig).ShowDialog();
                         break;
                     case "骰宝":
                         new Form骰宝(plugin, cConfig as ToubaoConfig).ShowDialog();
                         break;
-                    case "看图画成语":
+                    case "日常随机服务":
                         // This dialog is given no config, so the save below writes back the row's
                         // config unchanged.
                         new Form看图(plugin).ShowDialog();
                         break;
-                    case "红包":
+                    case "红包功能":
                         new Form红包(plugin, cConfig as RedConfig).ShowDialog();
                         break;
                 }
@@ -111,10 +111,9 @@ namespace PluginLauncher
                   // than setting them all the same.
                   cConfig.Status = !cConfig.Status;
                   lviItem.SubItems[1].Text = cConfig.Status ? "√" : "";
+                  // Saved to the same game_config row the dialogs above write.
+                  YuleStorage.GameDatabase.SaveConfig(cConfig);
             }
-            // Toggles are saved through the plugin config, while dialog edits above go through
-            // GameDatabase.SaveConfig.
-            plugin.config.Save();
         }
 
         private void lvData_MouseDoubleClick(object sender, MouseEventArgs e)

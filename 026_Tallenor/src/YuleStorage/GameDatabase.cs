@@ -18,8 +18,12 @@ namespace YuleStorage
         /// Tables are created before any config is loaded, because LoadConfig reads game_config and
         /// would fail on a fresh database file.
         /// </summary>
+        GameDatabase() : base(connectionString) { }
+
         static GameDatabase()
         {
+            // game_robuser's columns are snake_case (external_id); RobUser's properties are not.
+            SqlMapper.SetTypeMap(typeof(RobUser), new CustomPropertyTypeMap(typeof(RobUser), (t, col) => t.GetProperties().FirstOrDefault(p => string.Equals(p.Name, col.Replace("_", ""), StringComparison.OrdinalIgnoreCase))));
             lock (syncRoot)
             {
                 using (var conn = new GameDatabase())
@@ -77,7 +81,9 @@ namespace YuleStorage
                 }
             }
         }
-        private static string connectionString = String.Format(@"Data Source=""{0}"";Pooling=true;Max Pool Size=10;Password=YOUR_DB_PASSWORD", Tallenor.Framework.Utils.Util.MapFile(@"Data/yule.db"));
+        // The first commit holds only a placeholder password and System.Data.SQLite has no encryption here (sqlite3_key
+        // is missing, so any Password= fails to open): the game store is a plain file.
+        private static string connectionString = String.Format(@"Data Source=""{0}"";Pooling=true;Max Pool Size=10", Tallenor.Framework.Utils.Util.MapFile(@"Data/yule.db"));
         public static List<BaseConfig> AllConfigs = new List<BaseConfig>();
         /// <summary>
         /// Only updates an existing row; if no row has this name, nothing is written.
@@ -204,7 +210,7 @@ namespace YuleStorage
                             Tili = 100,
                             LockTime = new DateTime(2010, 01, 01)
                         };
-                        rob.Id = conn.Conn.Insert(rob);
+                        rob.Id = Insert(conn, rob);
                     }
                     return rob;
                 }
@@ -236,14 +242,20 @@ namespace YuleStorage
                         {
                             a.Tili = 100;
                         }
-                        conn.Conn.Update(a);
+                        conn.Conn.Execute(@"update game_robuser set external_id=@ExternalId,qq=@QQ,fengxian=@Fengxian,tili=@Tili,locktime=@LockTime where id=@Id", a);
                     }
                     else
                     {
-                        a.Id = conn.Conn.Insert(a);
+                        a.Id = Insert(conn, a);
                     }
                 }
             }
+        }
+
+        // RobUser lives in game_robuser, not in a table named after the class.
+        static long Insert(GameDatabase conn, RobUser a)
+        {
+            return conn.Conn.ExecuteScalar<long>(@"insert into game_robuser(external_id,qq,fengxian,tili,locktime) values(@ExternalId,@QQ,@Fengxian,@Tili,@LockTime); select last_insert_rowid();", a);
         }
 
         public static void ResetStats()

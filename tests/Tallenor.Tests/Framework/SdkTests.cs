@@ -42,12 +42,6 @@ namespace Tallenor.Tests
             return base.Start();
         }
 
-        public override bool Stop()
-        {
-            ReceiveClusterIM -= OnClusterIM;
-            return base.Stop();
-        }
-
         private void OnClusterIM(object sender, ReceiveClusterIMQQEventArgs e) => Heard++;
     }
 

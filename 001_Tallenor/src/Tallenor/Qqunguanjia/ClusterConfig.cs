@@ -68,8 +68,7 @@ namespace Tallenor.Qqunguanjia
         }
 
         /// <summary>
-        /// Admin0Msg and Admin1Msg default to the same text as ExitMsg, so they cannot be told
-        /// apart until one is changed.
+        /// Admin0Msg and Admin1Msg default to empty, so no notice is sent until one is set.
         /// </summary>
         private string admin0Msg;
 
@@ -433,12 +432,12 @@ namespace Tallenor.Qqunguanjia
             HelloEmail = "欢迎{昵称}加入本群";
             HelloTempMsg = "欢迎{昵称}加入本群";
             ExitMsg = "{昵称}退出了本群";
-            Admin0Msg = "{昵称}退出了本群";
-            Admin1Msg = "{昵称}退出了本群";
-            ModifyCard = "{昵称}试图修改群名片";
+            Admin0Msg = "";
+            Admin1Msg = "";
+            ModifyCard = "";
             FirstTime = 180;
             ValidateCardTime = 180;
-            CardPattern = "名字-QQ-城市";
+            CardPattern = "";
             CardOK = "欢迎{昵称}的加入";
             CardError = "请修改群名片为 {格式}";
             KickoutBlack = false;

@@ -50,7 +50,7 @@ namespace Tallenor.Qqunguanjia
                     request.ids = Util.ToUintList(m.Groups[1].Value);
                     if (request.ids == null || request.ids.Count < 2) return TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(10946));
                     var a = ClusterRepository.GetConfig(request.ids[0]);
-                    request.ids.Remove(0);
+                    request.ids.RemoveAt(0);
                     ClusterRepository.ClusterConfigs.RemoveAll(request.ContainsConfigId);
                     for (int i = 0; i < request.ids.Count; i++)
                     {
@@ -173,7 +173,7 @@ namespace Tallenor.Qqunguanjia
                     sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(11914)), context.Config.CardOK);
                     sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(11942)), context.Config.CardError);
                     sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(11970)), context.Config.KickoutBlack ? yes : no);
-                    sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(12004)), context.Config.KickoutBlack ? yes : no);
+                    sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(12004)), context.Config.ExitBlack ? yes : no);
                     sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(12038)), context.Config.KeywordsKickout);
                     sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(12064)), context.Config.KeywordsSilence);
                     sb.AppendFormat(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(12090)), context.Config.KeywordsSilenceTime);
@@ -200,7 +200,7 @@ namespace Tallenor.Qqunguanjia
                 }
                 if (arr == ResourceStrings.StringTable.GetString(8390))
                 {
-                    ApplySettings(context.Config, m.Groups[3].Value.Trim());
+                    ParseClusterConfig(context.Config, m.Groups[3].Value.Trim());
                     ClusterRepository.SaveConfigs();
                     return TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(12690));
                 }

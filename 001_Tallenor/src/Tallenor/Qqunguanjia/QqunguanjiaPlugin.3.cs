@@ -1,14 +1,11 @@
 using System;
 using Tallenor.Framework;
-using Tallenor.Framework.Entity;
 using Tallenor.Framework.SDK;
 using System.Windows.Forms;
-using Tallenor.Framework.Messages;
 using Tallenor.Framework.Utils;
 using Microsoft.Win32;
 using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
-using Tallenor.Qqunguanjia.Action;
 namespace Tallenor.Qqunguanjia
 {
 	public partial class QqunguanjiaPlugin : Plugin
@@ -158,8 +155,6 @@ namespace Tallenor.Qqunguanjia
 				case 2700461941u:
 					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13324))
 					{
-						// This key and the next both write KeywordsWarn, so whichever appears
-						// later in the text decides the value.
 						config.KeywordsWarn = match.Groups[2].Value.Trim().Trim(new char[]
 						{
 							'|'
@@ -169,7 +164,7 @@ namespace Tallenor.Qqunguanjia
 				case 2413719497u:
 					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13338))
 					{
-						config.KeywordsWarn = match.Groups[2].Value.Trim().Trim(new char[]
+						config.SleepKeywords = match.Groups[2].Value.Trim().Trim(new char[]
 						{
 							'|'
 						});

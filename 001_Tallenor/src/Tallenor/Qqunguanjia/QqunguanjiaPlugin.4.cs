@@ -157,9 +157,9 @@ namespace Tallenor.Qqunguanjia
 						else
 						{
 							// Everything after the first four characters of the message is trimmed
-							// and handed to ApplyConfigText; a message shorter than four
+							// and handed to ParseClusterConfig; a message shorter than four
 							// characters makes Substring throw, and the outer catch logs it.
-							this.ApplyConfigText(config, message.Substring(4).Trim());
+							this.ParseClusterConfig(config, message.Substring(4).Trim());
 							ClusterRepository.SaveConfigs();
 							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("03c");
 						}
@@ -180,7 +180,7 @@ namespace Tallenor.Qqunguanjia
 						}
 						// A missing source config, or a clone that comes back null, falls through
 						// to the 040 failure reply.
-						ClusterConfig clusterByTop = ClusterRepository.FindConfig(top);
+						ClusterConfig clusterByTop = ClusterRepository.GetConfig(top);
 						if (clusterByTop != null)
 						{
 							// The source is deep-copied through JSON so the new entry shares no
@@ -206,10 +206,10 @@ namespace Tallenor.Qqunguanjia
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("2cd"))
 					{
 						// Lists this group's extra admins joined into one string.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("041"), string.Join("0dc", config.Admin));
+						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("041"), string.Join(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0dc"), config.Admin));
 						return result;
 					}
-					state.Match = Regex.Match(message, "042", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("042"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
 					{
 						// Group 1 is split on the characters of a resource-table string, empty
@@ -220,7 +220,7 @@ namespace Tallenor.Qqunguanjia
 						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("043");
 						return result;
 					}
-					state.Match = Regex.Match(message, "044", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("044"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
 					{
 						// Same splitting as the add command, but each piece goes to
@@ -314,7 +314,7 @@ namespace Tallenor.Qqunguanjia
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("2b5"))
 					{
 						// Shows the blacklist as one joined string.
-						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("047"), string.Join("0dc", config.Black));
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("047"), string.Join(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0dc"), config.Black));
 					}
 					// Blacklist lookup: group 1 is parsed as a uint and the reply shows whether
 					// config.Black contains it.
@@ -335,7 +335,7 @@ namespace Tallenor.Qqunguanjia
 						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("04d");
 						return result;
 					}
-					state.Match = Regex.Match(message, "04e", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("04e"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
 					{
 						// Same parsing as the add command, with each number sent to
@@ -345,7 +345,7 @@ namespace Tallenor.Qqunguanjia
 						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("04f");
 						return result;
 					}
-					if (message == "050")
+					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("050"))
 					{
 						// Empties the blacklist in place and saves.
 						config.Black.Clear();
@@ -355,7 +355,7 @@ namespace Tallenor.Qqunguanjia
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("052"))
 					{
-						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("053"), string.Join("0dc", config.White));
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("053"), string.Join(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0dc"), config.White));
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("054"));
 					if (state.Match.Success)
@@ -508,7 +508,7 @@ namespace Tallenor.Qqunguanjia
 						// "a|b".
 						config.KeywordsWarn = config.KeywordsWarn.Trim("|".ToCharArray());
 						ClusterRepository.SaveConfigs();
-						result = string.Format("057", DateTime.Now);
+						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 						return result;
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(16178)),
@@ -652,7 +652,7 @@ namespace Tallenor.Qqunguanjia
 						// Every match in the message is parsed with uint.Parse and removed with
 						// false as the first RemoveMember flag; a parse failure stops the loop, so
 						// members already removed stay removed.
-						foreach (object obj in Regex.Matches(message, "080", RegexOptions.None))
+						foreach (object obj in Regex.Matches(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("080"), RegexOptions.None))
 						{
 							base.RemoveMember(cluster.ExternalId, uint.Parse(obj.ToString()), false, true);
 						}
@@ -665,7 +665,7 @@ namespace Tallenor.Qqunguanjia
 					{
 						// Same loop as the one above, but RemoveMember gets true as its first
 						// flag.
-						foreach (object obj2 in Regex.Matches(message, "080", RegexOptions.None))
+						foreach (object obj2 in Regex.Matches(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("080"), RegexOptions.None))
 						{
 							base.RemoveMember(cluster.ExternalId, uint.Parse(obj2.ToString()), true, true);
 						}
@@ -975,7 +975,7 @@ namespace Tallenor.Qqunguanjia
 			{
 				// Logs the exception message and stack trace under the 0b0 key; the method then
 				// returns whatever result had been set before the failure.
-				base.OnLog("0b0", new object[]
+				base.OnLog(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0b0"), new object[]
 				           	{
 				           		ex.Message,
 				           		ex.StackTrace

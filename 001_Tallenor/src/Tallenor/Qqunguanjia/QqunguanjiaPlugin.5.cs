@@ -49,12 +49,12 @@ namespace Tallenor.Qqunguanjia
                 {
                     ClusterFilter filter = new ClusterFilter();
                     filter.Holder = context;
-                    uint qq = uint.Parse(M.Groups[1].Value);
+                    uint qq = uint.Parse(M.Groups[2].Value);
                     filter.Mask = qq;
-                    dynamic cm2 = KnitYSNONd.FirstOrDefault(filter.Matches);
+                    dynamic cm2 = PendingMembers.FirstOrDefault(filter.Matches);
                     if (cm2 != null)
                     {
-                        KnitYSNONd.Remove(cm2);
+                        PendingMembers.Remove(cm2);
                         RemoveMember(cluster.ExternalId, qq, false, true);
                         return TallenorLanguage.GetLang("已向其发送道歉请求.");
                     }
@@ -67,14 +67,14 @@ namespace Tallenor.Qqunguanjia
                 {
                     ClusterMemberFilter memberFilter = new ClusterMemberFilter();
                     memberFilter.Context = context;
-                    uint qq = uint.Parse(M.Groups[1].Value);
+                    uint qq = uint.Parse(M.Groups[2].Value);
                     memberFilter.Hash = qq;
                     if (qq != ClusterMember.QQ)
                     {
-                        dynamic cm2 = KnitYSNONd.FirstOrDefault(memberFilter.MatchesMember);
+                        dynamic cm2 = PendingMembers.FirstOrDefault(memberFilter.MatchesMember);
                         if (cm2 != null)
                         {
-                            KnitYSNONd.Remove(cm2);
+                            PendingMembers.Remove(cm2);
                             return TallenorLanguage.GetLang("已向其发送道歉请求.");
                         }
                     }
@@ -122,13 +122,13 @@ namespace Tallenor.Qqunguanjia
                         {
                             switch (f.Gender)
                             {
-                                case Gender.unknown:
+                                case Gender.保密:
                                     text = text.Replace("#性别", gender[2]);
                                     break;
-                                case Gender.gir:
+                                case Gender.女:
                                     text = text.Replace("#性别", gender[0]);
                                     break;
-                                case Gender.boy:
+                                case Gender.男:
                                     text = text.Replace("#性别", gender[1]);
                                     break;
                             }
@@ -195,7 +195,7 @@ namespace Tallenor.Qqunguanjia
                             title = ReplaceVAL(title, cluster, member);
                             body = ReplaceVAL(body, cluster, member);
                             SendMail(
-                                "欢迎新人@" + member.QQ,
+                                member.QQ + "@qq.com",
                                 title,
                                 body,
                                 null

@@ -74,17 +74,17 @@ public partial class QqunguanjiaPlugin: Plugin
         /// </summary>
         internal bool IsNotMaleMember(ClusterMember t)
         {
-            return t.Gender != Gender.Male;
+            return t.Gender != Gender.男;
         }
 
         internal bool IsNotFemaleMember(ClusterMember t)
         {
-            return t.Gender != Gender.Female;
+            return t.Gender != Gender.女;
         }
 
         internal bool HasGenderSet(ClusterMember t)
         {
-            return t.Gender != Gender.Unknown;
+            return t.Gender != Gender.保密;
         }
 
         internal bool HasCardText(ClusterMember t)
@@ -121,9 +121,10 @@ public partial class QqunguanjiaPlugin: Plugin
                     elapsed += step;
                     Thread.Sleep(step * 1000);
                     Plugin.SearchGroupMembers(Cluster.ExternalId);
-                    // If the member is no longer in the refreshed list, watching stops. The filter
-                    // is created on first use and reused on later passes.
-                    if (Cluster.members.FirstOrDefault(MemberFilter ?? (MemberFilter = IsTargetMember)) == null)
+                    // If the member is no longer in the refreshed list, watching stops; otherwise the
+                    // refreshed entry is the one tested from here on. The filter is created on first
+                    // use and reused on later passes.
+                    if ((ClusterMember = Cluster.members.FirstOrDefault(MemberFilter ?? (MemberFilter = IsTargetMember))) == null)
                     {
                         return;
                     }
@@ -143,6 +144,7 @@ public partial class QqunguanjiaPlugin: Plugin
                 // Refreshes once more after the last sleep, so the removal decision uses current
                 // data.
                 Plugin.SearchGroupMembers(Cluster.ExternalId);
+                ClusterMember = Cluster.members.FirstOrDefault(MemberFilter ?? (MemberFilter = IsTargetMember)) ?? ClusterMember;
                 // Removes the member if no last-speak time is recorded or it is older than the
                 // join time. Membership is not checked again here.
                 if (!ClusterMember.LastTime.HasValue || ClusterMember.LastTime < ClusterMember.JoinTime)

@@ -267,7 +267,7 @@ namespace Tallenor.Qqunguanjia
             internal bool BelongsToCluster(ClusterSnapshot t)
             {
                 // Snapshots are matched to the cluster by ExternalId alone.
-                return t.XISpSarkw().ExternalId == cluster.ExternalId;
+                return t.GetCluster().ExternalId == cluster.ExternalId;
             }
         }
 

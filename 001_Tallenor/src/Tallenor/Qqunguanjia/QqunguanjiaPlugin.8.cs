@@ -16,9 +16,9 @@ namespace Tallenor.Qqunguanjia
                 // SleepKickout is in seconds, so 5 becomes 5000 ms. This thread stays blocked for
                 // the whole delay.
                 Thread.Sleep(Config.SleepKickout*1000);
-                if (Plugin.KnitYSNONd.DaJo0Iwajf(c))
+                if (Plugin.PendingMembers.Contains(c))
                 {
-                    Plugin.KnitYSNONd.ExcExpTotalStarts(c);
+                    Plugin.PendingMembers.Remove(c);
                     // A warning is recorded only when this option is on; otherwise nothing is
                     // stored.
                     if (Config.SleepTimeout)

@@ -1,13 +1,11 @@
-using Tallenor.Framework.Data;
 using Tallenor.Framework;
-using Tallenor.Framework.Cutting;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Qqunguanjia;
 using DelegateBinding;
-using Tallenor.Vm;
 using Microsoft.CSharp.RuntimeBinder;
 using System;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
@@ -22,10 +20,10 @@ namespace Tallenor.Qqunguanjia
         {
             internal bool MatchesMember(dynamic t)
             {
-                // Both members are bound at run time, so an object lacking GroupCode or Extension
+                // Both members are bound at run time, so an object lacking ClusterId or GroupId
                 // throws a RuntimeBinderException.
-                return t.GroupCode == Context.cluster.ExternalId &&
-                       t.Extension == Hash;
+                return t.ClusterId == Context.cluster.ExternalId &&
+                       t.GroupId == Hash;
             }
         }
 
@@ -44,6 +42,10 @@ namespace Tallenor.Qqunguanjia
                     // ValidateCardTime is in seconds and this thread blocks for the whole delay; a
                     // negative product other than -1 throws and is logged below.
                     Thread.Sleep(this.Config.ValidateCardTime * 1000);
+                    // The card is read from the refreshed member list, so a card fixed since the
+                    // join is seen; a member no longer listed is tested as captured.
+                    this.Plugin.SearchGroupMembers(this.Cluster.ExternalId);
+                    this.ClusterMember = this.Cluster.members.FirstOrDefault(t => t.QQ == this.ClusterMember.QQ) ?? this.ClusterMember;
                     // Whitespace-only cards are removed without consulting the pattern; an
                     // unanchored pattern accepts a match anywhere in the card.
                     if (string.IsNullOrWhiteSpace(this.ClusterMember.Card) || !Regex.IsMatch(this.ClusterMember.Card, this.Config.CardPattern, RegexOptions.IgnoreCase))

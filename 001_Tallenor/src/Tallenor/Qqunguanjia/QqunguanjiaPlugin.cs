@@ -22,9 +22,8 @@ namespace Tallenor.Qqunguanjia
 
 		private List<object> _Timers;
 		
-		private uint lastMessageQQ = 0;
-		
-		private uint repeatMessageCount = 0;
+		// 刷屏状态: per group, the last sender and the length of their unbroken run.
+		private Dictionary<uint, uint[]> floodState = new Dictionary<uint, uint[]>();
 
 		#endregion
 
@@ -230,7 +229,10 @@ namespace Tallenor.Qqunguanjia
 				if (Config.AdminQQs.Contains(e.ClusterMember.QQ) || e.ClusterMember.QQ == e.Cluster.Creator || e.ClusterMember.IsAdmin() || cc.Admin.Contains(e.ClusterMember.QQ) || cc.White.Contains(e.ClusterMember.QQ))
 				{
 					lang = ExpandTemplate(cc, cc.CardOK, e.Cluster, e.ClusterMember, null);
-					SendClusterMessage(e.Cluster, e.ClusterMember, lang, null, true, true);
+					if (!string.IsNullOrWhiteSpace(lang))
+					{
+						SendClusterMessage(e.Cluster, e.ClusterMember, lang, null, true, true);
+					}
 				}
 				else if (IsBlacklisted(cc, e.ClusterMember.QQ))
 				{
@@ -329,6 +331,10 @@ namespace Tallenor.Qqunguanjia
 				}
 
 				cc.Repeat.ToList().ForEach(handler.HandleAuthJoinRequest);
+				if (e.Cancel)
+				{
+					return;
+				}
 
 				if (cc.QQLevel > 0)
 				{
@@ -457,18 +463,23 @@ namespace Tallenor.Qqunguanjia
 				}
 				if (cc.Status && cc.MsgCount > 0 && cc.SilenceTime > 0)
 				{
-					// Flood state is one member id and one counter for the whole plugin, shared by
-					// every cluster. A message from anyone else resets it, so only unbroken runs
-					// by one member count. With MsgCount 3, the first message sets the counter to
-					// 0 and the fourth in a row reaches 3 and silences. The counter rises before
-					// the exemption checks, so exempt members still advance it. It is not reset
-					// after silencing, so each further message silences again.
-					if (e.ClusterMember.QQ != lastMessageQQ)
+					// Flood state is one member id and one counter per cluster. A message from anyone
+					// else in that cluster resets it, so only unbroken runs by one member count. With
+					// MsgCount 3, the first message sets the counter to 0 and the fourth in a row
+					// reaches 3 and silences. The counter rises before the exemption checks, so exempt
+					// members still advance it. It is not reset after silencing, so each further
+					// message silences again.
+					uint[] flood;
+					if (!floodState.TryGetValue(e.Cluster.ExternalId, out flood))
 					{
-						lastMessageQQ = e.ClusterMember.QQ;
-						repeatMessageCount = 0;
+						floodState[e.Cluster.ExternalId] = flood = new uint[2];
 					}
-					else if (++repeatMessageCount >= cc.MsgCount && !Config.AdminQQs.Contains(e.ClusterMember.QQ) && e.Cluster.Creator != e.ClusterMember.QQ && !e.ClusterMember.IsAdmin() && !cc.Admin.Contains(e.ClusterMember.QQ) && !cc.White.Contains(e.ClusterMember.QQ))
+					if (e.ClusterMember.QQ != flood[0])
+					{
+						flood[0] = e.ClusterMember.QQ;
+						flood[1] = 0;
+					}
+					else if (++flood[1] >= cc.MsgCount && !Config.AdminQQs.Contains(e.ClusterMember.QQ) && e.Cluster.Creator != e.ClusterMember.QQ && !e.ClusterMember.IsAdmin() && !cc.Admin.Contains(e.ClusterMember.QQ) && !cc.White.Contains(e.ClusterMember.QQ))
 					{
 						Silenced(e.Cluster.ExternalId, e.ClusterMember.QQ, (uint)cc.SilenceTime);
 						return;
@@ -478,7 +489,7 @@ namespace Tallenor.Qqunguanjia
 				// This command pass runs before the Status check, so commands still answer in a
 				// disabled cluster. The handler may clear notify, which then governs both flags on
 				// the reply.
-				string lang = HandleGroupCommand(e.Cluster, e.ClusterMember, cc, e.Message, ref notify);
+				string lang = HandleCommand(e.Cluster, e.ClusterMember, cc, e.Message, ref notify);
 				if (!string.IsNullOrWhiteSpace(lang))
 				{
 					SendClusterMessage(e.Cluster, e.ClusterMember, lang, null, notify, notify);

@@ -393,9 +393,9 @@ namespace Tallenor.Qqunguanjia
             {
                 res = cc.SleepMsg;
                 SilenceEvent<uint, uint, DateTime, string> info = new SilenceEvent<uint, uint, DateTime, string>(cluster.ExternalId, cm.QQ, DateTime.Now, msg);
-                // The event is added to KnitYSNONd before the worker task is started with the same
+                // The event is added to PendingMembers before the worker task is started with the same
                 // object.
-                KnitYSNONd.Add(info);
+                PendingMembers.Add(info);
                 base.Silenced(cluster.ExternalId, cm.QQ, 600);
                 // The worker runs on a separate task, so this handler returns without waiting for
                 // it.

@@ -3,6 +3,7 @@ using Dapper;
 
 namespace Tallenor.Qiushibaike
 {
+    [Table("Qiushibaike")]
     public class Qiushi
     {
         /// <summary>

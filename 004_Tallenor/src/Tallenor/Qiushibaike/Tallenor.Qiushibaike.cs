@@ -80,22 +80,22 @@ namespace Tallenor.Qiushibaike
 
         private string HandleMessage(string message)
         {
-            // This pattern is tried first. A match replies with the stored row with the highest
+            var match = Regex.Match(message, TallenorLanguage.GetLang("^糗百(\\d+)$"), RegexOptions.IgnoreCase);
+            if (match.Success)
+            {
+                using (var db = new SchemaInitializer())
+                {
+                    return FormatMessage(db.Conn.Get<Qiushi>(long.Parse(match.Groups[1].Value.Trim())));
+                }
+            }
+            // Tried after the numbered form. A match replies with the stored row with the highest
             // qid.
-            var match = Regex.Match(message, TallenorLanguage.GetLang("糗百+"), RegexOptions.IgnoreCase);
+            match = Regex.Match(message, TallenorLanguage.GetLang("糗百+"), RegexOptions.IgnoreCase);
             if (match.Success)
             {
                 using (var db = new SchemaInitializer())
                 {
                     return FormatMessage(db.Conn.Query<Qiushi>("select * from Qiushibaike order by qid desc LIMIT 0,1").FirstOrDefault());
-                }
-            }
-            match = Regex.Match(message, TallenorLanguage.GetLang("^糗百(\\d+)$"), RegexOptions.IgnoreCase);
-            if (match.Success)
-            {
-                using (var db = new SchemaInitializer())
-                {
-                    return FormatMessage(db.Conn.Get<Qiushi>(long.Parse(match.Groups[2].Value.Trim())));
                 }
             }
             return null;
@@ -156,9 +156,9 @@ namespace Tallenor.Qiushibaike
                             string content = (contentmatch.Groups[1].Value.Replace(TallenorLanguage.GetLang("<br/>"), "#")).ClearHTML().Trim();
                             if (!string.IsNullOrWhiteSpace(content))
                                 content = System.Web.HttpUtility.HtmlDecode(content);
-                            // Only the captured number is stored, or an empty string without a
+                            // Only the captured picture path is stored, or an empty string without a
                             // thumbnail. FormatMessage rebuilds the image address from it.
-                            string Picture = box.MatchValue(TallenorLanguage.GetLang(@"<div class=""thumb""><img src=""//pic.qiushibaike.com/system/pictures/\d*/(\d*)/small/app\d*.jpg"), 1).Trim();
+                            string Picture = box.MatchValue(TallenorLanguage.GetLang(@"<div class=""thumb""><img src=""//pic.qiushibaike.com/system/pictures/(\d*/\d*/small/app\d*.jpg)"), 1).Trim();
                             var qiushiObj = new Qiushi()
                             {
                                 Content = content,
@@ -233,7 +233,7 @@ namespace Tallenor.Qiushibaike
             stringBuilder.AppendFormat(TallenorLanguage.GetLang("糗事百科编号{0}\r\n【{1}】\r\n{2}"), qiushiObj.Id, qiushiObj.PubTime, qiushiObj.Content);
             if (!string.IsNullOrWhiteSpace(qiushiObj.Picture))
             {
-                stringBuilder.AppendFormat(TallenorLanguage.GetLang("\r\n糗图:<html>http://pic.qiushibaike.com/system/pictures/11050/110505/app{0}.jpg</html>"), qiushiObj.Picture);
+                stringBuilder.AppendFormat(TallenorLanguage.GetLang("\r\n糗图:<html>http://pic.qiushibaike.com/system/pictures/{0}</html>"), qiushiObj.Picture);
             }
             stringBuilder.AppendFormat(TallenorLanguage.GetLang("\r\n来自:<html><u>COCOA的冥顽空间</u></html>"));
             return stringBuilder.ToString();

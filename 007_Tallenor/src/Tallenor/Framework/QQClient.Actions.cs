@@ -38,6 +38,11 @@ namespace Tallenor.Framework
         public void SearchGroupMembers(uint externalId) => throw NotConnected(nameof(SearchGroupMembers));
         public QQLevel GetQQLevel(uint qq) => throw NotConnected(nameof(GetQQLevel));
         public bool SendAudio(uint qq, string file) => throw NotConnected(nameof(SendAudio));
+        /// <summary>把消息里的图片、语音存到本地缓存</summary>
+        public void DownloadQQImages(uint qq, string message) => throw NotConnected(nameof(DownloadQQImages));
+        public void DownloadQQAudios(uint qq, string message) => throw NotConnected(nameof(DownloadQQAudios));
+        public void DownloadClusterImages(uint externalId, string message) => throw NotConnected(nameof(DownloadClusterImages));
+        public void DownloadClusterAudios(uint externalId, string message) => throw NotConnected(nameof(DownloadClusterAudios));
 
         /// <summary>
         /// @某人 的消息文字

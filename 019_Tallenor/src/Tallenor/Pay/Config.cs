@@ -18,8 +18,9 @@ namespace Tallenor.Pay
             // Starts empty rather than null so callers can add users without a null check; hidden
             // from the property grid.
             Users = new List<User>();
-            Renling = "请先付款再认领，如果没有留言QQ，可以回复 认领[你的QQ]，旺财核对后发货，请不要无流量认领，小额付款可能不入账";
-            RenlingReply = "请付款后，发指令进行核实\n例如转账0.2元后回复\n认领1111111111";
+            // Group 1 is the trade number; the reply gets {0} = amount, {1} = new balance.
+            Renling = @"^认领\s*(\d+)$";
+            RenlingReply = "认领成功，金额{0}，现有余额{1}";
             // Default callback points at the local machine, so a real deployment must replace it.
             Url = "http://127.0.0.1/api/index.php?w=paysystem&t=alipay";
             // Encoding name for the callback; the description offers UTF-8 or GB2312.

@@ -30,8 +30,9 @@ namespace Tallenor.Pay
         internal Config config = null;
         public override bool ShowForm()
         {
+            if (config == null) config = Tallenor.Framework.SDK.PluginConfig.Init<Config>();
             (new TradeLogForm(config)).ShowDialog();
-            Start_Timer();
+            if (_timer != null) Start_Timer();
             return base.ShowForm();
         }
 
@@ -123,7 +124,7 @@ namespace Tallenor.Pay
                     if (t == null)
                         return Tallenor.Framework.SDK.TallenorLanguage.GetLang("流水号不存在");
 
-                    if (!string.IsNullOrWhiteSpace(t.PutStatus))
+                    if (!string.IsNullOrWhiteSpace(t.PutStatus) && t.PutStatus != "未入账")
                         return Framework.SDK.TallenorLanguage.GetLang("该流水号已被人领取过了");
 
                     decimal left = Dapper.TallenorDb.UpdateQQPay(qq, t.Amount);
@@ -225,6 +226,8 @@ namespace Tallenor.Pay
                                 t.PutStatus = string.Format("{0}领取了，剩余Q币{1}，领取时间：{2}", uid, left, DateTime.Now);
                             }
                         }
+                        // Not credited: stored as '未入账' (PutStatus is NOT NULL), so it can be claimed.
+                        if (string.IsNullOrWhiteSpace(t.PutStatus)) t.PutStatus = "未入账";
                         TradeRepository.SaveTrade(t);
                         PutTrade(t);
                         if (config.PushAdmin)

@@ -163,8 +163,8 @@ namespace Tallenor.Brivetor
                     {
                         this.OnLog("自动发送邮件");
                         // Attaches every file in the current month folder; the subject date is the
-                        // local now captured when Timer ran.
-                        this.SendMail(Config.EmailAccount, string.Format("[AzQQBot] 自动发送 - {0}", now.ToShortDateString()), "", Directory.GetFiles(monthPath));
+                        // day that just ended.
+                        this.SendMail(Config.EmailAccount, string.Format("[AzQQBot] 自动发送 - {0}", DateTime.Now.AddDays(-1).ToShortDateString()), "", Directory.GetFiles(monthPath));
                     }
                 }
             , null, (long)ts.TotalMilliseconds, 1000 * 24 * 3600);

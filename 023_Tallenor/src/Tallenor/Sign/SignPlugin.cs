@@ -173,7 +173,7 @@ namespace Tallenor.Sign
                             // Each match yields one key in group 1 and its value in group 2. Keys
                             // are compared exactly, so any spacing inside a key sends it to the
                             // default branch.
-                            var match1 = Regex.Match(match.Groups[3].Value, @"^\s*([^:]*?)\s*:\s*(.*?)\s*$");
+                            var match1 = Regex.Match(match.Groups[3].Value, @"^\s*([^:]*?)\s*:\s*(.*?)\s*$", RegexOptions.Multiline);
                             while (match1.Success)
                             {
                                 var key = match1.Groups[1].Value;
@@ -393,14 +393,13 @@ namespace Tallenor.Sign
             }
             else if (e.Message.StartsWith(TallenorLanguage.GetLang("删")))
             {
-                if (Config.AdminQQs.Contains(e.ClusterMember.QQ) || e.Cluster.Creator == e.ClusterMember.QQ || e.ClusterMember.IsAdmin())
+                if ((Config.AdminQQs.Contains(e.ClusterMember.QQ) || e.Cluster.Creator == e.ClusterMember.QQ || e.ClusterMember.IsAdmin()) && int.TryParse(e.Message.Substring(TallenorLanguage.GetLang("删").Length).Trim(), out int n))
                 {
                     string ret = null;
-                    // The day count is taken from the text after the first six characters. A
-                    // non-numeric tail makes int.Parse throw, and that is not caught in this
-                    // handler. The cutoff is now minus that many days, and the reply reports the
+                    // The day count is the text after the command word; a non-numeric tail is no
+                    // command. The cutoff is now minus that many days, and the reply reports the
                     // count the repository returns.
-                    var days = ClusterRepository.UpdateSignSentTime(e.Cluster.ExternalId, DateTime.Now.AddDays(-1 * int.Parse(e.Message.Substring(6).Trim())));
+                    var days = ClusterRepository.UpdateSignSentTime(e.Cluster.ExternalId, DateTime.Now.AddDays(-1 * n));
                     ret = String.Format(TallenorLanguage.GetLang("已经删除{0}个用户"), days);
                     SendClusterMessage(e.Cluster, e.ClusterMember, ret);
                     e.Cancel = true;
@@ -409,11 +408,11 @@ namespace Tallenor.Sign
             }
             else if (e.Message.StartsWith(TallenorLanguage.GetLang("清掉")))
             {
-                if (Config.AdminQQs.Contains(e.ClusterMember.QQ) || e.Cluster.Creator == e.ClusterMember.QQ || e.ClusterMember.IsAdmin())
+                if ((Config.AdminQQs.Contains(e.ClusterMember.QQ) || e.Cluster.Creator == e.ClusterMember.QQ || e.ClusterMember.IsAdmin()) && int.TryParse(e.Message.Substring(TallenorLanguage.GetLang("清掉").Length).Trim(), out int n))
                 {
                     string ret = null;
                     // Same parsing and cutoff as 删 above, but the rows go through MarkSignSent.
-                    var days = ClusterRepository.MarkSignSent(e.Cluster.ExternalId, DateTime.Now.AddDays(-1 * int.Parse(e.Message.Substring(6).Trim())));
+                    var days = ClusterRepository.MarkSignSent(e.Cluster.ExternalId, DateTime.Now.AddDays(-1 * n));
                     ret = String.Format(TallenorLanguage.GetLang("已经删除{0}个用户"), days);
                     SendClusterMessage(e.Cluster, e.ClusterMember, ret);
                     e.Cancel = true;
@@ -491,7 +490,7 @@ namespace Tallenor.Sign
                         // The command prefix is cut off before the key/value matching. Keys and
                         // value rules are the same as in the private-message path, with 是否发送打招呼
                         // added; "是" turns FirstSign on and any other value turns it off.
-                        var match1 = Regex.Match(e.Message.Trim().Substring(5).Trim(), @"^\s*([^:]*?)\s*:\s*(.*?)\s*$");
+                        var match1 = Regex.Match(e.Message.Trim().Substring(5).Trim(), @"^\s*([^:]*?)\s*:\s*(.*?)\s*$", RegexOptions.Multiline);
                         while (match1.Success)
                         {
                             var key = match1.Groups[1].Value;
@@ -741,8 +740,7 @@ namespace Tallenor.Sign
                                 int num = Util.Random.Next(signConfig.RepeatMin, signConfig.RepeatMax);
                                 TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, signConfig.Type, -1 * num);
                                 var a = num.ToString() + Config.ExtcreditsType[signConfig.Type];
-                                var ret = ReplaceTags(signConfig.Lang2, signConfig, clustersign);
-                                ret = ret.Replace("#积分#", a);
+                                var ret = ReplaceTags(signConfig.Lang2.Replace("#积分#", a), signConfig, clustersign);
                                 SendClusterMessage(e.Cluster, e.ClusterMember, ret);
                             }
                             else
@@ -909,19 +907,19 @@ namespace Tallenor.Sign
                 clustersign.MonthSignCount = 1;
             clustersign.SignCount++;
             // Extcredits holds only this check-in's award, not a running total. It fills #用户当前积分#
-            // in the templates.
+            // in the templates where no balance is passed.
             clustersign.Extcredits = v;
             clustersign.LastSignTime = now;
             // The level is computed after SignCount is incremented, so reaching a threshold today
             // takes effect in today's reply.
             clustersign.Level = GetLevel(clustersign, config);
             var extcredits = TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ);
-            var ret = ReplaceTags(config.Lang3, config, clustersign, extcredits);
+            var ret = ReplaceTags(config.Lang3.Replace("#积分#", num.ToString() + Config.ExtcreditsType[config.Type]), config, clustersign, extcredits);
             // The second pass fills #获得签到积分# from the value UpdateExtcredits returned. The
             // remaining tags are then replaced with this check-in's own figures, formatted to two
             // decimals.
             ret = ReplaceTags(ret, config, nn);
-            ret = ret.Replace("#消息#", e.Message).Replace("#排名#", (count + 1).ToString()).Replace("#积分#", num.ToString() + Config.ExtcreditsType[config.Type]).Replace("#签到增加#", add.ToString("0.00")).Replace("#赠送增加#", addbegin.ToString("0.00"));
+            ret = ret.Replace("#消息#", e.Message).Replace("#排名#", (count + 1).ToString()).Replace("#签到增加#", add.ToString("0.00")).Replace("#赠送增加#", addbegin.ToString("0.00"));
             SendClusterMessage(e.Cluster, e.ClusterMember, ret);
         }
 
@@ -989,12 +987,12 @@ namespace Tallenor.Sign
                      .Replace("#当前连续签到#", clustersign.Continue.ToString())
                      .Replace("#上次签到时间#", clustersign.LastSignTime.HasValue ? clustersign.LastSignTime.Value.ToString() : "未签到")
                      .Replace("#用户当前等级#", config.Levels[clustersign.Level])
-                     .Replace("#用户当前积分#", clustersign.Extcredits.ToString() + Config.ExtcreditsType[config.Type])
+                     .Replace("#用户当前积分#", (extcredits != null ? extcredits.Get(config.Type) : clustersign.Extcredits).ToString() + Config.ExtcreditsType[config.Type])
                      .Replace("#加入时间#", clustersign.AddTime.ToString())
                      .Replace("#上次发言时间#", clustersign.LastSentTime.ToString())
                      .Replace("#发言次数#", clustersign.SentCount.ToString())
                      .Replace("#本月发言次数#", clustersign.MonthSentCount.ToString())
-                     .Replace("#每x天加等级进度#", String.Join(" ", config.SignTime))
+                     .Replace("#每x天加等级进度#", String.Join(" ", config.Days))
                      ;
                 // The next-level tags are filled only when a higher level exists. At the top level
                 // they stay as literal text. Days must have an entry at Level + 1 whenever Levels

@@ -31,9 +31,9 @@ namespace Tallenor.Yule
             {
                 temp = System.IO.Path.GetTempFileName();
                 WebClient client = new WebClient();
-                client.DownloadFileAsync(new Uri("http://www.plugins.example/Plugins/Yule/Yule/latest.zip"), temp);
                 client.DownloadFileCompleted += FormDownload_DownloadFileCompleted;
                 client.DownloadProgressChanged += FormDownload_DownloadProgressChanged;
+                client.DownloadFileAsync(new Uri("http://www.plugins.example/Plugins/Yule/Yule/latest.zip"), temp);
             });
         }
 
@@ -58,6 +58,12 @@ namespace Tallenor.Yule
                 {
                     FormDownload_DownloadFileCompleted(sender, e);
                 }));
+                return;
+            }
+            if (e.Error != null)
+            {
+                // A failed download leaves no zip: the dialog ends without OK, so Start returns false.
+                this.Close();
                 return;
             }
             string fileName = temp;

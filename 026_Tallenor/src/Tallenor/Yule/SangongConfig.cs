@@ -28,10 +28,10 @@ namespace Tallenor.Yule
         /// </summary>
         public SangongConfig()
         {
-            this.Name = "骰宝";
+            this.Name = "三公";
             this.Status = true;
             this.Description = "";
-            this.MinExtcredits = 100L;
+            this.MinExtcredits = 100;
             this.MinExtcreditsType = 1;
             // MinRate starts at 1. Nothing in this class limits it to a range.
             this.MinRate = 1;

@@ -66,7 +66,7 @@ namespace Tallenor.Yule
         /// </summary>
         public int Winner(ToubaoPlayer player)
         {
-            var dic = "DZXYF";
+            var dic = " DZXYF ";
             // True only when all three dice show the same face.
             bool bz = this.LowDie == this.MidDie && this.MidDie == this.HighDie;
             int sum = this.LowDie + this.MidDie + this.HighDie;
@@ -120,7 +120,7 @@ namespace Tallenor.Yule
                 l.Add(dic[this.LowDie]);
                 l.Add(dic[this.MidDie]);
                 l.Add(dic[this.HighDie]);
-                if (l.Remove(player.Cmd[0]) && l.Remove(player.Cmd[1]))
+                if (l.Remove(player.Cmd[1]) && l.Remove(player.Cmd[2]))
                 {
                     return config.双骰;
                 }
@@ -135,7 +135,7 @@ namespace Tallenor.Yule
                 l.Add(dic[this.LowDie]);
                 l.Add(dic[this.MidDie]);
                 l.Add(dic[this.HighDie]);
-                if (l.Remove(player.Cmd[0]) && l.Remove(player.Cmd[1]) && l.Remove(player.Cmd[2]))
+                if (l.Remove(player.Cmd[1]) && l.Remove(player.Cmd[2]) && l.Remove(player.Cmd[3]))
                 {
                     return config.全骰;
                 }
@@ -160,5 +160,19 @@ namespace Tallenor.Yule
         }
 
         public ToubaoConfig config { get; set; }
+    }
+
+    /// <summary>
+    /// 管理员改骰后重算: how many of the three numbers a, b, c show on the round's dice (each die counted once).
+    /// </summary>
+    public static class TouBao
+    {
+        public static int CalCount(Toubao t, int a, int b, int c)
+        {
+            var dice = new List<int> { t.LowDie, t.MidDie, t.HighDie };
+            int count = 0;
+            foreach (var n in new[] { a, b, c }) { if (dice.Remove(n)) count++; }
+            return count;
+        }
     }
 }

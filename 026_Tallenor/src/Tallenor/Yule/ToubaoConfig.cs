@@ -41,7 +41,7 @@ namespace Tallenor.Yule
             this.Name = "骰宝";
             this.Status = true;
             this.Description = "";
-            this.MinExtcredits = 100L;
+            this.MinExtcredits = 100;
             this.MinExtcreditsType = 1;
             // These reply templates use %s placeholders. zuozhuangReply and kaizhuangReply each
             // hold one placeholder, and yaReply holds four. Keep the count and order the same when

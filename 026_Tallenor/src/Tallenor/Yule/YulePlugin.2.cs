@@ -36,7 +36,7 @@ namespace Tallenor.Yule
       // The round's total is the sum of the three dice; above 10 the round opens big, otherwise
       // small.
       int Point = Toubao.LowDie + Toubao.MidDie + Toubao.HighDie;
-      string s = "筛三骰子";
+      string s = "〇一二三四五六";
       sb.AppendFormat(TallenorLanguage.GetLang("{0}{1}{2}\n总点数:{3} {4}\n"),
         s[Toubao.LowDie],
         s[Toubao.MidDie],
@@ -49,13 +49,15 @@ namespace Tallenor.Yule
       Toubao.Sum = 0;
 
       // Players are listed in order of member number so the result text does not depend on join
-      // order.
+      // order. Each is paid or booked into Sum by SettleToubaoPlayer.
+      var settle = new ToubaoSettleContext { Toubao = Toubao, EventArgs = e, ToubaoConfig = config, OutputBuilder = sb, Plugin = this };
       Toubao.Player.OrderBy(s2 => s2.Member.QQ)
         .ToList()
         .ForEach(t =>
         {
           t.Winner = Toubao.Winner(t);
           sb.AppendFormat(TallenorLanguage.GetLang("{0}:{1} {2} [{3}]\n"), t.Member, t.Cmd, t.Point, t.Winner);
+          settle.SettleToubaoPlayer(t);
 
         });
 
@@ -101,7 +103,7 @@ namespace Tallenor.Yule
 
       // The lookarounds keep the brackets out of the match, so replacing the match leaves the
       // brackets around the value in the reply.
-      var match = Regex.Match(reply, @"(?<=\[)time.[\d]+(?=\])");
+      var match = Regex.Match(reply, @"(?<=\[)time.([\d]+)(?=\])");
       if (match.Success)
       {
         e.EndTime = e.StartTime.AddSeconds(int.Parse(match.Groups[1].Value));
@@ -121,7 +123,7 @@ namespace Tallenor.Yule
       if (zuo)
       {
         //扣除庄家的金币
-        match = Regex.Match(reply, @"(?<=\[fee\.)[\d]+(?=\])");
+        match = Regex.Match(reply, @"(?<=\[fee\.)([\d]+)(?=\])");
         if (match.Success)
         {
           var fee = long.Parse(match.Groups[1].Value);
@@ -131,7 +133,7 @@ namespace Tallenor.Yule
       }
 
       // max
-      match = Regex.Match(reply, @"(?<=\[max\.)[\d]+(?=\])");
+      match = Regex.Match(reply, @"(?<=\[max\.)([\d]+)(?=\])");
       if (match.Success)
       {
         e.Max = long.Parse(match.Groups[1].Value);
@@ -139,7 +141,7 @@ namespace Tallenor.Yule
       }
 
       // fee
-      match = Regex.Match(reply, @"(?<=\[percent\.)[\d]+(?=\])");
+      match = Regex.Match(reply, @"(?<=\[percent\.)([\d]+)(?=\])");
       if (match.Success)
       {
         // The percent tag is stored as a fraction, so [percent.5] gives a Fee of 0.05 and shows as
@@ -151,7 +153,7 @@ namespace Tallenor.Yule
       // The round is registered only after all tags are parsed, so a round already in the list has
       // its Max and Fee set.
       toubaoGames.Add(e);
-      reply = reply.Replace(@"[member]", member.ToString());
+      reply = reply.Replace(@"[member]", member.ToString()).Replace("%s", member.ToString());
       Reply(a, reply);
     }
 
@@ -224,7 +226,7 @@ namespace Tallenor.Yule
       };
       session.Player.Add(new Player() { Member = a.ClusterMember });
       sangongSessions.Add(session);
-      Task.Factory.StartNew(TimeoutSangongSession, session);
+      Task.Factory.StartNew(new SangongJoinContext { EventArgs = a, SangongConfig = c, Session = session, Plugin = this }.TimeoutSangongSession, session);
 
       // The opener pays the same entry fee as every joiner.
       TallenorDb.UpdateExtcredits(a.Cluster.ExternalId, a.ClusterMember.QQ, c.FeeExtcreditsType, -1 * c.FeeExtcredits);
@@ -244,7 +246,6 @@ namespace Tallenor.Yule
       if (match.Success)
       {
         User.Fengxian += int.Parse(match.Groups[1].Value);
-        msg = msg.Replace(match.Value, "扣除" + match.Groups[1].Value);
       }
 
       match = Regex.Match(msg, @"\(+([\d]+)+\)");
@@ -266,7 +267,7 @@ namespace Tallenor.Yule
         if (value == 0) value = 1;
 
         User.Tili -= value;
-        msg = msg.Replace(match.Value, @"(-" + value.ToString());
+        msg = msg.Replace(match.Value, @"(-" + value.ToString() + ")");
       }
 
 
@@ -278,7 +279,7 @@ namespace Tallenor.Yule
           : long.Parse(match.Groups[1].Value);
         if (value == 0) value = 1;
         User.Tili += value;
-        msg = msg.Replace(match.Value, @"(+" + value.ToString());
+        msg = msg.Replace(match.Value, @"(+" + value.ToString() + ")");
       }
 
 
@@ -328,15 +329,7 @@ namespace Tallenor.Yule
 
       var Poker = new Poker(c, s.Player);
       var sb = new StringBuilder("");
-      s.Player.ForEach(t =>
-      {
-        sb.AppendFormat("{0}:\n  {1}  [{2}]  {3}\n",
-          t.Member.Nick,
-          t.PokerSuit + t.SuitColor,
-          Poker.GetSuitName(t),
-          t.Reward
-        );
-      });
+      s.Player.ForEach(new SangongResultWriter { Session = s, SangongConfig = c, OutputBuilder = sb, Plugin = this }.AppendSangongResult);
 
       var msg = c.EndMsg.Replace("[session]", sb.ToString());
       SendClusterMessage(s.Cluster, null, msg);
@@ -375,16 +368,10 @@ namespace Tallenor.Yule
 
 
       SendClusterMessage(cluster, member, result);
-      // EndTime is pushed forward on every question, so the next timer waits from StartTime to the
-      // new EndTime.
+      // EndTime is pushed forward on every question; the timer penalises only if it is still past.
       a.EndTime = DateTime.Now.AddSeconds(c.ReplyTimeout);
 
-      Task.Factory.StartNew(t =>
-      {
-        var a1 = t as YiZhanSession;
-        Thread.Sleep(a1.EndTime - a1.StartTime);
-        HandleYizhanAnswer(a1, c);
-      }, a);
+      Task.Factory.StartNew(new AnswerReplyContext { Context = new YizhanAnswerContext { YizhanConfig = c, cluster = cluster, member = member, Owner = this } }.HandleYizhanTimeout, a);
     }
   }
 }

@@ -4,15 +4,11 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Tallenor.Data;
 using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
-using Tallenor.Framework.WebObjects;
 using Dapper;
-using Discuz.Common.Generic;
-using Discuz.Entity;
 
 namespace Tallenor.Yule
 {
@@ -29,37 +25,37 @@ namespace Tallenor.Yule
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal bool IsPrimaryConfig(BaseConfig t)
 			{
-				return t.Name == "yizhandaodi";
+				return t.Name == "一战到底1V1";
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal bool IsSecondaryConfig(BaseConfig t)
 			{
-				return t.Name == "yizhandaodi";
+				return t.Name == "一战到底1V1";
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal bool IsTertiaryConfig(BaseConfig t)
 			{
-				return t.Name == "yizhandaodi";
+				return t.Name == "一战到底1V1";
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal bool IsQuaternaryConfig(BaseConfig t)
 			{
-				return t.Name == "chengyujielong";
+				return t.Name == "成语接龙";
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal bool IsQuinaryConfig(BaseConfig t)
 			{
-				return t.Name == "Reds";
+				return t.Name == "红包功能";
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			internal bool IsSenaryConfig(BaseConfig t)
 			{
-				return t.Name == "chouqian";
+				return t.Name == "抽签和解签";
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -331,9 +327,9 @@ namespace Tallenor.Yule
 				{
 					ContextOwner.Owner.reds.Remove(r);
 					string text;
-					// A guessing packet reports with caiErr; other types fill the GrabEndReply
-					// template.
-					if (r.type == TallenorLanguage.GetLang("s_cai"))
+					// A guessing packet (普通: a secret Sum, no queue) reports with caiErr; other types
+					// fill the GrabEndReply template.
+					if (r.type == "普通")
 					{
 						text = string.Format(RedSettings.caiErr, r.Sum);
 					}
@@ -500,7 +496,7 @@ namespace Tallenor.Yule
 				// answer that moved EndTime forward cancels this timeout.
 				if (yiZhanSession != null && Context.Owner.yiZhanSessions.Contains(yiZhanSession) && yiZhanSession.EndTime < DateTime.Now)
 				{
-					Dapper.TallenorDb.UpdateExtcredits(Context.cluster.ExternalId, Context.member.QQ, (long)Context.YizhanConfig.ErrorExtcreditsType, Context.YizhanConfig.ErrorExtcredits);
+					Dapper.TallenorDb.UpdateExtcredits(Context.cluster.ExternalId, Context.member.QQ, (long)Context.YizhanConfig.ErrorExtcreditsType, -Context.YizhanConfig.ErrorExtcredits);
 					// Sub adds up the penalties charged in this session.
 					yiZhanSession.Sub += Context.YizhanConfig.ErrorExtcredits;
 					// TimeoutExit drops every remaining question; otherwise only the current first

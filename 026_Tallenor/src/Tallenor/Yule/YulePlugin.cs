@@ -25,8 +25,8 @@ namespace Tallenor.Yule
         private List<Reds> reds = new List<Reds>();
         public YulePlugin()
         {
-            PluginName = S.获取资源("开奖中心");
-            Description = S.获取资源("依据配置文件内容向指定群发送配置文件中的消息.");
+            PluginName = TallenorLanguage.GetLang("娱乐游戏");
+            Description = TallenorLanguage.GetLang("群娱乐游戏：骰宝、三公、抢劫、一战到底、成语接龙、红包、猜数字、抽签等.");
         }
 
         public override bool ShowForm()
@@ -84,7 +84,7 @@ namespace Tallenor.Yule
                 // Only messages from AdminQQs reach this match. It expects the game's ExternalId,
                 // a full-width colon and three whitespace-separated numbers; any other text falls
                 // through and gives null, so nothing is replied.
-                Match match2 = Regex.Match(msg, S.获取资源("投(\\d+)：(\\d+)\\s+(\\d+)\\s+(\\d+)"), RegexOptions.IgnoreCase);
+                Match match2 = Regex.Match(msg, TallenorLanguage.GetLang("投(\\d+)：(\\d+)\\s+(\\d+)\\s+(\\d+)"), RegexOptions.IgnoreCase);
                 if (match2.Success)
                 {
                     // uint.Parse throws OverflowException for a digit run too long for the type,
@@ -93,7 +93,7 @@ namespace Tallenor.Yule
 
                     // The ExternalId picks the game. If no Toubao has that id, the result is
                     // ignored and the admin gets no reply.
-                    Toubao tou = toubaoGames.FirstOrDefault(t => t.ExternalId == eid);
+                    Toubao tou = toubaoGames.FirstOrDefault(t => t.Cluster.ExternalId == eid);
                     if (tou != null)
                     {
                         List<int> tmp = new List<int> {
@@ -107,7 +107,7 @@ namespace Tallenor.Yule
                         tou.MidDie = tmp[1];
                         tou.HighDie = tmp[2];
                         StringBuilder sb = new StringBuilder();
-                        sb.AppendFormat(S.获取资源("开奖：{0} {1} {2}"), tou.LowDie, tou.MidDie, tou.HighDie);
+                        sb.AppendFormat(TallenorLanguage.GetLang("开奖：{0} {1} {2}"), tou.LowDie, tou.MidDie, tou.HighDie);
                         tou.Player.ForEach(x =>
                         {
                             // Each player's count is worked out again from the stored bet and the
@@ -115,11 +115,15 @@ namespace Tallenor.Yule
                             // instead of adding to them.
                             x.count = TouBao.CalCount(tou, x.a, x.b, x.c);
 
-                            sb.AppendFormat(S.获取资源("   {0}:{1} {2} {3} = {4}"), x.qq, x.a, x.b, x.c, x.count);
+                            sb.AppendFormat(TallenorLanguage.GetLang("   {0}:{1} {2} {3} = {4}"), x.qq, x.a, x.b, x.c, x.count);
                         });
                         return sb.ToString();
                     }
                 }
+            }
+            if (msg == TallenorLanguage.GetLang("解签"))
+            {
+                return Jieqian(qq);
             }
             return null;
 
@@ -148,7 +152,7 @@ namespace Tallenor.Yule
                     // The reply text holds '|'-separated alternatives, and each recent user gets
                     // one picked at random. Empty entries are dropped, so "a||b" only ever sends
                     // "a" or "b".
-                    string[] tmp = cfg.LockExpireReply.Split(S.获取资源("|").ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    string[] tmp = cfg.LockExpireReply.Split(TallenorLanguage.GetLang("|").ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     users.ForEach(x =>
                     {
                         Send(x.QQ, tmp[Util.Random.Next(tmp.Length)]);

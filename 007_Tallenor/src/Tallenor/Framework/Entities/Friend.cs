@@ -877,7 +877,15 @@ namespace Tallenor.Framework.Entities
 		static Friend()
 		{
             areaJson = StringResources.StringTable.GetString(294730);
-			areaTable = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(areaJson);
+			try
+			{
+				areaTable = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(areaJson);
+			}
+			catch (ArgumentException)
+			{
+				// The area table is a hidden string; where it is not at hand (the marker stand-in), no area is known.
+				areaTable = new Dictionary<string, object>();
+			}
 		}
 	}
 }

@@ -1,12 +1,12 @@
 /*
- * Holds the result of an account level query and has no behavior of its own: a result code, the
+ * Holds the result of an account level query and has no behavior of its own: a result code (ret), the
  * user's id and nickname, the level both as a string and as an int, and three int flags.
  */
 namespace Tallenor.Framework.Entities
 {
     public class QQLevel
     {
-        public int ResultCode
+        public int ret
         {
             get;
             set;

@@ -2,7 +2,7 @@
  * The base class of every plugin. The host makes a plugin, hands it the client (InitQQClient), then
  * calls Install and Start; Stop, ShowForm and UnInstall follow the user's choices in the main window.
  * Its events add and remove handlers on the one QQClientSDK that the client holds, and its actions
- * are handed to the client.
+ * are handed to the client. Stop takes off every handler the plugin put on.
  */
 using System;
 using System.Collections.Generic;
@@ -45,39 +45,61 @@ namespace Tallenor.Framework.SDK
         public virtual bool Install() => true;
         public virtual bool UnInstall() => true;
         public virtual bool Start() => true;
-        public virtual bool Stop() => true;
+        /// <summary>
+        /// 停止：去掉插件加上的所有事件处理
+        /// </summary>
+        public virtual bool Stop()
+        {
+            lock (unhook)
+            {
+                unhook.ForEach(remove => remove());
+                unhook.Clear();
+            }
+            return true;
+        }
         public virtual bool ShowForm() => true;
 
         #region 事件
         private QQClientSDK SDK => Client.SDK;
-        public event EventHandler<LoginSuccessedQQEventArgs> LoginSuccessed { add { SDK.LoginSuccessed += value; } remove { SDK.LoginSuccessed -= value; } }
-        public event EventHandler<ReceiveNormalIMQQEventArgs> ReceiveNormalIM { add { SDK.ReceiveNormalIM += value; } remove { SDK.ReceiveNormalIM -= value; } }
-        public event EventHandler<ReceiveTempIMQQEventArgs> ReceiveTempIM { add { SDK.ReceiveTempIM += value; } remove { SDK.ReceiveTempIM -= value; } }
-        public event EventHandler<ReceiveVibrationQQEventArgs> ReceiveVibration { add { SDK.ReceiveVibration += value; } remove { SDK.ReceiveVibration -= value; } }
-        public event EventHandler<ReceiveSubjectIMQQEventArgs> ReceiveSubjectIM { add { SDK.ReceiveSubjectIM += value; } remove { SDK.ReceiveSubjectIM -= value; } }
-        public event EventHandler<ReceiveClusterIMQQEventArgs> ReceiveClusterIM { add { SDK.ReceiveClusterIM += value; } remove { SDK.ReceiveClusterIM -= value; } }
-        public event EventHandler<LostConnectionQQEventArgs> LostConnection { add { SDK.LostConnection += value; } remove { SDK.LostConnection -= value; } }
-        public event EventHandler<SignatureChangedQQEventArgs> SignatureChanged { add { SDK.SignatureChanged += value; } remove { SDK.SignatureChanged -= value; } }
-        public event EventHandler<StatusChangedQQEventArgs> StatusChanged { add { SDK.StatusChanged += value; } remove { SDK.StatusChanged -= value; } }
-        public event EventHandler<AddedToClusterInviteQQEventArgs> AddedToClusterInvite { add { SDK.AddedToClusterInvite += value; } remove { SDK.AddedToClusterInvite -= value; } }
-        public event EventHandler<AddedToClusterQQEventArgs> AddedToCluster { add { SDK.AddedToCluster += value; } remove { SDK.AddedToCluster -= value; } }
-        public event EventHandler<RejectJoinClusterQQEventArgs> RejectJoinCluster { add { SDK.RejectJoinCluster += value; } remove { SDK.RejectJoinCluster -= value; } }
-        public event EventHandler<AddToClusterNeedAuthQQEventArgs> AddToClusterNeedAuth { add { SDK.AddToClusterNeedAuth += value; } remove { SDK.AddToClusterNeedAuth -= value; } }
-        public event EventHandler<MemberExitClusterQQEventArgs> MemberExitCluster { add { SDK.MemberExitCluster += value; } remove { SDK.MemberExitCluster -= value; } }
-        public event EventHandler<ClusterEventArgs> ClusterEvent { add { SDK.ClusterEvent += value; } remove { SDK.ClusterEvent -= value; } }
-        public event EventHandler<AddMeFriendQQEventArgs> AddMeFriend { add { SDK.AddMeFriend += value; } remove { SDK.AddMeFriend -= value; } }
-        public event EventHandler<AddMeFriendNeedAuthQQEventArgs> AddMeFriendNeedAuth { add { SDK.AddMeFriendNeedAuth += value; } remove { SDK.AddMeFriendNeedAuth -= value; } }
-        public event EventHandler<CardChangedQQEventArgs> CardChanged { add { SDK.CardChanged += value; } remove { SDK.CardChanged -= value; } }
-        public event EventHandler<ClusterAdminChangedQQEventArgs> ClusterAdminChanged { add { SDK.ClusterAdminChanged += value; } remove { SDK.ClusterAdminChanged -= value; } }
-        public event EventHandler<KeepAliveQQEventArgs> KeepAlive { add { SDK.KeepAlive += value; } remove { SDK.KeepAlive -= value; } }
-        public event EventHandler<QQLevelQQEventArgs> QQLevel { add { SDK.QQLevel += value; } remove { SDK.QQLevel -= value; } }
-        public event EventHandler<LicenceQQEventArgs> Licence { add { SDK.Licence += value; } remove { SDK.Licence -= value; } }
-        public event EventHandler<ClusterNoticeChangedEventArgs> ClusterNoticeChanged { add { SDK.ClusterNoticeChanged += value; } remove { SDK.ClusterNoticeChanged -= value; } }
-        public event EventHandler<SilencedQQEventArgs> SilencedQQEvent { add { SDK.SilencedQQEvent += value; } remove { SDK.SilencedQQEvent -= value; } }
-        public event EventHandler<QQPayEventArgs> QQPayEvent { add { SDK.QQPayEvent += value; } remove { SDK.QQPayEvent -= value; } }
-        public event EventHandler<SignQQEventArgs> SignQQEvent { add { SDK.SignQQEvent += value; } remove { SDK.SignQQEvent -= value; } }
-        public event EventHandler<RecallEventArgs> RecallQQEvent { add { SDK.RecallQQEvent += value; } remove { SDK.RecallQQEvent -= value; } }
-        public event EventHandler<OutputReplaceEventArgs> OutputReplace { add { SDK.OutputReplace += value; } remove { SDK.OutputReplace -= value; } }
+        private readonly List<Action> unhook = new List<Action>();
+
+        private void Hook(Action add, Action remove)
+        {
+            add();
+            lock (unhook)
+            {
+                unhook.Add(remove);
+            }
+        }
+
+        public event EventHandler<LoginSuccessedQQEventArgs> LoginSuccessed { add { Hook(() => SDK.LoginSuccessed += value, () => SDK.LoginSuccessed -= value); } remove { SDK.LoginSuccessed -= value; } }
+        public event EventHandler<ReceiveNormalIMQQEventArgs> ReceiveNormalIM { add { Hook(() => SDK.ReceiveNormalIM += value, () => SDK.ReceiveNormalIM -= value); } remove { SDK.ReceiveNormalIM -= value; } }
+        public event EventHandler<ReceiveTempIMQQEventArgs> ReceiveTempIM { add { Hook(() => SDK.ReceiveTempIM += value, () => SDK.ReceiveTempIM -= value); } remove { SDK.ReceiveTempIM -= value; } }
+        public event EventHandler<ReceiveVibrationQQEventArgs> ReceiveVibration { add { Hook(() => SDK.ReceiveVibration += value, () => SDK.ReceiveVibration -= value); } remove { SDK.ReceiveVibration -= value; } }
+        public event EventHandler<ReceiveSubjectIMQQEventArgs> ReceiveSubjectIM { add { Hook(() => SDK.ReceiveSubjectIM += value, () => SDK.ReceiveSubjectIM -= value); } remove { SDK.ReceiveSubjectIM -= value; } }
+        public event EventHandler<ReceiveClusterIMQQEventArgs> ReceiveClusterIM { add { Hook(() => SDK.ReceiveClusterIM += value, () => SDK.ReceiveClusterIM -= value); } remove { SDK.ReceiveClusterIM -= value; } }
+        public event EventHandler<LostConnectionQQEventArgs> LostConnection { add { Hook(() => SDK.LostConnection += value, () => SDK.LostConnection -= value); } remove { SDK.LostConnection -= value; } }
+        public event EventHandler<SignatureChangedQQEventArgs> SignatureChanged { add { Hook(() => SDK.SignatureChanged += value, () => SDK.SignatureChanged -= value); } remove { SDK.SignatureChanged -= value; } }
+        public event EventHandler<StatusChangedQQEventArgs> StatusChanged { add { Hook(() => SDK.StatusChanged += value, () => SDK.StatusChanged -= value); } remove { SDK.StatusChanged -= value; } }
+        public event EventHandler<AddedToClusterInviteQQEventArgs> AddedToClusterInvite { add { Hook(() => SDK.AddedToClusterInvite += value, () => SDK.AddedToClusterInvite -= value); } remove { SDK.AddedToClusterInvite -= value; } }
+        public event EventHandler<AddedToClusterQQEventArgs> AddedToCluster { add { Hook(() => SDK.AddedToCluster += value, () => SDK.AddedToCluster -= value); } remove { SDK.AddedToCluster -= value; } }
+        public event EventHandler<RejectJoinClusterQQEventArgs> RejectJoinCluster { add { Hook(() => SDK.RejectJoinCluster += value, () => SDK.RejectJoinCluster -= value); } remove { SDK.RejectJoinCluster -= value; } }
+        public event EventHandler<AddToClusterNeedAuthQQEventArgs> AddToClusterNeedAuth { add { Hook(() => SDK.AddToClusterNeedAuth += value, () => SDK.AddToClusterNeedAuth -= value); } remove { SDK.AddToClusterNeedAuth -= value; } }
+        public event EventHandler<MemberExitClusterQQEventArgs> MemberExitCluster { add { Hook(() => SDK.MemberExitCluster += value, () => SDK.MemberExitCluster -= value); } remove { SDK.MemberExitCluster -= value; } }
+        public event EventHandler<ClusterEventArgs> ClusterEvent { add { Hook(() => SDK.ClusterEvent += value, () => SDK.ClusterEvent -= value); } remove { SDK.ClusterEvent -= value; } }
+        public event EventHandler<AddMeFriendQQEventArgs> AddMeFriend { add { Hook(() => SDK.AddMeFriend += value, () => SDK.AddMeFriend -= value); } remove { SDK.AddMeFriend -= value; } }
+        public event EventHandler<AddMeFriendNeedAuthQQEventArgs> AddMeFriendNeedAuth { add { Hook(() => SDK.AddMeFriendNeedAuth += value, () => SDK.AddMeFriendNeedAuth -= value); } remove { SDK.AddMeFriendNeedAuth -= value; } }
+        public event EventHandler<CardChangedQQEventArgs> CardChanged { add { Hook(() => SDK.CardChanged += value, () => SDK.CardChanged -= value); } remove { SDK.CardChanged -= value; } }
+        public event EventHandler<ClusterAdminChangedQQEventArgs> ClusterAdminChanged { add { Hook(() => SDK.ClusterAdminChanged += value, () => SDK.ClusterAdminChanged -= value); } remove { SDK.ClusterAdminChanged -= value; } }
+        public event EventHandler<KeepAliveQQEventArgs> KeepAlive { add { Hook(() => SDK.KeepAlive += value, () => SDK.KeepAlive -= value); } remove { SDK.KeepAlive -= value; } }
+        public event EventHandler<QQLevelQQEventArgs> QQLevel { add { Hook(() => SDK.QQLevel += value, () => SDK.QQLevel -= value); } remove { SDK.QQLevel -= value; } }
+        public event EventHandler<LicenceQQEventArgs> Licence { add { Hook(() => SDK.Licence += value, () => SDK.Licence -= value); } remove { SDK.Licence -= value; } }
+        public event EventHandler<ClusterNoticeChangedEventArgs> ClusterNoticeChanged { add { Hook(() => SDK.ClusterNoticeChanged += value, () => SDK.ClusterNoticeChanged -= value); } remove { SDK.ClusterNoticeChanged -= value; } }
+        public event EventHandler<SilencedQQEventArgs> SilencedQQEvent { add { Hook(() => SDK.SilencedQQEvent += value, () => SDK.SilencedQQEvent -= value); } remove { SDK.SilencedQQEvent -= value; } }
+        public event EventHandler<QQPayEventArgs> QQPayEvent { add { Hook(() => SDK.QQPayEvent += value, () => SDK.QQPayEvent -= value); } remove { SDK.QQPayEvent -= value; } }
+        public event EventHandler<SignQQEventArgs> SignQQEvent { add { Hook(() => SDK.SignQQEvent += value, () => SDK.SignQQEvent -= value); } remove { SDK.SignQQEvent -= value; } }
+        public event EventHandler<RecallEventArgs> RecallQQEvent { add { Hook(() => SDK.RecallQQEvent += value, () => SDK.RecallQQEvent -= value); } remove { SDK.RecallQQEvent -= value; } }
+        public event EventHandler<OutputReplaceEventArgs> OutputReplace { add { Hook(() => SDK.OutputReplace += value, () => SDK.OutputReplace -= value); } remove { SDK.OutputReplace -= value; } }
         #endregion
 
         #region 日志、回复、邮件
@@ -157,6 +179,10 @@ namespace Tallenor.Framework.SDK
         public void SearchGroupMembers(uint externalId) => Client.SearchGroupMembers(externalId);
         public QQLevel GetQQLevel(uint qq) => Client.GetQQLevel(qq);
         public Cluster GetGroupInfoEn(uint externalId) => Client.GetGroupInfoEn(externalId);
+        public void DownloadQQImages(uint qq, string message) => Client.DownloadQQImages(qq, message);
+        public void DownloadQQAudios(uint qq, string message) => Client.DownloadQQAudios(qq, message);
+        public void DownloadClusterImages(uint externalId, string message) => Client.DownloadClusterImages(externalId, message);
+        public void DownloadClusterAudios(uint externalId, string message) => Client.DownloadClusterAudios(externalId, message);
         #endregion
     }
 }

@@ -3,7 +3,7 @@
  */
 namespace Tallenor.Framework.Utils {
     using System.Web.Script.Serialization;
-    public class JSON {
+    public static class JSON {
         public static T Deserialize<T>(string str) {
             // Null, empty or blank input returns default(T) without parsing.
             if (!string.IsNullOrWhiteSpace(str)) {
@@ -20,7 +20,7 @@ namespace Tallenor.Framework.Utils {
         /// Makes a deep copy by round-tripping through JSON; only what the serializer writes out is
         /// copied.
         /// </summary>
-        public static T Clone<T>(T t) {
+        public static T Clone<T>(this T t) {
             return Deserialize<T>(Serialize(t));
         }
     }

@@ -93,10 +93,10 @@ namespace Tallenor.Framework.Utils {
                         var int_list = value as List<string[]>;
                         if (int_list != null) {
                             var sb = new StringBuilder();
-                            // Each array becomes one line of comma-joined items, e.g. {"a","b"}
-                            // and {"c"} become "a,b" and "c" on two lines; Trim drops the final
-                            // line break.
-                            int_list.ForEach(t => { sb.AppendFormat("{0}{1}", string.Join(",", t), Environment.NewLine); });
+                            // Each array becomes one line of tab-joined items, as ToStringArrList
+                            // reads them back, e.g. {"a","b"} and {"c"} become "a\tb" and "c" on two
+                            // lines; Trim drops the final line break.
+                            int_list.ForEach(t => { sb.AppendFormat("{0}{1}", string.Join("\t", t), Environment.NewLine); });
                             str_style.Text = sb.ToString().Trim();
                         }
                         edSvc.DropDownControl(str_style);

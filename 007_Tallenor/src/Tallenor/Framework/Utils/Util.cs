@@ -187,7 +187,9 @@ namespace Tallenor.Framework.Utils
         /// <param name="CreateDirectory">如果目录不存在, 是否创建</param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string MapPath(string path = "", bool CreateDirectory = true)
+        public static string MapPath() => MapPath("");
+
+        public static string MapPath(this string path, bool CreateDirectory = true)
         {
             if (string.IsNullOrWhiteSpace(path))
             {
@@ -289,7 +291,7 @@ namespace Tallenor.Framework.Utils
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static List<uint> ToUintList(string str)
+        public static List<uint> ToUintList(this string str)
         {
             List<uint> idList = new List<uint>();
             try
@@ -347,7 +349,7 @@ namespace Tallenor.Framework.Utils
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static List<int> ToIntList(string str)
+        public static List<int> ToIntList(this string str)
         {
             List<int> idList = new List<int>();
             try

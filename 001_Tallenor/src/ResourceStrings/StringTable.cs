@@ -1,0 +1,15 @@
+/*
+ * Stand-in for this plugin's obfuscated string table, which the first commit does not hold: each accessor
+ * hands on to the host's marker stand-in StringResources.StringTable. Nothing is decoded.
+ */
+namespace ResourceStrings
+{
+	internal static class StringTable
+	{
+		public static string GetString(int index) => StringResources.StringTable.GetString(index);
+
+		public static string Get(int index) => StringResources.StringTable.GetString(index);
+
+		public static string ihMtvvL3oh(int index) => StringResources.StringTable.GetString(index);
+	}
+}

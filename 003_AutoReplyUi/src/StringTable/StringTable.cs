@@ -1,0 +1,8 @@
+// Stand-in hand-on for the obfuscated string table this folder calls: nothing is decoded, it returns the marker of StringResources.StringTable (007).
+namespace StringTable
+{
+	public static class StringTable
+	{
+		public static string T79R8bv7fY(int index) => StringResources.StringTable.GetString(index);
+	}
+}

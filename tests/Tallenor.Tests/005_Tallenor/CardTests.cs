@@ -1,0 +1,157 @@
+// Tests of 005_Tallenor (CardPlugin, card-code shop): made and started as the host does, messages raised through the
+// client's QQClientSDK; the sale is read from the QQPay store and the settings file, the mail from a minimal SMTP
+// listener on the loopback. Offline, the client names the reply action in an exception.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Windows.Forms;
+using Dapper;
+using Tallenor.Card;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework.SDK;
+using Xunit;
+
+namespace Tallenor.Tests
+{
+    public class CardTests : IDisposable
+    {
+        const uint Group = 5000100;
+        static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(CardConfig).ToString()));
+        readonly uint qq = 500000000 + (uint)(DateTime.Now.Ticks / 10000 % 100000000);
+        readonly QQClient client = new QQClient(50000, "pw");
+        Plugin plugin;
+
+        public CardTests() => File.Delete(SettingsFile);
+
+        public void Dispose()
+        {
+            plugin?.Stop();
+            File.Delete(SettingsFile);
+        }
+
+        void Start(string stock = null)
+        {
+            var c = PluginConfig.Init<CardConfig>("");
+            c.Mail = false;
+            if (stock != null) c.Card = stock;
+            c.Save();
+            plugin = PluginUtil.CreatePluginInstance(typeof(CardPlugin).Assembly);
+            plugin.InitQQClient(client);
+            Assert.True(plugin.Start());
+        }
+
+        Exception InGroup(string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        {
+            Cluster = new Cluster { ExternalId = Group },
+            ClusterMember = new ClusterMember { QQ = qq },
+            Message = text
+        }));
+
+        Exception Private(string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = text }));
+
+        static string Stock() => PluginConfig.Init<CardConfig>("").Card.Trim();
+        decimal Balance() => TallenorDb.GetQQPay(qq).Money;
+
+        [Fact]
+        public void GroupPurchase_ChargesRemovesTheItemSendsTheCodePrivatelyAndMailsIt()
+        {
+            var me = TallenorConfig.Me;
+            var saved = new object[] { me.SMTP, me.EmailPort, me.EmailAccount, me.EmailPassword, me.SSL };
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            try
+            {
+                me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
+                me.EmailAccount = "shop@example.com"; me.EmailPassword = "pw"; me.SSL = false;
+                TallenorDb.UpdateQQPay(qq, 5);
+                Start("VIP----2----code-1\r\n会员----3----code-2");
+                var c = PluginConfig.Init<CardConfig>("");
+                c.Mail = true;
+                c.Save();
+                plugin.Stop();
+                plugin.Start();
+                Assert.Contains("QQClient.SendTempMessage:", InGroup("VIP")?.Message);
+                Assert.Equal(3, Balance());
+                Assert.Equal("会员----3----code-2", Stock());
+                Assert.Contains("RCPT TO:<" + qq + "@qq.com>", ReceiveMail(server));
+            }
+            finally
+            {
+                server.Stop();
+                me.SMTP = (string)saved[0]; me.EmailPort = (int)saved[1]; me.EmailAccount = (string)saved[2]; me.EmailPassword = (string)saved[3]; me.SSL = (bool)saved[4];
+            }
+        }
+
+        [Fact]
+        public void PrivatePurchase_RepliesTheWholeCodeOfTheDefaultStock()
+        {
+            TallenorDb.UpdateQQPay(qq, 1);
+            Start();
+            Assert.Contains("QQClient.SendMessage:", Private("邀请码")?.Message);
+            Assert.Equal(0, Balance());
+            // The [换行] inside the code is a line break of the code, not the end of the entry: nothing is left behind.
+            Assert.Equal("", Stock());
+        }
+
+        [Fact]
+        public void ShortBalanceIsRepliedAndOtherTextLeft()
+        {
+            TallenorDb.UpdateQQPay(qq, 1);
+            Start("VIP----2----code-1");
+            Assert.Contains("QQClient.SendClusterMessage:", InGroup("VIP")?.Message);
+            Assert.Equal(1, Balance());
+            Assert.Equal("VIP----2----code-1", Stock());
+            Assert.Null(InGroup("VI"));
+            Assert.Null(Private("VIP----"));
+        }
+
+        [Fact]
+        public void ShowForm_OpensTheSettingsFormAndTheStockStillSells()
+        {
+            TallenorDb.UpdateQQPay(qq, 9);
+            Start("A----1----x\r\nB----1----y");
+            Form shown = null;
+            var t = new Timer { Interval = 300 };
+            t.Tick += (s, e) => { t.Stop(); shown = Application.OpenForms.Cast<Form>().LastOrDefault(); shown?.Close(); };
+            t.Start();
+            Assert.True(plugin.ShowForm());
+            Assert.Equal("FormConfig", shown?.GetType().Name);
+            Assert.Contains("QQClient.SendMessage:", Private("A")?.Message);
+            Assert.Contains("QQClient.SendMessage:", Private("B")?.Message);
+            Assert.Equal(7, Balance());
+        }
+
+        // A minimal SMTP conversation: the client's commands and the message text, as one string.
+        static string ReceiveMail(TcpListener server)
+        {
+            var got = new StringBuilder();
+            var accept = server.AcceptTcpClientAsync();
+            Assert.True(accept.Wait(10000), "no mail was sent");
+            using (var c = accept.Result)
+            {
+                c.ReceiveTimeout = 10000;
+                var r = new StreamReader(c.GetStream(), Encoding.ASCII);
+                var w = new StreamWriter(c.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" };
+                w.WriteLine("220 stand-in");
+                string line;
+                while ((line = r.ReadLine()) != null)
+                {
+                    got.AppendLine(line);
+                    if (line.StartsWith("DATA"))
+                    {
+                        w.WriteLine("354 go");
+                        while ((line = r.ReadLine()) != null && line != ".") got.AppendLine(line);
+                        w.WriteLine("250 ok");
+                    }
+                    else if (line.StartsWith("QUIT")) { w.WriteLine("221 bye"); break; }
+                    else w.WriteLine("250 ok");
+                }
+            }
+            return got.ToString();
+        }
+    }
+}

@@ -1,0 +1,102 @@
+// Tests of 008_TallenorAgent (reseller recharge, AgentPlugin): the plugin is made and started as the host does and
+// messages are raised through the client's QQClientSDK; the recharge API is answered by LocalWebAnswer (a loopback
+// proxy). What it did is read from the asked URL and the QQPay table; offline, the client names the send action.
+using System;
+using System.Threading;
+using Dapper;
+using Tallenor.Agent;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework.SDK;
+using Xunit;
+
+namespace Tallenor.Tests
+{
+    [Collection("LocalWebAnswer")]
+    public class AgentTests
+    {
+        const uint Agent = 55555;
+        static long nextId = 1300000000 + DateTime.UtcNow.Ticks / 10000 % 3000000000;
+        readonly uint qq = (uint)Interlocked.Add(ref nextId, 10);
+        readonly QQClient client = new QQClient(10000, "pw");
+
+        public AgentTests()
+        {
+            var saved = PluginConfig.FromFile<Config>("");
+            saved.Admin = Agent; saved.Password = "secret"; saved.Money = 30; saved.NoMoneyReply = "余额不足";
+            saved.Save();
+            var plugin = PluginUtil.CreatePluginInstance(typeof(AgentPlugin).Assembly);
+            plugin.InitQQClient(client);
+            plugin.Start();
+        }
+
+        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
+        Exception SayInGroup(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        {
+            Cluster = new Cluster { ExternalId = 77, Name = "g" },
+            ClusterMember = new ClusterMember { QQ = from, Nick = "n" },
+            Message = text
+        }));
+        static decimal Money(uint who) => TallenorDb.GetQQPay(who).Money;
+
+        // ---- one test a job ----
+
+        [Fact]
+        public void Activate_CallsTheApiAndChargesThePriceOnSuccess()
+        {
+            TallenorDb.UpdateQQPay(qq, 100);
+            using (var web = new LocalWebAnswer(u => "充值成功"))
+            {
+                Assert.Contains("QQClient.SendMessage", Say(qq, "开通 123456").Message);
+                Assert.Contains("http://bot.recharge-service.example/api/chongzhiagentapi.php?paytype=ppay&qq=55555&password=secret&money=1&useqq=123456", web.Urls);
+            }
+            Assert.Equal(70, Money(qq));
+        }
+
+        [Fact]
+        public void ChangeBalance_CallsTheApiWithTheAmountAndChargesPriceTimesIt()
+        {
+            TallenorDb.UpdateQQPay(qq, 100);
+            using (var web = new LocalWebAnswer(u => "充值成功"))
+            {
+                Assert.Contains("QQClient.Send", SayInGroup(qq, "改余额 123456 2").Message);
+                Assert.Contains(web.Urls, u => u.EndsWith("&money=2&useqq=123456"));
+            }
+            Assert.Equal(40, Money(qq));
+        }
+
+        // ---- rules the jobs rest on ----
+
+        [Fact]
+        public void TooLittleBalance_RepliesWithoutCallingTheApi()
+        {
+            TallenorDb.UpdateQQPay(qq, 10);
+            using (var web = new LocalWebAnswer(u => "充值成功"))
+            {
+                Assert.Contains("QQClient.SendMessage", Say(qq, "开通 123456").Message);
+                Assert.Empty(web.Urls);
+            }
+            Assert.Equal(10, Money(qq));
+        }
+
+        [Fact]
+        public void AFailedRechargeOrTheAgentHimself_IsNotCharged()
+        {
+            TallenorDb.UpdateQQPay(qq, 100);
+            using (new LocalWebAnswer(u => "密码错误"))
+                Say(qq, "开通 123456");
+            Assert.Equal(100, Money(qq));
+            var before = Money(Agent);
+            using (new LocalWebAnswer(u => "充值成功"))
+                Say(Agent, "开通 123456");
+            Assert.Equal(before, Money(Agent));
+        }
+
+        [Fact]
+        public void OtherTextAndAttachedNumbers_AreIgnored()
+        {
+            Assert.Null(Say(qq, "开通123456"));
+            Assert.Null(Say(qq, "你好"));
+        }
+    }
+}
