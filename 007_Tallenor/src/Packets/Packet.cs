@@ -23,7 +23,7 @@ namespace Packets
 		}
 
 		/// <summary>
-		/// Copies header fields and shares the same payload array rather than cloning it.
+		/// Copies header fields, the client and the request, and shares the same payload array rather than cloning it.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Packet(Packet other)
@@ -36,6 +36,8 @@ namespace Packets
 			this.Sequence(other.Sequence());
 			this.SessionId(other.SessionId());
 			this.Options(other.Options());
+			this.Client(other.Client());
+			this.RequestPacket(other.RequestPacket());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

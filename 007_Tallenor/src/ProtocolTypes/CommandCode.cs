@@ -35,9 +35,11 @@ namespace CommandId
 		Cluster = b0Uq5mD8U3,
 		ClusterRequest = 0x0003,
 		Ticket = 0x0005,
-		ClusterList = 0x0006,
+		/// <summary>the group list request; the server answers with the friend-and-group list</summary>
+		ClusterList = FriendClusterSync,
 		ClusterGroupList = 0x0007,
-		FriendList = 0x0008,
+		/// <summary>the friend details request; the server answers with the friend list reply</summary>
+		FriendList = FriendListReply,
 		FriendListReply = 0x0009,
 		FriendStatus = 0x000B,
 		FriendClusterSync = 0x000C,
@@ -88,7 +90,8 @@ namespace CyH1MEnCKSxV3wWyNv
 	public enum ClusterKind : byte
 	{
 		b0Uq5mD8U3 = 1, Response = b0Uq5mD8U3,
-		Details = 2, Assignment = 3, Removal = 4, Registration = 5, Message = 6, Search = 7, Heartbeat = 8,
+		// Search is the 06 that ClusterExternalIdPacket writes at the head of its body (u16 1537).
+		Details = 2, Assignment = 3, Removal = 4, Registration = 5, Search = 6, Message = 7, Heartbeat = 8,
 		StateUpdate = 9,
 		Assign = 50, Join = 42, Register = 59, JoinRequest = 114, MemberSync = 115, Roster = 143, JoinResponse = 122,
 	}

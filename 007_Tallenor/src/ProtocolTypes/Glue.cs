@@ -49,6 +49,13 @@ namespace Networking2
 
 		public IAsyncResult Connect(IPEndPoint endPoint, AsyncCallback callback, object state)
 		{
+			if (SocketType == SocketType.Dgram)
+			{
+				// A datagram connect only names the peer, and Mono never calls back a BeginConnect on one.
+				Connect(endPoint);
+				callback(null);
+				return null;
+			}
 			return BeginConnect(endPoint, ar =>
 			{
 				try

@@ -1,7 +1,9 @@
 // Tests of 003_AutoReplyUi (RobotPlugin): made and started as the host does, requests and messages raised through
 // the client's QQClientSDK. The request options are hidden strings: they run with the marker ("#<n>_{0}"), set in the
-// settings file as a user would. Offline, the client names the action the plugin took in an exception.
+// settings file as a user would. Group and temp texts are read at the client's OutputReplace (and stopped there);
+// offline, other actions end in the client's "no connection" exception.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -19,9 +21,15 @@ namespace Tallenor.Tests
         static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(RobotConfig).ToString()));
         static string T(int n) => StringResources.StringTable.GetString(n);
         readonly QQClient client = new QQClient(Bot, "pw");
+        readonly List<string> sent = new List<string>();
         Plugin plugin;
 
-        public RobotTests() => File.Delete(SettingsFile);
+        public RobotTests()
+        {
+            File.Delete(SettingsFile);
+            client.User.Clusters.Add(new Cluster { ExternalId = Group });
+            client.SDK.OutputReplace += (s, e) => { sent.Add(e.Type + ":" + e.QQ + ":" + e.Message); e.Cancel = true; };
+        }
 
         public void Dispose()
         {
@@ -39,7 +47,7 @@ namespace Tallenor.Tests
             Assert.True(plugin.Start());
         }
 
-        static void Took(string action, Exception ex) => Assert.True(ex?.Message.Contains("QQClient." + action + ":") == true, ex?.ToString());
+        static void Offline(Exception ex) => Assert.True(ex?.Message.Contains("no connection to a QQ server") == true, ex?.ToString());
 
         Exception FriendRequest(string text) => Record.Exception(() => client.SDK.OnAddMeFriendNeedAuth(client, new AddMeFriendNeedAuthQQEventArgs { QQ = Friend, Message = text }));
         Exception JoinRequest(string text) => Record.Exception(() => client.SDK.OnAddToClusterNeedAuth(client, new AddToClusterNeedAuthQQEventArgs { Cluster = new Cluster { ExternalId = Group }, QQ = Friend, Message = text }));
@@ -48,7 +56,7 @@ namespace Tallenor.Tests
         public void FriendRequest_IsAnsweredPerTheAddFriendOption()
         {
             Start(c => c.AddFriend = T(8));
-            Took("AgreeFriendInvite", FriendRequest("hi"));
+            Offline(FriendRequest("hi"));
         }
 
         [Fact]
@@ -60,15 +68,15 @@ namespace Tallenor.Tests
             Assert.False(e.Cancel);
             plugin.Stop();
             Start(c => c.AddFriend = "芝麻开门");
-            Took("AgreeFriendInvite", FriendRequest("芝麻开门"));
-            Took("AgreeFriendInvite", FriendRequest("别的"));
+            Offline(FriendRequest("芝麻开门"));
+            Offline(FriendRequest("别的"));
         }
 
         [Fact]
         public void GroupJoinRequest_IsAnsweredAndAnIgnoreOptionLeavesIt()
         {
             Start();
-            Took("AgreeJoinCluster", JoinRequest("hi"));
+            Offline(JoinRequest("hi"));
             plugin.Stop();
             Start(c => c.ClusterNeedAuth = T(0));
             Assert.Null(JoinRequest("hi"));
@@ -79,7 +87,7 @@ namespace Tallenor.Tests
         {
             Start();
             Exception Invite(uint qq) => Record.Exception(() => client.SDK.OnAddedToClusterInvite(client, new AddedToClusterInviteQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = qq } }));
-            Took("AgreeAddedToClusterInvite", Invite(Bot));
+            Offline(Invite(Bot));
             Assert.Null(Invite(Friend));
         }
 
@@ -88,14 +96,15 @@ namespace Tallenor.Tests
         {
             Start(c => c.FriendMessage = "在忙");
             var sdk = client.SDK;
-            Took("SendClusterMessage", Record.Exception(() => sdk.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Bot } })));
-            Assert.Null(Record.Exception(() => sdk.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Friend } })));
-            Took("SendMessage", Record.Exception(() => sdk.OnSignatureChanged(client, new SignatureChangedQQEventArgs { friend = new Friend { QQ = Friend } })));
-            Took("SendMessage", Record.Exception(() => sdk.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend, First = true })));
-            Took("SendMessage", Record.Exception(() => sdk.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend })));
-            Took("SendMessage", Record.Exception(() => sdk.OnAddMeFriend(client, new AddMeFriendQQEventArgs { QQ = Friend })));
-            Took("SendMessage", Record.Exception(() => sdk.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Friend, Message = "在吗" })));
-            Took("SendTempMessage", Record.Exception(() => sdk.OnReceiveTempIM(client, new ReceiveTempIMQQEventArgs { ExternalId = Group, QQ = Friend, Message = "在吗" })));
+            sdk.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Bot } });
+            sdk.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Friend } });
+            sdk.OnReceiveTempIM(client, new ReceiveTempIMQQEventArgs { ExternalId = Group, QQ = Friend, Message = "在吗" });
+            Assert.Equal(new[] { "1:0:" + T(1420), "2:" + Friend + ":" + T(1488) }, sent);
+            Offline(Record.Exception(() => sdk.OnSignatureChanged(client, new SignatureChangedQQEventArgs { friend = new Friend { QQ = Friend } })));
+            Offline(Record.Exception(() => sdk.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend, First = true })));
+            Offline(Record.Exception(() => sdk.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend })));
+            Offline(Record.Exception(() => sdk.OnAddMeFriend(client, new AddMeFriendQQEventArgs { QQ = Friend })));
+            Offline(Record.Exception(() => sdk.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Friend, Message = "在吗" })));
         }
 
         [Fact]
@@ -107,6 +116,7 @@ namespace Tallenor.Tests
             client.SDK.OnReceiveTempIM(client, new ReceiveTempIMQQEventArgs { ExternalId = Group, QQ = Friend, Message = "在吗" });
             client.SDK.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend, First = true });
             Assert.False(im.Cancel);
+            Assert.Empty(sent);
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 // Tests of 005_Tallenor (CardPlugin, card-code shop): made and started as the host does, messages raised through the
 // client's QQClientSDK; the sale is read from the QQPay store and the settings file, the mail from a minimal SMTP
-// listener on the loopback. Offline, the client names the reply action in an exception.
+// listener on the loopback. Group and temp texts are read at the client's OutputReplace (and stopped there);
+// offline, a friend message ends in the client's "no connection" exception.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -23,9 +25,14 @@ namespace Tallenor.Tests
         static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(CardConfig).ToString()));
         readonly uint qq = 500000000 + (uint)(DateTime.Now.Ticks / 10000 % 100000000);
         readonly QQClient client = new QQClient(50000, "pw");
+        readonly List<string> sent = new List<string>();
         Plugin plugin;
 
-        public CardTests() => File.Delete(SettingsFile);
+        public CardTests()
+        {
+            File.Delete(SettingsFile);
+            client.SDK.OutputReplace += (s, e) => { sent.Add(e.Type + ":" + e.ExternalId + ":" + e.QQ + ":" + e.Message); e.Cancel = true; };
+        }
 
         public void Dispose()
         {
@@ -33,10 +40,10 @@ namespace Tallenor.Tests
             File.Delete(SettingsFile);
         }
 
-        void Start(string stock = null)
+        void Start(string stock = null, bool mail = false)
         {
             var c = PluginConfig.Init<CardConfig>("");
-            c.Mail = false;
+            c.Mail = mail;
             if (stock != null) c.Card = stock;
             c.Save();
             plugin = PluginUtil.CreatePluginInstance(typeof(CardPlugin).Assembly);
@@ -68,13 +75,9 @@ namespace Tallenor.Tests
                 me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
                 me.EmailAccount = "shop@example.com"; me.EmailPassword = "pw"; me.SSL = false;
                 TallenorDb.UpdateQQPay(qq, 5);
-                Start("VIP----2----code-1\r\n会员----3----code-2");
-                var c = PluginConfig.Init<CardConfig>("");
-                c.Mail = true;
-                c.Save();
-                plugin.Stop();
-                plugin.Start();
-                Assert.Contains("QQClient.SendTempMessage:", InGroup("VIP")?.Message);
+                Start("VIP----2----code-1\r\n会员----3----code-2", mail: true);
+                Assert.Null(InGroup("VIP"));
+                Assert.Equal(new[] { "2:" + Group + ":" + qq + ":code-1", "1:" + Group + ":" + qq + ":@" + qq + " 你提取的卡密已发送至你的本插件QQ上" }, sent);
                 Assert.Equal(3, Balance());
                 Assert.Equal("会员----3----code-2", Stock());
                 Assert.Contains("RCPT TO:<" + qq + "@qq.com>", ReceiveMail(server));
@@ -91,7 +94,7 @@ namespace Tallenor.Tests
         {
             TallenorDb.UpdateQQPay(qq, 1);
             Start();
-            Assert.Contains("QQClient.SendMessage:", Private("邀请码")?.Message);
+            Assert.Contains("no connection to a QQ server", Private("邀请码")?.Message);
             Assert.Equal(0, Balance());
             // The [换行] inside the code is a line break of the code, not the end of the entry: nothing is left behind.
             Assert.Equal("", Stock());
@@ -102,7 +105,8 @@ namespace Tallenor.Tests
         {
             TallenorDb.UpdateQQPay(qq, 1);
             Start("VIP----2----code-1");
-            Assert.Contains("QQClient.SendClusterMessage:", InGroup("VIP")?.Message);
+            Assert.Null(InGroup("VIP"));
+            Assert.Equal(new[] { "1:" + Group + ":" + qq + ":@" + qq + " 提取卡密失败，你的余额不足2" }, sent);
             Assert.Equal(1, Balance());
             Assert.Equal("VIP----2----code-1", Stock());
             Assert.Null(InGroup("VI"));
@@ -120,8 +124,8 @@ namespace Tallenor.Tests
             t.Start();
             Assert.True(plugin.ShowForm());
             Assert.Equal("FormConfig", shown?.GetType().Name);
-            Assert.Contains("QQClient.SendMessage:", Private("A")?.Message);
-            Assert.Contains("QQClient.SendMessage:", Private("B")?.Message);
+            Assert.Contains("no connection to a QQ server", Private("A")?.Message);
+            Assert.Contains("no connection to a QQ server", Private("B")?.Message);
             Assert.Equal(7, Balance());
         }
 

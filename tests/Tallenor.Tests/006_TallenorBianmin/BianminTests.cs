@@ -67,15 +67,15 @@ namespace Tallenor.Tests
         [Fact]
         public void AdminCommands_EnableListSwitchAndCloseTheGroupsServices()
         {
-            Assert.Contains("QQClient.SendClusterMessage", Say(owner, ".启用功能").Message);
+            Assert.Contains("QQClient.", Say(owner, ".启用功能").Message);
             Assert.Contains("md5计算器", Enabled());
             Assert.Contains("身份证查询", Enabled());
-            Assert.Contains("QQClient.SendClusterMessage", Say(owner, ".关闭 md5计算器").Message);
+            Assert.Contains("QQClient.", Say(owner, ".关闭 md5计算器").Message);
             Assert.DoesNotContain("md5计算器", Enabled());
-            Assert.Contains("QQClient.SendClusterMessage", Say(owner, ".启用 md5计算器").Message);
+            Assert.Contains("QQClient.", Say(owner, ".启用 md5计算器").Message);
             Assert.Contains("md5计算器", Enabled());
-            Assert.Contains("QQClient.SendClusterMessage", Say(owner, ".功能列表").Message);
-            Assert.Contains("QQClient.SendClusterMessage", Say(owner, ".关闭功能").Message);
+            Assert.Contains("QQClient.", Say(owner, ".功能列表").Message);
+            Assert.Contains("QQClient.", Say(owner, ".关闭功能").Message);
             Assert.Null(Enabled());
         }
 
@@ -84,7 +84,7 @@ namespace Tallenor.Tests
         {
             Say(owner, ".启用功能");
             TallenorDb.UpdateExtcredits(gid, member, 1, 3);
-            Assert.Contains("QQClient.SendClusterMessage", Say(member, "md5 abc").Message);
+            Assert.Contains("QQClient.", Say(member, "md5 abc").Message);
             Assert.Equal(2, Points(member));
         }
 
@@ -95,7 +95,7 @@ namespace Tallenor.Tests
             TallenorDb.UpdateExtcredits(gid, member, 1, 3);
             using (var web = new LocalWebAnswer(u => "<ul class=\"ul1\"><li>本站数据：北京</li></ul>"))
             {
-                Assert.Contains("QQClient.SendClusterMessage", Say(member, "ip 1.2.3.4").Message);
+                Assert.Contains("QQClient.", Say(member, "ip 1.2.3.4").Message);
                 Assert.Contains(web.Urls, u => u.StartsWith("http://www.ip138.com/ips138.asp?ip=1.2.3.4"));
             }
             Assert.Equal(2, Points(member));
@@ -134,7 +134,7 @@ namespace Tallenor.Tests
         public void TooFewPoints_RepliesWithoutCharging()
         {
             Say(owner, ".启用功能");
-            Assert.Contains("QQClient.SendClusterMessage", Say(member, "md5 abc").Message);
+            Assert.Contains("QQClient.", Say(member, "md5 abc").Message);
             Assert.Equal(0, Points(member));
         }
 

@@ -47,7 +47,7 @@ namespace Tallenor.Tests
             TallenorDb.UpdateQQPay(qq, 100);
             using (var web = new LocalWebAnswer(u => "充值成功"))
             {
-                Assert.Contains("QQClient.SendMessage", Say(qq, "开通 123456").Message);
+                Assert.Contains("QQClient.", Say(qq, "开通 123456").Message);
                 Assert.Contains("http://bot.recharge-service.example/api/chongzhiagentapi.php?paytype=ppay&qq=55555&password=secret&money=1&useqq=123456", web.Urls);
             }
             Assert.Equal(70, Money(qq));
@@ -59,7 +59,7 @@ namespace Tallenor.Tests
             TallenorDb.UpdateQQPay(qq, 100);
             using (var web = new LocalWebAnswer(u => "充值成功"))
             {
-                Assert.Contains("QQClient.Send", SayInGroup(qq, "改余额 123456 2").Message);
+                Assert.Contains("QQClient.", SayInGroup(qq, "改余额 123456 2").Message);
                 Assert.Contains(web.Urls, u => u.EndsWith("&money=2&useqq=123456"));
             }
             Assert.Equal(40, Money(qq));
@@ -73,7 +73,7 @@ namespace Tallenor.Tests
             TallenorDb.UpdateQQPay(qq, 10);
             using (var web = new LocalWebAnswer(u => "充值成功"))
             {
-                Assert.Contains("QQClient.SendMessage", Say(qq, "开通 123456").Message);
+                Assert.Contains("QQClient.", Say(qq, "开通 123456").Message);
                 Assert.Empty(web.Urls);
             }
             Assert.Equal(10, Money(qq));

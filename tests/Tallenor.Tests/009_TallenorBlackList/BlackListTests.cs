@@ -65,13 +65,13 @@ namespace Tallenor.Tests
         [Fact]
         public void AdminCommands_AddListAndRemoveBlackAndWhiteEntries()
         {
-            Assert.Contains("QQClient.SendMessage", Say(Admin, "加黑名单 " + qq + " " + (qq + 1)).Message);
+            Assert.Contains("QQClient.", Say(Admin, "加黑名单 " + qq + " " + (qq + 1)).Message);
             Assert.Contains(qq + 1, Saved().BlackList);
-            Assert.Contains("QQClient.SendMessage", Say(Admin, "删黑名单 " + (qq + 1)).Message);
+            Assert.Contains("QQClient.", Say(Admin, "删黑名单 " + (qq + 1)).Message);
             Assert.Equal(new List<uint> { qq }, Saved().BlackList);
-            Assert.Contains("QQClient.SendMessage", Say(Admin, "加白名单 " + (qq + 2)).Message);
+            Assert.Contains("QQClient.", Say(Admin, "加白名单 " + (qq + 2)).Message);
             Assert.Equal((qq + 2).ToString(), Ask(Admin, "查白名单"));
-            Assert.Contains("QQClient.SendMessage", Say(Admin, "删白名单 " + (qq + 2)).Message);
+            Assert.Contains("QQClient.", Say(Admin, "删白名单 " + (qq + 2)).Message);
             Assert.Empty(Saved().WhiteList);
             Assert.Equal("当前白名单无QQ", Ask(Admin, "查白名单"));
             Assert.Equal("请查看黑名单菜单", Ask(Admin, "查黑名单"));

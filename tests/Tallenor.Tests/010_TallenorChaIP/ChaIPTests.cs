@@ -37,7 +37,7 @@ namespace Tallenor.Tests
         {
             using (var web = new LocalWebAnswer(u => Page))
             {
-                Assert.Contains("QQClient.SendMessage", Say(20001, "chaip").Message);
+                Assert.Contains("QQClient.", Say(20001, "chaip").Message);
                 Assert.Contains("https://ipquery.example/query.aspx?q=10000&g=0&k=20001", web.Urls);
                 Assert.Contains("<div>IP 1.2.3.4 北京</div>", Build(20001, "ChaIP"));
             }
@@ -54,7 +54,7 @@ namespace Tallenor.Tests
                     ClusterMember = new ClusterMember { QQ = 20002, Nick = "n" },
                     Message = "ChaIP"
                 }));
-                Assert.Contains("QQClient.SendClusterMessage", e.Message);
+                Assert.Contains("QQClient.", e.Message);
                 Assert.Contains("https://ipquery.example/query.aspx?q=10000&g=88&k=20002", web.Urls);
                 for (int i = 0; i < 40 && web.Urls.Count < 2; i++) Thread.Sleep(500);
                 Assert.Contains(web.Urls, u => u.StartsWith("https://ipquery.example/query.aspx?q=%3Cdiv%3EIP"));

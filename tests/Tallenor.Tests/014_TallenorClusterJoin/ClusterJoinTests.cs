@@ -1,5 +1,6 @@
 // Tests of 014_TallenorClusterJoin (ClusterJoinPlugin): rules saved as a user would, messages raised through the client's SDK.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using Tallenor.ClusterJoin;
@@ -87,5 +88,29 @@ namespace Tallenor.Tests
             client.User.Clusters.Add(new Cluster { ExternalId = 140002 });
             Assert.Contains("QQClient.SendClusterMessage", Group(140001, 5, "x")?.ToString());
         }
-    }
+    
+        [Fact]
+        public void ShowFormOpensTheRuleListWhichSavesOnClosing()
+        {
+            Start(new Tallenor.ClusterJoin.ClusterJoin());
+            File.Delete(SettingsFile);
+            Assert.IsType<ClusterJoinUi.ClusterJoinListForm>(ShowAndClose(plugin.ShowForm));
+            Assert.Single(PluginConfig.FromFile<ClusterJoinConfig>().ClusterJoins);
+        }
+
+        /// <summary>Runs ShowForm as the main window's button does and closes the window it opens; returns that window.</summary>
+        static System.Windows.Forms.Form ShowAndClose(Func<bool> show)
+        {
+            System.Windows.Forms.Form shown = null;
+            EventHandler idle = (s, e) => shown = shown ?? System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault();
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) => { idle(s, e); System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault()?.Close(); };
+            System.Windows.Forms.Application.Idle += idle;
+            timer.Start();
+            show();
+            timer.Stop();
+            System.Windows.Forms.Application.Idle -= idle;
+            return shown;
+        }
+}
 }

@@ -45,6 +45,9 @@ namespace Tallenor.Tests
             Message = text
         }));
 
+        // Offline, an action the plugin asks of the client ends in the client's InvalidOperationException ("QQClient...").
+        static void Asked(Exception e) => Assert.StartsWith("QQClient", Assert.IsType<InvalidOperationException>(e).Message);
+
         static decimal Money(uint who) => TallenorDb.GetQQPay(who).Money;
         long Points(uint group, uint who, int type) => TallenorDb.GetExtcredits(group, who).Get(type);
 
@@ -54,7 +57,7 @@ namespace Tallenor.Tests
         public void QQPay_CreditsTheAccountInTheNote_AndReplies()
         {
             var e = Record.Exception(() => client.SDK.OnQQPay(client, new QQPayEventArgs { QQ = qq, Fee = 5, Intro = other.ToString(), Id = "t1" }));
-            Assert.Contains("QQClient.SendMessage", e.Message);
+            Asked(e);
             Assert.Equal(5, Money(other));
             Assert.Equal(0, Money(qq));
         }
@@ -62,7 +65,7 @@ namespace Tallenor.Tests
         [Fact]
         public void AdminCommands_SetBalance_AndEnableOrDisableGroups()
         {
-            Assert.Contains("QQClient.SendClusterMessage", Say(Admin, "支付宝 " + qq + " 12").Message);
+            Asked(Say(Admin, "支付宝 " + qq + " 12"));
             Assert.Equal(12, Money(qq));
             Assert.Equal("查询成功，现有余额￥12。", Ask(gid, Admin, "查余额 " + qq));
             Ask(0, Admin, "积分 增加 " + other);
@@ -77,7 +80,7 @@ namespace Tallenor.Tests
         {
             TallenorDb.UpdateQQPay(qq, 7);
             TallenorDb.UpdateExtcredits(gid, qq, 1, 30);
-            Assert.Contains("QQClient.SendClusterMessage", Say(qq, "查余额").Message);
+            Asked(Say(qq, "查余额"));
             Assert.Equal("您的余额：7", Ask(gid, qq, "查余额"));
             Assert.Contains("金钱：30\r\n", Ask(gid, qq, "查积分"));
             Assert.Contains("经验：0\r\n", Ask(gid, qq, "查积分"));
@@ -87,7 +90,7 @@ namespace Tallenor.Tests
         public void BuyPoints_DebitsBalance_CreditsPoints()
         {
             TallenorDb.UpdateQQPay(qq, 15);
-            Assert.Contains("QQClient.SendClusterMessage", Say(qq, "买10元金钱").Message);
+            Asked(Say(qq, "买10元金钱"));
             Assert.Equal(5, Money(qq));
             Assert.Equal(1000, Points(gid, qq, 1));
             Assert.StartsWith("1、已经用余额￥1购买金钱 100点；\r\n2、现余额：4 现积分：1100；", Ask(gid, qq, "买100金钱"));

@@ -38,6 +38,9 @@ namespace Tallenor.Tests
             plugin.config = new BrivetorConfig { AllMessage = true };
         }
 
+        // Offline, an action the plugin asks of the client ends in the client's InvalidOperationException ("QQClient...").
+        static void Asked(Exception e) => Assert.StartsWith("QQClient", Assert.IsType<InvalidOperationException>(e).Message);
+
         Cluster Group => new Cluster { ExternalId = gid, Name = "g" };
         static ClusterMember Member => new ClusterMember { QQ = 20001, Nick = "n" };
 
@@ -64,7 +67,7 @@ namespace Tallenor.Tests
             Assert.Contains("[g(" + gid + ") n(20001) 早上好] ", WaitLog("早上好"));
             plugin.config.Key = true;
             plugin.config.Pattern = "红包";
-            Assert.Contains("QQClient.SendMessage", Say("发红包了").Message);
+            Asked(Say("发红包了"));
             Assert.Contains("发红包了", WaitLog("发红包了"));
         }
 
@@ -73,9 +76,9 @@ namespace Tallenor.Tests
         {
             plugin.config.JoinCluster = plugin.config.ExitCluster = true;
             var e = Record.Exception(() => client.SDK.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = Group, ClusterMember = Member }));
-            Assert.Contains("QQClient.SendMessage", e.Message);
+            Asked(e);
             e = Record.Exception(() => client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group, ClusterMember = Member }));
-            Assert.Contains("QQClient.SendMessage", e.Message);
+            Asked(e);
         }
 
         [Fact]

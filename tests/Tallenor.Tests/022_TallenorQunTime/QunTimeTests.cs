@@ -37,6 +37,9 @@ namespace Tallenor.Tests
 
         string Ask(uint from, string text) => (string)typeof(QunTimePlugin).GetMethod("OnMessage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, new object[] { from, text });
 
+        // Offline, an action the plugin asks of the client ends in the client's InvalidOperationException ("QQClient...").
+        static void Asked(Exception e) => Assert.StartsWith("QQClient", Assert.IsType<InvalidOperationException>(e).Message);
+
         ClusterTime Record(uint id) => plugin.config.Clusters.FirstOrDefault(c => c.ExternalId == id);
 
         ClusterTime Paid(uint id, double days, int size = 200)
@@ -72,7 +75,7 @@ namespace Tallenor.Tests
             Assert.False(Say(gid, "hi", out error).Cancel);
             plugin.config.Exit = true;
             Say(gid + 2, "hi", out error);
-            Assert.Contains("QQClient.ExitCluster", error.Message);
+            Asked(error);
         }
 
         [Fact]
@@ -84,7 +87,7 @@ namespace Tallenor.Tests
             Assert.False(unpaid.Cancel);
             Paid(gid, 5);
             var e = Xunit.Record.Exception(() => client.SDK.OnAddedToClusterInvite(client, invite(gid)));
-            Assert.Contains("QQClient.AgreeAddedToClusterInvite", e.Message);
+            Asked(e);
         }
 
         [Fact]
@@ -93,7 +96,7 @@ namespace Tallenor.Tests
             var ct = Paid(gid, 30, 200);
             Joined(gid, 1000);
             var e = Xunit.Record.Exception(() => client.SDK.OnKeepAlive(client, new KeepAliveQQEventArgs()));
-            Assert.Contains("QQClient.SendClusterMessage", e.Message);
+            Asked(e);
             // 30 days bought at Price500 (10) are worth 20 days at Price1000 (15)
             Assert.InRange((ct.EndTime - DateTime.Now).TotalDays, 19.9, 20.1);
             Assert.Equal(1000, ct.gMaxMem);
@@ -103,7 +106,7 @@ namespace Tallenor.Tests
         public void AdminCommands_ViewSetCommentSizeAdminDelete()
         {
             var e = Xunit.Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Admin, Message = "/" + gid + "," + (gid + 1) + "/30" }));
-            Assert.Contains("QQClient.SendMessage", e.Message);
+            Asked(e);
             Assert.InRange((Record(gid + 1).EndTime - DateTime.Now).TotalDays, 29.9, 30.1);
             Assert.Equal("修改成功", Ask(Admin, "/" + gid + "/2030-01-02"));
             Assert.Equal(new DateTime(2030, 1, 2), Record(gid).EndTime);
@@ -123,7 +126,7 @@ namespace Tallenor.Tests
             Joined(gid, 800);
             TallenorDb.UpdateQQPay(qq, 25);
             var e = Xunit.Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = "开通" + gid }));
-            Assert.Contains("QQClient.SendMessage", e.Message);
+            Asked(e);
             Assert.Equal(15, TallenorDb.GetQQPay(qq).Money);
             Assert.Equal(DateTime.Now.AddMonths(1).Date, Record(gid).EndTime.Date);
             Assert.Equal(qq, Record(gid).AdminQQ);
@@ -162,7 +165,7 @@ namespace Tallenor.Tests
             Assert.Equal(500, ct.gMaxMem);
             ct.EndTime = DateTime.Now.AddHours(12);
             var e = Xunit.Record.Exception(() => client.SDK.OnKeepAlive(client, new KeepAliveQQEventArgs()));
-            Assert.Contains("QQClient.SendClusterMessage", e.Message);
+            Asked(e);
             Assert.True(ct.LastTime > DateTime.Now.AddMinutes(-1));
         }
 
@@ -172,7 +175,7 @@ namespace Tallenor.Tests
             plugin.config.Exit = true;
             Joined(gid, 200);
             var e = Xunit.Record.Exception(() => client.SDK.OnKeepAlive(client, new KeepAliveQQEventArgs()));
-            Assert.Contains("QQClient.ExitCluster", e.Message);
+            Asked(e);
         }
 
         [Fact]

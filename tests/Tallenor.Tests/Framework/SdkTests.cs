@@ -11,6 +11,9 @@ using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Xunit;
 
+// Forms, their timers and the host settings are shared by the whole process: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tallenor.Tests
 {
     public class SettingsA : PluginConfig
@@ -105,7 +108,7 @@ namespace Tallenor.Tests
         public void EventRaisedThroughTheClientReachesAPluginOnlyWhileStarted()
         {
             var client = new QQClient(10001, "pw");
-            var plugin = (EchoPlugin)PluginUtil.CreatePluginInstance(typeof(EchoPlugin).Assembly);
+            var plugin = new EchoPlugin();
             plugin.InitQQClient(client);
             plugin.Start();
             client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs());

@@ -204,12 +204,13 @@ namespace Networking.Sessions
                 };
                 if (!IsConnected()) return;
                 int dataLen = _socket.EndReceive(ar);
-                // Returning here, or for a short read below, happens before BeginReceive is posted
-                // again, so no further reads are issued.
+                // A closed connection (no bytes) ends the loop; a short read below posts the next
+                // read first.
                 if (dataLen <= 0) return;
                 if (dataLen < 16)
                 {
                     QQLog.Write(StringTable.GetString(0x469E8), new object[0]);
+                    BeginReceive(_socket);
                     return;
                 }
                 // UDP keeps the whole datagram; otherwise the first two bytes are skipped, e.g.
@@ -224,7 +225,8 @@ namespace Networking.Sessions
                 BeginReceive(_socket);
                 // Big-endian 16-bit value from bytes 3 and 4, e.g. 0x08, 0x25 gives 0x825 and
                 // takes the raw path.
-                ushort subType = (ushort)(packetContent.Packet[3] << 8 | packetContent.Packet[4]);
+                // Only the 0x02 channel carries them there; 0x05 packets hold their length in these bytes.
+                ushort subType = packetContent.Packet[0] == 2 ? (ushort)(packetContent.Packet[3] << 8 | packetContent.Packet[4]) : (ushort)0;
                 switch (subType)
                 {
                     // These sub-types skip request matching, the duplicate history and
@@ -427,6 +429,8 @@ namespace Networking.Sessions
                 // as async state so HandleSendCompleted can track it.
                 if (buffer != null && buffer.Length >= 16)
                 {
+                    // Tracked before it goes out, so a reply that comes back at once finds it.
+                    TrackPacket(packet);
                     _socket.BeginSend(buffer, 0, buffer.Length, SocketFlags.None,
                                          new AsyncCallback(HandleSendCompleted), packet);
                 }
@@ -451,8 +455,25 @@ namespace Networking.Sessions
             try
             {
                 if (!IsConnected()) return;
-                var packet = ar.AsyncState as PendingRequest;
                 _socket.EndSend(ar);
+            }
+            catch (SocketException socke)
+            {
+                // Socket errors on send completion are only logged, not raised through ErrorOccur.
+                QQLog.Error(StringTable.GetString(0x46A8A), socke);
+            }
+            catch (Exception ex)
+            {
+                if (ErrorOccur != null)
+                {
+                    ErrorOccur(ex);
+                }
+                QQLog.Error(StringTable.GetString(0x46A96), ex);
+            }
+        }
+
+        private void TrackPacket(PendingRequest packet)
+        {
                 // Raw payload replies are sent once and never enter the pending list.
                 if (packet is Messaging.ClientPayloadMessage) return;
                 packet.Timestamp(DateTime.Now);
@@ -478,20 +499,6 @@ namespace Networking.Sessions
                         }
                     }
                 }
-            }
-            catch (SocketException socke)
-            {
-                // Socket errors on send completion are only logged, not raised through ErrorOccur.
-                QQLog.Error(StringTable.GetString(0x46A8A), socke);
-            }
-            catch (Exception ex)
-            {
-                if (ErrorOccur != null)
-                {
-                    ErrorOccur(ex);
-                }
-                QQLog.Error(StringTable.GetString(0x46A96), ex);
-            }
         }
                 
         /// <summary>

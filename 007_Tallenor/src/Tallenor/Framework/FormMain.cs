@@ -1,6 +1,7 @@
 /*
  * The main window: the plugins with name, description and state, and per plugin its settings and
- * start/stop; the host settings; and the log that plugins write while ShowLog is on.
+ * start/stop; the groups and friends of the signed-in account; the host settings; and the log that
+ * plugins write while ShowLog is on.
  */
 using System;
 using System.Collections.Generic;
@@ -14,13 +15,14 @@ namespace Tallenor.Framework
         private readonly List<Plugin> plugins;
         private readonly HashSet<Plugin> stopped = new HashSet<Plugin>();
         private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false };
+        private readonly ListBox contacts = new ListBox { Dock = DockStyle.Right, Width = 200 };
         private readonly TextBox log = new TextBox { Dock = DockStyle.Bottom, Height = 150, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
 
         public FormMain(QQClient client, List<Plugin> plugins)
         {
             this.plugins = plugins;
             Text = SoftOEM.Instance.SoftName + " " + client.User.QQ;
-            Width = 720;
+            Width = 920;
             Height = 480;
             list.Columns.Add("插件", 160);
             list.Columns.Add("说明", 380);
@@ -29,7 +31,10 @@ namespace Tallenor.Framework
             buttons.Controls.Add(Button("插件设置", () => Selected()?.ShowForm()));
             buttons.Controls.Add(Button("启动/停止", Toggle));
             buttons.Controls.Add(Button("主机设置", () => new FormConfig(TallenorConfig.Me).ShowDialog(this)));
+            client.User.Clusters.ForEach(c => contacts.Items.Add("群 " + c.ExternalId + " " + c.Name));
+            client.User.Friends.ForEach(f => contacts.Items.Add("好友 " + f.QQ + " " + f.NickName));
             Controls.Add(list);
+            Controls.Add(contacts);
             Controls.Add(log);
             Controls.Add(buttons);
             Plugin.Log += (s, text) => BeginInvoke(new Action(() => log.AppendText(text + Environment.NewLine)));

@@ -1,8 +1,8 @@
 /*
  * The program's start: it loads the host settings, creates the client of the account given on the
- * command line (Tallenor.exe <QQ> <password>), makes a plugin from every library in the Plugins folder
- * (managed assemblies through PluginUtil, native ones through DLLPlugin), hands each the client,
- * installs and starts it, and opens the main window.
+ * command line (Tallenor.exe <QQ> <password> [server host:port, else the setting Server]), makes a
+ * plugin from every library in the Plugins folder (managed assemblies through PluginUtil, native ones
+ * through DLLPlugin), hands each the client, installs and starts it, signs in and opens the main window.
  */
 using System;
 using System.Collections.Generic;
@@ -20,9 +20,17 @@ namespace Tallenor.Framework
         public static void Main(string[] args)
         {
             var config = TallenorConfig.Me;
+            if (args.Length > 2)
+            {
+                config.Server = args[2];
+            }
             var client = new QQClient(args.Length > 0 ? uint.Parse(args[0]) : 0, args.Length > 1 ? args[1] : "");
             var plugins = LoadPlugins(client);
             Application.EnableVisualStyles();
+            if (!client.Login())
+            {
+                MessageBox.Show("QQ " + client.User.QQ + ": 登录失败 (" + client.User.LoginStatus + ")");
+            }
             Application.Run(new FormMain(client, plugins));
         }
 

@@ -260,7 +260,7 @@ namespace Tallenor.Yule
       if (match.Success)
       {
         long value = match.Value.Contains("%")
-          ? (long)(User.Tili * (float.Parse(match.Groups[1].Value) / 100d))
+          ? (long)(User.Tili * (float.Parse(match.Groups[1].Value.TrimEnd('%')) / 100d))
           : long.Parse(match.Groups[1].Value);
         // A percentage that rounds down to zero still moves stamina by 1, so an effect is never
         // empty.
@@ -275,7 +275,7 @@ namespace Tallenor.Yule
       if (match.Success)
       {
         long value = match.Value.Contains("%")
-          ? (long)(User.Tili * (float.Parse(match.Groups[1].Value) / 100d))
+          ? (long)(User.Tili * (float.Parse(match.Groups[1].Value.TrimEnd('%')) / 100d))
           : long.Parse(match.Groups[1].Value);
         if (value == 0) value = 1;
         User.Tili += value;

@@ -232,7 +232,7 @@ namespace Tallenor.Yule
     {
       var ext = e.Cluster.ExternalId;
       var me = GameDatabase.GetOrCreateUser(ext, e.ClusterMember.QQ);
-      if (target == "") { Reply(e, string.Format(c.ReplyRob, e.ClusterMember, me.Fengxian, me.Tili, 100, me.LockTime)); return; }
+      if (target == "") { Reply(e, string.Format(c.ReplyRob, e.ClusterMember.GetName(), me.Fengxian, me.Tili, 100, me.LockTime)); return; }
       uint qq;
       var victim = uint.TryParse(target, out qq) && e.Cluster.members != null ? e.Cluster.members.FirstOrDefault(new QqMatcherA { TargetQq = qq }.MatchesMemberQqA) : null;
       string err = null;
@@ -250,8 +250,8 @@ namespace Tallenor.Yule
         return;
       }
       var other = GameDatabase.GetOrCreateUser(ext, qq);
-      // The reply's tags carry the effects on the robber (ApplyReplyEffects); the victim is locked for the day.
-      var reply = PickRandomAlternative(string.Format(c.ReplyYueyu, e.ClusterMember, victim, other.Fengxian, other.Tili));
+      // Names, not ToString's "(QQ)", go into the text: a "(N)" in it is an effect tag. The reply's tags carry the effects on the robber (ApplyReplyEffects); the victim is locked for the day.
+      var reply = PickRandomAlternative(string.Format(c.ReplyYueyu, e.ClusterMember.GetName(), victim.GetName(), other.Fengxian, other.Tili));
       ApplyReplyEffects(ext, me, ref reply);
       GameDatabase.SaveUser(me);
       other.LockTime = DateTime.Today.AddDays(1);

@@ -95,12 +95,10 @@ namespace Tallenor.Yule
             ReplyTimeout = 30;
             TimeoutExit = true;
             BeginReply = "[b]一战到底1V1，知识赢奖励！[/b]\n";
-            // The rules text refers to {CMD_BeginExtcredits} and {CMD_OkExtcredits}, so changing
-            // those amounts changes what players are told.
-            EndReply = "规则：玩家在指定时间内回复，即为参赛一战到底1V1答题游戏，满5道题， 共可拿[color=Red][size=4]{CMD_BeginExtcredits}[/size][/color]论坛币哦，答题神速还可获得额外奖励[color=Red][color=Red][size=4]{CMD_OkExtcredits}[/size][/color]论坛币[/color]，打挂了，还要罚款[color=Red][size=3]几十万个[/size][/color]论坛币[img]static/image/smiley/face/face_lian.gif[/img]。";
-            // Join prompt. It shows {USER_ReplyTimeout} as a number of seconds and embeds
-            // {CMD_EndReply}, so the rules text is appended after the join instructions.
-            Reply = "玩家 [color=Blue][b]{CMD_ReplyAuthor}[/b][/color] 加入1V1战团！\n请玩家在[color=Red]{USER_ReplyTimeout}[/color]秒内回复，输入[b][color=Blue]A B C D[/color][/b]任意类型字符参战，如：[b][color=Blue]{USER_Name} A[/color][/b]。\n{CMD_EndReply}";
+            // EndReply and Reply are filled by YulePlugin.HandleYizhanAnswer, which replaces [add], [sub], [okCount],
+            // [errorCount], [count.current], [response] and [time]; the other replies are sent as they stand.
+            EndReply = "一战到底1V1结束：答对[okCount]题，答错[errorCount]题，获得[add]，被罚[sub]。";
+            Reply = "第[count.current]题：[response]\n请在[time]秒内回答。";
             // Success reply template. The braced names are placeholders, so they must keep their
             // exact spelling and case. The text uses forum BBCode tags, and \n gives the line
             // breaks.

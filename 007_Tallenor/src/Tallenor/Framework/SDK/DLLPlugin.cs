@@ -27,23 +27,23 @@ namespace Tallenor.Framework.SDK
     {
         #region 函数声明
         /// <summary>
-        /// The module handle is kept as an Int32; zero means the load failed.
+        /// The module handle is pointer-sized; zero means the load failed.
         /// </summary>
         [DllImport("kernel32.dll")]
-        private static extern Int32 LoadLibrary([MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
+        private static extern IntPtr LoadLibrary([MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
 
         /// <summary>
         /// Looks up an exported function by name in a loaded module and returns IntPtr.Zero when
         /// the export is absent.
         /// </summary>
         [DllImport("kernel32.dll")]
-        private static extern IntPtr GetProcAddress(Int32 hwnd, [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
+        private static extern IntPtr GetProcAddress(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
 
         /// <summary>
         /// Unloads the module; any function pointer taken from it must not be called afterwards.
         /// </summary>
         [DllImport("kernel32.dll")]
-        private static extern bool FreeLibrary(Int32 hwnd);
+        private static extern bool FreeLibrary(IntPtr hwnd);
 
         #endregion
 
@@ -56,7 +56,7 @@ namespace Tallenor.Framework.SDK
         /// Handle of the loaded library. Zero means not loaded, and it is reset to zero on unload
         /// so the next call loads the library again.
         /// </summary>
-        private int iModuleText;
+        private IntPtr iModuleText;
 
         /// <summary>
         /// Static, so one lock covers every DLLPlugin in the process and only one plugin's Receive
@@ -85,7 +85,7 @@ namespace Tallenor.Framework.SDK
         {
             // A nonzero handle means the library is already mapped, so it is not loaded a second
             // time.
-            if (iModuleText > 0)
+            if (iModuleText != IntPtr.Zero)
                 return true;
             // FileName must be set before this runs; the constructor assigns it before the first
             // call.
@@ -95,7 +95,7 @@ namespace Tallenor.Framework.SDK
                 // The full path is passed, so the library is resolved from the plugin folder
                 // rather than the search path.
                 iModuleText = LoadLibrary(dllFile);
-                if (iModuleText != 0)
+                if (iModuleText != IntPtr.Zero)
                 {
                     // The entry point is looked up under the export name held in
                     // GlobalString.Receive.
@@ -122,10 +122,10 @@ namespace Tallenor.Framework.SDK
             // The delegate is cleared before the module is freed, so no later call can jump into
             // unmapped code. CreateStructMSG sees the null and loads the library again.
             Receive = null;
-            if (iModuleText > 0)
+            if (iModuleText != IntPtr.Zero)
             {
                 FreeLibrary(iModuleText);
-                iModuleText = 0;
+                iModuleText = IntPtr.Zero;
             }
         }
 

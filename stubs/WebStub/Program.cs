@@ -1,0 +1,154 @@
+/*
+ * WebStub: a STAND-IN for the third-party web services the plugins call (short links, lottery draws,
+ * chat, recharge ...); it is none of them. Each route answers in the format its caller's code parses,
+ * built from the request's own input. The program reaches it as its HTTP proxy, so no URL in the code
+ * changes: http_proxy=http://127.0.0.1:8118 (Mono's WebRequest and WebClient honour it). HTTPS
+ * (CONNECT) is not served. Start: mono bin/WebStub/WebStub.exe [port], default 8118; every request
+ * line is logged on stdout. Routes: one Routes.<plugin>.cs file a plugin, keyed by host + path.
+ */
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Web;
+
+namespace Tallenor.WebStub
+{
+    public class Request
+    {
+        public string Method, Host, Path, Body;
+        public NameValueCollection Query, Form;
+    }
+
+    public static partial class Routes
+    {
+        /// <summary>host + path (no query) → answer built from the request</summary>
+        public static readonly Dictionary<string, Func<Request, string>> Table = new Dictionary<string, Func<Request, string>>(StringComparer.OrdinalIgnoreCase);
+
+        static void Add(string hostPath, Func<Request, string> answer) => Table[hostPath] = answer;
+
+        static string Json(object o) => new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(o);
+
+        /// <summary>A number taken from the input, so the same input always gets the same answer.</summary>
+        static int Seed(string text)
+        {
+            int h = 17;
+            foreach (var c in text ?? "")
+                h = unchecked(h * 31 + c);
+            return h & 0x7fffffff;
+        }
+    }
+
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8118;
+            Routes.Framework();
+            Routes.Shishicai();
+            Routes.Agent();
+            Routes.Chat();
+            Routes.Bianmin();
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            Log("WebStub, a stand-in for third-party web services, on 127.0.0.1:" + port);
+            while (true)
+            {
+                var client = listener.AcceptTcpClient();
+                ThreadPool.QueueUserWorkItem(_ => Serve(client));
+            }
+        }
+
+        static void Log(string line)
+        {
+            lock (Console.Out)
+            {
+                Console.Out.WriteLine(DateTime.Now.ToString("HH:mm:ss ") + line);
+                Console.Out.Flush();
+            }
+        }
+
+        static string ReadLine(Stream s)
+        {
+            var bytes = new List<byte>();
+            int b;
+            while ((b = s.ReadByte()) >= 0 && b != '\n')
+                if (b != '\r')
+                    bytes.Add((byte)b);
+            return b < 0 && bytes.Count == 0 ? null : Encoding.UTF8.GetString(bytes.ToArray());
+        }
+
+        static void Serve(TcpClient client)
+        {
+            using (client)
+            using (var stream = client.GetStream())
+            {
+                try
+                {
+                    var line = ReadLine(stream);
+                    if (string.IsNullOrEmpty(line))
+                        return;
+                    Log(line);
+                    var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+                    for (var h = ReadLine(stream); !string.IsNullOrEmpty(h); h = ReadLine(stream))
+                    {
+                        int i = h.IndexOf(':');
+                        if (i > 0)
+                            headers[h.Substring(0, i).Trim()] = h.Substring(i + 1).Trim();
+                    }
+                    var parts = line.Split(' ');
+                    if (parts[0] == "CONNECT")
+                    {
+                        Answer(stream, 501, "HTTPS is not served by the stand-in: " + parts[1]);
+                        return;
+                    }
+                    var body = new byte[int.Parse(headers["Content-Length"] ?? "0")];
+                    for (int n = 0, r; n < body.Length && (r = stream.Read(body, n, body.Length - n)) > 0; n += r) { }
+                    var uri = parts[1].StartsWith("http://") ? new Uri(parts[1]) : new Uri("http://" + headers["Host"] + parts[1]);
+                    var request = new Request
+                    {
+                        Method = parts[0],
+                        Host = uri.Host,
+                        Path = uri.AbsolutePath,
+                        Query = HttpUtility.ParseQueryString(uri.Query, Encoding.UTF8),
+                        Body = Encoding.UTF8.GetString(body),
+                    };
+                    request.Form = HttpUtility.ParseQueryString(request.Body, Encoding.UTF8);
+                    Func<Request, string> route;
+                    var gzip = (headers["Accept-Encoding"] ?? "").Contains("gzip");
+                    if (Routes.Table.TryGetValue(uri.Host + uri.AbsolutePath, out route))
+                        Answer(stream, 200, route(request), gzip);
+                    else
+                        Answer(stream, 404, "no stand-in route for " + uri.Host + uri.AbsolutePath);
+                }
+                catch (Exception e)
+                {
+                    Log("error: " + e.Message);
+                    try { Answer(stream, 500, e.Message); } catch (IOException) { }
+                }
+            }
+        }
+
+        /// <summary>gzip: the caller asked for it (Accept-Encoding), as a real server would send it</summary>
+        static void Answer(Stream stream, int status, string text, bool gzip = false)
+        {
+            var body = Encoding.UTF8.GetBytes(text ?? "");
+            if (gzip)
+            {
+                var zipped = new MemoryStream();
+                using (var z = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionMode.Compress))
+                    z.Write(body, 0, body.Length);
+                body = zipped.ToArray();
+            }
+            var type = text != null && (text.StartsWith("{") || text.StartsWith("[")) ? "application/json" : "text/html";
+            var head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status == 200 ? "OK" : "Error") + "\r\nContent-Type: " + type + "; charset=utf-8\r\n" + (gzip ? "Content-Encoding: gzip\r\n" : "") + "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+            stream.Write(head, 0, head.Length);
+            stream.Write(body, 0, body.Length);
+            Log("  -> " + status + ", " + body.Length + " bytes");
+        }
+    }
+}

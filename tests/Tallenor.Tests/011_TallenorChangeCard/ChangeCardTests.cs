@@ -1,0 +1,146 @@
+// Tests of 011_TallenorChangeCard (ChangeCardPlugin, card lock): made, installed and started as the host does, events
+// raised through the client's QQClientSDK; what it did is read from its store (Plugins/changecard.db) and, for group
+// texts, at the client's OutputReplace (stopped there); offline, other actions end in the client's "no connection"
+// exception. Each test uses a group of its own.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Dapper;
+using Tallenor.ChangeCard;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework.SDK;
+using Xunit;
+using DbBase = Tallenor.ChangeCard.DbBase;
+
+namespace Tallenor.Tests
+{
+    public class ChangeCardTests : IDisposable
+    {
+        const uint Bot = 110000, Owner = 110001, Member = 110002;
+        static long next = 1100000000 + DateTime.UtcNow.Ticks / 10000 % 1000000000;
+        readonly uint group = (uint)Interlocked.Add(ref next, 10);
+        readonly QQClient client = new QQClient(Bot, "pw");
+        readonly ChangeCardPlugin plugin;
+        readonly List<string> sent = new List<string>();
+
+        public ChangeCardTests()
+        {
+            client.User.Clusters.Add(new Cluster { ExternalId = group, Name = "g", Creator = Owner });
+            client.SDK.OutputReplace += (s, e) => { sent.Add(e.QQ + ":" + e.Message); e.Cancel = true; };
+            plugin = (ChangeCardPlugin)PluginUtil.CreatePluginInstance(typeof(ChangeCardPlugin).Assembly);
+            plugin.InitQQClient(client);
+            Assert.True(plugin.Install());
+            Assert.True(plugin.Start());
+        }
+
+        public void Dispose() => plugin.Stop();
+
+        ClusterConfig Enable(string white = "")
+        {
+            var c = new ClusterConfig { ExternalId = group, Cmd = "锁定", DefaultCard = "新人", Warn = "[QQ] 请改回名片", Kickout = "[QQ] 已踢出", WhiteList = white, White = Tallenor.Framework.Utils.Util.StrToHashSet(white) };
+            plugin.Insert(c);
+            return c;
+        }
+
+        Exception CardChanged(uint qq, string card) => Record.Exception(() => client.SDK.OnCardChanged(client, new CardChangedQQEventArgs
+        {
+            Cluster = new Cluster { ExternalId = group, Creator = Owner },
+            ClusterMember = new ClusterMember { QQ = qq, Card = card }
+        }));
+
+        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        {
+            Cluster = new Cluster { ExternalId = group, Creator = Owner },
+            ClusterMember = new ClusterMember { QQ = from },
+            Message = text
+        }));
+
+        T Stored<T>(string sql) { using (var db = new DbBase()) return db.Conn.Query<T>(sql, new { g = (long)group }).FirstOrDefault(); }
+
+        [Fact]
+        public void CardChange_OfAMemberIsWarnedThenKicked()
+        {
+            var c = Enable();
+            Offline(CardChanged(Member, "乱改"));
+            Assert.Equal(new[] { "110002:@乱改 110002 请改回名片", "110002:@乱改 110002 已踢出" }, sent);
+            c.Kickout = "";
+            Assert.Null(CardChanged(Member, "又改"));
+            Assert.Equal("110002:@又改 110002 请改回名片", sent.Last());
+        }
+
+        [Fact]
+        public void CardChange_ExemptMembersLockedCardsAndOtherGroupsAreLeft()
+        {
+            Assert.Null(CardChanged(Member, "乱改"));
+            var c = Enable(white: "110003");
+            Assert.Null(CardChanged(110003, "乱改"));
+            Assert.Null(CardChanged(Owner, "乱改"));
+            Assert.Null(CardChanged(Bot, "乱改"));
+            Offline(Say(Owner, "锁定 110002 小明"));
+            Assert.Null(CardChanged(Member, "小明"));
+            Assert.Empty(sent);
+            c.Warn = c.Kickout = "";
+            Assert.Null(CardChanged(110004, "乱改"));
+            c.Off = true;
+            c.Warn = "x";
+            Assert.Null(CardChanged(110004, "乱改"));
+        }
+
+        [Fact]
+        public void SettingsCommand_ShowsAndUpdatesTheGroupsSettings()
+        {
+            Enable();
+            Assert.Null(Say(Owner, "#名片锁定"));
+            Assert.Equal("0:指令:锁定\n默认名片:新人\n警告消息:[QQ] 请改回名片\n踢出消息:[QQ] 已踢出\n白名单:", sent.Single().Replace("\r", ""));
+            Assert.Null(Say(Owner, "#名片锁定 警告消息=改回来\n踢出消息=\"\"\n白名单=110005,110006\n指令=改名"));
+            Assert.Equal("0:设置完成", sent.Last());
+            Assert.Equal("改回来", Stored<string>("select Warn from ClusterConfig where ExternalId=@g"));
+            Assert.Equal("", Stored<string>("select Kickout from ClusterConfig where ExternalId=@g"));
+            Assert.Equal("改名", Stored<string>("select Cmd from ClusterConfig where ExternalId=@g"));
+            Assert.Null(CardChanged(110006, "乱改"));
+            Assert.Null(Say(Member, "#名片锁定"));
+        }
+
+        [Fact]
+        public void LockCommand_StoresTheCardThenSetsIt()
+        {
+            Enable();
+            Offline(Say(Owner, "锁定 110002 小 明"));
+            Assert.Equal("小 明", Stored<string>("select Card from Cards where ExternalId=@g and OwnerId=110002"));
+            Offline(Say(Owner, "锁定 110002"));
+            Assert.Equal("新人", Stored<string>("select Card from Cards where ExternalId=@g and OwnerId=110002"));
+            Assert.Equal(1, Stored<long>("select count(*) from Cards where ExternalId=@g"));
+        }
+
+        [Fact]
+        public void Install_CreatesTheStoreAndShowFormEnablesAGroup()
+        {
+            using (var db = new DbBase())
+            {
+                Assert.True(db.Conn.TableExists("ClusterConfig"));
+                Assert.True(db.Conn.TableExists("Cards"));
+            }
+            Form shown = null;
+            var t = new System.Windows.Forms.Timer { Interval = 300 };
+            t.Tick += (s, e) =>
+            {
+                t.Stop();
+                shown = Application.OpenForms.Cast<Form>().LastOrDefault();
+                var list = (ListView)shown.Controls.Find("lst_bind", false).Single();
+                list.Items.Cast<ListViewItem>().Single(i => i.Text == group.ToString()).Selected = true;
+                list.ContextMenuStrip.Items["mi_switch"].PerformClick();
+                shown.Close();
+            };
+            t.Start();
+            Assert.True(plugin.ShowForm());
+            Assert.Equal(0L, Stored<long>("select Off from ClusterConfig where ExternalId=@g"));
+            Assert.Null(Say(Owner, "#名片锁定"));
+            Assert.StartsWith("0:指令:true", sent.Single());
+        }
+
+        static void Offline(Exception ex) => Assert.True(ex?.Message.Contains("no connection to a QQ server") == true, ex?.ToString());
+    }
+}

@@ -1,0 +1,236 @@
+// Tests of 012_TallenorChat (ChatPlugin): made and started as the host does, messages raised through the client's
+// QQClientSDK. Replies in groups, temp and discussion chats are read at the client's OutputReplace (and stopped
+// there); offline, a friend message ends in the client's "no connection" exception. The corpora download and the
+// 智能回复 web API are answered by Web, a loopback proxy the test runs. Each test uses a group of its own.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Tallenor.Chat;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework.SDK;
+using Xunit;
+
+namespace Tallenor.Tests
+{
+    public class ChatTests : IDisposable
+    {
+        /// <summary>A loopback HTTP proxy, the default proxy while alive: answers each URL with the test's text and keeps the URLs.</summary>
+        sealed class Web : IDisposable
+        {
+            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            readonly IWebProxy old = WebRequest.DefaultWebProxy;
+            public readonly List<string> Urls = new List<string>();
+
+            public Web(Func<string, string> answer)
+            {
+                listener.Start();
+                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                            using (var c = listener.AcceptTcpClient())
+                            {
+                                var s = c.GetStream();
+                                var head = new StringBuilder();
+                                while (!head.ToString().EndsWith("\r\n\r\n")) { int b = s.ReadByte(); if (b < 0) break; head.Append((char)b); }
+                                var url = head.ToString().Split(' ')[1];
+                                lock (Urls) Urls.Add(url);
+                                var body = Encoding.UTF8.GetBytes(answer(url));
+                                var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                                s.Write(reply, 0, reply.Length);
+                                s.Write(body, 0, body.Length);
+                            }
+                    }
+                    catch { }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Dispose()
+            {
+                WebRequest.DefaultWebProxy = old;
+                listener.Stop();
+            }
+        }
+
+        const uint Admin = 120001, Owner = 120002, Member = 120003;
+        static long next = 1200000000 + DateTime.UtcNow.Ticks / 10000 % 1000000000;
+        readonly uint group = (uint)Interlocked.Add(ref next, 10);
+        static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(ChatConfig).ToString()));
+        static readonly string ChatXml = Tallenor.Framework.Utils.Util.MapFile("model\\chat.xml"), BankXml = Tallenor.Framework.Utils.Util.MapFile("model\\bank.xml");
+        readonly QQClient client = new QQClient(120000, "pw");
+        readonly List<string> sent = new List<string>();
+        Plugin plugin;
+
+        public ChatTests()
+        {
+            File.Delete(SettingsFile);
+            Directory.CreateDirectory(Tallenor.Framework.Utils.Util.MapFile("model"));
+            File.WriteAllText(ChatXml, "你好$#$你也好\r\n");
+            File.WriteAllText(BankXml, "贷款$#$请到柜台\r\n");
+            if (!TallenorConfig.Me.AdminQQs.Contains(Admin)) TallenorConfig.Me.AdminQQs.Add(Admin);
+            client.User.Clusters.Add(new Cluster { ExternalId = group, Name = "g", Creator = Owner });
+            client.SDK.OutputReplace += (s, e) => { sent.Add(e.Type + ":" + e.Message); e.Cancel = true; };
+        }
+
+        public void Dispose()
+        {
+            plugin?.Stop();
+            File.Delete(SettingsFile);
+        }
+
+        void Start()
+        {
+            plugin = PluginUtil.CreatePluginInstance(typeof(ChatPlugin).Assembly);
+            plugin.InitQQClient(client);
+            Assert.True(plugin.Start());
+        }
+
+        string Say(uint from, string text, uint ext = 0)
+        {
+            sent.Clear();
+            client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+            {
+                Cluster = new Cluster { ExternalId = ext == 0 ? group : ext, Creator = Owner },
+                ClusterMember = new ClusterMember { QQ = from },
+                Message = text
+            });
+            return sent.SingleOrDefault()?.Substring(2).Replace("@" + from + " ", "");
+        }
+
+        static ChatConfig Saved() => PluginConfig.Init<ChatConfig>();
+        ClusterConfig SavedGroup(uint ext = 0) => Saved().Clusters.FirstOrDefault(c => c.ExternalId == (ext == 0 ? group : ext));
+
+        [Fact]
+        public void Start_FetchesTheMissingCorpora()
+        {
+            File.Delete(ChatXml);
+            File.Delete(BankXml);
+            using (var web = new Web(u => u.EndsWith("/update/chat.xml") ? "在吗$#$在的\r\n" : "开户$#$带身份证\r\n"))
+            {
+                Start();
+                Assert.Equal(new[] { "http://www.corpus-update.example/update/chat.xml", "http://www.corpus-update.example/update/bank.xml" }, web.Urls);
+            }
+            Assert.Equal("在吗$#$在的\r\n", File.ReadAllText(ChatXml));
+            Assert.Equal("开户$#$带身份证\r\n", File.ReadAllText(BankXml));
+        }
+
+        [Fact]
+        public void Replies_InEachChatWhenOnAndCalled()
+        {
+            Start();
+            Assert.Null(Say(Member, "#你好"));
+            Assert.Equal("操作成功", Say(Owner, "开启智能回复"));
+            Assert.Equal("你也好", Say(Member, "#你好"));
+            Assert.Equal("你也好", Say(Member, "小二你好"));
+            Assert.Equal("请到柜台", Say(Member, "#我要贷款"));
+            Assert.Null(Say(Member, "你好"));
+
+            var temp = new ReceiveTempIMQQEventArgs { ExternalId = group, QQ = Member, Message = "#你好" };
+            client.SDK.OnReceiveTempIM(client, temp);
+            Assert.False(temp.Cancel);
+            var c = Saved();
+            c.Clusters.ForEach(x => x.Status = true);
+            c.Save();
+            plugin.Stop();
+            Start();
+            sent.Clear();
+            client.SDK.OnReceiveTempIM(client, temp);
+            client.SDK.OnReceiveSubjectIM(client, new ReceiveSubjectIMQQEventArgs { ClusterId = 77, QQ = Member, Message = "#你好" });
+            Assert.Equal(new[] { "2:你也好", "3:你也好" }, sent);
+            Assert.Contains("no connection to a QQ server", Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Member, Message = "#你好" }))?.Message);
+        }
+
+        [Fact]
+        public void Rules_KeywordsReplaceRulesSourcesAndTemplateAreSetInChat()
+        {
+            Start();
+            Say(Owner, "开启智能回复");
+            Assert.StartsWith("修改成功", Say(Owner, "修改完全关键词=天气$#$晴\r\n无效行"));
+            Assert.StartsWith("修改成功", Say(Owner, "修改正则关键词=^几点.*$#$三点"));
+            Assert.StartsWith("修改成功", Say(Owner, "修改正则替换词语=晴$#$阴"));
+            Assert.Equal("操作成功", Say(Owner, "设置数据源=完全匹配#huanhang#正则匹配"));
+            Assert.Equal("操作成功", Say(Owner, "设置回复模板=小二说：{msg}"));
+            Assert.Equal("操作成功", Say(Owner, "设置呼唤前缀=!"));
+            Assert.Equal("小二说：阴", Say(Member, "!今天天气"));
+            Assert.Equal("小二说：三点", Say(Member, "!几点了"));
+            Assert.Null(Say(Member, "!你好"));
+            Assert.Null(Say(Member, "完全关键词"));
+            Assert.Equal("天气$#$晴", Say(Owner, "完全关键词"));
+            Assert.Contains("匹配模式：完全匹配、正则匹配", Say(Owner, "查看设置"));
+            var g = SavedGroup();
+            Assert.Equal(new[] { "完全匹配", "正则匹配" }, g.ChatDatabase);
+            Assert.Equal("!", g.Prefix);
+        }
+
+        [Fact]
+        public void SmartReply_AsksTheWebApiWithTheGroupsKey()
+        {
+            Start();
+            Say(Owner, "开启智能回复");
+            Say(Owner, "设置数据源=智能回复");
+            Assert.Null(Say(Member, "#去上海的车"));
+            Say(Owner, "设置智能回复Key=k1");
+            using (var web = new Web(u => u.IndexOf("info=%e5%a4%a9", StringComparison.OrdinalIgnoreCase) > 0 ? "{\"code\":100000,\"text\":\"晴\"}"
+                : "{\"code\":305000,\"text\":\"列车\",\"list\":[{\"trainnum\":\"G1\",\"start\":\"北京\",\"terminal\":\"上海\",\"starttime\":\"09:00\",\"endtime\":\"14:00\",\"detailurl\":\"http://d.example/1\"}]}"))
+            {
+                Assert.Equal("晴", Say(Member, "#天气"));
+                Assert.Equal("列车\r\n[北京]G1次列车\r\n[09:00]过后不能乘坐\r\n[dotted]http://d.example/1", Say(Member, "#去上海的车"));
+                Assert.StartsWith("http://www.tuling123.com/openapi/api?key=k1&info=", web.Urls[0]);
+                Assert.EndsWith("&userid=" + Member, web.Urls[0]);
+            }
+        }
+
+        [Fact]
+        public void BotAdminCommands_DeleteApplyAndSyncGroupSettings()
+        {
+            Start();
+            uint other = group + 1, third = group + 2;
+            Say(Owner, "开启智能回复");
+            Say(Admin, "设置呼唤前缀=!", other);
+            Assert.Equal("成功设置了2个群", Say(Admin, "同步设置到群 " + group + " " + other + " " + third));
+            Assert.True(SavedGroup(third).Status);
+            Assert.Equal("#", SavedGroup(other).Prefix);
+            Assert.StartsWith("已删除1个群配置", Say(Admin, "应用设置到群 " + third + " 5"));
+            Assert.Null(SavedGroup(third));
+            Assert.Equal("输入内容无效！", Say(Admin, "同步设置到群 " + third));
+            Assert.StartsWith("成功删除了", Say(Admin, "删除所有群聊天"));
+            Assert.Null(SavedGroup());
+            Assert.Null(SavedGroup(other));
+            Assert.Null(Say(Member, "删除所有群聊天"));
+        }
+
+        [Fact]
+        public void ShowForm_OpensForm1ThenAGroupsFormConfigWhichSavesOnClose()
+        {
+            Start();
+            string opened = null;
+            var closer = new System.Windows.Forms.Timer { Interval = 300 };
+            closer.Tick += (s, e) => { closer.Stop(); var f = Application.OpenForms.Cast<Form>().Last(); opened = f.GetType().Name; f.Close(); };
+            var t = new System.Windows.Forms.Timer { Interval = 300 };
+            t.Tick += (s, e) =>
+            {
+                t.Stop();
+                var f1 = Application.OpenForms.Cast<Form>().Last();
+                var list = f1.Controls.OfType<ListView>().Single();
+                list.Items.Cast<ListViewItem>().Single(i => i.Text == group.ToString()).Selected = true;
+                closer.Start();
+                f1.GetType().GetMethod("listViewClusters_DoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f1, new object[] { list, EventArgs.Empty });
+                f1.Close();
+            };
+            t.Start();
+            Assert.True(plugin.ShowForm());
+            Assert.Equal("FormConfig", opened);
+            Assert.Equal(new ClusterConfig().ChatDatabase, SavedGroup().ChatDatabase);
+        }
+    }
+}

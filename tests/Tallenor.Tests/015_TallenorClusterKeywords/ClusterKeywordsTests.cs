@@ -1,0 +1,136 @@
+// Tests of 015_TallenorClusterKeywords (ClusterKeywordsPlugin): made and started as the host does, group messages raised
+// through the client's SDK; the mail goes to a small SMTP listener on 127.0.0.1 that plays the mail server.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Tallenor.ClusterKeywords;
+using Tallenor.Framework;
+using Tallenor.Framework.Entities;
+using Tallenor.Framework.SDK;
+using Tallenor.Framework.Utils;
+using Xunit;
+
+namespace Tallenor.Tests
+{
+    public class ClusterKeywordsTests : IDisposable
+    {
+        // PluginConfig.FromFile and Save keep the settings under this file (hidden-string marker name).
+        static readonly string SettingsFile = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(ClusterKeywordsConfig).ToString()));
+        readonly uint ext = 1500000 + (uint)(DateTime.Now.Ticks / 10000 % 100000);
+        readonly QQClient client = new QQClient(15000, "pw");
+        Plugin plugin;
+
+        public ClusterKeywordsTests()
+        {
+            File.Delete(SettingsFile);
+            var c = PluginConfig.FromFile<ClusterKeywordsConfig>();
+            c.Keywords = new List<string> { "违规" };
+            c.Admins = new List<uint> { 7 };
+            c.Emails = new List<string> { "boss@example.com" };
+            c.Save();
+            plugin = PluginUtil.CreatePluginInstance(typeof(ClusterKeywordsPlugin).Assembly);
+            plugin.InitQQClient(client);
+            Assert.True(plugin.Start());
+        }
+
+        public void Dispose()
+        {
+            plugin.Stop();
+            File.Delete(SettingsFile);
+        }
+
+        string LogFile => Path.Combine(Util.MapPath("logs", false), DateTime.Now.ToString("yyyy-MM-dd"), "聊天记录_" + ext + ".txt");
+
+        Exception Say(string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        {
+            Cluster = new Cluster { ExternalId = ext, Name = "群" },
+            ClusterMember = new ClusterMember { QQ = 5, Nick = "n" },
+            Message = text
+        }));
+
+        [Fact]
+        public void EveryMessageIsLoggedAndAKeywordAlertsTheAdmins()
+        {
+            Assert.Null(Say("早上好"));
+            Assert.Contains("内容：早上好", File.ReadAllText(LogFile));
+            // The alert goes privately to each admin (the client has no server: the action says so).
+            Assert.Contains("QQClient.SendMessage", Say("这是违规内容")?.ToString());
+            Assert.Contains("内容：这是违规内容", File.ReadAllText(LogFile));
+        }
+
+        [Fact]
+        public void MailCommandSendsTodaysLogs()
+        {
+            client.User.Clusters.Add(new Cluster { ExternalId = ext });
+            Say("早上好");
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            var me = TallenorConfig.Me;
+            me.SMTP = "127.0.0.1";
+            me.EmailPort = ((IPEndPoint)smtp.LocalEndpoint).Port;
+            me.EmailAccount = "bot@example.com";
+            me.EmailPassword = "pw";
+            me.SSL = false;
+            var mail = Task.Run(() => ReceiveMail(smtp));
+            Assert.Null(Say("发送报警邮件"));
+            Assert.True(mail.Wait(10000), "no mail came");
+            Assert.Contains("RCPT TO:<boss@example.com>", mail.Result);
+            // The day's log goes as an attachment.
+            Assert.Contains("Content-Disposition: attachment", mail.Result, StringComparison.OrdinalIgnoreCase);
+            Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(LogFile)), string.Concat(mail.Result.Split('\r', '\n')));
+            smtp.Stop();
+        }
+
+        [Fact]
+        public void ShowFormOpensTheSettingsFormWhichSavesOnClosing()
+        {
+            File.Delete(SettingsFile);
+            Form shown = null;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) => { shown = Application.OpenForms.Cast<Form>().LastOrDefault(); shown?.Close(); };
+            timer.Start();
+            plugin.ShowForm();
+            timer.Stop();
+            Assert.IsType<Form1Main>(shown);
+            Assert.Equal(new List<uint> { 7 }, PluginConfig.FromFile<ClusterKeywordsConfig>().Admins);
+        }
+
+        /// <summary>Plays an SMTP server for one mail and returns the whole dialogue from the client's side.</summary>
+        static string ReceiveMail(TcpListener smtp)
+        {
+            var all = new StringBuilder();
+            using (var c = smtp.AcceptTcpClient())
+            using (var s = c.GetStream())
+            using (var r = new StreamReader(s, Encoding.ASCII))
+            using (var w = new StreamWriter(s, Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
+            {
+                w.WriteLine("220 localhost");
+                bool data = false;
+                int login = 0;
+                string line;
+                while ((line = r.ReadLine()) != null)
+                {
+                    all.AppendLine(line);
+                    if (data) { if (line == ".") { data = false; w.WriteLine("250 ok"); } continue; }
+                    var cmd = line.ToUpperInvariant();
+                    // AUTH LOGIN asks for the user name, then the password; any answer is taken.
+                    if (login > 0) { w.WriteLine(login == 1 ? "334 UGFzc3dvcmQ6" : "235 ok"); login = login == 1 ? 2 : 0; }
+                    else if (cmd.StartsWith("EHLO")) w.WriteLine("250-localhost\r\n250 AUTH LOGIN PLAIN");
+                    else if (cmd.StartsWith("AUTH LOGIN")) { login = cmd.Trim() == "AUTH LOGIN" ? 1 : 2; w.WriteLine(login == 1 ? "334 VXNlcm5hbWU6" : "334 UGFzc3dvcmQ6"); }
+                    else if (cmd.StartsWith("AUTH")) w.WriteLine("235 ok");
+                    else if (cmd.StartsWith("DATA")) { data = true; w.WriteLine("354 go"); }
+                    else if (cmd.StartsWith("QUIT")) { w.WriteLine("221 bye"); break; }
+                    else w.WriteLine("250 ok");
+                }
+            }
+            return all.ToString();
+        }
+    }
+}

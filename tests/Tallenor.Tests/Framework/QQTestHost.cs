@@ -1,0 +1,256 @@
+/*
+ * The shared test helper for everything that goes through the QQ link: it starts the stand-in QQ server
+ * (bin/QQServer.exe, state bin/QQServer.state.txt) on a free port, lets the host load the plugins of
+ * bin/Plugins as it does at start (Program.LoadPlugins) and keeps running only the ones a test names,
+ * signs the client in at the stand-in, delivers messages and events (the stand-in's commands, e.g.
+ * "group 123456 10004 hello") and hands back each request the client sent, decoded by the stand-in.
+ *
+ *   using (var host = QQTestHost.Start("Tallenor.Menu.dll"))
+ *   {
+ *       host.Deliver("group 123456 10004 菜单");
+ *       var reply = host.Next("group-message");   // Kind, Group, Target, Text
+ *   }
+ */
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Tallenor.Framework;
+using Tallenor.Framework.SDK;
+
+namespace Tallenor.Tests
+{
+    /// <summary>one request the client sent, as the stand-in decoded it</summary>
+    public class SentRequest
+    {
+        public string Kind;
+        public uint Group;
+        public uint Target;
+        public string Text;
+
+        public override string ToString() => Kind + " group=" + Group + " target=" + Target + " text=" + Text;
+    }
+
+    public sealed class QQTestHost : IDisposable
+    {
+        /// <summary>the stand-in's state (bin/QQServer.state.txt)</summary>
+        public const uint BotQQ = 10001, GroupNumber = 123456, OwnerQQ = 10002, AdminQQ = 10003, MemberQQ = 10004, FriendQQ = 10002;
+        public const string Password = "tallenor";
+
+        private static readonly object startLock = new object();
+        private readonly Process server;
+        private readonly TcpClient control;
+        private readonly StreamWriter writer;
+        private readonly BlockingCollection<string> answers = new BlockingCollection<string>();
+        private readonly List<SentRequest> sent = new List<SentRequest>();
+        private readonly HashSet<SentRequest> taken = new HashSet<SentRequest>();
+
+        public QQClient Client { get; }
+        /// <summary>the running plugins (those the test named)</summary>
+        public List<Plugin> Plugins { get; }
+        /// <summary>false when the stand-in refused the sign-in</summary>
+        public bool LoggedIn { get; }
+
+        public static string Root
+        {
+            get
+            {
+                var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (!File.Exists(Path.Combine(root.FullName, "Tallenor.sln")))
+                {
+                    root = root.Parent;
+                }
+                return root.FullName;
+            }
+        }
+
+        /// <summary>
+        /// Starts the stand-in and a client, loads the plugins the way the host does and keeps running only
+        /// those from the given files of bin/Plugins (none: no plugin), then signs in with the password.
+        /// </summary>
+        public static QQTestHost Start(params string[] pluginFiles) => Start(Password, pluginFiles);
+
+        public static QQTestHost Start(string password, params string[] pluginFiles) => new QQTestHost(password, pluginFiles);
+
+        private QQTestHost(string password, string[] pluginFiles)
+        {
+            var bin = Path.Combine(Root, "bin");
+            int port = FreePort();
+            var exe = Path.Combine(bin, "QQServer.exe");
+            var mono = Type.GetType("Mono.Runtime") != null;
+            server = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + port + " \"" + Path.Combine(bin, "QQServer.state.txt") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            });
+            server.OutputDataReceived += (s, e) => { };
+            server.BeginOutputReadLine();
+            for (int i = 0; control == null; i++)
+            {
+                try
+                {
+                    control = new TcpClient("127.0.0.1", port + 1);
+                }
+                catch (SocketException) when (i < 100)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            var stream = control.GetStream();
+            writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true };
+            var reader = new StreamReader(stream, new UTF8Encoding(false));
+            new Thread(() => Read(reader)) { IsBackground = true }.Start();
+
+            Client = new QQClient(BotQQ, password);
+            lock (startLock)
+            {
+                Plugin.PluginPath = Path.Combine(bin, "Plugins");
+                Plugins = Program.LoadPlugins(Client);
+                foreach (var plugin in Plugins.Where(p => !pluginFiles.Contains(p.FileName, StringComparer.OrdinalIgnoreCase)).ToList())
+                {
+                    plugin.Stop();
+                    Plugins.Remove(plugin);
+                }
+                TallenorConfig.Me.Server = "127.0.0.1:" + port;
+                LoggedIn = Client.Login();
+            }
+        }
+
+        private static int FreePort()
+        {
+            var random = new Random();
+            while (true)
+            {
+                int port = random.Next(20000, 60000);
+                try
+                {
+                    new UdpClient(new IPEndPoint(IPAddress.Loopback, port)).Close();
+                    var tcp = new TcpListener(IPAddress.Loopback, port + 1);
+                    tcp.Start();
+                    tcp.Stop();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+            }
+        }
+
+        private void Read(StreamReader reader)
+        {
+            try
+            {
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    if (!line.StartsWith("> "))
+                    {
+                        answers.Add(line);
+                        continue;
+                    }
+                    var text = line.IndexOf("  text=");
+                    var target = line.LastIndexOf("  target=", text);
+                    var group = line.LastIndexOf("  group=", target);
+                    lock (sent)
+                    {
+                        sent.Add(new SentRequest
+                        {
+                            Kind = line.Substring(2, group - 2),
+                            Group = uint.Parse(line.Substring(group + 8, target - group - 8)),
+                            Target = uint.Parse(line.Substring(target + 9, text - target - 9)),
+                            Text = line.Substring(text + 7).Replace("\\n", "\n").Replace("\\r", "\r").Replace("\\\\", "\\"),
+                        });
+                        Monitor.PulseAll(sent);
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Delivers one message or event at the stand-in (its command line, see stubs/QQServer) and returns its
+        /// answer ("ok", "ok &lt;message id&gt;" for group and temp messages).
+        /// </summary>
+        public string Deliver(string command)
+        {
+            writer.WriteLine(command);
+            string answer;
+            if (!answers.TryTake(out answer, 5000) || answer.StartsWith("error"))
+            {
+                throw new InvalidOperationException("QQServer: " + command + ": " + (answer ?? "no answer"));
+            }
+            return answer;
+        }
+
+        /// <summary>the next request of that kind the client sent (waiting up to timeoutMs), or null</summary>
+        public SentRequest Next(string kind, int timeoutMs = 5000)
+        {
+            var until = DateTime.Now.AddMilliseconds(timeoutMs);
+            lock (sent)
+            {
+                while (true)
+                {
+                    var found = sent.FirstOrDefault(r => r.Kind == kind && !taken.Contains(r));
+                    if (found != null)
+                    {
+                        taken.Add(found);
+                        return found;
+                    }
+                    var left = until - DateTime.Now;
+                    if (left <= TimeSpan.Zero)
+                    {
+                        return null;
+                    }
+                    Monitor.Wait(sent, left);
+                }
+            }
+        }
+
+        /// <summary>every request not yet taken, after the client has been quiet for quietMs (keep-alives left out)</summary>
+        public List<SentRequest> Rest(int quietMs = 500)
+        {
+            lock (sent)
+            {
+                int count;
+                do
+                {
+                    count = sent.Count;
+                    Monitor.Wait(sent, quietMs);
+                }
+                while (sent.Count != count);
+                var rest = sent.Where(r => r.Kind != "keepalive" && taken.Add(r)).ToList();
+                return rest;
+            }
+        }
+
+        public void Dispose()
+        {
+            Plugins?.ForEach(p => p.Stop());
+            try
+            {
+                if (Client.User.IsLoggedIn())
+                {
+                    Client.Logout();
+                }
+                control.Close();
+                server.Kill();
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            server.Dispose();
+        }
+    }
+}
