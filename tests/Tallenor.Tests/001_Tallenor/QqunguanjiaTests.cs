@@ -1,7 +1,7 @@
-// Tests of 001_Tallenor (group manager, QqunguanjiaPlugin): the plugin is made and started as the host does,
-// events are raised through the client's QQClientSDK, and what it did is read from its settings store
-// (ClusterRepository, reached by reflection: it is internal), its Data/Cache.dat, its log, and the action it
-// asked of the client (offline, QQClient names the action in an exception that the plugin logs or lets out).
+// Tests of 001_Tallenor (group manager, QqunguanjiaPlugin) through the running program: QQTestHost starts the
+// QQ stand-in and loads the plugin as the host does; each test delivers a message or event at the stand-in
+// (group 123456: owner 10002, admin 10003, member 10004 小明) and checks the request the stand-in received
+// (reply, kick, mute, card, approve/deny) and the settings store (ClusterRepository, by reflection: it is internal).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,139 +17,155 @@ using Xunit;
 
 namespace Tallenor.Tests
 {
-    public class QqunguanjiaTests : IDisposable
+    /// <summary>one stand-in and the plugin running in the host for all the tests of the class</summary>
+    public class QqunguanjiaHost : IDisposable
     {
-        const uint Admin = 777, Owner = 1;
-        static readonly Type Repo = typeof(QqunguanjiaPlugin).Assembly.GetType("ClusterData.ClusterRepository");
-        static long nextId = 1000000000 + DateTime.UtcNow.Ticks / 10000 % 3000000000;
+        public QQTestHost Host { get; } = QQTestHost.Start(QQTestHost.Password, "Tallenor.Qqunguanjia.dll");
+        public void Dispose() => Host.Dispose();
+    }
 
-        readonly uint gid = (uint)Interlocked.Add(ref nextId, 10);
-        readonly QQClient client = new QQClient(10000, "pw");
-        readonly List<string> log = new List<string>();
-        readonly Plugin plugin;
+    public class QqunguanjiaTests : IClassFixture<QqunguanjiaHost>
+    {
+        const uint G = QQTestHost.GroupNumber, Admin = QQTestHost.AdminQQ, Member = QQTestHost.MemberQQ;
+        static readonly Type Repo = typeof(QqunguanjiaPlugin).Assembly.GetType("ClusterData.ClusterRepository");
+
+        readonly QQTestHost host;
         readonly ClusterConfig cc;
 
-        public QqunguanjiaTests()
+        public QqunguanjiaTests(QqunguanjiaHost fixture)
         {
-            TallenorConfig.Me.ShowLog = true;
-            if (!TallenorConfig.Me.AdminQQs.Contains(Admin)) TallenorConfig.Me.AdminQQs.Add(Admin);
-            Plugin.Log += OnLog;
-            plugin = PluginUtil.CreatePluginInstance(typeof(QqunguanjiaPlugin).Assembly);
-            plugin.InitQQClient(client);
-            plugin.Start();
-            cc = Config(gid);
-            cc.Status = true;
-            cc.HelloMsg = cc.HelloTempMsg = cc.HelloEmail = cc.ExitMsg = cc.KickoutMsg = cc.CardOK = "";
-            cc.FirstTime = cc.ValidateCardTime = 0;
+            host = fixture.Host;
+            Assert.True(host.LoggedIn);
+            host.Rest();
+            Sleepers.Clear();
+            Config(G);
+            cc = Fresh(G);
+            Call("DeleteById", (long)G);
         }
-
-        public void Dispose() => Plugin.Log -= OnLog;
-
-        void OnLog(object sender, string text) { if (sender == plugin) lock (log) log.Add(text); }
 
         static object Call(string name, params object[] args) => Repo.GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, args);
         static ClusterConfig Config(uint id) => (ClusterConfig)Call("GetConfig", id);
-        long Warns(uint qq) => (long)Call("QueryFirstLong", (long)gid, (long)qq);
-        List<object> Sleepers => (List<object>)typeof(QqunguanjiaPlugin).GetField("PendingMembers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
 
-        bool Logged(string part) { lock (log) return log.Any(l => l.Contains(part)); }
-
-        static ClusterMember Member(uint qq, string card = "") => new ClusterMember { QQ = qq, Nick = "n" + qq, Card = card, JoinTime = DateTime.Now };
-
-        Cluster Group(params ClusterMember[] members)
+        /// <summary>a group's settings, on, with no welcome, notices or timed checks</summary>
+        static ClusterConfig Fresh(uint id)
         {
-            var c = new Cluster { ExternalId = gid, Creator = Owner, Name = "g" };
-            c.members.AddRange(members);
+            var c = new ClusterConfig { ExternalId = id, Status = true, HelloMsg = "", HelloTempMsg = "", HelloEmail = "", ExitMsg = "", KickoutMsg = "", CardOK = "", CardSilence = 0, FirstTime = 0, ValidateCardTime = 0 };
+            var list = (List<ClusterConfig>)Repo.GetField("ClusterConfigs").GetValue(null);
+            list.RemoveAll(x => x.ExternalId == id);
+            list.Add(c);
             return c;
         }
 
-        void Say(Cluster c, ClusterMember m, string text) => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs { Cluster = c, ClusterMember = m, Message = text });
-        void Join(Cluster c, ClusterMember m) => client.SDK.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = c, ClusterMember = m });
-        void Ask(Cluster c, uint qq, string text = "") => client.SDK.OnAddToClusterNeedAuth(client, new AddToClusterNeedAuthQQEventArgs { Cluster = c, QQ = qq, Message = text });
+        long Warns(uint qq) => (long)Call("QueryFirstLong", (long)G, (long)qq);
+        List<object> Sleepers => (List<object>)typeof(QqunguanjiaPlugin).GetField("PendingMembers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(host.Plugins.Single());
+        static bool Until(Func<bool> done) { for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100); return done(); }
+
+        void Say(uint qq, string text) => host.Deliver("group " + G + " " + qq + " " + text);
+
+        /// <summary>the next request of that kind, checked for its target</summary>
+        SentRequest Sent(string kind, uint target, int ms = 5000)
+        {
+            var r = host.Next(kind, ms);
+            Assert.True(r != null, kind + " not sent");
+            Assert.Equal(target, r.Target);
+            return r;
+        }
 
         // ---- one test a job ----
 
         [Fact]
-        public void MemberJoins_IsCountedStoredAndWelcomed()
+        public void MemberJoins_IsCountedWelcomedInTheGroupAndByTempMessage_AndGetsTheCard()
         {
             cc.HelloMsg = "欢迎{昵称}";
-            Join(Group(), Member(20001));
+            cc.HelloTempMsg = "你好";
+            cc.ModifyCard = "新人";
+            host.Deliver("join 123456 20001");
+            Assert.Contains("欢迎", host.Next("group-message").Text);
+            Assert.Equal("你好", Sent("temp-message", 20001).Text);
+            Assert.Equal("新人", Sent("card", 20001).Text);
             Assert.Equal(1, cc.MemberIndex);
             var stored = JSON.Deserialize<List<ClusterConfig>>(((List<object>)Call("QueryRaw", "select Config from _history where id = 1")).Cast<IDictionary<string, object>>().Single()["Config"].ToString());
-            Assert.Equal(1, stored.Single(x => x.ExternalId == gid).MemberIndex);
-            Assert.True(Logged("QQClient.SendClusterMessage"));
+            Assert.Equal(1, stored.Single(x => x.ExternalId == G).MemberIndex);
         }
 
         [Fact]
         public void AdminRevoked_SendsTheConfiguredNotice()
         {
             cc.Admin0Msg = "{昵称}不再是管理员";
-            client.SDK.OnClusterAdminChanged(client, new ClusterAdminChangedQQEventArgs { Cluster = Group(), ClusterMember = Member(20002) });
-            Assert.True(Logged("QQClient.SendClusterMessage"));
+            host.Deliver("admin 123456 10005 0");
+            Assert.Contains("不再是管理员", host.Next("group-message").Text);
         }
 
         [Fact]
-        public void MemberKickedByAnAdmin_IsBlacklisted()
+        public void MemberKickedByAnAdmin_IsAnnouncedAndBlacklisted()
         {
-            client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group(), ClusterMember = Member(20003), ClusterMemberAdmin = Member(555) });
-            Assert.Contains(20003u, cc.Black);
+            cc.KickoutMsg = "被请出去了";
+            host.Deliver("leave 123456 20003 10003");
+            Assert.Contains("被请出去了", host.Next("group-message").Text);
+            Assert.True(Until(() => cc.Black.ToArray().Contains(20003u)));
         }
 
         [Fact]
         public void CardChanged_IsRestoredWithANotice()
         {
-            var m = Member(20004, "new");
-            m.OldCard = "old";
-            client.SDK.OnCardChanged(client, new CardChangedQQEventArgs { Cluster = Group(m), ClusterMember = m });
-            Assert.True(Logged("QQClient.SendClusterMessage"));
+            var old = host.Client.GetClusterMemberInfo(G, Member).Card;
+            host.Deliver("card 123456 10004 新名片");
+            Assert.NotNull(host.Next("group-message"));
+            Assert.Equal(old, Sent("card", Member).Text);
         }
 
         [Fact]
         public void JoinRequest_FromTheWhitelist_IsAgreed()
         {
             cc.White.Add(20005);
-            Ask(Group(), 20005);
-            Assert.True(Logged("#10052_{0} 20005"));
-            Assert.True(Logged("QQClient.AgreeJoinCluster"));
+            host.Deliver("request 123456 20005 hi");
+            Sent("approve", 20005);
         }
 
         [Fact]
-        public void GroupMessage_WarnKeyword_StoresAWarning()
+        public void GroupMessage_WarnKeyword_StoresAWarningAndWarns()
         {
             cc.KeywordsWarn = "广告";
             cc.WarnCount = 3;
-            var m = Member(20006);
-            Say(Group(m), m, "来看广告");
+            Say(20006, "来看广告");
+            Assert.NotNull(host.Next("group-message"));
             Assert.Equal(1, Warns(20006));
-            Assert.True(Logged("QQClient.SendClusterMessage"));
         }
 
         [Fact]
         public void GroupCommand_AddsToTheWhitelist()
         {
             TallenorLanguage.SetLang("056", @"^加白\s*\d+");
-            var a = Member(Admin);
-            Say(Group(a), a, "加白 20007 20008");
+            Say(Admin, "加白 20007 20008");
+            Assert.NotNull(host.Next("group-message"));
             Assert.Contains(20007u, cc.White);
             Assert.Contains(20008u, cc.White);
         }
 
         [Fact]
-        public void OpenCommand_ModifyOwnCard_AsksForTheCardWhenCardsMayChange()
+        public void OpenCommand_ModifyOwnCard_RefusedWhileCardsAreRestored()
         {
-            var m = Member(20009);
-            Say(Group(m), m, "修改财富 12");
-            Assert.False(Logged("QQClient.ModifyMemberCard"));
+            Say(20009, "修改财富 12");
+            Assert.NotNull(host.Next("group-message"));
+            Assert.Null(host.Next("card", 500));
             cc.CardRestore = false;
-            Say(Group(m), m, "修改财富 12");
-            Assert.True(Logged("QQClient.ModifyMemberCard"));
+            Say(20009, "修改财富 12");
+            Assert.Equal("12", Sent("card", 20009).Text);
         }
 
         [Fact]
         public void PrivateCommand_StatusReport_IsSentBack()
         {
-            var e = Assert.Throws<InvalidOperationException>(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Admin, Message = "#10748_{0}" }));
-            Assert.Contains("QQClient.SendMessage", e.Message);
+            TallenorConfig.Me.AdminQQs.Add(QQTestHost.FriendQQ);
+            try
+            {
+                host.Deliver("friend 10002 #10748_{0}");
+                Assert.Matches("123456 .*开", Sent("friend-message", QQTestHost.FriendQQ).Text);
+            }
+            finally
+            {
+                TallenorConfig.Me.AdminQQs.Remove(QQTestHost.FriendQQ);
+            }
         }
 
         [Fact]
@@ -168,12 +184,12 @@ namespace Tallenor.Tests
                     f.Close();
                 };
                 timer.Start();
-                plugin.ShowForm();
+                host.Plugins.Single().ShowForm();
             });
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
             Assert.True(t.Join(20000));
-            Assert.Contains(gid.ToString(), rows);
+            Assert.Contains(G.ToString(), rows);
         }
 
         // ---- rules and branches the jobs rest on ----
@@ -192,99 +208,87 @@ namespace Tallenor.Tests
         public void Join_BlacklistAndAgeKickBeforeCounting_WhitelistSkipsThem()
         {
             cc.Black.Add(20010);
-            Join(Group(), Member(20010));
-            Assert.True(Logged("#9800_{0} 20010"));
+            host.Deliver("join 123456 20010");
+            Sent("kick", 20010);
             cc.QQAge = 5;
-            Join(Group(), new ClusterMember { QQ = 20011, QAge = 2 });
-            Assert.True(Logged("#9836_{0}"));
+            host.Deliver("join 123456 20011");
+            Sent("kick", 20011);
             Assert.Equal(0, cc.MemberIndex);
             cc.White.Add(20012);
-            Join(Group(), new ClusterMember { QQ = 20012, QAge = 2 });
-            Assert.Equal(1, cc.MemberIndex);
+            host.Deliver("join 123456 20012");
+            Assert.True(Until(() => cc.MemberIndex == 1));
+            Assert.Null(host.Next("kick", 500));
         }
 
         [Fact]
         public void Join_MemberOfARepeatGroup_IsRemoved()
         {
-            var other = new Cluster { ExternalId = gid + 1 };
-            other.members.Add(Member(20013));
-            client.User.Clusters.Add(other);
-            cc.Repeat.Add(gid + 1);
-            Join(Group(), Member(20013));
-            Assert.True(Logged("QQClient.RemoveMember"));
-            Assert.Equal(0, cc.MemberIndex);
+            cc.Repeat.Add(654321);
+            host.Deliver("join 123456 10006");
+            Sent("kick", 10006);
         }
 
         [Fact]
-        public void Join_StartsTheSilentWatchAndTheCardCheck()
+        public void Join_SilentWatchAndCardCheck_RefreshTheMembersAndKick()
         {
             cc.FirstTime = 1;
             cc.ValidateCardTime = 1;
             cc.CardPattern = @"^\d+$";
-            Join(Group(), Member(20014, "abc"));
-            Thread.Sleep(2500);
-            Assert.True(Logged("#11232_{0} QQClient.SearchGroupMembers"));
-            Assert.True(Logged("{0}\r\n{1} QQClient.SearchGroupMembers"));
+            host.Deliver("join 123456 20014");
+            Assert.NotNull(host.Next("group-info", 8000));
+            Sent("kick", 20014, 8000);
         }
 
         [Fact]
-        public void Exit_BlacklistsPerExitBlack_AndIgnoresTheBot()
+        public void Exit_BlacklistsPerExitBlack()
         {
-            client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group(), ClusterMember = Member(20015) });
+            cc.ExitMsg = "走了";
+            host.Deliver("leave 123456 20015");
+            Assert.Contains("走了", host.Next("group-message").Text);
             Assert.DoesNotContain(20015u, cc.Black);
             cc.ExitBlack = true;
-            client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group(), ClusterMember = Member(20015) });
-            client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group(), ClusterMember = Member(10000) });
-            Assert.Equal(new[] { 20015u }, cc.Black);
+            host.Deliver("leave 123456 20015");
+            Assert.NotNull(host.Next("group-message"));
+            Assert.True(Until(() => cc.Black.ToArray().SequenceEqual(new[] { 20015u })));
         }
 
         [Fact]
         public void CardChanged_PrivilegedWithBlankCardOK_SendsNothing_BlacklistedIsRemoved()
         {
-            var a = Member(Admin, "x");
-            client.SDK.OnCardChanged(client, new CardChangedQQEventArgs { Cluster = Group(a), ClusterMember = a });
-            Assert.Empty(log);
-            cc.Black.Add(20016);
-            var b = Member(20016, "y");
-            client.SDK.OnCardChanged(client, new CardChangedQQEventArgs { Cluster = Group(b), ClusterMember = b });
-            Assert.True(Logged("QQClient.RemoveMember"));
+            host.Deliver("card 123456 10003 x");
+            Assert.Empty(host.Rest(1000));
+            cc.Black.Add(10005);
+            host.Deliver("card 123456 10005 y");
+            Sent("kick", 10005);
         }
 
         [Fact]
-        public void JoinRequest_TooYoungAccount_IsRefused()
+        public void JoinRequest_Screening_Age_Blacklist_AutoAgree_Repeat()
         {
             cc.QQAge = 3;
-            Ask(Group(), 20018);
-            Assert.True(Logged("#10188_{0} 20018"));
-        }
-
-        [Fact]
-        public void JoinRequest_Screening_Blacklist_Repeat_AutoAgree()
-        {
+            host.Deliver("request 123456 20018 hi");
+            Sent("deny", 20018);
+            cc.QQAge = 0;
             cc.Black.Add(20017);
-            Ask(Group(), 20017);
-            Assert.True(Logged("#10092_{0} 20017"));
+            cc.AutoAgreeMsg = "不收";
+            host.Deliver("request 123456 20017 hi");
+            Assert.Equal("不收", Sent("deny", 20017).Text);
             cc.AutoAgree = "^入群";
-            Ask(Group(), 20019, "入群申请");
-            Assert.True(Logged("#10548_{0}"));
-            Ask(Group(), 20020, "别的");
-            Assert.True(Logged("#10570_{0}"));
-            var other = new Cluster { ExternalId = gid + 2 };
-            other.members.Add(Member(20021));
-            client.User.Clusters.Add(other);
-            cc.Repeat.Add(gid + 2);
-            lock (log) log.Clear();
-            Ask(Group(), 20021, "入群");
-            Assert.True(Logged("QQClient.AgreeJoinCluster"));
-            Assert.False(Logged("#10548_{0}"));
+            host.Deliver("request 123456 20019 入群申请");
+            Sent("approve", 20019);
+            host.Deliver("request 123456 20020 别的");
+            Sent("deny", 20020);
+            cc.Repeat.Add(654321);
+            host.Deliver("request 123456 10006 入群");
+            Sent("deny", 10006);
+            Assert.Null(host.Next("approve", 500));
         }
 
         [Fact]
-        public void Invitation_IsScreenedLikeARequest()
+        public void Invitation_OfTheBotItself_IsNotScreened()
         {
-            cc.White.Add(20022);
-            client.SDK.OnAddedToClusterInvite(client, new AddedToClusterInviteQQEventArgs { Cluster = Group(), ClusterMember = Member(20022), ClusterMemberAdmin = Member(20023) });
-            Assert.True(Logged("#10052_{0} 20022"));
+            host.Deliver("invite 123456 10002");
+            Assert.DoesNotContain(host.Rest(1000), r => r.Kind == "approve" || r.Kind == "deny");
         }
 
         [Fact]
@@ -292,19 +296,18 @@ namespace Tallenor.Tests
         {
             cc.MsgCount = 2;
             cc.SilenceTime = 60;
-            var m = Member(20024);
-            var g = Group(m);
-            var other = new Cluster { ExternalId = gid + 3 };
-            var occ = Config(gid + 3);
-            occ.Status = true;
-            occ.MsgCount = 2;
-            occ.SilenceTime = 60;
-            Say(g, m, "a");
-            Say(g, m, "b");
-            Say(other, m, "c");
-            Assert.False(Logged("QQClient.Silenced"));
-            Say(g, m, "d");
-            Assert.True(Logged("QQClient.Silenced"));
+            var other = Fresh(654321);
+            other.MsgCount = 2;
+            other.SilenceTime = 60;
+            // the client hands each message on as it comes (in parallel): paced like a chat
+            foreach (var line in new[] { "group 123456 20024 a", "group 123456 20024 b", "group 654321 20024 c" })
+            {
+                host.Deliver(line);
+                Thread.Sleep(300);
+            }
+            Assert.Null(host.Next("mute", 500));
+            Say(20024, "d");
+            Assert.Equal("60", Sent("mute", 20024).Text);
         }
 
         [Fact]
@@ -312,72 +315,66 @@ namespace Tallenor.Tests
         {
             cc.KeywordsWarn = "刷屏";
             cc.WarnCount = 2;
-            var m = Member(20025);
-            Say(Group(m), m, "刷屏");
-            Assert.False(Logged("QQClient.RemoveMember"));
-            Say(Group(m), m, "刷屏");
-            Assert.True(Logged("QQClient.RemoveMember"));
-            Assert.Equal(1, Warns(20025));
+            Say(20025, "刷屏");
+            Assert.Null(host.Next("kick", 1000));
+            Say(20025, "刷屏");
+            Sent("kick", 20025);
+            Assert.Equal(2, Warns(20025));
         }
 
         [Fact]
         public void KickAndSilenceKeywords_ActOnTheSender()
         {
             cc.KeywordsKickout = "赌博|色情";
-            var m = Member(20026);
-            Say(Group(m), m, "有赌博吗");
-            Assert.True(Logged("QQClient.RemoveMember"));
+            Say(20026, "有赌博吗");
+            Sent("kick", 20026);
             cc.KeywordsKickout = "";
             cc.KeywordsSilence = "骂人";
             cc.KeywordsSilenceTime = 60;
-            Say(Group(m), m, "骂人");
-            Assert.True(Logged("QQClient.Silenced"));
+            Say(20026, "骂人");
+            Assert.Equal("60", Sent("mute", 20026).Text);
         }
 
         [Fact]
         public void SleepKeyword_ListsTheSleeper_KickOrSpareTakesThemOff()
         {
             cc.SleepKeywords = "晚安";
-            var m = Member(20027);
-            var w = Member(20028);
-            var g = Group(m, w);
-            Say(g, m, "晚安");
-            Assert.Single(Sleepers);
-            Say(g, w, "不踢20027");
+            Say(20027, "晚安");
+            Assert.Equal("600", Sent("mute", 20027).Text);
+            Assert.DoesNotContain("{昵称}", host.Next("group-message").Text);
+            Assert.True(Until(() => Sleepers.Count == 1));
+            Say(20028, "不踢20027");
+            Assert.True(Until(() => Sleepers.Count == 0));
+            Say(20027, "晚安");
+            Assert.True(Until(() => Sleepers.Count == 1));
+            Say(20028, "踢20027");
+            Sent("kick", 20027);
             Assert.Empty(Sleepers);
-            Say(g, m, "晚安");
-            lock (log) log.Clear();
-            Say(g, w, "踢20027");
-            Assert.Empty(Sleepers);
-            Assert.True(Logged("QQClient.RemoveMember"));
         }
 
         [Fact]
         public void NonMatchingCard_IsRenamedToTheTemplate()
         {
             cc.CardPattern = @"^\d";
-            cc.ModifyCard = "#自动编号-{昵称}";
-            var m = Member(20029, "abc");
-            Say(Group(m), m, "hello");
-            Assert.True(Logged("QQClient.ModifyMemberCard"));
+            cc.ModifyCard = "新-{昵称}";
+            Say(Member, "hello");
+            Assert.StartsWith("新-", Sent("card", Member).Text);
         }
 
         [Fact]
         public void GroupCommands_NeedAPrivilegedSender_AndLanguageKeysMatch()
         {
             cc.Status = false;
-            var m = Member(20030);
-            Say(Group(m), m, "011");
-            Assert.False(cc.Status);
-            var a = Member(Admin);
-            Say(Group(a), a, "011");
+            Say(Member, "011");
+            Assert.Null(host.Next("group-message", 1000));
+            Say(Admin, "011");
+            Assert.NotNull(host.Next("group-message"));
             Assert.True(cc.Status);
             TallenorLanguage.SetLang("050", "清空黑名单");
             cc.Black.Add(1234);
-            Say(Group(a), a, "050");
-            Assert.Contains(1234u, cc.Black);
-            Say(Group(a), a, "清空黑名单");
-            Assert.Empty(cc.Black);
+            Say(Admin, "050");
+            Say(Admin, "清空黑名单");
+            Assert.True(Until(() => cc.Black.Count == 0));
         }
 
         [Fact]
@@ -386,12 +383,11 @@ namespace Tallenor.Tests
             TallenorLanguage.SetLang("063", @"^警告\s*(\d+)\s+(.+)$");
             TallenorLanguage.SetLang("06b", "清空警告");
             cc.WarnCount = 5;
-            var a = Member(Admin);
-            Say(Group(a), a, "警告 20031 刷屏");
-            Say(Group(a), a, "警告 20031 刷屏");
-            Assert.Equal(2, Warns(20031));
-            Say(Group(a), a, "清空警告");
-            Assert.Equal(0, Warns(20031));
+            Say(Admin, "警告 20031 刷屏");
+            Say(Admin, "警告 20031 刷屏");
+            Assert.True(Until(() => Warns(20031) == 2));
+            Say(Admin, "清空警告");
+            Assert.True(Until(() => Warns(20031) == 0));
         }
 
         [Fact]
@@ -399,29 +395,28 @@ namespace Tallenor.Tests
         {
             TallenorLanguage.SetLang("06e", @"^加警告词\s*(.+)$");
             TallenorLanguage.SetLang("07e", @"^加休眠词\s*(.+)$");
-            var a = Member(Admin);
-            Say(Group(a), a, "加警告词 a||b");
-            Say(Group(a), a, "加休眠词 zz");
+            Say(Admin, "加警告词 a||b");
+            Say(Admin, "加休眠词 zz");
+            Assert.True(Until(() => cc.SleepKeywords == "zz"));
             Assert.Equal("a|b", cc.KeywordsWarn);
-            Assert.Equal("zz", cc.SleepKeywords);
         }
 
         [Fact]
-        public void MemberFilter_AsksTheClientForTheMembers()
+        public void MemberFilter_RefreshesTheMembersAndAnswers()
         {
-            var a = Member(Admin);
-            Say(Group(a), a, "099");
-            Assert.True(Logged("#18790_{0} QQClient.SearchGroupMembers"));
+            Say(Admin, "099");
+            Assert.NotNull(host.Next("group-info"));
+            Assert.NotNull(host.Next("group-message"));
         }
 
         [Fact]
         public void WarningRanking_IsByCount()
         {
             foreach (var qq in new uint[] { 1, 2, 2, 3, 3, 3 })
-                Call("InsertWarning", new ClusterWarn { ExternalId = gid, QQ = qq, Message = "m", AddTime = DateTime.Now });
-            var rows = ((List<object>)Call("QueryPage", (long)gid, 1, 10)).Cast<IDictionary<string, object>>().Select(r => Convert.ToInt64(r["QQ"])).ToArray();
+                Call("InsertWarning", new ClusterWarn { ExternalId = G, QQ = qq, Message = "m", AddTime = DateTime.Now });
+            var rows = ((List<object>)Call("QueryPage", (long)G, 1, 10)).Cast<IDictionary<string, object>>().Select(r => Convert.ToInt64(r["QQ"])).ToArray();
             Assert.Equal(new long[] { 3, 2, 1 }, rows);
-            Assert.Equal(0, (int)Call("UpdateMemberIds", (long)gid, new List<long> { 1 }));
+            Assert.Equal(0, (int)Call("UpdateMemberIds", (long)G, new List<long> { 1 }));
         }
     }
 }

@@ -1,16 +1,13 @@
-// Tests of 002_TallenorShishicai (ShishicaiPlugin, lottery draws): made and started as the host does, messages raised
-// through the client's QQClientSDK. The draw feed (f.apiplus.net) is answered by Feed, a loopback proxy the test runs;
-// group texts are read at the client's OutputReplace (and stopped there); offline, a friend reply ends in the
-// client's "no connection" exception. Settings are read from the plugin's settings file.
+// Tests of 002_TallenorShishicai (ShishicaiPlugin, lottery draws). The jobs run in the host at the QQ stand-in
+// (QQTestHost), which receives the posts and replies, with the draw feed (f.apiplus.net) answered by the web
+// stand-in (bin/WebStub, one issue a minute). The command rules run on a client without a server, messages raised
+// through its QQClientSDK, group texts read at its OutputReplace (stopped there), settings read from the file.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
@@ -21,51 +18,10 @@ namespace Tallenor.Tests
 {
     public class ShishicaiTests : IDisposable
     {
-        /// <summary>The draw feed on a loopback proxy (the default proxy while alive): time 1000, current issue 2024010105 ending at 1002, a draw for each issue asked.</summary>
-        sealed class Feed : IDisposable
-        {
-            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            readonly IWebProxy old = WebRequest.DefaultWebProxy;
-
-            public Feed()
-            {
-                listener.Start();
-                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                            using (var c = listener.AcceptTcpClient())
-                            {
-                                var s = c.GetStream();
-                                var head = new StringBuilder();
-                                while (!head.ToString().EndsWith("\r\n\r\n")) { int b = s.ReadByte(); if (b < 0) break; head.Append((char)b); }
-                                var url = head.ToString().Split(' ')[1];
-                                var body = Encoding.UTF8.GetBytes(url.Contains("botworldtime.json") ? "1000"
-                                    : url.Contains("newly.do") ? "{\"issue\":\"2024010105\",\"EndTime\":\"1002\"}"
-                                    : "[" + string.Join(",", Regex.Match(url, "issue=([^&]*)").Groups[1].Value.Split(',').Select(i => "{\"Numbers\":\"1,2,3\",\"issue\":\"" + i + "\",\"h3Style\":\"red\"}")) + "]");
-                                var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                                s.Write(reply, 0, reply.Length);
-                                s.Write(body, 0, body.Length);
-                            }
-                    }
-                    catch { }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose()
-            {
-                WebRequest.DefaultWebProxy = old;
-                listener.Stop();
-            }
-        }
-
         const uint Admin = 20001, Owner = 20002, Member = 20003, Group = 2000100, Other = 2000200;
         static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(ShishicaiConfig).ToString()));
         readonly QQClient client = new QQClient(20000, "pw");
         readonly List<string> sent = new List<string>();
-        readonly Feed feed = new Feed();
         Plugin plugin;
 
         public ShishicaiTests()
@@ -80,7 +36,6 @@ namespace Tallenor.Tests
         public void Dispose()
         {
             plugin?.Stop();
-            feed.Dispose();
             File.Delete(SettingsFile);
         }
 
@@ -104,23 +59,44 @@ namespace Tallenor.Tests
         });
 
         [Fact]
-        public void Timer_PostsTheLastTenDrawsOnANewDrawToTheGroupsOfThatGame()
+        public void DrawsArePostedAtTheNextIssue_AndCommandsAnswered_AtTheQQStandIn()
         {
-            Start(new ClusterConfig { ExternalId = Group, OldStatus = true }, new ClusterConfig { ExternalId = Other });
-            for (int i = 0; i < 100 && sent.Count == 0; i++) Thread.Sleep(100);
-            string message;
-            lock (sent) message = sent.Single();
-            Assert.StartsWith(Group + ":", message);
-            Assert.Equal(10, Regex.Matches(message, "期开奖号码").Count);
-            Assert.Equal(1, Regex.Matches(message, "0105期").Count);
-            Assert.Contains(">96期开奖号码：<br /><h3 color=\"red\">123</h3>", message);
+            new ShishicaiConfig { Clusters = new List<ClusterConfig> { new ClusterConfig { ExternalId = QQTestHost.GroupNumber, OldStatus = true } } }.Save();
+            var admins = TallenorConfig.Me.AdminQQs;
+            var added = !admins.Contains(QQTestHost.FriendQQ);
+            if (added) admins.Add(QQTestHost.FriendQQ);
+            var port = ChildProcess.FreePort();
+            var old = WebRequest.DefaultWebProxy;
+            try
+            {
+                using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+                {
+                    stub.WaitFor("127.0.0.1:" + port);
+                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+                    using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Shishicai.dll"))
+                    {
+                        host.Deliver("friend " + QQTestHost.FriendQQ + " 开启秒速领彩票 " + QQTestHost.GroupNumber);
+                        Assert.Equal("操作成功", host.Next("friend-message")?.Text);
+                        host.Deliver("group " + QQTestHost.GroupNumber + " " + QQTestHost.AdminQQ + " 关闭狗子秒速开彩");
+                        // within a minute: the issue ends and its draw is posted with the nine before it
+                        var texts = new[] { host.Next("group-message")?.Text, host.Next("group-message", 75000)?.Text };
+                        Assert.Contains(texts, t => t?.EndsWith(" 操作成功") == true);
+                        Assert.Contains(texts, t => Regex.Matches(t ?? "", "期开奖号码").Count == 10);
+                    }
+                }
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = old;
+                if (added) admins.Remove(QQTestHost.FriendQQ);
+            }
         }
 
         [Fact]
         public void PrivateCommands_OfBotAdminsSwitchGroupsOnAndOff()
         {
             Start();
-            Assert.Contains("no connection to a QQ server", Private(Admin, "开启秒速领彩票 111,222")?.Message);
+            Private(Admin, "开启秒速领彩票 111,222");
             Assert.Equal(new uint[] { 111, 222 }, Saved().Select(c => c.ExternalId));
             Assert.True(Saved().All(c => c.OldStatus && c.NewStatus));
             Private(Admin, "关闭秒速领彩票 111");

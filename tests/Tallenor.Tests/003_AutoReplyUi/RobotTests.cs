@@ -1,7 +1,7 @@
 // Tests of 003_AutoReplyUi (RobotPlugin): made and started as the host does, requests and messages raised through
 // the client's QQClientSDK. The request options are hidden strings: they run with the marker ("#<n>_{0}"), set in the
-// settings file as a user would. Group and temp texts are read at the client's OutputReplace (and stopped there);
-// offline, other actions end in the client's "no connection" exception.
+// settings file as a user would. Answers and replies are read at the QQ stand-in (QQTestHost); what is left
+// unanswered is checked on a client without a server.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,64 +47,65 @@ namespace Tallenor.Tests
             Assert.True(plugin.Start());
         }
 
-        static void Offline(Exception ex) => Assert.True(ex?.Message.Contains("no connection to a QQ server") == true, ex?.ToString());
-
-        Exception FriendRequest(string text) => Record.Exception(() => client.SDK.OnAddMeFriendNeedAuth(client, new AddMeFriendNeedAuthQQEventArgs { QQ = Friend, Message = text }));
-        Exception JoinRequest(string text) => Record.Exception(() => client.SDK.OnAddToClusterNeedAuth(client, new AddToClusterNeedAuthQQEventArgs { Cluster = new Cluster { ExternalId = Group }, QQ = Friend, Message = text }));
-
-        [Fact]
-        public void FriendRequest_IsAnsweredPerTheAddFriendOption()
+        static QQTestHost Host(Action<RobotConfig> set = null)
         {
-            Start(c => c.AddFriend = T(8));
-            Offline(FriendRequest("hi"));
+            var c = PluginConfig.FromFile<RobotConfig>();
+            set?.Invoke(c);
+            c.Save();
+            var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Robot.dll");
+            Assert.True(host.LoggedIn);
+            return host;
         }
 
         [Fact]
-        public void FriendRequest_IgnoreLeavesItAndAPassphraseIsAnsweredEitherWay()
+        public void FriendRequest_IsAnsweredPerTheOptionOrThePassphrase()
         {
+            using (var host = Host(c => { c.AddFriend = "芝麻开门"; c.AddFriendNote = "不认识"; }))
+            {
+                host.Deliver("friendrequest 10007 路人 芝麻开门");
+                Assert.Equal(10007u, host.Next("answer-friend 4")?.Target);
+                host.Deliver("friendrequest 10008 路人 别的");
+                Assert.Equal("不认识", host.Next("answer-friend 5")?.Text);
+            }
             Start(c => c.AddFriend = T(0));
             var e = new AddMeFriendNeedAuthQQEventArgs { QQ = Friend, Message = "hi" };
             client.SDK.OnAddMeFriendNeedAuth(client, e);
             Assert.False(e.Cancel);
-            plugin.Stop();
-            Start(c => c.AddFriend = "芝麻开门");
-            Offline(FriendRequest("芝麻开门"));
-            Offline(FriendRequest("别的"));
         }
 
         [Fact]
-        public void GroupJoinRequest_IsAnsweredAndAnIgnoreOptionLeavesIt()
+        public void JoinRequestAndInviteOfTheBot_AreApprovedAndAnIgnoreOptionLeavesThem()
         {
-            Start();
-            Offline(JoinRequest("hi"));
-            plugin.Stop();
+            using (var host = Host())
+            {
+                host.Deliver("request 123456 10007 hi");
+                Assert.Equal(10007u, host.Next("approve")?.Target);
+                host.Deliver("invite 123456 10002");
+                Assert.Equal(QQTestHost.GroupNumber, host.Next("approve-invitation")?.Group);
+            }
             Start(c => c.ClusterNeedAuth = T(0));
-            Assert.Null(JoinRequest("hi"));
-        }
-
-        [Fact]
-        public void Invite_OfTheBotIsAnsweredAndOfAnotherMemberLeft()
-        {
-            Start();
-            Exception Invite(uint qq) => Record.Exception(() => client.SDK.OnAddedToClusterInvite(client, new AddedToClusterInviteQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = qq } }));
-            Offline(Invite(Bot));
-            Assert.Null(Invite(Friend));
+            var e = new AddToClusterNeedAuthQQEventArgs { Cluster = new Cluster { ExternalId = Group }, QQ = Friend, Message = "hi" };
+            client.SDK.OnAddToClusterNeedAuth(client, e);
+            client.SDK.OnAddedToClusterInvite(client, new AddedToClusterInviteQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Friend } });
+            Assert.False(e.Cancel);
         }
 
         [Fact]
         public void AutoReplies_GoOutForEachEventWithAReplySet()
         {
-            Start(c => c.FriendMessage = "在忙");
-            var sdk = client.SDK;
-            sdk.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Bot } });
-            sdk.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = new Cluster { ExternalId = Group }, ClusterMember = new ClusterMember { QQ = Friend } });
-            sdk.OnReceiveTempIM(client, new ReceiveTempIMQQEventArgs { ExternalId = Group, QQ = Friend, Message = "在吗" });
-            Assert.Equal(new[] { "1:0:" + T(1420), "2:" + Friend + ":" + T(1488) }, sent);
-            Offline(Record.Exception(() => sdk.OnSignatureChanged(client, new SignatureChangedQQEventArgs { friend = new Friend { QQ = Friend } })));
-            Offline(Record.Exception(() => sdk.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend, First = true })));
-            Offline(Record.Exception(() => sdk.OnReceiveVibration(client, new ReceiveVibrationQQEventArgs { QQ = Friend })));
-            Offline(Record.Exception(() => sdk.OnAddMeFriend(client, new AddMeFriendQQEventArgs { QQ = Friend })));
-            Offline(Record.Exception(() => sdk.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Friend, Message = "在吗" })));
+            using (var host = Host(c => c.FriendMessage = "在忙"))
+            {
+                host.Deliver("join 123456 " + QQTestHost.BotQQ);
+                Assert.EndsWith(T(1420), host.Next("group-message")?.Text);
+                host.Deliver("temp 123456 10004 在吗");
+                Assert.Equal(T(1488), host.Next("temp-message")?.Text);
+                host.Deliver("signature 10002 新签名");
+                Assert.Equal(T(1296), host.Next("friend-message")?.Text);
+                host.Deliver("vibrate 10002");
+                Assert.Contains(host.Next("friend-message")?.Text, new[] { T(1564), T(1376) });
+                host.Deliver("friend " + QQTestHost.FriendQQ + " 在吗");
+                Assert.Equal("在忙", host.Next("friend-message")?.Text);
+            }
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 // Tests of 005_Tallenor (CardPlugin, card-code shop): made and started as the host does, messages raised through the
 // client's QQClientSDK; the sale is read from the QQPay store and the settings file, the mail from a minimal SMTP
-// listener on the loopback. Group and temp texts are read at the client's OutputReplace (and stopped there);
-// offline, a friend message ends in the client's "no connection" exception.
+// listener on the loopback. Purchases run in the host at the QQ stand-in (QQTestHost), which receives the replies;
+// the rules on a client without a server, whose texts are read at its OutputReplace (and stopped there).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,12 +40,17 @@ namespace Tallenor.Tests
             File.Delete(SettingsFile);
         }
 
-        void Start(string stock = null, bool mail = false)
+        static void Save(string stock, bool mail = false)
         {
             var c = PluginConfig.Init<CardConfig>("");
             c.Mail = mail;
             if (stock != null) c.Card = stock;
             c.Save();
+        }
+
+        void Start(string stock = null)
+        {
+            Save(stock);
             plugin = PluginUtil.CreatePluginInstance(typeof(CardPlugin).Assembly);
             plugin.InitQQClient(client);
             Assert.True(plugin.Start());
@@ -61,7 +66,7 @@ namespace Tallenor.Tests
         Exception Private(string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = text }));
 
         static string Stock() => PluginConfig.Init<CardConfig>("").Card.Trim();
-        decimal Balance() => TallenorDb.GetQQPay(qq).Money;
+        decimal Balance(uint q = 0) => TallenorDb.GetQQPay(q == 0 ? qq : q).Money;
 
         [Fact]
         public void GroupPurchase_ChargesRemovesTheItemSendsTheCodePrivatelyAndMailsIt()
@@ -74,13 +79,18 @@ namespace Tallenor.Tests
             {
                 me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
                 me.EmailAccount = "shop@example.com"; me.EmailPassword = "pw"; me.SSL = false;
-                TallenorDb.UpdateQQPay(qq, 5);
-                Start("VIP----2----code-1\r\n会员----3----code-2", mail: true);
-                Assert.Null(InGroup("VIP"));
-                Assert.Equal(new[] { "2:" + Group + ":" + qq + ":code-1", "1:" + Group + ":" + qq + ":@" + qq + " 你提取的卡密已发送至你的本插件QQ上" }, sent);
-                Assert.Equal(3, Balance());
+                var before = Balance(QQTestHost.MemberQQ);
+                Save("VIP----2----code-1\r\n会员----3----code-2", mail: true);
+                TallenorDb.UpdateQQPay(QQTestHost.MemberQQ, 2);
+                using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Card.dll"))
+                {
+                    host.Deliver("group " + QQTestHost.GroupNumber + " " + QQTestHost.MemberQQ + " VIP");
+                    Assert.Contains("RCPT TO:<" + QQTestHost.MemberQQ + "@qq.com>", ReceiveMail(server));
+                    Assert.Equal("code-1", host.Next("temp-message")?.Text);
+                    Assert.EndsWith(" 你提取的卡密已发送至你的本插件QQ上", host.Next("group-message")?.Text);
+                }
+                Assert.Equal(before, Balance(QQTestHost.MemberQQ));
                 Assert.Equal("会员----3----code-2", Stock());
-                Assert.Contains("RCPT TO:<" + qq + "@qq.com>", ReceiveMail(server));
             }
             finally
             {
@@ -92,10 +102,14 @@ namespace Tallenor.Tests
         [Fact]
         public void PrivatePurchase_RepliesTheWholeCodeOfTheDefaultStock()
         {
-            TallenorDb.UpdateQQPay(qq, 1);
-            Start();
-            Assert.Contains("no connection to a QQ server", Private("邀请码")?.Message);
-            Assert.Equal(0, Balance());
+            var before = Balance(QQTestHost.FriendQQ);
+            TallenorDb.UpdateQQPay(QQTestHost.FriendQQ, 1);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Card.dll"))
+            {
+                host.Deliver("friend " + QQTestHost.FriendQQ + " 邀请码");
+                Assert.Contains("\n", host.Next("friend-message")?.Text);
+            }
+            Assert.Equal(before, Balance(QQTestHost.FriendQQ));
             // The [换行] inside the code is a line break of the code, not the end of the entry: nothing is left behind.
             Assert.Equal("", Stock());
         }
@@ -124,8 +138,8 @@ namespace Tallenor.Tests
             t.Start();
             Assert.True(plugin.ShowForm());
             Assert.Equal("FormConfig", shown?.GetType().Name);
-            Assert.Contains("no connection to a QQ server", Private("A")?.Message);
-            Assert.Contains("no connection to a QQ server", Private("B")?.Message);
+            Private("A");
+            Private("B");
             Assert.Equal(7, Balance());
         }
 

@@ -1,7 +1,7 @@
-// Tests of 006_TallenorBianmin (convenience services, BianminPlugin): the plugin is made and started as the host
-// does and group messages are raised through the client's QQClientSDK; what it did is read from its settings file
-// and the Extcredits table. Offline, the client names the reply action in an exception; the service texts are
-// read from each service's Process, with web pages answered by LocalWebAnswer (a loopback proxy).
+// Tests of 006_TallenorBianmin (convenience services, BianminPlugin): the host runs the plugin (QQTestHost), group
+// messages are delivered at the QQ stand-in and the replies it received are checked, with the settings file and the
+// Extcredits table; the service texts are read from each service's Process, with web pages answered by
+// LocalWebAnswer (a loopback proxy).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,14 +25,10 @@ namespace Tallenor.Tests
     [Collection("LocalWebAnswer")]
     public class BianminTests
     {
-        static long nextId = 1100000000 + DateTime.UtcNow.Ticks / 10000 % 3000000000;
-        readonly uint gid = (uint)Interlocked.Add(ref nextId, 10), owner, member;
-        readonly QQClient client = new QQClient(10000, "pw");
-        readonly BianminPlugin plugin;
+        const uint gid = QQTestHost.GroupNumber, admin = QQTestHost.AdminQQ, member = QQTestHost.MemberQQ;
 
         public BianminTests()
         {
-            owner = gid + 1; member = gid + 2;
             // What a user sets: the host's credit types, and the plugin's reply template through its settings file.
             TallenorConfig.Me.ExtcreditsType = new List<string> { "经验", "金钱", "威望" };
             var saved = PluginConfig.Init<BianminConfig>("");
@@ -40,21 +36,18 @@ namespace Tallenor.Tests
             saved.FeeExtcredits = 1;
             saved.FeeExtcreditsType = 1;
             saved.FunString = new Dictionary<string, string>();
+            saved.ClusterConfigs.Clear();
             saved.Save();
-            plugin = (BianminPlugin)PluginUtil.CreatePluginInstance(typeof(BianminPlugin).Assembly);
-            plugin.InitQQClient(client);
-            plugin.Start();
         }
 
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
-        {
-            Cluster = new Cluster { ExternalId = gid, Creator = owner, Name = "g" },
-            ClusterMember = new ClusterMember { QQ = from, Nick = "n" },
-            Message = text
-        }));
+        static QQTestHost Host() => QQTestHost.Start(QQTestHost.Password, "Tallenor.Bianmin.dll");
+
+        // a group message delivered at the QQ stand-in; the reply the bot sent there, or null
+        static string Say(QQTestHost host, uint from, string text) => host.Deliver("group " + gid + " " + from + " " + text) == null ? null : host.Next("group-message")?.Text;
 
         List<string> Enabled() => PluginConfig.Init<BianminConfig>("").ClusterConfigs.FirstOrDefault(c => c.ExternalId == gid)?.functions;
         long Points(uint who) => TallenorDb.GetExtcredits(gid, who).Get(1);
+        void SetPoints(uint who, long points) => TallenorDb.UpdateExtcredits(gid, who, 1, points - Points(who));
 
         static string Run(BaseConfig c, string message)
         {
@@ -67,44 +60,51 @@ namespace Tallenor.Tests
         [Fact]
         public void AdminCommands_EnableListSwitchAndCloseTheGroupsServices()
         {
-            Assert.Contains("QQClient.", Say(owner, ".启用功能").Message);
-            Assert.Contains("md5计算器", Enabled());
-            Assert.Contains("身份证查询", Enabled());
-            Assert.Contains("QQClient.", Say(owner, ".关闭 md5计算器").Message);
-            Assert.DoesNotContain("md5计算器", Enabled());
-            Assert.Contains("QQClient.", Say(owner, ".启用 md5计算器").Message);
-            Assert.Contains("md5计算器", Enabled());
-            Assert.Contains("QQClient.", Say(owner, ".功能列表").Message);
-            Assert.Contains("QQClient.", Say(owner, ".关闭功能").Message);
-            Assert.Null(Enabled());
+            using (var host = Host())
+            {
+                Assert.Contains("已启用功能:", Say(host, admin, ".启用功能"));
+                Assert.Contains("md5计算器", Enabled());
+                Assert.Contains("身份证查询", Enabled());
+                Assert.EndsWith("md5计算器已关闭。", Say(host, admin, ".关闭 md5计算器"));
+                Assert.DoesNotContain("md5计算器", Enabled());
+                Assert.EndsWith("md5计算器已启用。", Say(host, admin, ".启用 md5计算器"));
+                Assert.Contains("md5计算器", Say(host, admin, ".功能列表"));
+                Assert.EndsWith("已关闭功能。", Say(host, admin, ".关闭功能"));
+                Assert.Null(Enabled());
+            }
         }
 
         [Fact]
         public void LocalService_InAnEnabledGroup_IsChargedAndReplied()
         {
-            Say(owner, ".启用功能");
-            TallenorDb.UpdateExtcredits(gid, member, 1, 3);
-            Assert.Contains("QQClient.", Say(member, "md5 abc").Message);
-            Assert.Equal(2, Points(member));
+            using (var host = Host())
+            {
+                Say(host, admin, ".启用功能");
+                SetPoints(member, 3);
+                Assert.Contains("900150983CD24FB0D6963F7D28E17F72", Say(host, member, "md5 abc"));
+                Assert.Equal(2, Points(member));
+            }
         }
 
         [Fact]
         public void WebService_InAnEnabledGroup_AsksThePageAndIsCharged()
         {
-            Say(owner, ".启用功能");
-            TallenorDb.UpdateExtcredits(gid, member, 1, 3);
+            using (var host = Host())
             using (var web = new LocalWebAnswer(u => "<ul class=\"ul1\"><li>本站数据：北京</li></ul>"))
             {
-                Assert.Contains("QQClient.", Say(member, "ip 1.2.3.4").Message);
+                Say(host, admin, ".启用功能");
+                SetPoints(member, 3);
+                Assert.Contains("本站数据：北京", Say(host, member, "ip 1.2.3.4"));
                 Assert.Contains(web.Urls, u => u.StartsWith("http://www.ip138.com/ips138.asp?ip=1.2.3.4"));
+                Assert.Equal(2, Points(member));
             }
-            Assert.Equal(2, Points(member));
         }
 
         [Fact]
         public void Settings_FormSavesFeeAndAGridEdit()
         {
-            using (var form = new FormMain(plugin))
+            using (var host = Host())
+            using (var form = new FormMain((BianminPlugin)host.Plugins[0]))
             {
                 form.Show();
                 T Field<T>(string name) => (T)typeof(FormMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
@@ -123,19 +123,19 @@ namespace Tallenor.Tests
         // ---- rules the jobs rest on ----
 
         [Fact]
-        public void NonAdmins_CannotSwitchAndNothingAnswersInAGroupNotEnabled()
+        public void NonAdmins_CannotSwitch_NothingAnswersInAGroupNotEnabled_TooFewPointsIsNotCharged()
         {
-            Assert.Null(Say(member, ".启用功能"));
-            Assert.Null(Enabled());
-            Assert.Null(Say(member, "md5 abc"));
-        }
-
-        [Fact]
-        public void TooFewPoints_RepliesWithoutCharging()
-        {
-            Say(owner, ".启用功能");
-            Assert.Contains("QQClient.", Say(member, "md5 abc").Message);
-            Assert.Equal(0, Points(member));
+            using (var host = Host())
+            {
+                host.Deliver("group " + gid + " " + member + " .启用功能");
+                host.Deliver("group " + gid + " " + member + " md5 abc");
+                Assert.Null(host.Next("group-message", 1000));
+                Assert.Null(Enabled());
+                Say(host, admin, ".启用功能");
+                SetPoints(member, 0);
+                Assert.Contains("余额不足，本次操作需要金钱1", Say(host, member, "md5 abc"));
+                Assert.Equal(0, Points(member));
+            }
         }
 
         [Fact]

@@ -1,12 +1,12 @@
-// Tests of 008_TallenorAgent (reseller recharge, AgentPlugin): the plugin is made and started as the host does and
-// messages are raised through the client's QQClientSDK; the recharge API is answered by LocalWebAnswer (a loopback
-// proxy). What it did is read from the asked URL and the QQPay table; offline, the client names the send action.
+// Tests of 008_TallenorAgent (reseller recharge, AgentPlugin): the jobs run in the host (QQTestHost) with messages
+// delivered at the QQ stand-in and the replies it received checked; the rules use a plugin made as the host does with
+// messages raised through the client's QQClientSDK (offline, the client names the send action). The recharge API is
+// answered by LocalWebAnswer (a loopback proxy); what it did is read from the asked URL and the QQPay table.
 using System;
 using System.Threading;
 using Dapper;
 using Tallenor.Agent;
 using Tallenor.Framework;
-using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Xunit;
 
@@ -31,35 +31,35 @@ namespace Tallenor.Tests
         }
 
         Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
-        Exception SayInGroup(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
-        {
-            Cluster = new Cluster { ExternalId = 77, Name = "g" },
-            ClusterMember = new ClusterMember { QQ = from, Nick = "n" },
-            Message = text
-        }));
         static decimal Money(uint who) => TallenorDb.GetQQPay(who).Money;
 
         // ---- one test a job ----
 
         [Fact]
-        public void Activate_CallsTheApiAndChargesThePriceOnSuccess()
+        public void Activate_InPrivate_CallsTheApiChargesThePriceAndReplies()
         {
             TallenorDb.UpdateQQPay(qq, 100);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Agent.dll"))
             using (var web = new LocalWebAnswer(u => "充值成功"))
             {
-                Assert.Contains("QQClient.", Say(qq, "开通 123456").Message);
+                host.Deliver("friend " + qq + " 开通 123456");
+                SentRequest r;
+                while ((r = host.Next("friend-message")) != null && r.Target != qq) { } // the bot admins are told first
+                Assert.Equal("充值成功", r?.Text);
                 Assert.Contains("http://bot.recharge-service.example/api/chongzhiagentapi.php?paytype=ppay&qq=55555&password=secret&money=1&useqq=123456", web.Urls);
             }
             Assert.Equal(70, Money(qq));
         }
 
         [Fact]
-        public void ChangeBalance_CallsTheApiWithTheAmountAndChargesPriceTimesIt()
+        public void ChangeBalance_InAGroup_CallsTheApiWithTheAmountChargesPriceTimesItAndReplies()
         {
             TallenorDb.UpdateQQPay(qq, 100);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Agent.dll"))
             using (var web = new LocalWebAnswer(u => "充值成功"))
             {
-                Assert.Contains("QQClient.", SayInGroup(qq, "改余额 123456 2").Message);
+                host.Deliver("group " + QQTestHost.GroupNumber + " " + qq + " 改余额 123456 2");
+                Assert.EndsWith("充值成功", host.Next("group-message").Text);
                 Assert.Contains(web.Urls, u => u.EndsWith("&money=2&useqq=123456"));
             }
             Assert.Equal(40, Money(qq));

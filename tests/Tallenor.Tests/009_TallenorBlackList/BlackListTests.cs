@@ -1,13 +1,14 @@
-// Tests of 009_TallenorBlackList (flood guard, BlackListPlugin): the plugin is made and started as the host does;
-// outgoing texts are raised through the client's QQClientSDK.OnOutputReplace and private messages through
-// OnReceiveNormalIM. What it did is read from the event args and its settings file; offline, the client names
-// the reply action in an exception, and the list texts are read from its command handler (receive, by reflection).
+// Tests of 009_TallenorBlackList (flood guard, BlackListPlugin): the jobs run in the host (QQTestHost): the bot's
+// group replies and the admin's private commands go through the QQ stand-in, which is checked for what it got,
+// with the settings file. The rules use a plugin made as the host does, with outgoing texts raised through the
+// client's QQClientSDK.OnOutputReplace and commands through OnReceiveNormalIM or its handler (receive, by reflection).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using Tallenor.BlackList;
 using Tallenor.Framework;
+using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Xunit;
 
@@ -52,29 +53,34 @@ namespace Tallenor.Tests
         [Fact]
         public void OutputReplace_WarnsThenBlacklistsAFloodAndSilencesIt()
         {
-            Assert.Equal("回复", Out(qq).Message);
-            var warned = Out(qq);
-            Assert.False(warned.Cancel);
-            Assert.Equal(Saved().Warn1, warned.Message);
-            Assert.False(string.IsNullOrEmpty(warned.Message));
-            Assert.True(Out(qq).Cancel);
-            Assert.Contains(qq, Saved().BlackList);
-            Assert.True(Out(qq).Cancel);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.BlackList.dll"))
+            {
+                var cluster = host.Client.GetCluster(QQTestHost.GroupNumber);
+                string Send() => host.Client.SendClusterMessage(cluster, new ClusterMember { QQ = qq, Nick = "n" }, "回复", at: false) ? host.Next("group-message").Text : null;
+                Assert.Equal("回复", Send());
+                Assert.Equal(Saved().Warn1, Send());
+                Assert.Null(Send());
+                Assert.Null(host.Next("group-message", 1000));
+                Assert.Contains(qq, Saved().BlackList);
+            }
         }
 
         [Fact]
         public void AdminCommands_AddListAndRemoveBlackAndWhiteEntries()
         {
-            Assert.Contains("QQClient.", Say(Admin, "加黑名单 " + qq + " " + (qq + 1)).Message);
-            Assert.Contains(qq + 1, Saved().BlackList);
-            Assert.Contains("QQClient.", Say(Admin, "删黑名单 " + (qq + 1)).Message);
-            Assert.Equal(new List<uint> { qq }, Saved().BlackList);
-            Assert.Contains("QQClient.", Say(Admin, "加白名单 " + (qq + 2)).Message);
-            Assert.Equal((qq + 2).ToString(), Ask(Admin, "查白名单"));
-            Assert.Contains("QQClient.", Say(Admin, "删白名单 " + (qq + 2)).Message);
-            Assert.Empty(Saved().WhiteList);
-            Assert.Equal("当前白名单无QQ", Ask(Admin, "查白名单"));
-            Assert.Equal("请查看黑名单菜单", Ask(Admin, "查黑名单"));
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.BlackList.dll"))
+            {
+                string Cmd(string text) => host.Deliver("friend " + Admin + " " + text) == null ? null : host.Next("friend-message")?.Text;
+                Assert.Equal("成功添加2个", Cmd("加黑名单 " + qq + " " + (qq + 1)));
+                Assert.Equal("成功解除1个", Cmd("删黑名单 " + (qq + 1)));
+                Assert.Equal(new List<uint> { qq }, Saved().BlackList);
+                Assert.Equal("成功添加1个", Cmd("加白名单 " + (qq + 2)));
+                Assert.Equal((qq + 2).ToString(), Cmd("查白名单"));
+                Cmd("删白名单 " + (qq + 2));
+                Assert.Empty(Saved().WhiteList);
+                Assert.Equal("当前白名单无QQ", Cmd("查白名单"));
+                Assert.Equal("请查看黑名单菜单", Cmd("查黑名单"));
+            }
         }
 
         // ---- rules the jobs rest on ----

@@ -1,14 +1,7 @@
-// Tests of 010_TallenorChaIP (IP query, ChaIPPlugin): the plugin is made and started as the host does and messages
-// are raised through the client's QQClientSDK; the query host is answered by LocalWebAnswer (a loopback proxy,
-// https through CONNECT). What it did is read from the asked URLs; offline, the client names the send action.
-using System;
-using System.Linq;
-using System.Reflection;
+// Tests of 010_TallenorChaIP (IP query, ChaIPPlugin): the plugin runs in the host (QQTestHost), messages are
+// delivered at the QQ stand-in and the replies it received are checked; the query host is answered by
+// LocalWebAnswer (a loopback proxy, https through CONNECT), and the asked URLs are checked.
 using System.Threading;
-using Tallenor.ChaIP;
-using Tallenor.Framework;
-using Tallenor.Framework.Entities;
-using Tallenor.Framework.SDK;
 using Xunit;
 
 namespace Tallenor.Tests
@@ -17,66 +10,52 @@ namespace Tallenor.Tests
     public class ChaIPTests
     {
         const string Page = "<div class=\"conWrapper\"><div>IP 1.2.3.4 北京</div></div><!-- End Left part -->";
-        readonly QQClient client = new QQClient(10000, "pw");
-        readonly ChaIPPlugin plugin;
 
-        public ChaIPTests()
-        {
-            plugin = (ChaIPPlugin)PluginUtil.CreatePluginInstance(typeof(ChaIPPlugin).Assembly);
-            plugin.InitQQClient(client);
-            plugin.Start();
-        }
-
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
-        string Build(uint from, string text, uint group = 0) => (string)typeof(ChaIPPlugin).GetMethod("BuildReply", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, new object[] { from, text, group });
+        // the plugin running in the host (QQTestHost), the query host answered with the page
+        static QQTestHost Host() => QQTestHost.Start(QQTestHost.Password, "Tallenor.ChaIP.dll");
 
         // ---- one test a job ----
 
         [Fact]
         public void ChaIP_InPrivate_QueriesAndRepliesInTheTemplate()
         {
+            using (var host = Host())
             using (var web = new LocalWebAnswer(u => Page))
             {
-                Assert.Contains("QQClient.", Say(20001, "chaip").Message);
-                Assert.Contains("https://ipquery.example/query.aspx?q=10000&g=0&k=20001", web.Urls);
-                Assert.Contains("<div>IP 1.2.3.4 北京</div>", Build(20001, "ChaIP"));
+                host.Deliver("friend 20001 chaip");
+                var reply = host.Next("friend-message");
+                Assert.Equal(20001u, reply.Target);
+                Assert.Contains("<div>IP 1.2.3.4 北京</div>", reply.Text);
+                Assert.Contains("https://ipquery.example/query.aspx?q=10001&g=0&k=20001", web.Urls);
             }
         }
 
         [Fact]
         public void ChaIP_InAGroup_RepliesAndQueriesAgainLater()
         {
+            using (var host = Host())
             using (var web = new LocalWebAnswer(u => Page))
             {
-                var e = Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
-                {
-                    Cluster = new Cluster { ExternalId = 88, Name = "g" },
-                    ClusterMember = new ClusterMember { QQ = 20002, Nick = "n" },
-                    Message = "ChaIP"
-                }));
-                Assert.Contains("QQClient.", e.Message);
-                Assert.Contains("https://ipquery.example/query.aspx?q=10000&g=88&k=20002", web.Urls);
+                host.Deliver("group 123456 20002 ChaIP");
+                Assert.Contains("<div>IP 1.2.3.4 北京</div>", host.Next("group-message").Text);
+                Assert.Contains("https://ipquery.example/query.aspx?q=10001&g=123456&k=20002", web.Urls);
                 for (int i = 0; i < 40 && web.Urls.Count < 2; i++) Thread.Sleep(500);
                 Assert.Contains(web.Urls, u => u.StartsWith("https://ipquery.example/query.aspx?q=%3Cdiv%3EIP"));
             }
         }
 
         [Fact]
-        public void IpCommand_RepliesWithTheRawAnswerForTheAddress()
+        public void IpCommand_RepliesWithTheRawAnswerForTheAddress_OtherTextIsNotAnswered()
         {
+            using (var host = Host())
             using (var web = new LocalWebAnswer(u => "raw"))
             {
-                Assert.Equal("raw", Build(20003, "w2x7IP D1.2.3.4"));
+                host.Deliver("friend 20003 w2x7IP D1.2.3.4");
+                Assert.Equal("raw", host.Next("friend-message").Text);
                 Assert.Contains("https://ipquery.example/query.aspx?q=1.2.3.4", web.Urls);
+                host.Deliver("friend 20004 你好");
+                Assert.Null(host.Next("friend-message", 1000));
             }
-        }
-
-        // ---- rules the jobs rest on ----
-
-        [Fact]
-        public void OtherText_IsNotAnswered()
-        {
-            Assert.Null(Say(20004, "你好"));
         }
     }
 }

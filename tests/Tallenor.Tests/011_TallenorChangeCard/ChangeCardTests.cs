@@ -1,7 +1,7 @@
-// Tests of 011_TallenorChangeCard (ChangeCardPlugin, card lock): made, installed and started as the host does, events
-// raised through the client's QQClientSDK; what it did is read from its store (Plugins/changecard.db) and, for group
-// texts, at the client's OutputReplace (stopped there); offline, other actions end in the client's "no connection"
-// exception. Each test uses a group of its own.
+// Tests of 011_TallenorChangeCard (ChangeCardPlugin, card lock): the jobs run in the host at the QQ stand-in
+// (QQTestHost, group 123456: warnings, kicks and cards are read there); the rules on a client without a server,
+// made, installed and started as the host does, with group texts read at the client's OutputReplace (stopped
+// there). What it did is read from its store (Plugins/changecard.db). Each rule test uses a group of its own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,15 +60,35 @@ namespace Tallenor.Tests
 
         T Stored<T>(string sql) { using (var db = new DbBase()) return db.Conn.Query<T>(sql, new { g = (long)group }).FirstOrDefault(); }
 
+        /// <summary>the jobs at the stand-in: a card change by a member is warned and kicked; the lock command stores and sets the card</summary>
         [Fact]
-        public void CardChange_OfAMemberIsWarnedThenKicked()
+        public void CardChangeIsWarnedAndKicked_AndTheLockCommandSetsTheCard()
         {
-            var c = Enable();
-            Offline(CardChanged(Member, "乱改"));
-            Assert.Equal(new[] { "110002:@乱改 110002 请改回名片", "110002:@乱改 110002 已踢出" }, sent);
-            c.Kickout = "";
-            Assert.Null(CardChanged(Member, "又改"));
-            Assert.Equal("110002:@又改 110002 请改回名片", sent.Last());
+            const uint G = QQTestHost.GroupNumber, M = QQTestHost.MemberQQ;
+            void Clear() { using (var db = new DbBase()) db.Conn.Execute("delete from ClusterConfig where ExternalId=@g; delete from Cards where ExternalId=@g", new { g = (long)G }); }
+            Clear();
+            try
+            {
+                using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.ChangeCard.dll"))
+                {
+                    ((ChangeCardPlugin)host.Plugins.Single()).Insert(new ClusterConfig { ExternalId = G, Cmd = "锁定", DefaultCard = "新人", Warn = "[QQ] 请改回名片", Kickout = "[QQ] 已踢出", WhiteList = "", White = Tallenor.Framework.Utils.Util.StrToHashSet("") });
+                    host.Deliver("group " + G + " " + QQTestHost.AdminQQ + " 锁定 " + M + " 小 明");
+                    var card = host.Next("card");
+                    Assert.Equal(M + ":小 明", card?.Target + ":" + card?.Text);
+                    host.Deliver("group " + G + " " + QQTestHost.AdminQQ + " 锁定 " + M);
+                    Assert.Equal("新人", host.Next("card")?.Text);
+                    using (var db = new DbBase())
+                        Assert.Equal("新人", db.Conn.Query<string>("select Card from Cards where ExternalId=@g and OwnerId=@m", new { g = (long)G, m = (long)M }).Single());
+                    host.Deliver("card " + G + " 10005 乱改");
+                    Assert.EndsWith("10005 请改回名片", host.Next("group-message")?.Text);
+                    Assert.EndsWith("10005 已踢出", host.Next("group-message")?.Text);
+                    Assert.Equal(10005u, host.Next("kick")?.Target);
+                }
+            }
+            finally
+            {
+                Clear();
+            }
         }
 
         [Fact]
@@ -79,7 +99,7 @@ namespace Tallenor.Tests
             Assert.Null(CardChanged(110003, "乱改"));
             Assert.Null(CardChanged(Owner, "乱改"));
             Assert.Null(CardChanged(Bot, "乱改"));
-            Offline(Say(Owner, "锁定 110002 小明"));
+            Say(Owner, "锁定 110002 小明");
             Assert.Null(CardChanged(Member, "小明"));
             Assert.Empty(sent);
             c.Warn = c.Kickout = "";
@@ -102,17 +122,6 @@ namespace Tallenor.Tests
             Assert.Equal("改名", Stored<string>("select Cmd from ClusterConfig where ExternalId=@g"));
             Assert.Null(CardChanged(110006, "乱改"));
             Assert.Null(Say(Member, "#名片锁定"));
-        }
-
-        [Fact]
-        public void LockCommand_StoresTheCardThenSetsIt()
-        {
-            Enable();
-            Offline(Say(Owner, "锁定 110002 小 明"));
-            Assert.Equal("小 明", Stored<string>("select Card from Cards where ExternalId=@g and OwnerId=110002"));
-            Offline(Say(Owner, "锁定 110002"));
-            Assert.Equal("新人", Stored<string>("select Card from Cards where ExternalId=@g and OwnerId=110002"));
-            Assert.Equal(1, Stored<long>("select count(*) from Cards where ExternalId=@g"));
         }
 
         [Fact]
@@ -140,7 +149,5 @@ namespace Tallenor.Tests
             Assert.Null(Say(Owner, "#名片锁定"));
             Assert.StartsWith("0:指令:true", sent.Single());
         }
-
-        static void Offline(Exception ex) => Assert.True(ex?.Message.Contains("no connection to a QQ server") == true, ex?.ToString());
     }
 }

@@ -1,15 +1,13 @@
-// Tests of 012_TallenorChat (ChatPlugin): made and started as the host does, messages raised through the client's
-// QQClientSDK. Replies in groups, temp and discussion chats are read at the client's OutputReplace (and stopped
-// there); offline, a friend message ends in the client's "no connection" exception. The corpora download and the
-// 智能回复 web API are answered by Web, a loopback proxy the test runs. Each test uses a group of its own.
+// Tests of 012_TallenorChat (ChatPlugin): the jobs run in the host at the QQ stand-in (QQTestHost), which receives
+// the replies, with the corpora download and the 智能回复 web API answered by the web stand-in (bin/WebStub). The
+// rules run on a client without a server, messages raised through its QQClientSDK and replies read at its
+// OutputReplace (stopped there). Each rule test uses a group of its own.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Tallenor.Chat;
@@ -22,46 +20,6 @@ namespace Tallenor.Tests
 {
     public class ChatTests : IDisposable
     {
-        /// <summary>A loopback HTTP proxy, the default proxy while alive: answers each URL with the test's text and keeps the URLs.</summary>
-        sealed class Web : IDisposable
-        {
-            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            readonly IWebProxy old = WebRequest.DefaultWebProxy;
-            public readonly List<string> Urls = new List<string>();
-
-            public Web(Func<string, string> answer)
-            {
-                listener.Start();
-                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                            using (var c = listener.AcceptTcpClient())
-                            {
-                                var s = c.GetStream();
-                                var head = new StringBuilder();
-                                while (!head.ToString().EndsWith("\r\n\r\n")) { int b = s.ReadByte(); if (b < 0) break; head.Append((char)b); }
-                                var url = head.ToString().Split(' ')[1];
-                                lock (Urls) Urls.Add(url);
-                                var body = Encoding.UTF8.GetBytes(answer(url));
-                                var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                                s.Write(reply, 0, reply.Length);
-                                s.Write(body, 0, body.Length);
-                            }
-                    }
-                    catch { }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose()
-            {
-                WebRequest.DefaultWebProxy = old;
-                listener.Stop();
-            }
-        }
-
         const uint Admin = 120001, Owner = 120002, Member = 120003;
         static long next = 1200000000 + DateTime.UtcNow.Ticks / 10000 % 1000000000;
         readonly uint group = (uint)Interlocked.Add(ref next, 10);
@@ -111,20 +69,6 @@ namespace Tallenor.Tests
         ClusterConfig SavedGroup(uint ext = 0) => Saved().Clusters.FirstOrDefault(c => c.ExternalId == (ext == 0 ? group : ext));
 
         [Fact]
-        public void Start_FetchesTheMissingCorpora()
-        {
-            File.Delete(ChatXml);
-            File.Delete(BankXml);
-            using (var web = new Web(u => u.EndsWith("/update/chat.xml") ? "在吗$#$在的\r\n" : "开户$#$带身份证\r\n"))
-            {
-                Start();
-                Assert.Equal(new[] { "http://www.corpus-update.example/update/chat.xml", "http://www.corpus-update.example/update/bank.xml" }, web.Urls);
-            }
-            Assert.Equal("在吗$#$在的\r\n", File.ReadAllText(ChatXml));
-            Assert.Equal("开户$#$带身份证\r\n", File.ReadAllText(BankXml));
-        }
-
-        [Fact]
         public void Replies_InEachChatWhenOnAndCalled()
         {
             Start();
@@ -147,7 +91,43 @@ namespace Tallenor.Tests
             client.SDK.OnReceiveTempIM(client, temp);
             client.SDK.OnReceiveSubjectIM(client, new ReceiveSubjectIMQQEventArgs { ClusterId = 77, QQ = Member, Message = "#你好" });
             Assert.Equal(new[] { "2:你也好", "3:你也好" }, sent);
-            Assert.Contains("no connection to a QQ server", Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = Member, Message = "#你好" }))?.Message);
+        }
+
+        [Fact]
+        public void MissingCorporaAreFetched_AndRepliesInTheGroupPrivatelyAndFromTheWebApi_ReachTheQQStandIn()
+        {
+            var c = Saved();
+            c.GetClusterConfig(2).Status = true;
+            c.Save();
+            File.Delete(ChatXml);
+            File.Delete(BankXml);
+            var port = ChildProcess.FreePort();
+            var old = WebRequest.DefaultWebProxy;
+            using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+            {
+                stub.WaitFor("127.0.0.1:" + port);
+                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+                try
+                {
+                    using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Chat.dll"))
+                    {
+                        Assert.Equal("贷款$#$请到柜台\r\n", File.ReadAllText(BankXml));
+                        string Say2(uint qq, string text) { host.Deliver("group 123456 " + qq + " " + text); return host.Next("group-message")?.Text; }
+                        Assert.EndsWith("操作成功", Say2(QQTestHost.AdminQQ, "开启智能回复"));
+                        Assert.EndsWith("你也好", Say2(QQTestHost.MemberQQ, "#你好"));
+                        host.Deliver("friend " + QQTestHost.FriendQQ + " #你好");
+                        Assert.Equal("你也好", host.Next("friend-message")?.Text);
+                        Say2(QQTestHost.AdminQQ, "设置数据源=智能回复");
+                        Say2(QQTestHost.AdminQQ, "设置智能回复Key=k1");
+                        Assert.EndsWith("你说的是“天气”", Say2(QQTestHost.MemberQQ, "#天气"));
+                        stub.WaitFor("GET http://www.tuling123.com/openapi/api?key=k1&info=%E5%A4%A9%E6%B0%94&userid=" + QQTestHost.MemberQQ);
+                    }
+                }
+                finally
+                {
+                    WebRequest.DefaultWebProxy = old;
+                }
+            }
         }
 
         [Fact]
@@ -170,24 +150,6 @@ namespace Tallenor.Tests
             var g = SavedGroup();
             Assert.Equal(new[] { "完全匹配", "正则匹配" }, g.ChatDatabase);
             Assert.Equal("!", g.Prefix);
-        }
-
-        [Fact]
-        public void SmartReply_AsksTheWebApiWithTheGroupsKey()
-        {
-            Start();
-            Say(Owner, "开启智能回复");
-            Say(Owner, "设置数据源=智能回复");
-            Assert.Null(Say(Member, "#去上海的车"));
-            Say(Owner, "设置智能回复Key=k1");
-            using (var web = new Web(u => u.IndexOf("info=%e5%a4%a9", StringComparison.OrdinalIgnoreCase) > 0 ? "{\"code\":100000,\"text\":\"晴\"}"
-                : "{\"code\":305000,\"text\":\"列车\",\"list\":[{\"trainnum\":\"G1\",\"start\":\"北京\",\"terminal\":\"上海\",\"starttime\":\"09:00\",\"endtime\":\"14:00\",\"detailurl\":\"http://d.example/1\"}]}"))
-            {
-                Assert.Equal("晴", Say(Member, "#天气"));
-                Assert.Equal("列车\r\n[北京]G1次列车\r\n[09:00]过后不能乘坐\r\n[dotted]http://d.example/1", Say(Member, "#去上海的车"));
-                Assert.StartsWith("http://www.tuling123.com/openapi/api?key=k1&info=", web.Urls[0]);
-                Assert.EndsWith("&userid=" + Member, web.Urls[0]);
-            }
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Tests of 013_Tallenorchoujiang (ChoujiangPlugin): made and started as the host does, the draw raised through the client's SDK.
+// Tests of 013_Tallenorchoujiang (ChoujiangPlugin): loaded and started by the host, the draw delivered at the QQ stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,11 +15,12 @@ namespace Tallenor.Tests
     public class ChoujiangTests : IDisposable
     {
         const uint Admin = 130013;
-        // A new member in a new group each test, so the points start at 0.
-        readonly uint ext = 1300000 + (uint)(DateTime.Now.Ticks / 10000 % 100000), qq = 1400000 + (uint)(DateTime.Now.Ticks / 10000 % 100000);
+        // A new member of the stand-in's group each test, so the points start at 0.
+        const uint ext = QQTestHost.GroupNumber;
+        readonly uint qq = 1400000 + (uint)(DateTime.Now.Ticks / 10000 % 100000);
         // PluginConfig.FromFile keeps the settings under this file (hidden-string marker name, shared by FromFile, Init and Save).
         static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(Config).ToString()));
-        QQClient client;
+        QQTestHost host;
         Plugin plugin;
 
         public ChoujiangTests()
@@ -33,13 +34,13 @@ namespace Tallenor.Tests
 
         public void Dispose()
         {
-            plugin?.Stop();
+            host?.Dispose();
             File.Delete(SettingsFile);
         }
 
         static Config Settings() => PluginConfig.FromFile<Config>("");
 
-        /// <summary>The draw's settings as a user saves them, then the plugin made and started as the host does.</summary>
+        /// <summary>The draw's settings as a user saves them, then the plugin loaded and started by the host.</summary>
         void Start(Action<Config> set)
         {
             var c = Settings();
@@ -47,18 +48,17 @@ namespace Tallenor.Tests
             c.ExternalIds = new List<uint> { 1 };
             set(c);
             c.Save();
-            client = new QQClient(13000, "pw");
-            plugin = PluginUtil.CreatePluginInstance(typeof(ChoujiangPlugin).Assembly);
-            plugin.InitQQClient(client);
-            Assert.True(plugin.Start());
+            host?.Dispose();
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.choujiang.dll");
+            plugin = host.Plugins.Single();
         }
 
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        // Delivers a group message at the stand-in; the group reply it received, or null.
+        string Say(uint from, string text, int wait = 5000)
         {
-            Cluster = new Cluster { ExternalId = ext, Name = "g" },
-            ClusterMember = new ClusterMember { QQ = from },
-            Message = text
-        }));
+            host.Deliver("group " + ext + " " + from + " " + text);
+            return host.Next("group-message", wait)?.Text;
+        }
 
         long Points() => TallenorDb.GetExtcredits(ext, qq).Get(2);
 
@@ -68,9 +68,10 @@ namespace Tallenor.Tests
             TallenorDb.UpdateExtcredits(ext, qq, 2, 250);
             // The default pool: ten prizes split on "|".
             Start(c => { });
-            var ex = Say(qq, ".chj");
-            // A win mails the member and sends a temp message (the client has no server: the action says so).
-            Assert.Contains("QQClient.SendTempMessage", ex?.ToString());
+            Assert.StartsWith("@" + qq + " 已经保存物品到文件", Say(qq, ".chj"));
+            // A win mails the member and sends the prize as a temp message.
+            var temp = host.Next("temp-message");
+            Assert.Equal((qq, "铁剑"), (temp.Target, temp.Text));
             var left = Settings().Items;
             Assert.Equal(9, left.Count);
             Assert.Equal("铁头盔", left[0]);
@@ -83,7 +84,8 @@ namespace Tallenor.Tests
         {
             TallenorDb.UpdateExtcredits(ext, qq, 2, 100);
             Start(c => c.Items = new List<string> { "无奖", "铁剑" });
-            Assert.Contains("QQClient.SendClusterMessage", Say(qq, ".chj")?.ToString());
+            Assert.Equal("@" + qq + " 未中奖  谢谢参与，欢迎亲下次参加！您已经消耗100积分2,祝下次好运！", Say(qq, ".chj"));
+            Assert.Null(host.Next("temp-message", 500));
             Assert.Equal(new[] { "铁剑" }, Settings().Items);
             Assert.Equal(0, Points());
         }
@@ -92,24 +94,22 @@ namespace Tallenor.Tests
         public void TooFewPointsOrEmptyPoolTakesNothing()
         {
             Start(c => c.Items = new List<string> { "铁剑" });
-            Assert.Contains("QQClient.SendClusterMessage", Say(qq, ".chj")?.ToString());
+            Assert.Equal("@" + qq + " 你的积分不足100积分2。", Say(qq, ".chj"));
             Assert.Equal(new[] { "铁剑" }, Settings().Items);
             Assert.Equal(0, Points());
 
-            plugin.Stop();
             Start(c => c.Items = new List<string>());
-            Assert.Contains("QQClient.SendClusterMessage", Say(qq, ".chj")?.ToString());
+            Assert.Equal("@" + qq + " 抽奖活动以结束，谢谢你的关注。", Say(qq, ".chj"));
         }
 
         [Fact]
         public void DrawIsOffWhenStatusOffOrGroupNotListed()
         {
             Start(c => { c.Status = false; });
-            Assert.Null(Say(qq, ".chj"));
-            plugin.Stop();
+            Assert.Null(Say(qq, ".chj", 1000));
             Start(c => c.ExternalIds = new List<uint> { 42 });
-            Assert.Null(Say(qq, ".chj"));
-            Assert.Null(Say(qq, "别的话"));
+            Assert.Null(Say(qq, ".chj", 1000));
+            Assert.Null(Say(qq, "别的话", 1000));
             Assert.Equal(10, Settings().Items.Count);
         }
 
@@ -117,9 +117,9 @@ namespace Tallenor.Tests
         public void CountIsForBotAdminsOnly()
         {
             Start(c => { });
-            Assert.Contains("QQClient.SendClusterMessage", Say(Admin, "统计 铁剑|铁靴子")?.ToString());
-            Assert.Contains("QQClient.SendClusterMessage", Say(Admin, "统计")?.ToString());
-            Assert.Null(Say(qq, "统计 铁剑"));
+            Assert.EndsWith("剩余10个奖品\n铁剑奖项剩余2\n铁靴子奖项剩余2", Say(Admin, "统计 铁剑|铁靴子"));
+            Assert.EndsWith("剩余10个奖品", Say(Admin, "统计"));
+            Assert.Null(Say(qq, "统计 铁剑", 1000));
         }
     
         [Fact]

@@ -1,4 +1,4 @@
-// Tests of 014_TallenorClusterJoin (ClusterJoinPlugin): rules saved as a user would, messages raised through the client's SDK.
+// Tests of 014_TallenorClusterJoin (ClusterJoinPlugin): rules saved as a user would, the plugin loaded by the host, messages delivered at the QQ stand-in.
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -16,7 +16,9 @@ namespace Tallenor.Tests
     {
         // PluginConfig.FromFile keeps the rules under this file (hidden-string marker name, shared by FromFile, Init and Save).
         static readonly string SettingsFile = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(ClusterJoinConfig).ToString()));
-        readonly QQClient client = new QQClient(14000, "pw");
+        // The stand-in's groups: the bot is in both.
+        const uint Source = QQTestHost.GroupNumber, Target = 654321;
+        QQTestHost host;
         Plugin plugin;
 
         public ClusterJoinTests()
@@ -26,7 +28,7 @@ namespace Tallenor.Tests
 
         public void Dispose()
         {
-            plugin?.Stop();
+            host?.Dispose();
             File.Delete(SettingsFile);
         }
 
@@ -35,58 +37,59 @@ namespace Tallenor.Tests
             var c = PluginConfig.FromFile<ClusterJoinConfig>();
             c.ClusterJoins.AddRange(rules);
             c.Save();
-            plugin = PluginUtil.CreatePluginInstance(typeof(ClusterJoinPlugin).Assembly);
-            plugin.InitQQClient(client);
-            Assert.True(plugin.Start());
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.ClusterJoin.dll");
+            plugin = host.Plugins.Single();
         }
 
-        Exception Group(uint ext, uint qq, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
-        {
-            Cluster = new Cluster { ExternalId = ext, Name = "源群" },
-            ClusterMember = new ClusterMember { QQ = qq, Nick = "n" },
-            Message = text
-        }));
+        // Delivers a message at the stand-in; the first forward it received (group or friend message), or null.
+        SentRequest Group(uint qq, string text, string kind = "group-message") => Say("group " + Source + " " + qq + " " + text, kind);
 
-        Exception Private(uint qq, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = text }));
+        SentRequest Private(uint qq, string text, string kind = "friend-message") => Say("friend " + qq + " " + text, kind);
+
+        SentRequest Say(string line, string kind)
+        {
+            host.Deliver(line);
+            return host.Next(kind, 1000);
+        }
 
         [Fact]
         public void GroupMessageMatchingARuleIsForwarded()
         {
-            Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 140001 }, ExternalId2 = new List<uint> { 140002 } });
-            // Sent to the target group (the client has no server: the action says so).
-            Assert.Contains("QQClient.SendClusterMessage", Group(140001, 5, "hello")?.ToString());
-            Assert.Null(Group(140009, 5, "hello"));
+            Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { Source }, ExternalId2 = new List<uint> { Target } });
+            var sent = Group(QQTestHost.MemberQQ, "hello");
+            // [原群名] comes out empty: the client does not know the group's name when the message arrives (asked of 007).
+            Assert.Equal((Target, "(123456)  小明 说：\nhello"), (sent.Group, sent.Text));
+            host.Deliver("group " + Target + " 10006 hello");
+            Assert.Null(host.Next("group-message", 1000));
         }
 
         [Fact]
         public void PrivateMessageFromListedSenderIsForwarded()
         {
             Start(new Tallenor.ClusterJoin.ClusterJoin { QQ1 = new List<uint> { 7 }, QQ2 = new List<uint> { 8 } });
-            Assert.Contains("QQClient.SendMessage", Private(7, "hi")?.ToString());
+            Assert.Equal(8u, Private(7, "hi").Target);
             Assert.Null(Private(9, "hi"));
             // A rule with no source groups is not a group rule.
-            Assert.Null(Group(140001, 7, "hi"));
+            Assert.Null(Group(7, "hi", "friend-message"));
         }
 
         [Fact]
         public void SenderListPatternAndStrippingFilterMessages()
         {
-            Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 1 }, QQ1 = new List<uint> { 5 }, Pattern = "^(转|\\[pic)", ExternalId2 = new List<uint> { 140002 }, Image = false });
-            Assert.Null(Group(140001, 6, "转 a"));
-            Assert.Null(Group(140001, 5, "不转"));
+            Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 1 }, QQ1 = new List<uint> { 10004 }, Pattern = "^(转|\\[pic)", ExternalId2 = new List<uint> { Target }, Image = false });
+            Assert.Null(Group(10005, "转 a"));
+            Assert.Null(Group(10004, "不转"));
             // A picture-only message is empty once pictures are stripped: nothing is sent.
-            Assert.Null(Group(140001, 5, "[pic=a.jpg,10,10]"));
-            Assert.Contains("QQClient.SendClusterMessage", Group(140001, 5, "转[pic=a.jpg,10,10]")?.ToString());
+            Assert.Null(Group(10004, "[pic=a.jpg,10,10]"));
+            Assert.EndsWith("说：\n转", Group(10004, "转[pic=a.jpg,10,10]").Text);
         }
 
         [Fact]
         public void AllGroupsTargetSkipsTheSourceGroup()
         {
-            client.User.Clusters.Add(new Cluster { ExternalId = 140001 });
             Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 1 }, ExternalId2 = new List<uint> { 1 } });
-            Assert.Null(Group(140001, 5, "x"));
-            client.User.Clusters.Add(new Cluster { ExternalId = 140002 });
-            Assert.Contains("QQClient.SendClusterMessage", Group(140001, 5, "x")?.ToString());
+            Assert.Equal(Target, Group(QQTestHost.MemberQQ, "x").Group);
+            Assert.DoesNotContain(host.Rest(), r => r.Kind == "group-message");
         }
     
         [Fact]

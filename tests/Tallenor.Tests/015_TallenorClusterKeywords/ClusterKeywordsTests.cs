@@ -1,5 +1,5 @@
-// Tests of 015_TallenorClusterKeywords (ClusterKeywordsPlugin): made and started as the host does, group messages raised
-// through the client's SDK; the mail goes to a small SMTP listener on 127.0.0.1 that plays the mail server.
+// Tests of 015_TallenorClusterKeywords (ClusterKeywordsPlugin): loaded and started by the host, group messages delivered
+// at the QQ stand-in; the mail goes to a small SMTP listener on 127.0.0.1 that plays the mail server.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,9 +23,9 @@ namespace Tallenor.Tests
     {
         // PluginConfig.FromFile and Save keep the settings under this file (hidden-string marker name).
         static readonly string SettingsFile = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(ClusterKeywordsConfig).ToString()));
-        readonly uint ext = 1500000 + (uint)(DateTime.Now.Ticks / 10000 % 100000);
-        readonly QQClient client = new QQClient(15000, "pw");
-        Plugin plugin;
+        const uint ext = QQTestHost.GroupNumber;
+        readonly QQTestHost host;
+        readonly Plugin plugin;
 
         public ClusterKeywordsTests()
         {
@@ -35,40 +35,40 @@ namespace Tallenor.Tests
             c.Admins = new List<uint> { 7 };
             c.Emails = new List<string> { "boss@example.com" };
             c.Save();
-            plugin = PluginUtil.CreatePluginInstance(typeof(ClusterKeywordsPlugin).Assembly);
-            plugin.InitQQClient(client);
-            Assert.True(plugin.Start());
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.ClusterKeywords.dll");
+            plugin = host.Plugins.Single();
         }
 
         public void Dispose()
         {
-            plugin.Stop();
+            host.Dispose();
             File.Delete(SettingsFile);
         }
 
         string LogFile => Path.Combine(Util.MapPath("logs", false), DateTime.Now.ToString("yyyy-MM-dd"), "聊天记录_" + ext + ".txt");
 
-        Exception Say(string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        // Delivers a group message at the stand-in; the private message it received (an alert), or null.
+        SentRequest Say(string text, int wait = 1000)
         {
-            Cluster = new Cluster { ExternalId = ext, Name = "群" },
-            ClusterMember = new ClusterMember { QQ = 5, Nick = "n" },
-            Message = text
-        }));
+            host.Deliver("group " + ext + " " + QQTestHost.MemberQQ + " " + text);
+            return host.Next("friend-message", wait);
+        }
 
         [Fact]
         public void EveryMessageIsLoggedAndAKeywordAlertsTheAdmins()
         {
             Assert.Null(Say("早上好"));
             Assert.Contains("内容：早上好", File.ReadAllText(LogFile));
-            // The alert goes privately to each admin (the client has no server: the action says so).
-            Assert.Contains("QQClient.SendMessage", Say("这是违规内容")?.ToString());
+            // The alert goes privately to each admin.
+            var alert = Say("这是违规内容", 5000);
+            Assert.Equal(7u, alert.Target);
+            Assert.Contains("QQ号：10004\n内容：这是违规内容", alert.Text.Replace("\r", ""));
             Assert.Contains("内容：这是违规内容", File.ReadAllText(LogFile));
         }
 
         [Fact]
         public void MailCommandSendsTodaysLogs()
         {
-            client.User.Clusters.Add(new Cluster { ExternalId = ext });
             Say("早上好");
             var smtp = new TcpListener(IPAddress.Loopback, 0);
             smtp.Start();

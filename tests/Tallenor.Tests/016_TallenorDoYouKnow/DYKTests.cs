@@ -1,4 +1,4 @@
-// Tests of 016_TallenorDoYouKnow (DYKPlugin): settings saved as a user would, the plugin made and started as the host does.
+// Tests of 016_TallenorDoYouKnow (DYKPlugin): settings saved as a user would, the plugin loaded and started by the host, posts seen at the QQ stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,7 @@ namespace Tallenor.Tests
     {
         // PluginConfig.Init and Save keep the settings under this file (hidden-string marker name).
         static readonly string SettingsFile = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(DYKConfig).ToString()));
-        readonly QQClient client = new QQClient(16000, "pw");
+        QQTestHost host;
         Plugin plugin;
 
         public DYKTests()
@@ -27,7 +27,7 @@ namespace Tallenor.Tests
 
         public void Dispose()
         {
-            plugin?.Stop();
+            host?.Dispose();
             File.Delete(SettingsFile);
         }
 
@@ -36,12 +36,10 @@ namespace Tallenor.Tests
             var c = PluginConfig.Init<DYKConfig>("");
             c.Content = content;
             c.Index = index;
-            // No group listed: the round sends to nobody (the client has no server yet), the rotation still runs.
-            c.ExternalIds = new List<uint>();
+            c.ExternalIds = new List<uint> { QQTestHost.GroupNumber };
             c.Save();
-            plugin = PluginUtil.CreatePluginInstance(typeof(DYKPlugin).Assembly);
-            plugin.InitQQClient(client);
-            Assert.True(plugin.Start());
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.DoYouKnow.dll");
+            plugin = host.Plugins.Single();
         }
 
         /// <summary>The timer posts when the hour it last saw differs from the current one: make the last one another hour.</summary>
@@ -63,6 +61,8 @@ namespace Tallenor.Tests
             Start(Enumerable.Range(0, 24).Select(i => "第" + i + "条").ToList(), 5);
             NewHour();
             Assert.Equal(6, SavedIndex(5));
+            var post = host.Next("group-message");
+            Assert.Equal((QQTestHost.GroupNumber, "第6条"), (post.Group, post.Text));
         }
 
         [Fact]
@@ -83,6 +83,7 @@ namespace Tallenor.Tests
             NewHour();
             Thread.Sleep(1500);
             Assert.Equal(5, PluginConfig.Init<DYKConfig>("").Index);
+            Assert.Null(host.Next("group-message", 0));
         }
 
         [Fact]

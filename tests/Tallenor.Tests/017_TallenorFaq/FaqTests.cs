@@ -1,5 +1,5 @@
-// Tests of 017_TallenorFaq (FaqPlugin): made and started as the host does (word dictionary folder present),
-// questions and admin commands raised through the client's SDK; the index lives in Data\Faq beside Tallenor.exe.
+// Tests of 017_TallenorFaq (FaqPlugin): loaded and started by the host (word dictionary folder present),
+// questions and admin commands delivered at the QQ stand-in; the index lives in Data\Faq beside Tallenor.exe.
 using System;
 using System.Linq;
 using System.IO;
@@ -19,7 +19,7 @@ namespace Tallenor.Tests
         // PluginConfig.Init and Save keep the settings under this file (hidden-string marker name).
         static readonly string SettingsFile = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(Config).ToString()));
         static readonly string LogFile = Path.Combine(Util.MapPath("Data/Faq/Log", false), "log.txt");
-        readonly QQClient client = new QQClient(17000, "pw");
+        readonly QQTestHost host;
         readonly Plugin plugin;
 
         public FaqTests()
@@ -30,25 +30,26 @@ namespace Tallenor.Tests
             if (Directory.Exists(index)) Directory.Delete(index, true);
             Util.MapPath("Dict", true);
             if (!TallenorConfig.Me.AdminQQs.Contains(Admin)) TallenorConfig.Me.AdminQQs.Add(Admin);
-            plugin = PluginUtil.CreatePluginInstance(typeof(FaqPlugin).Assembly);
-            plugin.InitQQClient(client);
-            Assert.True(plugin.Start());
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Faq.dll");
+            plugin = host.Plugins.Single();
         }
 
         public void Dispose()
         {
-            plugin.Stop();
+            host.Dispose();
             File.Delete(SettingsFile);
         }
 
-        Exception Group(uint qq, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
-        {
-            Cluster = new Cluster { ExternalId = 170001, Name = "g" },
-            ClusterMember = new ClusterMember { QQ = qq },
-            Message = text
-        }));
+        // Delivers a message at the stand-in; the reply it received (group or friend message), or null.
+        string Group(uint qq, string text, int wait = 5000) => Say("group " + QQTestHost.GroupNumber + " " + qq + " " + text, "group-message", wait);
 
-        Exception Private(uint qq, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = text }));
+        string Private(uint qq, string text, int wait = 5000) => Say("friend " + qq + " " + text, "friend-message", wait);
+
+        string Say(string line, string kind, int wait)
+        {
+            host.Deliver(line);
+            return host.Next(kind, wait)?.Text;
+        }
 
         /// <summary>The unanswered questions log, once the background write is done.</summary>
         static string Logged(string expected)
@@ -60,34 +61,34 @@ namespace Tallenor.Tests
         [Fact]
         public void QuestionWithAnAnswerIsAnsweredOtherwiseDefaultReplyAndLogged()
         {
-            // Stored, then the pictures and voice of the message are fetched (the client has no server: the action says so).
-            Assert.Contains("QQClient.DownloadQQImages", Private(Admin, "+答怎么签到\t发送签到两个字")?.ToString());
-            // Answered (the client has no server: the action says so) and not logged.
-            Assert.Contains("QQClient.SendClusterMessage", Group(5, "#问怎么签到")?.ToString());
-            Assert.Contains("QQClient.SendClusterMessage", Group(5, "#问天气预报")?.ToString());
+            // Stored; the reply 添加1条问答成功 is not sent yet: 007's QQClient.DownloadQQImages throws "no image server" first.
+            Private(Admin, "+答怎么签到\t发送签到两个字", 1000);
+            // Answered and not logged; a question without an answer gets the default reply and is logged.
+            Assert.EndsWith(" #答发送签到两个字", Group(QQTestHost.MemberQQ, "#问怎么签到"));
+            Assert.EndsWith(" 没有找到结果", Group(QQTestHost.MemberQQ, "#问天气预报"));
             var log = Logged("天气预报");
-            Assert.Contains("群:170001\tQQ:5\r\n天气预报", log);
+            Assert.Contains("群:123456\tQQ:10004\r\n天气预报", log);
             Assert.DoesNotContain("签到", log);
         }
 
         [Fact]
         public void GroupsNeedThePrefixAndPrivateChatMustBeEnabled()
         {
-            Assert.Null(Group(5, "怎么签到"));
-            Assert.Null(Private(5, "怎么签到"));
-            Assert.Contains("QQClient.SendMessage", Private(Admin, "+群 1")?.ToString());
+            Assert.Null(Group(5, "怎么签到", 1000));
+            Assert.Null(Private(5, "怎么签到", 1000));
+            Assert.Equal("添加1群成功", Private(Admin, "+群 1"));
             Assert.Contains(1u, PluginConfig.Init<Config>("").ExternalIds);
-            Assert.Contains("QQClient.SendMessage", Private(5, "怎么签到")?.ToString());
-            Private(Admin, "-群 1");
+            Assert.Equal("没有找到结果", Private(5, "怎么签到"));
+            Assert.Equal("删除1群成功", Private(Admin, "-群 1"));
             Assert.DoesNotContain(1u, PluginConfig.Init<Config>("").ExternalIds);
-            Assert.Null(Private(5, "怎么签到"));
+            Assert.Null(Private(5, "怎么签到", 1000));
         }
 
         [Fact]
         public void AdminRemovesTheBestMatchingAnswer()
         {
-            Private(Admin, "+答怎么签到\t发送签到两个字");
-            Private(Admin, "-答怎么签到");
+            Private(Admin, "+答怎么签到\t发送签到两个字", 1000);
+            Assert.Equal("删除问题【怎么签到】的答案成功。发送签到两个字", Private(Admin, "-答怎么签到"));
             Group(5, "#问怎么签到");
             Assert.Contains("怎么签到", Logged("怎么签到"));
         }
@@ -96,7 +97,7 @@ namespace Tallenor.Tests
         public void ANullPrefixAnswersEveryGroupMessage()
         {
             ((FaqPlugin)plugin).config.Prefix = null;
-            Assert.Contains("QQClient.SendClusterMessage", Group(5, "天气预报")?.ToString());
+            Assert.EndsWith(" 没有找到结果", Group(5, "天气预报"));
         }
     
         [Fact]

@@ -113,8 +113,13 @@ namespace Tallenor.Tests
         {
             var t = NewTrade("no note", "未入账");
             Call("SaveTrade", t);
-            var e = Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = "认领" + t.TradeNo }));
-            Asked(e);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Pay.dll"))
+            {
+                host.Deliver("friend " + qq + " 认领" + t.TradeNo);
+                SentRequest r;
+                while ((r = host.Next("friend-message")) != null && r.Target != qq) { }
+                Assert.StartsWith("认领成功，金额5", r?.Text);
+            }
             Assert.Equal(5, TallenorDb.GetQQPay(qq).Money);
             Assert.StartsWith(qq + "领取了", Find(t.TradeNo).PutStatus);
             Assert.Equal("该流水号已被人领取过了", Claim(qq + 1, "认领" + t.TradeNo));

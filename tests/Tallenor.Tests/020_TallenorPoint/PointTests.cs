@@ -1,14 +1,13 @@
-// Tests of 020_TallenorPoint (balance and points, PointPlugin): the plugin is made and started as the host
-// does and events are raised through the client's QQClientSDK; what it did is read from the QQPay and
-// Extcredits tables (Data.db) and its settings. Offline, the client names the reply action in an exception;
-// the reply texts are read from the plugin's command handler (Ordery, reached by reflection).
+// Tests of 020_TallenorPoint (balance and points, PointPlugin): the payment and chat jobs run in the host
+// (QQTestHost), delivered at the QQ stand-in, whose received replies are checked; the other commands and rules
+// are read from the plugin's command handler (Ordery, by reflection) of a plugin made as the host does. What it
+// did is read from the QQPay and Extcredits tables (Data.db) and its settings.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using Dapper;
 using Tallenor.Framework;
-using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Point;
 using Xunit;
@@ -38,15 +37,16 @@ namespace Tallenor.Tests
 
         string Ask(uint group, uint from, string text) => (string)typeof(PointPlugin).GetMethod("Ordery", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, new object[] { group, from, text });
 
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        // the plugin running in the host (QQTestHost), its settings saved first; Say: a message in the stand-in's group, and the reply
+        static QQTestHost Host()
         {
-            Cluster = new Cluster { ExternalId = gid, Name = "g" },
-            ClusterMember = new ClusterMember { QQ = from, Nick = "n" },
-            Message = text
-        }));
-
-        // Offline, an action the plugin asks of the client ends in the client's InvalidOperationException ("QQClient...").
-        static void Asked(Exception e) => Assert.StartsWith("QQClient", Assert.IsType<InvalidOperationException>(e).Message);
+            var saved = PluginConfig.Init<PointConfig>("");
+            saved.QQPayAdmin = false;
+            saved.ExternalIds = new List<uint> { QQTestHost.GroupNumber };
+            saved.Save();
+            return QQTestHost.Start(QQTestHost.Password, "Tallenor.Point.dll");
+        }
+        static string Say(QQTestHost host, uint from, string text) => host.Deliver("group " + QQTestHost.GroupNumber + " " + from + " " + text) == null ? null : host.Next("group-message")?.Text;
 
         static decimal Money(uint who) => TallenorDb.GetQQPay(who).Money;
         long Points(uint group, uint who, int type) => TallenorDb.GetExtcredits(group, who).Get(type);
@@ -56,8 +56,13 @@ namespace Tallenor.Tests
         [Fact]
         public void QQPay_CreditsTheAccountInTheNote_AndReplies()
         {
-            var e = Record.Exception(() => client.SDK.OnQQPay(client, new QQPayEventArgs { QQ = qq, Fee = 5, Intro = other.ToString(), Id = "t1" }));
-            Asked(e);
+            using (var host = Host())
+            {
+                host.Deliver("pay " + qq + " 5 " + other);
+                var reply = host.Next("friend-message");
+                Assert.Equal(qq, reply.Target);
+                Assert.Equal("已自动录入你的充值，链接后即可查询余额。", reply.Text);
+            }
             Assert.Equal(5, Money(other));
             Assert.Equal(0, Money(qq));
         }
@@ -65,7 +70,8 @@ namespace Tallenor.Tests
         [Fact]
         public void AdminCommands_SetBalance_AndEnableOrDisableGroups()
         {
-            Asked(Say(Admin, "支付宝 " + qq + " 12"));
+            using (var host = Host())
+                Assert.EndsWith("操作成功，现有余额￥12。", Say(host, Admin, "支付宝 " + qq + " 12"));
             Assert.Equal(12, Money(qq));
             Assert.Equal("查询成功，现有余额￥12。", Ask(gid, Admin, "查余额 " + qq));
             Ask(0, Admin, "积分 增加 " + other);
@@ -80,7 +86,8 @@ namespace Tallenor.Tests
         {
             TallenorDb.UpdateQQPay(qq, 7);
             TallenorDb.UpdateExtcredits(gid, qq, 1, 30);
-            Asked(Say(qq, "查余额"));
+            using (var host = Host())
+                Assert.EndsWith("您的余额：7", Say(host, qq, "查余额"));
             Assert.Equal("您的余额：7", Ask(gid, qq, "查余额"));
             Assert.Contains("金钱：30\r\n", Ask(gid, qq, "查积分"));
             Assert.Contains("经验：0\r\n", Ask(gid, qq, "查积分"));
@@ -90,10 +97,13 @@ namespace Tallenor.Tests
         public void BuyPoints_DebitsBalance_CreditsPoints()
         {
             TallenorDb.UpdateQQPay(qq, 15);
-            Asked(Say(qq, "买10元金钱"));
-            Assert.Equal(5, Money(qq));
-            Assert.Equal(1000, Points(gid, qq, 1));
-            Assert.StartsWith("1、已经用余额￥1购买金钱 100点；\r\n2、现余额：4 现积分：1100；", Ask(gid, qq, "买100金钱"));
+            using (var host = Host())
+            {
+                Assert.Contains("1、已经用余额￥10购买金钱 1000点；", Say(host, qq, "买10元金钱"));
+                Assert.Equal(5, Money(qq));
+                Assert.Equal(1000, Points(QQTestHost.GroupNumber, qq, 1));
+                Assert.Contains("1、已经用余额￥1购买金钱 100点；\r\n2、现余额：4 现积分：1100；", Say(host, qq, "买100金钱"));
+            }
         }
 
         [Fact]

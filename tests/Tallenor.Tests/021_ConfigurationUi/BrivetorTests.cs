@@ -74,11 +74,16 @@ namespace Tallenor.Tests
         [Fact]
         public void JoinAndExit_AreToldToAdmins()
         {
-            plugin.config.JoinCluster = plugin.config.ExitCluster = true;
-            var e = Record.Exception(() => client.SDK.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = Group, ClusterMember = Member }));
-            Asked(e);
-            e = Record.Exception(() => client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group, ClusterMember = Member }));
-            Asked(e);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Brivetor.dll"))
+            {
+                var brivetor = (BrivetorPlugin)host.Plugins[0];
+                brivetor.config.JoinCluster = brivetor.config.ExitCluster = true;
+                string Told() { SentRequest r; while ((r = host.Next("friend-message")) != null && r.Target != Admin) { } return r?.Text; }
+                host.Deliver("join 123456 20001");
+                Assert.StartsWith("[新成员：", Told());
+                host.Deliver("leave 123456 20001");
+                Assert.StartsWith("[成员退出：", Told());
+            }
         }
 
         [Fact]

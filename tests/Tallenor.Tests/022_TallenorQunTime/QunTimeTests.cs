@@ -73,9 +73,14 @@ namespace Tallenor.Tests
             Assert.Null(error);
             Paid(gid, 1);
             Assert.False(Say(gid, "hi", out error).Cancel);
-            plugin.config.Exit = true;
-            Say(gid + 2, "hi", out error);
-            Asked(error);
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.QunTime.dll"))
+            {
+                var gate = (QunTimePlugin)host.Plugins[0];
+                gate.config.Clusters.RemoveAll(c => c.ExternalId == 654321);
+                gate.config.Exit = true;
+                host.Deliver("group 654321 10006 hi");
+                Assert.Equal(654321u, host.Next("leave").Group);
+            }
         }
 
         [Fact]

@@ -1,14 +1,10 @@
-// Tests of 027_DravoLinQQUnrecalled (QQUnrecalled): made and started as the host does, messages and recalls raised
-// through the client's QQClientSDK; what it did is read from its settings file (written under Tallenor.exe's folder)
-// and, offline, from the action QQClient names in its exception.
+// Tests of 027_DravoLinQQUnrecalled (QQUnrecalled): the h runs the plugin (QQTestHost), messages and recalls are
+// delivered at the QQ stand-in; the requests it received (replies, mutes) and the settings file are checked.
 using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DravoLin.QQUnrecalled;
 using Tallenor.Framework;
-using Tallenor.Framework.Entities;
-using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
 using Xunit;
 
@@ -16,58 +12,66 @@ namespace Tallenor.Tests
 {
     public class QQUnrecalledTests : IDisposable
     {
-        const uint Gid = 2700001, Owner = 2700002, Member = 2700003;
+        const uint Gid = 123456, Admin = 10003, Member = 10004; // bin/QQServer.state.txt
         static readonly string File_ = Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), "DravoLin.QQUnrecalled.Config"));
-        QQClient client;
-        readonly Cluster group = new Cluster { ExternalId = Gid, Creator = Owner };
 
         public QQUnrecalledTests() { File.Delete(File_); }
         public void Dispose() { File.Delete(File_); }
 
-        Plugin Start(string settings = null)
+        static QQTestHost Host(string silence = null)
         {
-            if (settings != null) File.WriteAllText(File_, settings);
-            client = new QQClient(10000, "pw");
-            var plugin = PluginUtil.CreatePluginInstance(typeof(QQUnrecalled).Assembly);
-            plugin.InitQQClient(client);
-            Assert.True(plugin.Start());
-            return plugin;
+            if (silence != null) File.WriteAllText(File_, $"{{\"QunID\":[{Gid}],\"Recalled\":true,\"IgnoreAdmin\":true,\"Silence\":{silence},\"SilenceTime\":60}}");
+            return QQTestHost.Start(QQTestHost.Password, "DravoLin.QQUnrecalled.dll");
         }
 
-        void Say(uint qq, string text) => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs { Cluster = group, ClusterMember = new ClusterMember { QQ = qq }, Message = text });
-        void Recall(uint qq, string text) => client.SDK.OnRecallQQEvent(client, new RecallEventArgs { ClusterIM = new ReceiveClusterIMQQEventArgs { Cluster = group, ClusterMember = new ClusterMember { QQ = qq }, Message = text } });
-        static string Action(Action a) => Assert.Throws<InvalidOperationException>(a).Message;
-        static string Saved() => File.Exists(File_) ? File.ReadAllText(File_) : "";
+        static string Say(QQTestHost h, uint qq, string text, uint gid = Gid) => h.Deliver($"group {gid} {qq} {text}").Substring(3);
+        static void Recall(QQTestHost h, uint qq, string text, uint gid = Gid) => h.Deliver($"recall {gid} {qq} " + Say(h, qq, text, gid));
+        static string Saved() => File.ReadAllText(File_);
+        static bool Quiet(QQTestHost h) => !h.Rest().Any(r => r.Kind == "group-message" || r.Kind == "mute");
 
         [Fact]
-        public void OnAndOffCommands_FromTheCreator_AddAndRemoveTheGroupAndReply()
+        public void OnAndOffCommands_FromAnAdmin_AddAndRemoveTheGroupAndReply()
         {
-            Start();
-            Assert.Contains("SendClusterMessage", Action(() => Say(Owner, "开启防撤回")));
-            Assert.Contains("\"QunID\":[" + Gid + "]", Saved());
-            Assert.Contains("SendClusterMessage", Action(() => Say(Owner, "关闭防撤回")));
-            Assert.Contains("\"QunID\":[]", Saved());
+            using (var h = Host())
+            {
+                Say(h, Admin, "开启防撤回");
+                Assert.Contains("防撤回功能开启成功。", h.Next("group-message").Text);
+                Assert.Contains("\"QunID\":[" + Gid + "]", Saved());
+                Say(h, Admin, "关闭防撤回");
+                Assert.Contains("防撤回功能关闭成功。", h.Next("group-message").Text);
+                Assert.Contains("\"QunID\":[]", Saved());
+            }
         }
 
         [Fact]
         public void RecallInEnabledGroup_MutesFirstWhenSet_ThenReposts()
         {
-            Start("{\"QunID\":[" + Gid + "],\"Recalled\":true,\"IgnoreAdmin\":true,\"Silence\":true,\"SilenceTime\":60}");
-            Assert.Contains("Silenced", Action(() => Recall(Member, "withdrawn")));
-            File.Delete(File_);
-            Start("{\"QunID\":[" + Gid + "],\"Recalled\":true,\"IgnoreAdmin\":true,\"Silence\":false,\"SilenceTime\":60}");
-            Assert.Contains("SendClusterMessage", Action(() => Recall(Member, "<?xml version=\"1.0\"?><msg/>")));
+            using (var h = Host("true"))
+            {
+                Recall(h, Member, "withdrawn");
+                Assert.Equal("mute group=" + Gid + " target=" + Member + " text=60", h.Next("mute").ToString());
+                Assert.EndsWith("刚撤回了一条信息是：\nwithdrawn", h.Next("group-message").Text);
+            }
+            using (var h = Host("false"))
+            {
+                Recall(h, Member, "<?xml version=\"1.0\"?><msg/>");
+                Assert.EndsWith("刚撤回了一条信息是：", h.Next("group-message").Text);
+                Assert.EndsWith("<?xml version=\"1.0\"?><msg/>", h.Next("group-message").Text);
+                Assert.True(Quiet(h));
+            }
         }
 
         [Fact]
         public void ShowForm_OpensTheSettingsForm_WhichSavesOnClose()
         {
-            var plugin = Start();
-            var t = new Timer { Interval = 500 };
-            t.Tick += (s, e) => { t.Stop(); foreach (var f in Application.OpenForms.Cast<Form>().ToList()) f.Close(); };
-            t.Start();
-            Assert.True(plugin.ShowForm());
-            Assert.Contains("\"SilenceTime\":60", Saved());
+            using (var h = Host())
+            {
+                var t = new Timer { Interval = 500 };
+                t.Tick += (s, e) => { t.Stop(); Application.OpenForms[0].Close(); };
+                t.Start();
+                Assert.True(h.Plugins.Single().ShowForm());
+                Assert.Contains("\"SilenceTime\":60", Saved());
+            }
         }
 
         // ---- rules ----
@@ -75,18 +79,23 @@ namespace Tallenor.Tests
         [Fact]
         public void CommandsFromOrdinaryMembers_AreIgnored()
         {
-            Start();
-            Say(Member, "开启防撤回");
-            Assert.False(File.Exists(File_));
+            using (var h = Host())
+            {
+                Say(h, Member, "开启防撤回");
+                Assert.True(Quiet(h));
+                Assert.False(File.Exists(File_));
+            }
         }
 
         [Fact]
         public void RecallsOfAdmins_AndInGroupsNotEnabled_AreLeftAlone()
         {
-            Start("{\"QunID\":[" + Gid + "],\"Recalled\":true,\"IgnoreAdmin\":true,\"Silence\":true,\"SilenceTime\":60}");
-            Recall(Owner, "withdrawn");
-            group.ExternalId = Gid + 1;
-            Recall(Member, "withdrawn");
+            using (var h = Host("true"))
+            {
+                Recall(h, Admin, "withdrawn");
+                Recall(h, 10006, "withdrawn", 654321);
+                Assert.True(Quiet(h));
+            }
         }
     }
 }

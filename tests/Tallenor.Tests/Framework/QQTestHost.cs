@@ -44,6 +44,13 @@ namespace Tallenor.Tests
         public const string Password = "tallenor";
 
         private static readonly object startLock = new object();
+
+        static QQTestHost()
+        {
+            // Every host starts every plugin before it stops the ones a test does not name, and some plugins
+            // keep a pool thread waiting for good; room for them keeps the client's receive callbacks running.
+            ThreadPool.SetMinThreads(200, 200);
+        }
         private readonly Process server;
         private readonly TcpClient control;
         private readonly StreamWriter writer;

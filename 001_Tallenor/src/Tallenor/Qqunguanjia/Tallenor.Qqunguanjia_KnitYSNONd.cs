@@ -391,7 +391,7 @@ namespace Tallenor.Qqunguanjia
             }
             if (flag == true)
             {
-                res = cc.SleepMsg;
+                res = ExpandTemplate(cc, cc.SleepMsg, cluster, cm, null);
                 SilenceEvent<uint, uint, DateTime, string> info = new SilenceEvent<uint, uint, DateTime, string>(cluster.ExternalId, cm.QQ, DateTime.Now, msg);
                 // The event is added to PendingMembers before the worker task is started with the same
                 // object.

@@ -68,8 +68,12 @@ namespace Tallenor.Framework
             loginReply.Reset();
             if (connection.Login(User.Server))
             {
-                connection.SendRaw(Raw(CommandCode.Touch, User.GetChallengeA()));
-                loginReply.WaitOne(ReplyTimeout);
+                // the login packets are not tracked, so over UDP a lost one is sent again here
+                for (int i = 0; i < 3 && User.LoginStatus == LoginStatus.Logining && !User.IsLoggedIn(); i++)
+                {
+                    connection.SendRaw(Raw(CommandCode.Touch, User.GetChallengeA()));
+                    loginReply.WaitOne(ReplyTimeout);
+                }
             }
             if (!User.IsLoggedIn())
             {

@@ -85,6 +85,10 @@ namespace Tallenor.Framework.SDK
         /// <returns></returns>
         public static string GetLang(this string value)
         {
+            // A blank key is not stored: Mono's JSON reader refuses it, and the next start could not load the file.
+            if (string.IsNullOrWhiteSpace (value)) {
+                return value;
+            }
             if (Langs.ContainsKey (value)) {
                 return Langs[value];
             } else {
