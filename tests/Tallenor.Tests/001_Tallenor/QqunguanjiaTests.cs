@@ -319,6 +319,7 @@ namespace Tallenor.Tests
             Assert.Null(host.Next("kick", 1000));
             Say(20025, "刷屏");
             Sent("kick", 20025);
+            for (int i = 0; i < 20 && Warns(20025) < 2; i++) Thread.Sleep(100);
             Assert.Equal(2, Warns(20025));
         }
 

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 // Tests of 010_TallenorChaIP (IP query, ChaIPPlugin): the plugin runs in the host (QQTestHost), messages are
 // delivered at the QQ stand-in and the replies it received are checked; the query host is answered by
 // LocalWebAnswer (a loopback proxy, https through CONNECT), and the asked URLs are checked.
@@ -39,8 +41,9 @@ namespace Tallenor.Tests
                 host.Deliver("group 123456 20002 ChaIP");
                 Assert.Contains("<div>IP 1.2.3.4 北京</div>", host.Next("group-message").Text);
                 Assert.Contains("https://ipquery.example/query.aspx?q=10001&g=123456&k=20002", web.Urls);
-                for (int i = 0; i < 40 && web.Urls.Count < 2; i++) Thread.Sleep(500);
-                Assert.Contains(web.Urls, u => u.StartsWith("https://ipquery.example/query.aspx?q=%3Cdiv%3EIP"));
+                Func<string, bool> again = u => u.StartsWith("https://ipquery.example/query.aspx?q=%3Cdiv%3EIP");
+                for (int i = 0; i < 40 && !web.Urls.ToArray().Any(again); i++) Thread.Sleep(500);
+                Assert.Contains(web.Urls, u => again(u));
             }
         }
 
