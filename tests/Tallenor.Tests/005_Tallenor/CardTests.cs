@@ -85,7 +85,7 @@ namespace Tallenor.Tests
                 using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Card.dll"))
                 {
                     host.Deliver("group " + QQTestHost.GroupNumber + " " + QQTestHost.MemberQQ + " VIP");
-                    Assert.Contains("RCPT TO:<" + QQTestHost.MemberQQ + "@qq.com>", ReceiveMail(server));
+                    Assert.Contains("RCPT TO:<" + QQTestHost.MemberQQ + "@qq.com>", TestMail.ReceiveMail(server));
                     Assert.Equal("code-1", host.Next("temp-message")?.Text);
                     Assert.EndsWith(" 你提取的卡密已发送至你的本插件QQ上", host.Next("group-message")?.Text);
                 }
@@ -141,35 +141,6 @@ namespace Tallenor.Tests
             Private("A");
             Private("B");
             Assert.Equal(7, Balance());
-        }
-
-        // A minimal SMTP conversation: the client's commands and the message text, as one string.
-        static string ReceiveMail(TcpListener server)
-        {
-            var got = new StringBuilder();
-            var accept = server.AcceptTcpClientAsync();
-            Assert.True(accept.Wait(10000), "no mail was sent");
-            using (var c = accept.Result)
-            {
-                c.ReceiveTimeout = 10000;
-                var r = new StreamReader(c.GetStream(), Encoding.ASCII);
-                var w = new StreamWriter(c.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" };
-                w.WriteLine("220 stand-in");
-                string line;
-                while ((line = r.ReadLine()) != null)
-                {
-                    got.AppendLine(line);
-                    if (line.StartsWith("DATA"))
-                    {
-                        w.WriteLine("354 go");
-                        while ((line = r.ReadLine()) != null && line != ".") got.AppendLine(line);
-                        w.WriteLine("250 ok");
-                    }
-                    else if (line.StartsWith("QUIT")) { w.WriteLine("221 bye"); break; }
-                    else w.WriteLine("250 ok");
-                }
-            }
-            return got.ToString();
         }
     }
 }

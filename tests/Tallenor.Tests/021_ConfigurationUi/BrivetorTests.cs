@@ -101,7 +101,7 @@ namespace Tallenor.Tests
                 WaitLog("日志一行");
                 var timer = (System.Threading.Timer)typeof(BrivetorPlugin).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
                 timer.Change(0, Timeout.Infinite);
-                var mail = ReceiveMail(server);
+                var mail = TestMail.ReceiveMail(server);
                 Assert.Contains("RCPT TO:<bot@example.com>", mail);
                 Assert.Contains("自动发送", DecodeSubject(mail));
                 Assert.Contains(DateTime.Now.AddDays(-1).ToShortDateString(), DecodeSubject(mail));
@@ -144,35 +144,6 @@ namespace Tallenor.Tests
             plugin.config.Key = true;
             plugin.config.Pattern = "红包";
             Assert.Null(Say("没有关键字"));
-        }
-
-        // A minimal SMTP conversation: the client's commands and the message text, as one string.
-        static string ReceiveMail(TcpListener server)
-        {
-            var got = new StringBuilder();
-            var accept = server.AcceptTcpClientAsync();
-            Assert.True(accept.Wait(10000), "no mail was sent");
-            using (var c = accept.Result)
-            {
-                c.ReceiveTimeout = 10000;
-                var r = new StreamReader(c.GetStream(), Encoding.ASCII);
-                var w = new StreamWriter(c.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" };
-                w.WriteLine("220 stand-in");
-                string line;
-                while ((line = r.ReadLine()) != null)
-                {
-                    got.Append(line + "\r\n");
-                    if (line.StartsWith("DATA"))
-                    {
-                        w.WriteLine("354 go");
-                        while ((line = r.ReadLine()) != null && line != ".") got.Append(line + "\r\n");
-                        w.WriteLine("250 ok");
-                    }
-                    else if (line.StartsWith("QUIT")) { w.WriteLine("221 bye"); break; }
-                    else w.WriteLine("250 ok");
-                }
-            }
-            return got.ToString();
         }
 
         // The Subject header, unfolded, with its =?charset?B|Q?...?= words decoded.
