@@ -370,7 +370,19 @@ namespace Tallenor.QQServer
                     {
                         Print("group-info", g.Number, 0, g.Name);
                     }
-                    var info = new PacketBuffer().WriteByte(kind).WriteByte(0).WriteUInt32(id).WriteUInt32(g.Number).WriteUInt32(2).WriteUInt32(0).WriteByte(0);
+                    var info = new PacketBuffer().WriteByte(kind).WriteByte(0).WriteUInt32(id).WriteUInt32(g.Number);
+                    if (kicked != 0)
+                    {
+                        info.WriteUInt32(2).WriteUInt32(0).WriteByte(0);
+                    }
+                    else
+                    {
+                        // mode 3: creator, the bot's role, name, notice, description; then the last member's QQ, which the client finds again at the end
+                        var name = Encoding.UTF8.GetBytes(g.Name);
+                        info.WriteUInt32(3).WriteBytes(new byte[9]).WriteUInt32(g.Members.FirstOrDefault(m => m.Role == 2)?.QQ ?? 0)
+                            .WriteByte(g.Members.FirstOrDefault(m => m.QQ == botQQ)?.Role ?? 0).WriteBytes(new byte[21]).WriteByte((byte)name.Length).WriteBytes(name)
+                            .WriteBytes(new byte[2]).WriteByte(0).WriteByte(0).WriteUInt16(0).WriteUInt32(g.Members.Last().QQ).WriteByte(0);
+                    }
                     g.Members.ForEach(m => info.WriteUInt32(m.QQ).WriteByte(0).WriteByte(m.Role));
                     return info.ToArray();
                 case 143:

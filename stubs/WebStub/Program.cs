@@ -29,6 +29,9 @@ namespace Tallenor.WebStub
         /// <summary>host + path (no query) → answer built from the request</summary>
         public static readonly Dictionary<string, Func<Request, string>> Table = new Dictionary<string, Func<Request, string>>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>host + path (no query) → a file's bytes (a zip ...) built from the request</summary>
+        public static readonly Dictionary<string, Func<Request, byte[]>> Files = new Dictionary<string, Func<Request, byte[]>>(StringComparer.OrdinalIgnoreCase);
+
         static void Add(string hostPath, Func<Request, string> answer) => Table[hostPath] = answer;
 
         static string Json(object o) => new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(o);
@@ -119,9 +122,12 @@ namespace Tallenor.WebStub
                     };
                     request.Form = HttpUtility.ParseQueryString(request.Body, Encoding.UTF8);
                     Func<Request, string> route;
+                    Func<Request, byte[]> file;
                     var gzip = (headers["Accept-Encoding"] ?? "").Contains("gzip");
                     if (Routes.Table.TryGetValue(uri.Host + uri.AbsolutePath, out route))
                         Answer(stream, 200, route(request), gzip);
+                    else if (Routes.Files.TryGetValue(uri.Host + uri.AbsolutePath, out file))
+                        Answer(stream, 200, file(request), "application/octet-stream", false);
                     else
                         Answer(stream, 404, "no stand-in route for " + uri.Host + uri.AbsolutePath);
                 }
@@ -136,7 +142,11 @@ namespace Tallenor.WebStub
         /// <summary>gzip: the caller asked for it (Accept-Encoding), as a real server would send it</summary>
         static void Answer(Stream stream, int status, string text, bool gzip = false)
         {
-            var body = Encoding.UTF8.GetBytes(text ?? "");
+            Answer(stream, status, Encoding.UTF8.GetBytes(text ?? ""), (text != null && (text.StartsWith("{") || text.StartsWith("[")) ? "application/json" : "text/html") + "; charset=utf-8", gzip);
+        }
+
+        static void Answer(Stream stream, int status, byte[] body, string type, bool gzip)
+        {
             if (gzip)
             {
                 var zipped = new MemoryStream();
@@ -144,8 +154,7 @@ namespace Tallenor.WebStub
                     z.Write(body, 0, body.Length);
                 body = zipped.ToArray();
             }
-            var type = text != null && (text.StartsWith("{") || text.StartsWith("[")) ? "application/json" : "text/html";
-            var head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status == 200 ? "OK" : "Error") + "\r\nContent-Type: " + type + "; charset=utf-8\r\n" + (gzip ? "Content-Encoding: gzip\r\n" : "") + "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+            var head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status == 200 ? "OK" : "Error") + "\r\nContent-Type: " + type + "\r\n" + (gzip ? "Content-Encoding: gzip\r\n" : "") + "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
             stream.Write(body, 0, body.Length);
             Log("  -> " + status + ", " + body.Length + " bytes");

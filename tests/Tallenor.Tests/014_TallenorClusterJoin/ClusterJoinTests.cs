@@ -57,8 +57,7 @@ namespace Tallenor.Tests
         {
             Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { Source }, ExternalId2 = new List<uint> { Target } });
             var sent = Group(QQTestHost.MemberQQ, "hello");
-            // [原群名] comes out empty: the client does not know the group's name when the message arrives (asked of 007).
-            Assert.Equal((Target, "(123456)  小明 说：\nhello"), (sent.Group, sent.Text));
+            Assert.Equal((Target, "测试群(123456)  小明 说：\nhello"), (sent.Group, sent.Text));
             host.Deliver("group " + Target + " 10006 hello");
             Assert.Null(host.Next("group-message", 1000));
         }

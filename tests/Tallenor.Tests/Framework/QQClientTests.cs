@@ -127,6 +127,8 @@ namespace Tallenor.Tests
             Assert.Equal(LoginStatus.Login, host.Client.User.LoginStatus);
             var cluster = host.Client.GetCluster(QQTestHost.GroupNumber);
             Assert.Contains(cluster.members, m => m.QQ == QQTestHost.OwnerQQ);
+            Assert.Equal("测试群", cluster.Name);
+            Assert.Equal(QQTestHost.OwnerQQ, cluster.Creator);
             Assert.True(host.Client.GetClusterMemberInfo(QQTestHost.GroupNumber, QQTestHost.AdminQQ).IsAdmin());
             Assert.Equal("管理员", host.Client.GetClusterMemberInfo(QQTestHost.GroupNumber, QQTestHost.AdminQQ).Card);
             Assert.NotNull(host.Client.GetCluster(654321));

@@ -1,7 +1,7 @@
 /*
  * The shared test helper for everything that goes through the QQ link: it starts the stand-in QQ server
- * (bin/QQServer.exe, state bin/QQServer.state.txt) on a free port, lets the host load the plugins of
- * bin/Plugins as it does at start (Program.LoadPlugins) and keeps running only the ones a test names,
+ * (bin/QQServer.exe, state bin/QQServer.state.txt) on a free port, lets the host load the plugins a test
+ * names from bin/Plugins as it does at start (Program.LoadPlugins),
  * signs the client in at the stand-in, delivers messages and events (the stand-in's commands, e.g.
  * "group 123456 10004 hello") and hands back each request the client sent, decoded by the stand-in.
  *
@@ -47,8 +47,7 @@ namespace Tallenor.Tests
 
         static QQTestHost()
         {
-            // Every host starts every plugin before it stops the ones a test does not name, and some plugins
-            // keep a pool thread waiting for good; room for them keeps the client's receive callbacks running.
+            // Some plugins keep a pool thread waiting for good; room for them keeps the client's receive callbacks running.
             ThreadPool.SetMinThreads(200, 200);
         }
         private readonly Process server;
@@ -78,8 +77,8 @@ namespace Tallenor.Tests
         }
 
         /// <summary>
-        /// Starts the stand-in and a client, loads the plugins the way the host does and keeps running only
-        /// those from the given files of bin/Plugins (none: no plugin), then signs in with the password.
+        /// Starts the stand-in and a client, loads the plugins from the given files of bin/Plugins (none: no plugin)
+        /// the way the host does, then signs in with the password.
         /// </summary>
         public static QQTestHost Start(params string[] pluginFiles) => Start(Password, pluginFiles);
 
@@ -119,12 +118,7 @@ namespace Tallenor.Tests
             lock (startLock)
             {
                 Plugin.PluginPath = Path.Combine(bin, "Plugins");
-                Plugins = Program.LoadPlugins(Client);
-                foreach (var plugin in Plugins.Where(p => !pluginFiles.Contains(p.FileName, StringComparer.OrdinalIgnoreCase)).ToList())
-                {
-                    plugin.Stop();
-                    Plugins.Remove(plugin);
-                }
+                Plugins = Program.LoadPlugins(Client, pluginFiles);
                 TallenorConfig.Me.Server = "127.0.0.1:" + port;
                 LoggedIn = Client.Login();
             }

@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Tallenor.Framework.SDK;
@@ -35,9 +36,9 @@ namespace Tallenor.Framework
         }
 
         /// <summary>
-        /// 载入插件文件夹里的所有插件，交给客户端并启动
+        /// 载入插件文件夹里的插件（files: 只载入这些文件；null: 所有），交给客户端并启动
         /// </summary>
-        public static List<Plugin> LoadPlugins(QQClient client)
+        public static List<Plugin> LoadPlugins(QQClient client, string[] files = null)
         {
             // A plugin's own libraries lie beside it in the Plugins folder.
             AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
@@ -46,7 +47,7 @@ namespace Tallenor.Framework
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
             var plugins = new List<Plugin>();
-            foreach (var file in Directory.GetFiles(Plugin.PluginPath, "*.dll"))
+            foreach (var file in files?.Select(f => Path.Combine(Plugin.PluginPath, f)) ?? Directory.GetFiles(Plugin.PluginPath, "*.dll"))
             {
                 Plugin plugin;
                 try
