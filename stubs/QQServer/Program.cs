@@ -55,7 +55,8 @@ namespace Tallenor.QQServer
   friendrequest <QQ> <nick> <text>        friend request     vibrate <QQ>                     window shake
   signature <QQ> <text>                   signature changed  notice <group number> <QQ>        notice changed
   mute <group number> <QQ> <seconds> [admin QQ]             recall <group number> <QQ> <message id>
-  event <group number> <QQ> <xml>         group event        pay <QQ> <fee> <intro>            payment notice (tests only)";
+  event <group number> <QQ> <xml>         group event        pay <QQ> <fee> <intro>            payment notice (tests only)
+  (\n in a text: a line break)";
 
         private static uint botQQ, nextMessageId = 1000;
         private static string password, nick;
@@ -514,7 +515,7 @@ namespace Tallenor.QQServer
             return bytes.ToArray();
         }
 
-        private static string Rest(string[] p, int from) => string.Join(" ", p.Skip(from));
+        private static string Rest(string[] p, int from) => string.Join(" ", p.Skip(from)).Replace("\\n", "\n");
 
         /// <summary>one command of a person or a test: a message or event pushed to the bot</summary>
         private static string Deliver(string line)

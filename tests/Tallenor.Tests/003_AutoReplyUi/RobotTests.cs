@@ -60,10 +60,13 @@ namespace Tallenor.Tests
         [Fact]
         public void FriendRequest_IsAnsweredPerTheOptionOrThePassphrase()
         {
-            using (var host = Host(c => { c.AddFriend = "芝麻开门"; c.AddFriendNote = "不认识"; }))
+            using (var host = Host(c => { c.AddFriend = "芝麻开门"; c.AddFriendNote = "不认识"; c.AddFriendReply = "欢迎"; }))
             {
                 host.Deliver("friendrequest 10007 路人 芝麻开门");
                 Assert.Equal(10007u, host.Next("answer-friend 4")?.Target);
+                // accepted: the new friend gets the AddMeFriend reply
+                var welcome = host.Next("friend-message");
+                Assert.Equal((10007u, "欢迎"), (welcome.Target, welcome.Text));
                 host.Deliver("friendrequest 10008 路人 别的");
                 Assert.Equal("不认识", host.Next("answer-friend 5")?.Text);
             }

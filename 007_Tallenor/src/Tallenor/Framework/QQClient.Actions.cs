@@ -244,6 +244,11 @@ namespace Tallenor.Framework
         public bool AgreeFriendInvite(uint qq, byte answer, string message = "")
         {
             SendCommand(AccountCommand.AnswerFriend, qq, answer, message);
+            if (answer == 4)
+            {
+                // accepted: the asker now has the bot as a friend
+                SDK.OnAddMeFriend(this, new AddMeFriendQQEventArgs { QQ = qq });
+            }
             return true;
         }
 

@@ -127,6 +127,7 @@ namespace App.Net.Factory
 					case CommandCode.Command60:
 						packet = new Command60Packets.Command60Packet(client, request, data);
 						break;
+					case CommandCode.StatusNotice:
 					case CommandCode.ClusterMessage:
 						packet = new ClusterProtocol.ClusterPacket(client, request, data);
 						break;
