@@ -60,9 +60,10 @@ namespace Tallenor.Tests
 
         T Stored<T>(string sql) { using (var db = new DbBase()) return db.Conn.Query<T>(sql, new { g = (long)group }).FirstOrDefault(); }
 
-        /// <summary>the jobs at the stand-in: a card change by a member is warned and kicked; the lock command stores and sets the card</summary>
+        /// <summary>the jobs at the stand-in: the owner shows and sets the settings; the lock command (admin, owner) stores and sets the card;
+        /// a card change by a member is warned and kicked, by the owner left alone</summary>
         [Fact]
-        public void CardChangeIsWarnedAndKicked_AndTheLockCommandSetsTheCard()
+        public void CardChangeIsWarnedAndKicked_AndTheOwnersAndAdminsCommandsSetAndLock()
         {
             const uint G = QQTestHost.GroupNumber, M = QQTestHost.MemberQQ;
             void Clear() { using (var db = new DbBase()) db.Conn.Execute("delete from ClusterConfig where ExternalId=@g; delete from Cards where ExternalId=@g", new { g = (long)G }); }
@@ -75,12 +76,17 @@ namespace Tallenor.Tests
                     host.Deliver("group " + G + " " + QQTestHost.AdminQQ + " 锁定 " + M + " 小 明");
                     var card = host.Next("card");
                     Assert.Equal(M + ":小 明", card?.Target + ":" + card?.Text);
-                    host.Deliver("group " + G + " " + QQTestHost.AdminQQ + " 锁定 " + M);
+                    host.Deliver("group " + G + " " + QQTestHost.OwnerQQ + " 锁定 " + M);
                     Assert.Equal("新人", host.Next("card")?.Text);
+                    host.Deliver("group " + G + " " + QQTestHost.OwnerQQ + " #名片锁定 警告消息=[QQ] 改回来");
+                    Assert.Equal("设置完成", host.Next("group-message")?.Text);
+                    host.Deliver("group " + G + " " + QQTestHost.OwnerQQ + " #名片锁定");
+                    Assert.Equal("指令:锁定\n默认名片:新人\n警告消息:[QQ] 改回来\n踢出消息:[QQ] 已踢出\n白名单:", host.Next("group-message")?.Text.Replace("\r", ""));
                     using (var db = new DbBase())
                         Assert.Equal("新人", db.Conn.Query<string>("select Card from Cards where ExternalId=@g and OwnerId=@m", new { g = (long)G, m = (long)M }).Single());
+                    host.Deliver("card " + G + " " + QQTestHost.OwnerQQ + " 乱改");
                     host.Deliver("card " + G + " 10005 乱改");
-                    Assert.EndsWith("10005 请改回名片", host.Next("group-message")?.Text);
+                    Assert.EndsWith("10005 改回来", host.Next("group-message")?.Text);
                     Assert.EndsWith("10005 已踢出", host.Next("group-message")?.Text);
                     Assert.Equal(10005u, host.Next("kick")?.Target);
                 }
@@ -110,11 +116,9 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void SettingsCommand_ShowsAndUpdatesTheGroupsSettings()
+        public void SettingsCommand_UpdatesFromSeveralLines_NotForMembers()
         {
             Enable();
-            Assert.Null(Say(Owner, "#名片锁定"));
-            Assert.Equal("0:指令:锁定\n默认名片:新人\n警告消息:[QQ] 请改回名片\n踢出消息:[QQ] 已踢出\n白名单:", sent.Single().Replace("\r", ""));
             Assert.Null(Say(Owner, "#名片锁定 警告消息=改回来\n踢出消息=\"\"\n白名单=110005,110006\n指令=改名"));
             Assert.Equal("0:设置完成", sent.Last());
             Assert.Equal("改回来", Stored<string>("select Warn from ClusterConfig where ExternalId=@g"));

@@ -55,7 +55,7 @@ namespace Tallenor.Tests
         void Configure(params string[] lines) { foreach (var l in lines) Assert.EndsWith("配置已经成功保存", Say(admin, "签到配置 " + l)); }
         string Private(string text)
         {
-            host.Client.SDK.OnReceiveNormalIM(host.Client, new ReceiveNormalIMQQEventArgs { QQ = admin, Message = text });
+            host.Client.SDK.OnReceiveNormalIM(host.Client, new ReceiveNormalIMQQEventArgs { QQ = QQTestHost.OwnerQQ, Message = text });
             return host.Next("friend-message")?.Text;
         }
 
@@ -109,16 +109,16 @@ namespace Tallenor.Tests
         [Fact]
         public void GroupAdminCommands_SwitchDeleteViewAndConfigure()
         {
-            Assert.EndsWith("已经成功关闭", Say(admin, "关闭"));
+            Assert.EndsWith("已经成功关闭", Say(QQTestHost.OwnerQQ, "关闭"));
             Assert.False(StoredConf().Status);
             Assert.Null(Say(member, "签到", 1000));
             Assert.EndsWith("已经成功开启", Say(admin, "开启"));
             Assert.True(StoredConf().Status);
-            Assert.Contains("获取/失去积分数量：5-20", Say(admin, "查看") + string.Concat(host.Rest().Select(r => r.Text))); // sent in parts
+            Assert.Contains("获取/失去积分数量：5-20", Say(QQTestHost.OwnerQQ, "查看") + string.Concat(host.Rest().Select(r => r.Text))); // sent in parts
             Seed(new ClusterSign { QQ = 20001, LastSentTime = DateTime.Now.AddDays(-10), LastSignTime = DateTime.Now.AddDays(-10) });
             Seed(new ClusterSign { QQ = 20002, LastSentTime = DateTime.Now, LastSignTime = DateTime.Now.AddDays(-10) });
             Seed(new ClusterSign { QQ = 20003, LastSentTime = DateTime.Now, LastSignTime = DateTime.Now });
-            Assert.EndsWith("已经删除1个用户", Say(admin, "删3"));
+            Assert.EndsWith("已经删除1个用户", Say(QQTestHost.OwnerQQ, "删3"));
             Assert.Null(Row(20001));
             Assert.EndsWith("已经删除1个用户", Say(admin, "清掉3"));
             Assert.Null(Row(20002));
@@ -129,7 +129,7 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void PrivateCommand_SetsTheGroupWithSeveralLines()
+        public void PrivateCommand_FromTheOwner_SetsTheGroupWithSeveralLines()
         {
             Assert.Equal("配置已经成功保存", Private("签到配置:" + gid + "\n打卡命令:^打卡$\n每X天加等级进度:0 5 9\nTop:3"));
             var c = StoredConf();
@@ -177,10 +177,10 @@ namespace Tallenor.Tests
         [Fact]
         public void Rankings_ListOnlyThisGroup_InOrder()
         {
-            Seed(new ClusterSign { QQ = 20001, SignCount = 1, MonthSignCount = 1, LastSentTime = DateTime.Now });
-            Seed(new ClusterSign { QQ = 20002, SignCount = 5, MonthSignCount = 5, LastSentTime = DateTime.Now });
-            Seed(new ClusterSign { QQ = 20003, SignCount = 9, MonthSignCount = 9, LastSentTime = DateTime.Now }, 654321);
-            foreach (var t in new[] { "排名", "本月排名" })
+            Seed(new ClusterSign { QQ = 20001, SignCount = 1, MonthSignCount = 1, Continue = 1, MonthSentCount = 1, LastSignTime = DateTime.Now.AddDays(-1), LastSentTime = DateTime.Now });
+            Seed(new ClusterSign { QQ = 20002, SignCount = 5, MonthSignCount = 5, Continue = 5, MonthSentCount = 5, LastSignTime = DateTime.Now, LastSentTime = DateTime.Now });
+            Seed(new ClusterSign { QQ = 20003, SignCount = 9, MonthSignCount = 9, Continue = 9, MonthSentCount = 9, LastSignTime = DateTime.Now, LastSentTime = DateTime.Now }, 654321);
+            foreach (var t in new[] { "排名", "本月排名", "今日排名", "签到排名", "本月发言" })
             {
                 var text = Say(member, t);
                 Assert.InRange(text.IndexOf("(20002)"), 0, text.IndexOf("(20001)"));

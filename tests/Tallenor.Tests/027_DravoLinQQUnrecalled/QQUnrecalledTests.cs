@@ -30,14 +30,14 @@ namespace Tallenor.Tests
         static bool Quiet(QQTestHost h) => !h.Rest().Any(r => r.Kind == "group-message" || r.Kind == "mute");
 
         [Fact]
-        public void OnAndOffCommands_FromAnAdmin_AddAndRemoveTheGroupAndReply()
+        public void OnAndOffCommands_FromAnAdminAndTheOwner_AddAndRemoveTheGroupAndReply()
         {
             using (var h = Host())
             {
                 Say(h, Admin, "开启防撤回");
                 Assert.Contains("防撤回功能开启成功。", h.Next("group-message").Text);
                 Assert.Contains("\"QunID\":[" + Gid + "]", Saved());
-                Say(h, Admin, "关闭防撤回");
+                Say(h, QQTestHost.OwnerQQ, "关闭防撤回");
                 Assert.Contains("防撤回功能关闭成功。", h.Next("group-message").Text);
                 Assert.Contains("\"QunID\":[]", Saved());
             }
@@ -88,11 +88,12 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void RecallsOfAdmins_AndInGroupsNotEnabled_AreLeftAlone()
+        public void RecallsOfAdminsAndTheOwner_AndInGroupsNotEnabled_AreLeftAlone()
         {
             using (var h = Host("true"))
             {
                 Recall(h, Admin, "withdrawn");
+                Recall(h, QQTestHost.OwnerQQ, "withdrawn");
                 Recall(h, 10006, "withdrawn", 654321);
                 Assert.True(Quiet(h));
             }

@@ -41,9 +41,9 @@ namespace Tallenor.Sign
         public string Lang11 { get; set; } = "本月排名";
         public string Lang12 { get; set; } = "本月排名：\n<repeater>#用户昵称#(#用户QQ#) 本月签到#本月签到次数#次\n</repeater>完";
         public string Lang13 { get; set; } = "今日排名";
-        public string Lang14 { get; set; } = "今日排名：\n<repeater>#用户昵称#(#用户QQ#) 上次签到#上次签到时间#\n</repeater>完";
+        public string Lang14 { get; set; } = "今日排名：\n<repeater>#用户昵称#(#用户QQ#) 连续签到#当前连续签到#天\n</repeater>完";
         public string Lang15 { get; set; } = "签到排名";
-        public string Lang16 { get; set; } = "签到排名：\n<repeater>#用户昵称#(#用户QQ#) 连续签到#当前连续签到#天\n</repeater>完";
+        public string Lang16 { get; set; } = "签到排名：\n<repeater>#用户昵称#(#用户QQ#) 上次签到#上次签到时间#\n</repeater>完";
         public string Lang17 { get; set; } = "本月发言";
         public string Lang18 { get; set; } = "本月发言：\n<repeater>#用户昵称#(#用户QQ#) 本月发言#本月发言次数#次\n</repeater>完";
         public string Lang19 { get; set; } = "签到说明";
