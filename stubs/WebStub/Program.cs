@@ -56,6 +56,9 @@ namespace Tallenor.WebStub
             Routes.Agent();
             Routes.Chat();
             Routes.Bianmin();
+            Routes.Faq();
+            Routes.Pay();
+            Routes.Yule();
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Log("WebStub, a stand-in for third-party web services, on 127.0.0.1:" + port);

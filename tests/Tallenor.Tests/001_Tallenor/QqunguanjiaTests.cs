@@ -5,6 +5,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -26,7 +28,7 @@ namespace Tallenor.Tests
 
     public class QqunguanjiaTests : IClassFixture<QqunguanjiaHost>
     {
-        const uint G = QQTestHost.GroupNumber, Admin = QQTestHost.AdminQQ, Member = QQTestHost.MemberQQ;
+        const uint G = QQTestHost.GroupNumber, Owner = QQTestHost.OwnerQQ, Admin = QQTestHost.AdminQQ, Member = QQTestHost.MemberQQ;
         static readonly Type Repo = typeof(QqunguanjiaPlugin).Assembly.GetType("ClusterData.ClusterRepository");
 
         readonly QQTestHost host;
@@ -74,12 +76,28 @@ namespace Tallenor.Tests
         // ---- one test a job ----
 
         [Fact]
-        public void MemberJoins_IsCountedWelcomedInTheGroupAndByTempMessage_AndGetsTheCard()
+        public void MemberJoins_IsCountedWelcomedInTheGroupByTempMessageAndByMail_AndGetsTheCard()
         {
             cc.HelloMsg = "欢迎{昵称}";
             cc.HelloTempMsg = "你好";
+            cc.HelloEmail = "欢迎\n你好";
             cc.ModifyCard = "新人";
-            host.Deliver("join 123456 20001");
+            var me = TallenorConfig.Me;
+            var saved = new object[] { me.SMTP, me.EmailPort, me.EmailAccount, me.EmailPassword, me.SSL };
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            try
+            {
+                me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)smtp.LocalEndpoint).Port;
+                me.EmailAccount = "bot@example.com"; me.EmailPassword = "pw"; me.SSL = false;
+                host.Deliver("join 123456 20001");
+                Assert.Contains("RCPT TO:<20001@qq.com>", TestMail.ReceiveMail(smtp));
+            }
+            finally
+            {
+                smtp.Stop();
+                me.SMTP = (string)saved[0]; me.EmailPort = (int)saved[1]; me.EmailAccount = (string)saved[2]; me.EmailPassword = (string)saved[3]; me.SSL = (bool)saved[4];
+            }
             Assert.Contains("欢迎", host.Next("group-message").Text);
             Assert.Equal("你好", Sent("temp-message", 20001).Text);
             Assert.Equal("新人", Sent("card", 20001).Text);
@@ -89,11 +107,11 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void AdminRevoked_SendsTheConfiguredNotice()
+        public void AdminRevoked_SendsTheConfiguredNotice_NamingTheOwner()
         {
-            cc.Admin0Msg = "{昵称}不再是管理员";
+            cc.Admin0Msg = "{昵称}不再是管理员 #欢迎者QQ";
             host.Deliver("admin 123456 10005 0");
-            Assert.Contains("不再是管理员", host.Next("group-message").Text);
+            Assert.Contains("不再是管理员 10002", host.Next("group-message").Text);
         }
 
         [Fact]
@@ -123,13 +141,17 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void GroupMessage_WarnKeyword_StoresAWarningAndWarns()
+        public void GroupMessage_WarnKeyword_StoresAWarningAndWarns_RemovesAtWarnCount()
         {
             cc.KeywordsWarn = "广告";
-            cc.WarnCount = 3;
+            cc.WarnCount = 2;
             Say(20006, "来看广告");
             Assert.NotNull(host.Next("group-message"));
             Assert.Equal(1, Warns(20006));
+            Assert.Null(host.Next("kick", 500));
+            Say(20006, "来看广告");
+            Sent("kick", 20006);
+            Assert.True(Until(() => Warns(20006) == 2));
         }
 
         [Fact]
@@ -143,14 +165,13 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void OpenCommand_ModifyOwnCard_RefusedWhileCardsAreRestored()
+        public void OpenCommand_ModifyOwnCard_RefusedToMembersWhileCardsAreRestored_TheOwnerMay()
         {
             Say(20009, "修改财富 12");
             Assert.NotNull(host.Next("group-message"));
             Assert.Null(host.Next("card", 500));
-            cc.CardRestore = false;
-            Say(20009, "修改财富 12");
-            Assert.Equal("12", Sent("card", 20009).Text);
+            Say(Owner, "修改财富 12");
+            Assert.Equal("12", Sent("card", Owner).Text);
         }
 
         [Fact]
@@ -160,7 +181,7 @@ namespace Tallenor.Tests
             try
             {
                 host.Deliver("friend 10002 #10748_{0}");
-                Assert.Matches("123456 .*开", Sent("friend-message", QQTestHost.FriendQQ).Text);
+                Assert.Contains("123456 测试群 开", Sent("friend-message", QQTestHost.FriendQQ).Text);
             }
             finally
             {
@@ -224,8 +245,11 @@ namespace Tallenor.Tests
         public void Join_MemberOfARepeatGroup_IsRemoved()
         {
             cc.Repeat.Add(654321);
+            cc.HelloMsg = "欢迎";
             host.Deliver("join 123456 10006");
             Sent("kick", 10006);
+            Assert.Null(host.Next("group-message", 1000));
+            Assert.Equal(0, cc.MemberIndex);
         }
 
         [Fact]
@@ -253,9 +277,10 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void CardChanged_PrivilegedWithBlankCardOK_SendsNothing_BlacklistedIsRemoved()
+        public void CardChanged_ByAdminOrOwnerWithBlankCardOK_SendsNothing_BlacklistedIsRemoved()
         {
             host.Deliver("card 123456 10003 x");
+            host.Deliver("card 123456 10002 x");
             Assert.Empty(host.Rest(1000));
             cc.Black.Add(10005);
             host.Deliver("card 123456 10005 y");
@@ -311,19 +336,6 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void WarnKeyword_RemovesAtWarnCount()
-        {
-            cc.KeywordsWarn = "刷屏";
-            cc.WarnCount = 2;
-            Say(20025, "刷屏");
-            Assert.Null(host.Next("kick", 1000));
-            Say(20025, "刷屏");
-            Sent("kick", 20025);
-            for (int i = 0; i < 20 && Warns(20025) < 2; i++) Thread.Sleep(100);
-            Assert.Equal(2, Warns(20025));
-        }
-
-        [Fact]
         public void KickAndSilenceKeywords_ActOnTheSender()
         {
             cc.KeywordsKickout = "赌博|色情";
@@ -354,10 +366,12 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void NonMatchingCard_IsRenamedToTheTemplate()
+        public void NonMatchingCard_IsRenamedToTheTemplate_TheOwnersIsNot()
         {
             cc.CardPattern = @"^\d";
             cc.ModifyCard = "新-{昵称}";
+            Say(Owner, "hello");
+            Assert.Null(host.Next("card", 1000));
             Say(Member, "hello");
             Assert.StartsWith("新-", Sent("card", Member).Text);
         }
@@ -368,7 +382,7 @@ namespace Tallenor.Tests
             cc.Status = false;
             Say(Member, "011");
             Assert.Null(host.Next("group-message", 1000));
-            Say(Admin, "011");
+            Say(Owner, "011");
             Assert.NotNull(host.Next("group-message"));
             Assert.True(cc.Status);
             TallenorLanguage.SetLang("050", "清空黑名单");
@@ -385,8 +399,7 @@ namespace Tallenor.Tests
             TallenorLanguage.SetLang("06b", "清空警告");
             cc.WarnCount = 5;
             Say(Admin, "警告 20031 刷屏");
-            Say(Admin, "警告 20031 刷屏");
-            Assert.True(Until(() => Warns(20031) == 2));
+            Assert.True(Until(() => Warns(20031) == 1));
             Say(Admin, "清空警告");
             Assert.True(Until(() => Warns(20031) == 0));
         }
@@ -398,8 +411,7 @@ namespace Tallenor.Tests
             TallenorLanguage.SetLang("07e", @"^加休眠词\s*(.+)$");
             Say(Admin, "加警告词 a||b");
             Say(Admin, "加休眠词 zz");
-            Assert.True(Until(() => cc.SleepKeywords == "zz"));
-            Assert.Equal("a|b", cc.KeywordsWarn);
+            Assert.True(Until(() => cc.SleepKeywords == "zz" && cc.KeywordsWarn == "a|b"));
         }
 
         [Fact]

@@ -127,17 +127,7 @@ namespace Tallenor.Tests
         public void ShowForm_OpensTheSettingsFormWhichSavesOnClose()
         {
             Start();
-            Form shown = null;
-            var t = new Timer { Interval = 300 };
-            t.Tick += (s, e) =>
-            {
-                t.Stop();
-                shown = Application.OpenForms.Cast<Form>().LastOrDefault();
-                shown.Controls.Find("textBoxTempChatRaply", false).Single().Text = "稍后回复";
-                shown.Close();
-            };
-            t.Start();
-            Assert.True(plugin.ShowForm());
+            var shown = FormTest.ShowAndClose(plugin.ShowForm, f => f.Controls.Find("textBoxTempChatRaply", false).Single().Text = "稍后回复");
             Assert.Equal("AutoReplySettingsForm", shown?.GetType().Name);
             Assert.Equal("稍后回复", PluginConfig.FromFile<RobotConfig>().TempReply);
         }

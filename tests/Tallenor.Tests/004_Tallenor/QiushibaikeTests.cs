@@ -45,21 +45,14 @@ namespace Tallenor.Tests
         public void ShowForm_SavesTheCheckedGroupsHoursAndSleeps()
         {
             Record.Exception(() => plugin.Start());
-            Form shown = null;
-            var t = new Timer { Interval = 300 };
-            t.Tick += (s, e) =>
+            var shown = FormTest.ShowAndClose(plugin.ShowForm, f =>
             {
-                t.Stop();
-                shown = Application.OpenForms.Cast<Form>().Last();
-                var list = shown.Controls.OfType<ListView>().Single();
-                list.Items.Cast<ListViewItem>().Single(i => i.Text == "4000100").Checked = true;
-                var hours = shown.Controls.OfType<CheckedListBox>().Single();
+                f.Controls.OfType<ListView>().Single().Items.Cast<ListViewItem>().Single(i => i.Text == "4000100").Checked = true;
+                var hours = f.Controls.OfType<CheckedListBox>().Single();
                 for (int i = 0; i < 24; i++) hours.SetItemChecked(i, i == 8);
-                shown.Controls.OfType<NumericUpDown>().Single(n => n.Name == "nudSleep1").Value = 30;
-                shown.Controls.OfType<Button>().Single().PerformClick();
-            };
-            t.Start();
-            Assert.True(plugin.ShowForm());
+                f.Controls.OfType<NumericUpDown>().Single(n => n.Name == "nudSleep1").Value = 30;
+                f.Controls.OfType<Button>().Single().PerformClick();
+            });
             Assert.Equal("ConfigForm", shown?.GetType().Name);
             var saved = PluginConfig.Init<QiushibaikeConfig>();
             Assert.Equal(new uint[] { 4000100 }, saved.ExternalIds);

@@ -136,19 +136,12 @@ namespace Tallenor.Tests
                 Assert.True(db.Conn.TableExists("ClusterConfig"));
                 Assert.True(db.Conn.TableExists("Cards"));
             }
-            Form shown = null;
-            var t = new System.Windows.Forms.Timer { Interval = 300 };
-            t.Tick += (s, e) =>
+            Assert.NotNull(FormTest.ShowAndClose(plugin.ShowForm, f =>
             {
-                t.Stop();
-                shown = Application.OpenForms.Cast<Form>().LastOrDefault();
-                var list = (ListView)shown.Controls.Find("lst_bind", false).Single();
+                var list = (ListView)f.Controls.Find("lst_bind", false).Single();
                 list.Items.Cast<ListViewItem>().Single(i => i.Text == group.ToString()).Selected = true;
                 list.ContextMenuStrip.Items["mi_switch"].PerformClick();
-                shown.Close();
-            };
-            t.Start();
-            Assert.True(plugin.ShowForm());
+            }));
             Assert.Equal(0L, Stored<long>("select Off from ClusterConfig where ExternalId=@g"));
             Assert.Null(Say(Owner, "#名片锁定"));
             Assert.StartsWith("0:指令:true", sent.Single());

@@ -127,23 +127,8 @@ namespace Tallenor.Tests
         {
             Start(c => { });
             File.Delete(SettingsFile);
-            Assert.IsType<Form1>(ShowAndClose(plugin.ShowForm));
+            Assert.IsType<Form1>(FormTest.ShowAndClose(plugin.ShowForm));
             Assert.True(File.Exists(SettingsFile));
-        }
-
-        /// <summary>Runs ShowForm as the main window's button does and closes the window it opens; returns that window.</summary>
-        static System.Windows.Forms.Form ShowAndClose(Func<bool> show)
-        {
-            System.Windows.Forms.Form shown = null;
-            EventHandler idle = (s, e) => shown = shown ?? System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault();
-            var timer = new System.Windows.Forms.Timer { Interval = 300 };
-            timer.Tick += (s, e) => { idle(s, e); System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault()?.Close(); };
-            System.Windows.Forms.Application.Idle += idle;
-            timer.Start();
-            show();
-            timer.Stop();
-            System.Windows.Forms.Application.Idle -= idle;
-            return shown;
         }
 }
 }

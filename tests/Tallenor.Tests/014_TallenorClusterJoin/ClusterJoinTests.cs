@@ -96,23 +96,8 @@ namespace Tallenor.Tests
         {
             Start(new Tallenor.ClusterJoin.ClusterJoin());
             File.Delete(SettingsFile);
-            Assert.IsType<ClusterJoinUi.ClusterJoinListForm>(ShowAndClose(plugin.ShowForm));
+            Assert.IsType<ClusterJoinUi.ClusterJoinListForm>(FormTest.ShowAndClose(plugin.ShowForm));
             Assert.Single(PluginConfig.FromFile<ClusterJoinConfig>().ClusterJoins);
-        }
-
-        /// <summary>Runs ShowForm as the main window's button does and closes the window it opens; returns that window.</summary>
-        static System.Windows.Forms.Form ShowAndClose(Func<bool> show)
-        {
-            System.Windows.Forms.Form shown = null;
-            EventHandler idle = (s, e) => shown = shown ?? System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault();
-            var timer = new System.Windows.Forms.Timer { Interval = 300 };
-            timer.Tick += (s, e) => { idle(s, e); System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault()?.Close(); };
-            System.Windows.Forms.Application.Idle += idle;
-            timer.Start();
-            show();
-            timer.Stop();
-            System.Windows.Forms.Application.Idle -= idle;
-            return shown;
         }
 }
 }

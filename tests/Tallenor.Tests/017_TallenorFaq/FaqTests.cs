@@ -1,8 +1,10 @@
 // Tests of 017_TallenorFaq (FaqPlugin): loaded and started by the host (word dictionary folder present),
-// questions and admin commands delivered at the QQ stand-in; the index lives in Data\Faq beside Tallenor.exe.
+// questions and admin commands delivered at the QQ stand-in, the dictionary download answered by the web stand-in
+// (bin/WebStub); the index lives in Data\Faq beside Tallenor.exe.
 using System;
 using System.Linq;
 using System.IO;
+using System.Net;
 using System.Threading;
 using Tallenor.Faq;
 using Tallenor.Framework;
@@ -61,8 +63,7 @@ namespace Tallenor.Tests
         [Fact]
         public void QuestionWithAnAnswerIsAnsweredOtherwiseDefaultReplyAndLogged()
         {
-            // Stored; the reply 添加1条问答成功 is not sent yet: 007's QQClient.DownloadQQImages throws "no image server" first.
-            Private(Admin, "+答怎么签到\t发送签到两个字", 1000);
+            Assert.Equal("添加1条问答成功", Private(Admin, "+答怎么签到\t发送签到两个字"));
             // Answered and not logged; a question without an answer gets the default reply and is logged.
             Assert.EndsWith(" #答发送签到两个字", Group(QQTestHost.MemberQQ, "#问怎么签到"));
             Assert.EndsWith(" 没有找到结果", Group(QQTestHost.MemberQQ, "#问天气预报"));
@@ -103,33 +104,34 @@ namespace Tallenor.Tests
         [Fact]
         public void ShowFormOpensTheFaqWindow()
         {
-            Assert.IsType<FaqManagement.FaqManagerForm>(ShowAndClose(plugin.ShowForm));
+            Assert.IsType<FaqManagement.FaqManagerForm>(FormTest.ShowAndClose(plugin.ShowForm));
         }
 
         [Fact]
-        public void StartWithoutTheDictionaryOpensTheDownloadAndStopsWhenItFails()
+        public void StartWithoutTheDictionaryDownloadsItFromTheWebStandIn()
         {
+            plugin.Stop();
             Directory.Delete(Util.MapPath("Dict", false), true);
-            var other = PluginUtil.CreatePluginInstance(typeof(FaqPlugin).Assembly);
-            other.InitQQClient(new QQClient(17001, "pw"));
-            bool started = true;
-            Assert.IsType<FormDownload>(ShowAndClose(() => started = other.Start()));
-            Assert.False(started);
-        }
-
-        /// <summary>Runs ShowForm as the main window's button does and closes the window it opens; returns that window.</summary>
-        static System.Windows.Forms.Form ShowAndClose(Func<bool> show)
-        {
-            System.Windows.Forms.Form shown = null;
-            EventHandler idle = (s, e) => shown = shown ?? System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault();
-            var timer = new System.Windows.Forms.Timer { Interval = 300 };
-            timer.Tick += (s, e) => { idle(s, e); System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault()?.Close(); };
-            System.Windows.Forms.Application.Idle += idle;
-            timer.Start();
-            show();
-            timer.Stop();
-            System.Windows.Forms.Application.Idle -= idle;
-            return shown;
+            var port = ChildProcess.FreePort();
+            var old = WebRequest.DefaultWebProxy;
+            using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+            {
+                try
+                {
+                    stub.WaitFor("127.0.0.1:" + port);
+                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+                    bool started = false;
+                    // the download window closes itself once the zip is unpacked (or fails); 20 s at most
+                    Assert.IsType<FormDownload>(FormTest.ShowAndClose(() => started = plugin.Start(), wait: 20000));
+                    Assert.True(started);
+                    Assert.True(Directory.Exists(Util.MapPath("Dict", false)));
+                    stub.WaitFor("GET http://www.plugins.example/Plugins/Faq/Dict/latest.zip");
+                }
+                finally
+                {
+                    WebRequest.DefaultWebProxy = old;
+                }
+            }
         }
 }
 }

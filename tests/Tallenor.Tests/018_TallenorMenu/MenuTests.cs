@@ -82,13 +82,7 @@ namespace Tallenor.Tests
         [Fact]
         public void ShowFormOpensTheSettingsFormWhichSavesOnClosing()
         {
-            Form shown = null;
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) => { shown = Application.OpenForms.Cast<Form>().LastOrDefault(); shown?.Close(); };
-            timer.Start();
-            plugin.ShowForm();
-            timer.Stop();
-            Assert.IsType<FormConfig>(shown);
+            Assert.IsType<FormConfig>(FormTest.ShowAndClose(plugin.ShowForm));
             Assert.True(File.Exists(SettingsFile));
         }
 

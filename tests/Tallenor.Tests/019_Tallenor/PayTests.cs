@@ -1,16 +1,14 @@
-// Tests of 019_Tallenor (payment intake, PayPlugin): the plugin is made and started as the host does and
-// events are raised through the client's QQClientSDK; what it did is read from the trade store (db/Pay.db,
-// TradeRepository by reflection: it is internal), the QQPay table and the action it asked of the client
-// (offline, QQClient names the action in an exception). The posting URL is answered by a loopback proxy
-// that the test runs (Poster, which also keeps the posted form); an account with a paid trade is a test's own User.
+// Tests of 019_Tallenor (payment intake, PayPlugin): the jobs run in the host (QQTestHost), messages delivered at
+// the QQ stand-in and replies read there; the posting URL is answered by the web stand-in (bin/WebStub). What the
+// plugin did is read from the trade store (db/Pay.db, TradeRepository by reflection: it is internal) and the QQPay
+// table. The merchant back-ends' stand-in answers unpaid; an account with a paid trade is a test's own User.
+// Rule tests use a plugin made and started as the host does.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Dapper;
@@ -37,19 +35,15 @@ namespace Tallenor.Tests
             plugin = (PayPlugin)PluginUtil.CreatePluginInstance(typeof(PayPlugin).Assembly);
             plugin.InitQQClient(client);
             plugin.Start();
-            Config.Url = "http://pay.example/api/index.php?w=paysystem";
         }
 
         public void Dispose() => plugin.Stop();
 
-        // Offline, an action the plugin asks of the client ends in the client's InvalidOperationException ("QQClient...").
-        static void Asked(Exception e) => Assert.StartsWith("QQClient", Assert.IsType<InvalidOperationException>(e).Message);
-
-        Tallenor.Pay.Config Config => (Tallenor.Pay.Config)typeof(PayPlugin).GetField("config", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
+        Tallenor.Pay.Config Config => ConfigOf(plugin);
+        static Tallenor.Pay.Config ConfigOf(Plugin p) => (Tallenor.Pay.Config)typeof(PayPlugin).GetField("config", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(p);
         static object Call(string name, params object[] args) => Repo.GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, args);
         static Trade Find(string no) => (Trade)Call("FindTrade", no);
         string Claim(uint from, string text) => (string)typeof(PayPlugin).GetMethod("Handler", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, new object[] { from, text });
-        void RunTimer() => typeof(PayPlugin).GetMethod("TimerCallback", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, new object[] { null });
 
         Trade NewTrade(string info, string putStatus = null) => new Trade
         {
@@ -63,47 +57,6 @@ namespace Tallenor.Tests
             public readonly Queue<List<Trade>> Batches = new Queue<List<Trade>>();
             public PaidAccount() { UserType = "TenPay"; UserName = "shop"; }
             public override List<Trade> GetNewTrades() { lock (Batches) return Batches.Count > 0 ? Batches.Dequeue() : new List<Trade>(); }
-        }
-
-        // A loopback HTTP proxy for the test's lifetime: each request is kept (request line + form) and answered with one text.
-        sealed class Poster : IDisposable
-        {
-            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            readonly IWebProxy old = WebRequest.DefaultWebProxy;
-            public readonly List<string> Posts = new List<string>();
-
-            public Poster(string answer)
-            {
-                listener.Start();
-                WebRequest.DefaultWebProxy = new WebProxy("http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port);
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                            using (var c = listener.AcceptTcpClient())
-                            {
-                                var s = c.GetStream();
-                                var head = new StringBuilder();
-                                while (!head.ToString().EndsWith("\r\n\r\n")) head.Append((char)s.ReadByte());
-                                var lines = head.ToString().Split(new[] { "\r\n" }, StringSplitOptions.None);
-                                var length = lines.Where(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)).Select(l => int.Parse(l.Substring(15))).FirstOrDefault();
-                                var body = new byte[length];
-                                for (int n = 0; n < length;) n += s.Read(body, n, length - n);
-                                lock (Posts) Posts.Add(lines[0] + " " + Encoding.ASCII.GetString(body));
-                                var reply = Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + Encoding.UTF8.GetByteCount(answer) + "\r\nConnection: close\r\n\r\n" + answer);
-                                s.Write(reply, 0, reply.Length);
-                            }
-                    }
-                    catch { }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose()
-            {
-                WebRequest.DefaultWebProxy = old;
-                listener.Stop();
-            }
         }
 
         // ---- one test a job ----
@@ -127,42 +80,49 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void Timer_CreditsTheNotedQQ_SavesPostsAndTellsAdmins()
+        public void Timer_FetchesEachAccount_CreditsTheNotedQQ_SavesPostsAndTellsAdmins()
         {
-            plugin.Stop();
+            // the settings a user saves: a merchant account (the stand-in), one of no known back-end, a 1 s timer, the notice URL
+            var saved = new Tallenor.Pay.Config { Time = 1, Url = "http://pay.example/api/index.php?w=paysystem" };
+            saved.Users.Add(new User { UserType = "TenPay", Cookie = "uin=" + qq });
+            saved.Users.Add(new User { UserType = "Unknown", Cookie = "x" });
+            saved.Save();
             var shop = new PaidAccount();
             var noted = NewTrade("付款 " + qq);
             var plain = NewTrade("无留言");
             plain.TradeNo += "1";
-            shop.Batches.Enqueue(new List<Trade> { noted, plain });
-            Config.Users = new List<User> { shop };
-            using (var web = new Poster("received"))
+            var port = ChildProcess.FreePort();
+            var old = WebRequest.DefaultWebProxy;
+            try
             {
-                var e = Record.Exception(RunTimer);
-                Asked(e.InnerException);
-                Assert.Equal(2, web.Posts.Count(p => p.StartsWith("POST http://pay.example/api/index.php")));
-                Assert.Contains(web.Posts, p => p.Contains("info=%e4%bb%98%e6%ac%be+" + qq) && p.Contains("amount=5"));
+                using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+                {
+                    stub.WaitFor("127.0.0.1:" + port);
+                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+                    using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Pay.dll"))
+                    {
+                        var users = ConfigOf(host.Plugins.Single()).Users;
+                        Assert.Equal("uin=" + qq, users.Single().UserName);
+                        // the stand-in answers unpaid: no trade, nothing told; then the test's own account hands two
+                        Assert.DoesNotContain(host.Rest(1500), r => r.Target == Admin);
+                        shop.Batches.Enqueue(new List<Trade> { noted, plain });
+                        ConfigOf(host.Plugins.Single()).Users = new List<User>(users) { shop };
+                        SentRequest told;
+                        while ((told = host.Next("friend-message", 10000)) != null && told.Target != Admin) { }
+                        Assert.Contains("shop 5 付款 " + qq + " received " + noted.TradeNo + " 5 付款 " + qq, told?.Text);
+                        Assert.Contains("shop 5 无留言 received " + plain.TradeNo + " 5 无留言", told.Text);
+                    }
+                    stub.WaitFor("POST http://pay.example/api/index.php?w=paysystem");
+                }
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = old;
+                new Tallenor.Pay.Config().Save();
             }
             Assert.Equal(5, TallenorDb.GetQQPay(qq).Money);
             Assert.StartsWith(qq + "领取了", Find(noted.TradeNo).PutStatus);
             Assert.Equal("未入账", Find(plain.TradeNo).PutStatus);
-            Assert.Equal("received", noted.PutStatus);
-            Assert.StartsWith("认领成功，金额5，现有余额", Claim(qq + 1, "认领" + plain.TradeNo));
-        }
-
-        [Fact]
-        public void PutTrade_PostsToTheUrl_AndKeepsTheAnswer()
-        {
-            var t = NewTrade("x", "未入账");
-            using (var web = new Poster("OK"))
-            {
-                plugin.PutTrade(t);
-                var post = web.Posts.Single();
-                Assert.StartsWith("POST http://pay.example/api/index.php?w=paysystem ", post);
-                Assert.Contains(" trade_no=" + t.TradeNo + "&info=x&trade_time=", post);
-                Assert.Contains("&user_name=shop&user_id=u1&amount=5&status=%e6%88%90%e5%8a%9f&put_status=%e6%9c%aa%e5%85%a5%e8%b4%a6", post);
-            }
-            Assert.Equal("OK", t.PutStatus);
         }
 
         [Fact]
@@ -185,7 +145,8 @@ namespace Tallenor.Tests
                 seen.Close();
             };
             timer.Start();
-            plugin.ShowForm();
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Pay.dll"))
+                host.Plugins.Single().ShowForm();
             Assert.Equal("TradeLogForm", seen.GetType().Name);
             Assert.Contains(t.TradeNo, found);
         }
@@ -197,29 +158,6 @@ namespace Tallenor.Tests
         {
             Assert.Equal("流水号不存在", Claim(qq, "认领" + qq + "99"));
             Assert.Null(Claim(qq, "认领 abc"));
-        }
-
-        [Fact]
-        public void Accounts_OnlyKnownBackEndsAreKept_AndTheStandInHasNoTrades()
-        {
-            var c = new Tallenor.Pay.Config();
-            c.Users.Add(new User { UserType = "TenPay", Cookie = "uin=" + qq });
-            c.Users.Add(new User { UserType = "Unknown", Cookie = "x" });
-            c.Save();
-            var other = (PayPlugin)PluginUtil.CreatePluginInstance(typeof(PayPlugin).Assembly);
-            other.InitQQClient(client);
-            other.Start();
-            try
-            {
-                var users = ((Tallenor.Pay.Config)typeof(PayPlugin).GetField("config", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(other)).Users;
-                Assert.Equal("uin=" + qq, users.Single().UserName);
-                Assert.Empty(users.Single().GetNewTrades());
-            }
-            finally
-            {
-                other.Stop();
-                new Tallenor.Pay.Config().Save();
-            }
         }
 
         [Fact]

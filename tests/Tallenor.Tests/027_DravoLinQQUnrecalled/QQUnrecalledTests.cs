@@ -66,10 +66,7 @@ namespace Tallenor.Tests
         {
             using (var h = Host())
             {
-                var t = new Timer { Interval = 500 };
-                t.Tick += (s, e) => { t.Stop(); Application.OpenForms[0].Close(); };
-                t.Start();
-                Assert.True(h.Plugins.Single().ShowForm());
+                Assert.NotNull(FormTest.ShowAndClose(h.Plugins.Single().ShowForm));
                 Assert.Contains("\"SilenceTime\":60", Saved());
             }
         }

@@ -42,7 +42,7 @@ namespace Tallenor.Qqunguanjia
         }
 
         /// <summary>
-        /// 新成员已在 Repeat 中的另一个群: RepeatMsg, then removal from this group.
+        /// 新成员已在 Repeat 中的另一个群: RepeatMsg, then removal from this group (once; Kicked stops the join handling).
         /// </summary>
         private sealed class ClusterJoinContext
         {
@@ -50,15 +50,17 @@ namespace Tallenor.Qqunguanjia
             public ClusterMember ClusterMember;
             public Cluster Cluster;
             public Cluster cluster;
+            public bool Kicked;
 
             internal void KickFromOtherCluster(uint id)
             {
                 Cluster other = Plugin.User.Clusters.FirstOrDefault(t => t.ExternalId == id);
-                if (id == Cluster.ExternalId || other == null || !other.members.Any(t => t.QQ == ClusterMember.QQ)) return;
+                if (Kicked || id == Cluster.ExternalId || other == null || !other.members.Any(t => t.QQ == ClusterMember.QQ)) return;
                 ClusterConfig cc = ClusterRepository.GetConfig(Cluster.ExternalId);
                 if (!string.IsNullOrWhiteSpace(cc.RepeatMsg))
                     Plugin.SendClusterMessage(Cluster, ClusterMember, Plugin.ExpandTemplate(cc, cc.RepeatMsg, Cluster, ClusterMember, null), null, true, true);
                 Plugin.RemoveMember(Cluster.ExternalId, ClusterMember.QQ, false, true);
+                Kicked = true;
             }
         }
 

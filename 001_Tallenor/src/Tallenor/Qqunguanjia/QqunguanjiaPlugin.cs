@@ -104,6 +104,10 @@ namespace Tallenor.Qqunguanjia
 					}
 
 					cc.Repeat.ToList().ForEach(context.KickFromOtherCluster);
+					if (context.Kicked)
+					{
+						return;
+					}
 				}
 				
 				// The index is saved before the messages are sent, so it survives an exception in

@@ -324,11 +324,13 @@ namespace Tallenor.Framework
             return false;
         }
 
-        /// <summary>把消息里的图片、语音存到本地缓存：图片和语音在网上的图片服务器，这里连不上</summary>
-        public void DownloadQQImages(uint qq, string message) => throw new NotSupportedException("QQClient.DownloadQQImages: no image server");
-        public void DownloadQQAudios(uint qq, string message) => throw new NotSupportedException("QQClient.DownloadQQAudios: no image server");
-        public void DownloadClusterImages(uint externalId, string message) => throw new NotSupportedException("QQClient.DownloadClusterImages: no image server");
-        public void DownloadClusterAudios(uint externalId, string message) => throw new NotSupportedException("QQClient.DownloadClusterAudios: no image server");
+        /// <summary>把消息里的图片、语音存到本地缓存：图片和语音在网上的图片服务器，这里连不上，只记日志</summary>
+        public void DownloadQQImages(uint qq, string message) => NoFileServer("DownloadQQImages", qq);
+        public void DownloadQQAudios(uint qq, string message) => NoFileServer("DownloadQQAudios", qq);
+        public void DownloadClusterImages(uint externalId, string message) => NoFileServer("DownloadClusterImages", externalId);
+        public void DownloadClusterAudios(uint externalId, string message) => NoFileServer("DownloadClusterAudios", externalId);
+
+        private static void NoFileServer(string action, uint from) => QQLog.Write("QQClient.{0}: no file server; nothing fetched from {1}", action, from);
 
         /// <summary>
         /// @某人 的消息文字
