@@ -1,8 +1,7 @@
 // Tests of 023_Tallenor (daily check-in, SignPlugin): the host runs the plugin (QQTestHost), group messages are
 // delivered at the QQ stand-in and the replies it received are checked, with the store (ClusterRepository, internal:
 // reached by reflection) and the credits in TallenorDb. Each test starts from default settings and no member rows
-// for the stand-in's group. The stand-in's command line carries no line break: several-line private commands are
-// raised through the host's client (QQClientSDK) and their reply is read at the stand-in.
+// for the stand-in's group. Several-line private commands go to the stand-in with \n for each line break.
 using System;
 using System.Collections;
 using System.Linq;
@@ -55,7 +54,7 @@ namespace Tallenor.Tests
         void Configure(params string[] lines) { foreach (var l in lines) Assert.EndsWith("配置已经成功保存", Say(admin, "签到配置 " + l)); }
         string Private(string text)
         {
-            host.Client.SDK.OnReceiveNormalIM(host.Client, new ReceiveNormalIMQQEventArgs { QQ = QQTestHost.OwnerQQ, Message = text });
+            host.Deliver("friend " + QQTestHost.OwnerQQ + " " + text.Replace("\n", "\\n"));
             return host.Next("friend-message")?.Text;
         }
 
