@@ -15,6 +15,7 @@ namespace Tallenor.ClusterKeywords
         public ClusterKeywordsConfig config;
         Queue queue;
         AutoResetEvent eventer;
+        CancellationTokenSource stopping; // Stop 结束午夜发信循环
         public ClusterKeywordsPlugin()
         {
             this.queue = Queue.Synchronized(new Queue());
@@ -35,7 +36,8 @@ namespace Tallenor.ClusterKeywords
             this.config = Tallenor.Framework.SDK.PluginConfig.FromFile<ClusterKeywordsConfig>();
             this.ReceiveClusterIM += new EventHandler<Tallenor.Framework.SDK.ReceiveClusterIMQQEventArgs>(ClusterKeywordsPlugin_ReceiveClusterIM);
             this.save();
-            this.sendMail();
+            this.stopping = new CancellationTokenSource();
+            this.sendMail(this.stopping.Token);
             return base.Start();
         }
 
@@ -101,14 +103,20 @@ QQ昵称：{2} QQ号：{3}
             });
         }
 
-        void sendMail()
+        public override bool Stop()
+        {
+            this.stopping?.Cancel();
+            return base.Stop();
+        }
+
+        void sendMail(CancellationToken stop)
         {
             Task.Factory.StartNew(() =>
             {
                 var now = DateTime.Now;
                 var next = DateTime.Now.AddDays(1);
                 next = new DateTime(next.Year, next.Month, next.Day);
-                Thread.Sleep(next - now);
+                if (stop.WaitHandle.WaitOne(next - now)) return;
                 var files = new List<string>();
                 this.User.Clusters.ForEach(c =>
                 {
@@ -123,7 +131,7 @@ QQ昵称：{2} QQ号：{3}
                     });
                 }
                 Thread.Sleep(10000);
-                this.sendMail();
+                this.sendMail(stop);
             });
         }
 

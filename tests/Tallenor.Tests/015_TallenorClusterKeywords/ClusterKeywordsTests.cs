@@ -1,14 +1,12 @@
 // Tests of 015_TallenorClusterKeywords (ClusterKeywordsPlugin): loaded and started by the host, group messages delivered
-// at the QQ stand-in; the mail goes to a small SMTP listener on 127.0.0.1 that plays the mail server.
+// at the QQ stand-in; the mail goes to the tests' SMTP listener (TestMail) on 127.0.0.1.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
+using System.Reflection;
 using System.Windows.Forms;
 using Tallenor.ClusterKeywords;
 using Tallenor.Framework;
@@ -78,14 +76,26 @@ namespace Tallenor.Tests
             me.EmailAccount = "bot@example.com";
             me.EmailPassword = "pw";
             me.SSL = false;
-            var mail = Task.Run(() => ReceiveMail(smtp));
             Assert.Null(Say("发送报警邮件"));
-            Assert.True(mail.Wait(10000), "no mail came");
-            Assert.Contains("RCPT TO:<boss@example.com>", mail.Result);
+            var mail = TestMail.ReceiveMail(smtp);
+            Assert.Contains("RCPT TO:<boss@example.com>", mail);
             // The day's log goes as an attachment.
-            Assert.Contains("Content-Disposition: attachment", mail.Result, StringComparison.OrdinalIgnoreCase);
-            Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(LogFile)), string.Concat(mail.Result.Split('\r', '\n')));
+            Assert.Contains("Content-Disposition: attachment", mail, StringComparison.OrdinalIgnoreCase);
+            Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(LogFile)), string.Concat(mail.Split('\r', '\n')));
             smtp.Stop();
+        }
+
+        // The midnight mail loop sleeps until the next midnight: a test cannot wait for it. Stop ends it, so a
+        // stop and start from the main window leaves one loop (one mail a night), not two.
+        [Fact]
+        public void StopEndsTheMidnightMailLoop()
+        {
+            var field = typeof(ClusterKeywordsPlugin).GetField("stopping", BindingFlags.Instance | BindingFlags.NonPublic);
+            var first = (System.Threading.CancellationTokenSource)field.GetValue(plugin);
+            plugin.Stop();
+            plugin.Start();
+            Assert.True(first.IsCancellationRequested);
+            Assert.False(((System.Threading.CancellationTokenSource)field.GetValue(plugin)).IsCancellationRequested);
         }
 
         [Fact]
@@ -100,37 +110,6 @@ namespace Tallenor.Tests
             timer.Stop();
             Assert.IsType<Form1Main>(shown);
             Assert.Equal(new List<uint> { 7 }, PluginConfig.FromFile<ClusterKeywordsConfig>().Admins);
-        }
-
-        /// <summary>Plays an SMTP server for one mail and returns the whole dialogue from the client's side.</summary>
-        static string ReceiveMail(TcpListener smtp)
-        {
-            var all = new StringBuilder();
-            using (var c = smtp.AcceptTcpClient())
-            using (var s = c.GetStream())
-            using (var r = new StreamReader(s, Encoding.ASCII))
-            using (var w = new StreamWriter(s, Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
-            {
-                w.WriteLine("220 localhost");
-                bool data = false;
-                int login = 0;
-                string line;
-                while ((line = r.ReadLine()) != null)
-                {
-                    all.AppendLine(line);
-                    if (data) { if (line == ".") { data = false; w.WriteLine("250 ok"); } continue; }
-                    var cmd = line.ToUpperInvariant();
-                    // AUTH LOGIN asks for the user name, then the password; any answer is taken.
-                    if (login > 0) { w.WriteLine(login == 1 ? "334 UGFzc3dvcmQ6" : "235 ok"); login = login == 1 ? 2 : 0; }
-                    else if (cmd.StartsWith("EHLO")) w.WriteLine("250-localhost\r\n250 AUTH LOGIN PLAIN");
-                    else if (cmd.StartsWith("AUTH LOGIN")) { login = cmd.Trim() == "AUTH LOGIN" ? 1 : 2; w.WriteLine(login == 1 ? "334 VXNlcm5hbWU6" : "334 UGFzc3dvcmQ6"); }
-                    else if (cmd.StartsWith("AUTH")) w.WriteLine("235 ok");
-                    else if (cmd.StartsWith("DATA")) { data = true; w.WriteLine("354 go"); }
-                    else if (cmd.StartsWith("QUIT")) { w.WriteLine("221 bye"); break; }
-                    else w.WriteLine("250 ok");
-                }
-            }
-            return all.ToString();
         }
     }
 }

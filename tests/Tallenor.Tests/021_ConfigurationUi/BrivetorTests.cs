@@ -1,7 +1,6 @@
-// Tests of 021_ConfigurationUi (group log and alerts, BrivetorPlugin): the plugin is made and started as the
-// host does and events are raised through the client's QQClientSDK; what it did is read from the month's log
-// files, the action it asked of the client (offline, QQClient names it in an exception) and, for the midnight
-// mail, from a minimal SMTP listener on the loopback that the test runs as the mail server.
+// Tests of 021_ConfigurationUi (group log and alerts, BrivetorPlugin): the host loads and starts the plugin,
+// messages and joins/exits are delivered at the QQ stand-in; what it did is read from the month's log file,
+// the private messages the stand-in received and, for the midnight mail, the tests' SMTP listener (TestMail).
 using System;
 using System.IO;
 using System.Linq;
@@ -13,46 +12,43 @@ using System.Threading;
 using System.Windows.Forms;
 using Tallenor.Brivetor;
 using Tallenor.Framework;
-using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
 using Xunit;
 
 namespace Tallenor.Tests
 {
-    public class BrivetorTests
+    public class BrivetorTests : IDisposable
     {
         const uint Admin = 780;
-        static long nextId = 1000000000 + DateTime.UtcNow.Ticks / 10000 % 3000000000;
 
-        readonly uint gid = (uint)Interlocked.Add(ref nextId, 10);
-        readonly QQClient client = new QQClient(10000, "pw");
+        readonly QQTestHost host;
         readonly BrivetorPlugin plugin;
+        // Makes this run's lines unique in the month's log, which earlier runs appended to.
+        readonly string run = DateTime.Now.Ticks.ToString();
 
         public BrivetorTests()
         {
             if (!TallenorConfig.Me.AdminQQs.Contains(Admin)) TallenorConfig.Me.AdminQQs.Add(Admin);
-            plugin = (BrivetorPlugin)PluginUtil.CreatePluginInstance(typeof(BrivetorPlugin).Assembly);
-            plugin.InitQQClient(client);
-            plugin.Start();
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Brivetor.dll");
+            plugin = (BrivetorPlugin)host.Plugins.Single();
             plugin.config = new BrivetorConfig { AllMessage = true };
         }
 
-        // Offline, an action the plugin asks of the client ends in the client's InvalidOperationException ("QQClient...").
-        static void Asked(Exception e) => Assert.StartsWith("QQClient", Assert.IsType<InvalidOperationException>(e).Message);
+        public void Dispose() => host.Dispose();
 
-        Cluster Group => new Cluster { ExternalId = gid, Name = "g" };
-        static ClusterMember Member => new ClusterMember { QQ = 20001, Nick = "n" };
+        void Say(string text) => host.Deliver("group 123456 10004 " + text + run);
 
-        Exception Say(string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs { Cluster = Group, ClusterMember = Member, Message = text }));
+        // The next private message the admin received, or null.
+        string Told() { SentRequest r; while ((r = host.Next("friend-message")) != null && r.Target != Admin) { } return r?.Text; }
 
-        string LogFile => Path.Combine(Util.MapPath(@"Temp\抢红包"), DateTime.Now.ToString("yyyyMM"), gid + ".log");
+        static string LogFile => Path.Combine(Util.MapPath(@"Temp\抢红包"), DateTime.Now.ToString("yyyyMM"), "123456.log");
 
         string WaitLog(string part)
         {
             for (int i = 0; i < 50; i++)
             {
-                if (File.Exists(LogFile) && File.ReadAllText(LogFile, Encoding.Default).Contains(part)) break;
+                if (File.Exists(LogFile) && File.ReadAllText(LogFile, Encoding.Default).Contains(part + run)) break;
                 Thread.Sleep(100);
             }
             return File.ReadAllText(LogFile, Encoding.Default);
@@ -61,29 +57,30 @@ namespace Tallenor.Tests
         // ---- one test a job ----
 
         [Fact]
-        public void GroupMessage_IsLoggedToTheMonthFolder_AndAPatternHitGoesToAdmins()
+        public void GroupMessage_IsLoggedToTheMonthFolder_AndOnlyAPatternHitGoesToAdmins()
         {
-            Assert.Null(Say("早上好"));
-            Assert.Contains("[g(" + gid + ") n(20001) 早上好] ", WaitLog("早上好"));
             plugin.config.Key = true;
             plugin.config.Pattern = "红包";
-            Asked(Say("发红包了"));
-            Assert.Contains("发红包了", WaitLog("发红包了"));
+            Say("早上好");
+            Assert.Contains("[测试群(123456) ", WaitLog("早上好"));
+            Assert.Contains("(10004) 早上好" + run + "] ", WaitLog("早上好"));
+            Say("发红包了");
+            // The first alert is the hit: the message before it raised none.
+            Assert.Contains("(10004) 发红包了" + run + "] ", Told());
+            Assert.Contains("发红包了" + run, WaitLog("发红包了"));
         }
 
         [Fact]
-        public void JoinAndExit_AreToldToAdmins()
+        public void JoinAndExit_AreToldToAdmins_OnlyWhenSwitchedOn()
         {
-            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Brivetor.dll"))
-            {
-                var brivetor = (BrivetorPlugin)host.Plugins[0];
-                brivetor.config.JoinCluster = brivetor.config.ExitCluster = true;
-                string Told() { SentRequest r; while ((r = host.Next("friend-message")) != null && r.Target != Admin) { } return r?.Text; }
-                host.Deliver("join 123456 20001");
-                Assert.StartsWith("[新成员：", Told());
-                host.Deliver("leave 123456 20001");
-                Assert.StartsWith("[成员退出：", Told());
-            }
+            plugin.config.ExitCluster = true;
+            host.Deliver("join 123456 20001");
+            host.Deliver("leave 123456 20001");
+            // The join, switched off, told nothing: the first notice is the exit.
+            Assert.StartsWith("[成员退出：", Told());
+            plugin.config.JoinCluster = true;
+            host.Deliver("join 123456 20002");
+            Assert.StartsWith("[新成员：", Told());
         }
 
         [Fact]
@@ -99,13 +96,14 @@ namespace Tallenor.Tests
                 me.EmailAccount = "bot@example.com"; me.EmailPassword = "pw"; me.SSL = false;
                 Say("日志一行");
                 WaitLog("日志一行");
+                // The timer waits for the next midnight; the test brings its tick forward.
                 var timer = (System.Threading.Timer)typeof(BrivetorPlugin).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
                 timer.Change(0, Timeout.Infinite);
                 var mail = TestMail.ReceiveMail(server);
                 Assert.Contains("RCPT TO:<bot@example.com>", mail);
                 Assert.Contains("自动发送", DecodeSubject(mail));
                 Assert.Contains(DateTime.Now.AddDays(-1).ToShortDateString(), DecodeSubject(mail));
-                Assert.Contains(gid + ".log", mail);
+                Assert.Contains("123456.log", mail);
             }
             finally
             {
@@ -132,18 +130,6 @@ namespace Tallenor.Tests
             plugin.ShowForm();
             Assert.Equal("ConfigForm", seen.GetType().Name);
             Assert.Equal("抢", pattern);
-        }
-
-        // ---- rules ----
-
-        [Fact]
-        public void NoticesAndAlerts_OnlyWhenSwitchedOnAndMatched()
-        {
-            client.SDK.OnAddedToCluster(client, new AddedToClusterQQEventArgs { Cluster = Group, ClusterMember = Member });
-            client.SDK.OnMemberExitCluster(client, new MemberExitClusterQQEventArgs { Cluster = Group, ClusterMember = Member });
-            plugin.config.Key = true;
-            plugin.config.Pattern = "红包";
-            Assert.Null(Say("没有关键字"));
         }
 
         // The Subject header, unfolded, with its =?charset?B|Q?...?= words decoded.
