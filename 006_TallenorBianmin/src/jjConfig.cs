@@ -34,7 +34,7 @@ namespace Tallenor.Bianmin
                     {
                         var ret = JSON.Deserialize<jsonRet>(match.Groups[1].Value);
                         if (ret != null)
-                            return string.Format("基金名称：{0}\n基金代码：{1}\n当前净值：{4}\n当前估值：{5}\n估值涨幅：{6}%\n昨日净值：{3}\n估值时间：{7}\n截止日期：{2}\n以上结果仅供参考，不保证数据及时准确性", ret.name, ret.fundcode, ret.jzrq, ret.dwjz, ret.gsz, ret.gszzl, ret.gztime, code);
+                            return string.Format("基金名称：{0}\n基金代码：{1}\n当前净值：{4}\n当前估值：{5}\n估值涨幅：{6}%\n昨日净值：{3}\n估值时间：{7}\n截止日期：{2}\n以上结果仅供参考，不保证数据及时准确性", ret.name, ret.fundcode, ret.jzrq, ret.dwjz, ret.dwjz, ret.gsz, ret.gszzl, ret.gztime);
                     }
                 }
             }

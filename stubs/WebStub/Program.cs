@@ -119,7 +119,7 @@ namespace Tallenor.WebStub
                     {
                         Method = parts[0],
                         Host = uri.Host,
-                        Path = uri.AbsolutePath,
+                        Path = Uri.UnescapeDataString(uri.AbsolutePath),
                         Query = HttpUtility.ParseQueryString(uri.Query, Encoding.UTF8),
                         Body = Encoding.UTF8.GetString(body),
                     };
@@ -127,9 +127,13 @@ namespace Tallenor.WebStub
                     Func<Request, string> route;
                     Func<Request, byte[]> file;
                     var gzip = (headers["Accept-Encoding"] ?? "").Contains("gzip");
-                    if (Routes.Table.TryGetValue(uri.Host + uri.AbsolutePath, out route))
+                    var key = uri.Host + Uri.UnescapeDataString(uri.AbsolutePath);
+                    // a route ending in '/' also answers the paths below it, where the input sits in the path
+                    for (int up; !Routes.Table.ContainsKey(key) && !Routes.Files.ContainsKey(key) && (up = key.LastIndexOf('/', key.Length - 2)) > 0; )
+                        key = key.Substring(0, up + 1);
+                    if (Routes.Table.TryGetValue(key, out route))
                         Answer(stream, 200, route(request), gzip);
-                    else if (Routes.Files.TryGetValue(uri.Host + uri.AbsolutePath, out file))
+                    else if (Routes.Files.TryGetValue(key, out file))
                         Answer(stream, 200, file(request), "application/octet-stream", false);
                     else
                         Answer(stream, 404, "no stand-in route for " + uri.Host + uri.AbsolutePath);

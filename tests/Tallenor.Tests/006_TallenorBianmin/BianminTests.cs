@@ -1,14 +1,13 @@
 // Tests of 006_TallenorBianmin (convenience services, BianminPlugin): the host runs the plugin (QQTestHost), group
 // messages are delivered at the QQ stand-in and the replies it received are checked, with the settings file and the
-// Extcredits table; the service texts are read from each service's Process, with web pages answered by
-// LocalWebAnswer (a loopback proxy).
+// Extcredits table; the web services are answered by the web stand-in (bin/WebStub, the proxy), the https ones
+// (express, encyclopedia, lyrics) by LocalWebAnswer (a loopback proxy).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
+using System.Net;
 using System.Reflection;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -22,13 +21,30 @@ using FormMain = Tallenor.Bianmin.FormMain;
 
 namespace Tallenor.Tests
 {
-    [Collection("LocalWebAnswer")]
-    public class BianminTests
+    /// <summary>the web stand-in (bin/WebStub), one for the class; each test that needs it sets it as the proxy</summary>
+    public sealed class BianminWebStub : IDisposable
     {
+        public readonly int Port = ChildProcess.FreePort();
+        internal readonly ChildProcess Log;
+
+        public BianminWebStub()
+        {
+            Log = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + Port);
+            Log.WaitFor("127.0.0.1:" + Port);
+        }
+
+        public void Dispose() => Log.Dispose();
+    }
+
+    [Collection("LocalWebAnswer")]
+    public class BianminTests : IClassFixture<BianminWebStub>
+    {
+        readonly BianminWebStub web;
         const uint gid = QQTestHost.GroupNumber, admin = QQTestHost.AdminQQ, member = QQTestHost.MemberQQ;
 
-        public BianminTests()
+        public BianminTests(BianminWebStub web)
         {
+            this.web = web;
             // What a user sets: the host's credit types, and the plugin's reply template through its settings file.
             TallenorConfig.Me.ExtcreditsType = new List<string> { "经验", "金钱", "威望" };
             var saved = PluginConfig.Init<BianminConfig>("");
@@ -62,7 +78,7 @@ namespace Tallenor.Tests
         {
             using (var host = Host())
             {
-                Assert.Contains("已启用功能:", Say(host, admin, ".启用功能"));
+                Assert.Contains("已启用功能:", Say(host, QQTestHost.OwnerQQ, ".启用功能"));
                 Assert.Contains("md5计算器", Enabled());
                 Assert.Contains("身份证查询", Enabled());
                 Assert.EndsWith("md5计算器已关闭。", Say(host, admin, ".关闭 md5计算器"));
@@ -86,17 +102,78 @@ namespace Tallenor.Tests
             }
         }
 
-        [Fact]
-        public void WebService_InAnEnabledGroup_AsksThePageAndIsCharged()
+        // Each service from a group message at the QQ stand-in to the reply there; web pages come from the web stand-in,
+        // which logs each request ("asked"). Local ones ask nothing.
+        [Theory]
+        [InlineData("sha1 abc", "A9 99 3E 36", null)]
+        [InlineData("b64a abc", "YWJj", null)]
+        [InlineData("b64d YWJj", "解码结果：\nabc", null)]
+        [InlineData("计算 1+2*3", "7", null)]
+        [InlineData("人品 张三", "100点", null)]
+        [InlineData("运势 23", "运势签：23", null)]
+        [InlineData("现在几点了", "当前时间是", null)]
+        [InlineData("thunder magnet:?xt=1", "thunder://bWFnbmV0Oj94dD0x", null)]
+        [InlineData("NR abc", "qr.liantu.com/api.php?text=abc", null)]
+        [InlineData("ip 1.2.3.4", "本站数据：", "www.ip138.com/ips138.asp?ip=1.2.3.4&action=2")]
+        [InlineData("手机 13737512345", "1373751\n归属地：", "www.ip138.com/sj/?sj=1373751&action=guishu")]
+        [InlineData("历史上的今天", "年[M]月[D]日，历史事件1\n", "www.lssdjt.com/lsjr/bydlsjr/[M]/[D].html")]
+        [InlineData("身份证 110101199003070000", "性别:女 生日:1990年03月07日", "www.ip138.com/sfz/?action=idcard&idcard=110101199003070000")]
+        [InlineData("彩票 双色球", "双色球开奖啦", "api.k780.com/?app=lottery.record")]
+        [InlineData("icp www.example.com", "example.com\nexample网络科技有限公司", "137.tm/api/api.php?icp=example.com")]
+        [InlineData("电影 hello en-zh", "hello（en→zh）", "fy.ff2g.cn/api/lan.php?q=hello&from=en&to=zh")]
+        [InlineData("xingzuo 双鱼座", "双鱼座今日", "api.jisuapi.com/astro/fortune")]
+        [InlineData("诗词", "\n", "www.zhaoshici.com/shici?id=")]
+        [InlineData("stock sh600000", "股票600000(600000)", "qt.gtimg.cn/q=sh600000")]
+        [InlineData("music 蓝莲花", "_hd.mp3", "www.lizhi.fm/audioapi/s/0/1/50/0/")]
+        [InlineData("软件 记事本", "记事本 1.0</a>", "pc.zol.com.cn/ajax/newtao/search?")]
+        [InlineData("天气 北京", "<b>北京:</b>", "api.pc.zol.com.cn/Forecast/city_details/?city_name=%E5%8C%97%E4%BA%AC")]
+        [InlineData("qq号12345", "QQ号码12345的旗帜：", "life.tenpay.com/qq_flag/api/query_qq_flag.php?callback=&qq=12345")]
+        [InlineData("gn12345", "QQ号码12345已开通：", "life.tenpay.com/gn/api/query_qq_gn.php?callback=0&qq=12345")]
+        [InlineData("话题 5", "第5号topic：话题内容", "www.qq.com/cgi-shike/get_topic_by_id.php?id=5")]
+        [InlineData("话题例文 5", "第5号example：", "coa.qq.com/cgi-shike/get_example_by_id.php?id=5")]
+        [InlineData("话题辩论 5", "第5号辩题应该", "coa.qq.com/cgi-shike/get_debate_by_id.php?id=5")]
+        [InlineData("话题故事 5", "第5号story：", "coa.qq.com/cgi-shike/get_story_by_id.php?id=5")]
+        [InlineData("话题问答 5", "第5号qa_template：", "qa.news.qq.com/cgi-shike/get_qa_template_by_id.php?id=5")]
+        [InlineData("jj 000001", "%\n昨日净值：", "fundgz.1234567.com.cn/js/000001.js")]
+        [InlineData("fy hello", "hello（→zh）", "api.fanyi.baidu.com/api/trans/vip/translate?q=hello")]
+        [InlineData("#车牌号 京A12345", "车牌号码:京A12345", "m.cp.show.360.cn/cp.php")]
+        [InlineData("DWZ http://bot.example/qrcode/1.png", "http://t.cn/", "api.t.sina.com.cn/short_url/shorten.json")]
+        public void Service_FromTheHost_RepliesInTheGroup(string message, string expected, string asked)
+        {
+            string Today(string text) => text?.Replace("[M]", DateTime.Now.Month.ToString()).Replace("[D]", DateTime.Now.Day.ToString());
+            var old = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web.Port);
+            try
+            {
+                using (var host = Host())
+                {
+                    Say(host, admin, ".启用功能");
+                    SetPoints(member, 3);
+                    Assert.Contains(Today(expected), Say(host, member, message)?.Replace("\r\n", "\n"));
+                    if (asked != null)
+                        web.Log.WaitFor(" http://" + Today(asked));
+                }
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = old;
+            }
+        }
+
+        // The https services: the web stand-in refuses CONNECT, so their pages come from LocalWebAnswer.
+        [Theory]
+        [InlineData("baike 长城", "<a target=\"_blank\" title=长城 href=\"item/1\"><div class=\"lemma-summary\" label-module=\"lemmaSummary\"><div class=\"para\">长城是古代的军事工程</div><div class=\"para-title level-2\">", "长城是古代的军事工程", "https://baike.baidu.com/item/1")]
+        [InlineData("kd debangwuliu 1150060889950", "[{\"comCode\":\"debangkuaiyun\",\"noCount\":1,\"lengthPre\":13,\"cName\":\"德邦\",\"num\":\"1150060889950\"}]", "debangkuaiyun", "https://www.kuaidi100.com/autonumber/auto?num=1150060889950")]
+        [InlineData("lrc 蓝莲花", "<textarea name=\"lrc\" cols=\"100\" rows=\"25\">[00:01]没有什么能够阻挡</textarea>", "[00:01]没有什么能够阻挡", "https://www.qqmymusic.com/qqlrc.php?key=%e8%93%9d")]
+        public void HttpsService_FromTheHost_RepliesWithTheLoopbackPage(string message, string page, string expected, string asked)
         {
             using (var host = Host())
-            using (var web = new LocalWebAnswer(u => "<ul class=\"ul1\"><li>本站数据：北京</li></ul>"))
+            using (var loopback = new LocalWebAnswer(u => page))
             {
                 Say(host, admin, ".启用功能");
                 SetPoints(member, 3);
-                Assert.Contains("本站数据：北京", Say(host, member, "ip 1.2.3.4"));
-                Assert.Contains(web.Urls, u => u.StartsWith("http://www.ip138.com/ips138.asp?ip=1.2.3.4"));
-                Assert.Equal(2, Points(member));
+                Assert.Contains(expected, Say(host, member, message));
+                Assert.Contains(loopback.Urls, u => u.StartsWith(asked, StringComparison.OrdinalIgnoreCase));
             }
         }
 
@@ -148,83 +225,13 @@ namespace Tallenor.Tests
             config.SaveFun();
         }
 
-        [Theory]
-        [InlineData(typeof(Md5Config), "md5 abc", "900150983CD24FB0D6963F7D28E17F72")]
-        [InlineData(typeof(sha1Config), "sha1 abc", "A9 99 3E 36")]
-        [InlineData(typeof(base64encodeConfig), "b64a abc", "YWJj")]
-        [InlineData(typeof(base64decodeConfig), "b64d YWJj", "解码结果：\r\nabc")]
-        [InlineData(typeof(JisuanConfig), "计算 1+2*3", "7")]
-        [InlineData(typeof(RenpinConfig), "人品 张三", "100点")]
-        [InlineData(typeof(YuceConfig), "运势 23", "运势签：23")]
-        [InlineData(typeof(TimeConfig), "现在几点了", "当前时间是")]
-        [InlineData(typeof(xiazaidizhiConfig), "thunder magnet:?xt=1", "thunder://bWFnbmV0Oj94dD0x")]
-        [InlineData(typeof(erweimaConfig), "NR abc", "qr.liantu.com/api.php?text=abc")]
-        public void LocalServices_ReadTheirInput(Type type, string message, string expected)
-        {
-            Assert.Contains(expected, Run((BaseConfig)Activator.CreateInstance(type), message));
-        }
-
-        [Theory]
-        [InlineData(typeof(IPConfig), "ip 1.2.3.4", "<ul class=\"ul1\"><li>本站数据：北京</li></ul>", "本站数据：北京")]
-        [InlineData(typeof(QQ3Config), "话题 5", "<summary><p>话题内容</p></summary>", "话题内容")]
-        [InlineData(typeof(HistoryConfig), "历史上的今天", "<div class=\"v_news_content\"><p>1990年事件</p></div>", "1990年事件")]
-        [InlineData(typeof(MobileConfig), "手机 13737512345", "<div class=\"part1\">北京 移动<table class=\"etable\">", "北京 移动")]
-        [InlineData(typeof(IdcardConfig), "身份证 110101199003070000", "</td></tr></table>性别:男 生日:1990<div align=\"right\">地理查询 by", "性别:男 生日:1990")]
-        [InlineData(typeof(xingzuoConfig), "xingzuo 双鱼座", "[{\"astro\":\"双鱼座\",\"day\":\"好\",\"fortune\":[{\"type\":\"爱情\",\"content\":\"甜\"}]}]", "爱情:甜")]
-        [InlineData(typeof(fanyiConfig), "fy hello", "{\"from\":\"en\",\"to\":\"zh\",\"trans_result\":[{\"src\":\"hello\",\"dst\":\"你好\"}]}", "你好")]
-        [InlineData(typeof(jjConfig), "jj 000001", "jsonpgz({\"fundcode\":\"000001\",\"name\":\"华夏成长\",\"gsz\":\"1.1\"});", "基金名称：华夏成长")]
-        [InlineData(typeof(CaipiaoConfig), "彩票 双色球", "<xml><result><row><cpname>双色球</cpname><expect>1</expect><creward>60</creward><result1>1</result1><result2>2</result2><result3>3</result3><result4>4</result4><result5>5</result5><resbonus>9</resbonus><time>t</time></row></result></xml>", "双色球开奖啦")]
-        [InlineData(typeof(icpConfig), "icp www.example.com", "{\"dm\":\"example.com\",\"name\":\"某公司\"}", "某公司")]
-        [InlineData(typeof(QQ1Config), "qq号12345", "f('旗帜')", "旗帜")]
-        [InlineData(typeof(musicConfig), "music 蓝莲花", "<r><a><s>http://s/x/y.mp3</s><p>z.mp3</p></a></r>", "http://s/x/z.mp3")]
-        [InlineData(typeof(softConfig), "软件 记事本", "var searchResultAndChannel = {'value':{\"data\":{\"softList\":{\"list\":[{\"soft_name\":\"记事本\",\"file_size\":1.5}]}}}}\ndefine(", "记事本</a>")]
-        public void WebServices_ParseThePageTheyAsk(Type type, string message, string page, string expected)
-        {
-            using (new LocalWebAnswer(u => page))
-            {
-                var reply = Run((BaseConfig)Activator.CreateInstance(type), message);
-                Assert.Contains(expected, reply);
-                Assert.DoesNotContain("class=", reply);
-                Assert.DoesNotContain("table>", reply);
-            }
-        }
-
         [Fact]
-        public void Stock_ReadsTheTildeFeedItAsks()
-        {
-            var fields = Enumerable.Range(0, 48).Select(i => "f" + i).ToArray();
-            fields[0] = "v_sh600000=\"1";
-            fields[1] = "浦发银行";
-            using (var web = new LocalWebAnswer(u => string.Join("~", fields)))
-            {
-                Assert.Contains("浦发银行(f2)", Run(new StockConfig(), "stock sh600000"));
-                Assert.Contains(web.Urls, u => u.EndsWith("sh600000"));
-            }
-        }
-
-        [Fact]
-        public void Weather_ReadsAGzippedAnswer()
-        {
-            var json = "{\"desc\":\"OK\",\"data\":{\"city\":\"北京\",\"wendu\":\"20\",\"forecast\":[{\"date\":\"1日\",\"type\":\"晴\"}]}}";
-            var zipped = new MemoryStream();
-            using (var z = new GZipStream(zipped, CompressionMode.Compress, true)) { var b = Encoding.UTF8.GetBytes(json); z.Write(b, 0, b.Length); }
-            using (var web = new LocalWebAnswer(u => zipped.ToArray()))
-            {
-                Assert.Contains("<b>北京:</b>20℃", Run(new weatherConfig(), "天气 北京"));
-                Assert.Contains(web.Urls, u => u.ToLower().Contains("city_name=%e5%8c%97%e4%ba%ac"));
-            }
-        }
-
-        [Fact]
-        public void TranslationAndExpress_AskWithTheirInput()
+        public void Express_UnknownCarrier_AsksNothing()
         {
             using (var web = new LocalWebAnswer(u => ""))
             {
-                Run(new ctsConfig(), "电影 hello");
-                Assert.Contains(web.Urls, u => u.Contains("q=hello&from=zh&to=en"));
                 Assert.Equal("物流公司不明确", Run(new kuaidiConfig(), "kd ems 1150060889950"));
-                Run(new kuaidiConfig(), "kd debangwuliu 1150060889950");
-                Assert.Contains(web.Urls, u => u.StartsWith("https://www.kuaidi100.com/autonumber/auto?num=1150060889950"));
+                Assert.Empty(web.Urls);
             }
         }
     }

@@ -121,6 +121,8 @@ namespace Tallenor.Tests
                         Say2(QQTestHost.AdminQQ, "设置智能回复Key=k1");
                         Assert.EndsWith("你说的是“天气”", Say2(QQTestHost.MemberQQ, "#天气"));
                         stub.WaitFor("GET http://www.tuling123.com/openapi/api?key=k1&info=%E5%A4%A9%E6%B0%94&userid=" + QQTestHost.MemberQQ);
+                        // a train list (305000): place, train number, departure time and link of each train
+                        Assert.Matches(@"亲，已帮你找到列车信息\s+\[北京\](G\d+)次列车\s+\[\d+:00\]过后不能乘坐\s+\[dotted\]http://train\.tuling123\.com/\1", Say2(QQTestHost.MemberQQ, "#北京到上海的火车"));
                     }
                 }
                 finally
