@@ -54,6 +54,7 @@ namespace Tallenor.QQServer
   reject <group number> <admin QQ> <text> application refused
   friendrequest <QQ> <nick> <text>        friend request     vibrate <QQ>                     window shake
   signature <QQ> <text>                   signature changed  notice <group number> <QQ>        notice changed
+  status <QQ> <status byte>               a friend's status (10 online, 20 offline, 30 away ...)
   mute <group number> <QQ> <seconds> [admin QQ]             recall <group number> <QQ> <message id>
   event <group number> <QQ> <xml>         group event        pay <QQ> <fee> <intro>            payment notice (tests only)
   (\n in a text: a line break)";
@@ -604,6 +605,9 @@ namespace Tallenor.QQServer
                         var name = Encoding.UTF8.GetBytes(p[2]);
                         Push(CommandCode.ClusterMessage, Header(uint.Parse(p[1]), uint.Parse(p[1]), Op.AddFriendNeedAuth).WriteUInt16(0).WriteUInt16(0)
                             .WriteByte(0).WriteByte((byte)message.Length).WriteBytes(message).WriteBytes(new byte[30]).WriteByte((byte)name.Length).WriteBytes(name).ToArray());
+                        return "ok";
+                    case "status":
+                        Push(CommandCode.FriendStatus, new PacketBuffer().WriteUInt32(uint.Parse(p[1])).WriteBytes(new byte[8]).WriteByte(byte.Parse(p[2])).ToArray());
                         return "ok";
                     case "signature":
                         var signature = Encoding.UTF8.GetBytes(Rest(p, 2));

@@ -164,6 +164,7 @@ namespace Tallenor.Tests
             new object[] { "friendrequest 20003 路人 加个好友", "AddMeFriendNeedAuth", "Nick", "路人" },
             new object[] { "vibrate 10002", "ReceiveVibration", "QQ", 10002u },
             new object[] { "signature 10002 新签名", "SignatureChanged", "friend.Signature.Sig", "新签名" },
+            new object[] { "status 10006 30", "StatusChanged", "friend.QQStatus", QQStatus.离开 },
             new object[] { "notice 123456 10002", "ClusterNoticeChanged", "Cluster.ExternalId", 123456u },
             new object[] { "mute 123456 10005 600 10003", "SilencedQQEvent", "Time", 600u },
             new object[] { "event 123456 10002 <e/>", "ClusterEvent", "XML", "<e/>" },

@@ -234,6 +234,9 @@ namespace Tallenor.Framework
                     case ClusterRosterResponse roster when !loadingContacts && roster.GetMembers() != null:
                         roster.GetMembers().ForEach(m => SDK.OnCardChanged(this, new CardChangedQQEventArgs { Cluster = roster.GetCluster(), ClusterMember = m }));
                         break;
+                    case FriendStatusPackets.FriendStatusResponse status when status.GetTargetFriend() != null:
+                        SDK.OnStatusChanged(this, new StatusChangedQQEventArgs { friend = status.GetTargetFriend() });
+                        break;
                     case Packet reply when e.GetRequest() is KeepAliveRequest:
                         SDK.OnKeepAlive(this, new KeepAliveQQEventArgs { AliveCount = ++aliveCount, QQStatus = User.Status, ServerTime = DateTime.Now });
                         break;
