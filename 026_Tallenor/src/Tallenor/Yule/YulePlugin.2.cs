@@ -123,7 +123,7 @@ namespace Tallenor.Yule
       if (zuo)
       {
         //扣除庄家的金币
-        match = Regex.Match(reply, @"(?<=\[fee\.)([\d]+)(?=\])");
+        match = Regex.Match(reply, @"(?<=\[)fee\.([\d]+)(?=\])");
         if (match.Success)
         {
           var fee = long.Parse(match.Groups[1].Value);
@@ -133,7 +133,7 @@ namespace Tallenor.Yule
       }
 
       // max
-      match = Regex.Match(reply, @"(?<=\[max\.)([\d]+)(?=\])");
+      match = Regex.Match(reply, @"(?<=\[)max\.([\d]+)(?=\])");
       if (match.Success)
       {
         e.Max = long.Parse(match.Groups[1].Value);
@@ -141,7 +141,7 @@ namespace Tallenor.Yule
       }
 
       // fee
-      match = Regex.Match(reply, @"(?<=\[percent\.)([\d]+)(?=\])");
+      match = Regex.Match(reply, @"(?<=\[)percent\.([\d]+)(?=\])");
       if (match.Success)
       {
         // The percent tag is stored as a fraction, so [percent.5] gives a Fee of 0.05 and shows as
