@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -82,21 +80,10 @@ namespace Tallenor.Tests
             cc.HelloTempMsg = "你好";
             cc.HelloEmail = "欢迎\n你好";
             cc.ModifyCard = "新人";
-            var me = TallenorConfig.Me;
-            var saved = new object[] { me.SMTP, me.EmailPort, me.EmailAccount, me.EmailPassword, me.SSL };
-            var smtp = new TcpListener(IPAddress.Loopback, 0);
-            smtp.Start();
-            try
+            using (var mail = new TestMail("bot@example.com"))
             {
-                me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)smtp.LocalEndpoint).Port;
-                me.EmailAccount = "bot@example.com"; me.EmailPassword = "pw"; me.SSL = false;
                 host.Deliver("join 123456 20001");
-                Assert.Contains("RCPT TO:<20001@qq.com>", TestMail.ReceiveMail(smtp));
-            }
-            finally
-            {
-                smtp.Stop();
-                me.SMTP = (string)saved[0]; me.EmailPort = (int)saved[1]; me.EmailAccount = (string)saved[2]; me.EmailPassword = (string)saved[3]; me.SSL = (bool)saved[4];
+                Assert.Contains("RCPT TO:<20001@qq.com>", mail.Receive());
             }
             Assert.Contains("欢迎", host.Next("group-message").Text);
             Assert.Equal("你好", Sent("temp-message", 20001).Text);

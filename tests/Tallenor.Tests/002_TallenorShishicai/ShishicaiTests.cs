@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text.RegularExpressions;
 using Tallenor.Framework;
 using Tallenor.Framework.Entities;
@@ -65,29 +64,22 @@ namespace Tallenor.Tests
             var admins = TallenorConfig.Me.AdminQQs;
             var added = !admins.Contains(QQTestHost.FriendQQ);
             if (added) admins.Add(QQTestHost.FriendQQ);
-            var port = ChildProcess.FreePort();
-            var old = WebRequest.DefaultWebProxy;
             try
             {
-                using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+                using (new WebStandIn())
+                using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Shishicai.dll"))
                 {
-                    stub.WaitFor("127.0.0.1:" + port);
-                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-                    using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Shishicai.dll"))
-                    {
-                        host.Deliver("friend " + QQTestHost.FriendQQ + " 开启秒速领彩票 " + QQTestHost.GroupNumber);
-                        Assert.Equal("操作成功", host.Next("friend-message")?.Text);
-                        host.Deliver("group " + QQTestHost.GroupNumber + " " + QQTestHost.AdminQQ + " 关闭狗子秒速开彩");
-                        // within a minute: the issue ends and its draw is posted with the nine before it
-                        var texts = new[] { host.Next("group-message")?.Text, host.Next("group-message", 75000)?.Text };
-                        Assert.Contains(texts, t => t?.EndsWith(" 操作成功") == true);
-                        Assert.Contains(texts, t => Regex.Matches(t ?? "", "期开奖号码").Count == 10);
-                    }
+                    host.Deliver("friend " + QQTestHost.FriendQQ + " 开启秒速领彩票 " + QQTestHost.GroupNumber);
+                    Assert.Equal("操作成功", host.Next("friend-message")?.Text);
+                    host.Deliver("group " + QQTestHost.GroupNumber + " " + QQTestHost.AdminQQ + " 关闭狗子秒速开彩");
+                    // within a minute: the issue ends and its draw is posted with the nine before it
+                    var texts = new[] { host.Next("group-message")?.Text, host.Next("group-message", 75000)?.Text };
+                    Assert.Contains(texts, t => t?.EndsWith(" 操作成功") == true);
+                    Assert.Contains(texts, t => Regex.Matches(t ?? "", "期开奖号码").Count == 10);
                 }
             }
             finally
             {
-                WebRequest.DefaultWebProxy = old;
                 if (added) admins.Remove(QQTestHost.FriendQQ);
             }
         }

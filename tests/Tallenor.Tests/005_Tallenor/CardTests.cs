@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using Dapper;
@@ -71,31 +69,20 @@ namespace Tallenor.Tests
         [Fact]
         public void GroupPurchase_ChargesRemovesTheItemSendsTheCodePrivatelyAndMailsIt()
         {
-            var me = TallenorConfig.Me;
-            var saved = new object[] { me.SMTP, me.EmailPort, me.EmailAccount, me.EmailPassword, me.SSL };
-            var server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            try
+            using (var mail = new TestMail("shop@example.com"))
             {
-                me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
-                me.EmailAccount = "shop@example.com"; me.EmailPassword = "pw"; me.SSL = false;
                 var before = Balance(QQTestHost.MemberQQ);
                 Save("VIP----2----code-1\r\n会员----3----code-2", mail: true);
                 TallenorDb.UpdateQQPay(QQTestHost.MemberQQ, 2);
                 using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Card.dll"))
                 {
                     host.Deliver("group " + QQTestHost.GroupNumber + " " + QQTestHost.MemberQQ + " VIP");
-                    Assert.Contains("RCPT TO:<" + QQTestHost.MemberQQ + "@qq.com>", TestMail.ReceiveMail(server));
+                    Assert.Contains("RCPT TO:<" + QQTestHost.MemberQQ + "@qq.com>", mail.Receive());
                     Assert.Equal("code-1", host.Next("temp-message")?.Text);
                     Assert.EndsWith(" 你提取的卡密已发送至你的本插件QQ上", host.Next("group-message")?.Text);
                 }
                 Assert.Equal(before, Balance(QQTestHost.MemberQQ));
                 Assert.Equal("会员----3----code-2", Stock());
-            }
-            finally
-            {
-                server.Stop();
-                me.SMTP = (string)saved[0]; me.EmailPort = (int)saved[1]; me.EmailAccount = (string)saved[2]; me.EmailPassword = (string)saved[3]; me.SSL = (bool)saved[4];
             }
         }
 

@@ -4,9 +4,7 @@
 // (express, encyclopedia, lyrics) by LocalWebAnswer (a loopback proxy).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -21,28 +19,14 @@ using FormMain = Tallenor.Bianmin.FormMain;
 
 namespace Tallenor.Tests
 {
-    /// <summary>the web stand-in (bin/WebStub), one for the class; each test that needs it sets it as the proxy</summary>
-    public sealed class BianminWebStub : IDisposable
-    {
-        public readonly int Port = ChildProcess.FreePort();
-        internal readonly ChildProcess Log;
-
-        public BianminWebStub()
-        {
-            Log = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + Port);
-            Log.WaitFor("127.0.0.1:" + Port);
-        }
-
-        public void Dispose() => Log.Dispose();
-    }
-
+    // the web stand-in (bin/WebStub), one for the class: the proxy while the class runs (LocalWebAnswer sets its own)
     [Collection("LocalWebAnswer")]
-    public class BianminTests : IClassFixture<BianminWebStub>
+    public class BianminTests : IClassFixture<WebStandIn>
     {
-        readonly BianminWebStub web;
+        readonly WebStandIn web;
         const uint gid = QQTestHost.GroupNumber, admin = QQTestHost.AdminQQ, member = QQTestHost.MemberQQ;
 
-        public BianminTests(BianminWebStub web)
+        public BianminTests(WebStandIn web)
         {
             this.web = web;
             // What a user sets: the host's credit types, and the plugin's reply template through its settings file.
@@ -141,22 +125,13 @@ namespace Tallenor.Tests
         public void Service_FromTheHost_RepliesInTheGroup(string message, string expected, string asked)
         {
             string Today(string text) => text?.Replace("[M]", DateTime.Now.Month.ToString()).Replace("[D]", DateTime.Now.Day.ToString());
-            var old = WebRequest.DefaultWebProxy;
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + web.Port);
-            try
+            using (var host = Host())
             {
-                using (var host = Host())
-                {
-                    Say(host, admin, ".启用功能");
-                    SetPoints(member, 3);
-                    Assert.Contains(Today(expected), Say(host, member, message)?.Replace("\r\n", "\n"));
-                    if (asked != null)
-                        web.Log.WaitFor(" http://" + Today(asked));
-                }
-            }
-            finally
-            {
-                WebRequest.DefaultWebProxy = old;
+                Say(host, admin, ".启用功能");
+                SetPoints(member, 3);
+                Assert.Contains(Today(expected), Say(host, member, message)?.Replace("\r\n", "\n"));
+                if (asked != null)
+                    web.WaitFor(" http://" + Today(asked));
             }
         }
 

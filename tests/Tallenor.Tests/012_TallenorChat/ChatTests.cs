@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -101,34 +100,21 @@ namespace Tallenor.Tests
             c.Save();
             File.Delete(ChatXml);
             File.Delete(BankXml);
-            var port = ChildProcess.FreePort();
-            var old = WebRequest.DefaultWebProxy;
-            using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+            using (var stub = new WebStandIn())
+            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Chat.dll"))
             {
-                stub.WaitFor("127.0.0.1:" + port);
-                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-                try
-                {
-                    using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Chat.dll"))
-                    {
-                        Assert.Equal("贷款$#$请到柜台\r\n", File.ReadAllText(BankXml));
-                        string Say2(uint qq, string text) { host.Deliver("group 123456 " + qq + " " + text); return host.Next("group-message")?.Text; }
-                        Assert.EndsWith("操作成功", Say2(QQTestHost.AdminQQ, "开启智能回复"));
-                        Assert.EndsWith("你也好", Say2(QQTestHost.MemberQQ, "#你好"));
-                        host.Deliver("friend " + QQTestHost.FriendQQ + " #你好");
-                        Assert.Equal("你也好", host.Next("friend-message")?.Text);
-                        Say2(QQTestHost.AdminQQ, "设置数据源=智能回复");
-                        Say2(QQTestHost.AdminQQ, "设置智能回复Key=k1");
-                        Assert.EndsWith("你说的是“天气”", Say2(QQTestHost.MemberQQ, "#天气"));
-                        stub.WaitFor("GET http://www.tuling123.com/openapi/api?key=k1&info=%E5%A4%A9%E6%B0%94&userid=" + QQTestHost.MemberQQ);
-                        // a train list (305000): place, train number, departure time and link of each train
-                        Assert.Matches(@"亲，已帮你找到列车信息\s+\[北京\](G\d+)次列车\s+\[\d+:00\]过后不能乘坐\s+\[dotted\]http://train\.tuling123\.com/\1", Say2(QQTestHost.MemberQQ, "#北京到上海的火车"));
-                    }
-                }
-                finally
-                {
-                    WebRequest.DefaultWebProxy = old;
-                }
+                Assert.Equal("贷款$#$请到柜台\r\n", File.ReadAllText(BankXml));
+                string Say2(uint qq, string text) { host.Deliver("group 123456 " + qq + " " + text); return host.Next("group-message")?.Text; }
+                Assert.EndsWith("操作成功", Say2(QQTestHost.AdminQQ, "开启智能回复"));
+                Assert.EndsWith("你也好", Say2(QQTestHost.MemberQQ, "#你好"));
+                host.Deliver("friend " + QQTestHost.FriendQQ + " #你好");
+                Assert.Equal("你也好", host.Next("friend-message")?.Text);
+                Say2(QQTestHost.AdminQQ, "设置数据源=智能回复");
+                Say2(QQTestHost.AdminQQ, "设置智能回复Key=k1");
+                Assert.EndsWith("你说的是“天气”", Say2(QQTestHost.MemberQQ, "#天气"));
+                stub.WaitFor("GET http://www.tuling123.com/openapi/api?key=k1&info=%E5%A4%A9%E6%B0%94&userid=" + QQTestHost.MemberQQ);
+                // a train list (305000): place, train number, departure time and link of each train
+                Assert.Matches(@"亲，已帮你找到列车信息\s+\[北京\](G\d+)次列车\s+\[\d+:00\]过后不能乘坐\s+\[dotted\]http://train\.tuling123\.com/\1", Say2(QQTestHost.MemberQQ, "#北京到上海的火车"));
             }
         }
 

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using Tallenor.ClusterKeywords;
@@ -68,21 +66,15 @@ namespace Tallenor.Tests
         public void MailCommandSendsTodaysLogs()
         {
             Say("早上好");
-            var smtp = new TcpListener(IPAddress.Loopback, 0);
-            smtp.Start();
-            var me = TallenorConfig.Me;
-            me.SMTP = "127.0.0.1";
-            me.EmailPort = ((IPEndPoint)smtp.LocalEndpoint).Port;
-            me.EmailAccount = "bot@example.com";
-            me.EmailPassword = "pw";
-            me.SSL = false;
-            Assert.Null(Say("发送报警邮件"));
-            var mail = TestMail.ReceiveMail(smtp);
-            Assert.Contains("RCPT TO:<boss@example.com>", mail);
-            // The day's log goes as an attachment.
-            Assert.Contains("Content-Disposition: attachment", mail, StringComparison.OrdinalIgnoreCase);
-            Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(LogFile)), string.Concat(mail.Split('\r', '\n')));
-            smtp.Stop();
+            using (var smtp = new TestMail("bot@example.com"))
+            {
+                Assert.Null(Say("发送报警邮件"));
+                var mail = smtp.Receive();
+                Assert.Contains("RCPT TO:<boss@example.com>", mail);
+                // The day's log goes as an attachment.
+                Assert.Contains("Content-Disposition: attachment", mail, StringComparison.OrdinalIgnoreCase);
+                Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(LogFile)), string.Concat(mail.Split('\r', '\n')));
+            }
         }
 
         // The midnight mail loop sleeps until the next midnight: a test cannot wait for it. Stop ends it, so a

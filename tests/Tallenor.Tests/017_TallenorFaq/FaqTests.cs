@@ -4,7 +4,6 @@
 using System;
 using System.Linq;
 using System.IO;
-using System.Net;
 using System.Threading;
 using Tallenor.Faq;
 using Tallenor.Framework;
@@ -112,25 +111,14 @@ namespace Tallenor.Tests
         {
             plugin.Stop();
             Directory.Delete(Util.MapPath("Dict", false), true);
-            var port = ChildProcess.FreePort();
-            var old = WebRequest.DefaultWebProxy;
-            using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+            using (var stub = new WebStandIn())
             {
-                try
-                {
-                    stub.WaitFor("127.0.0.1:" + port);
-                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-                    bool started = false;
-                    // the download window closes itself once the zip is unpacked (or fails); 20 s at most
-                    Assert.IsType<FormDownload>(FormTest.ShowAndClose(() => started = plugin.Start(), wait: 20000));
-                    Assert.True(started);
-                    Assert.True(Directory.Exists(Util.MapPath("Dict", false)));
-                    stub.WaitFor("GET http://www.plugins.example/Plugins/Faq/Dict/latest.zip");
-                }
-                finally
-                {
-                    WebRequest.DefaultWebProxy = old;
-                }
+                bool started = false;
+                // the download window closes itself once the zip is unpacked (or fails); 20 s at most
+                Assert.IsType<FormDownload>(FormTest.ShowAndClose(() => started = plugin.Start(), wait: 20000));
+                Assert.True(started);
+                Assert.True(Directory.Exists(Util.MapPath("Dict", false)));
+                stub.WaitFor("GET http://www.plugins.example/Plugins/Faq/Dict/latest.zip");
             }
         }
 }

@@ -5,7 +5,6 @@
 // Rule tests use a plugin made and started as the host does.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -91,14 +90,10 @@ namespace Tallenor.Tests
             var noted = NewTrade("付款 " + qq);
             var plain = NewTrade("无留言");
             plain.TradeNo += "1";
-            var port = ChildProcess.FreePort();
-            var old = WebRequest.DefaultWebProxy;
             try
             {
-                using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+                using (var stub = new WebStandIn())
                 {
-                    stub.WaitFor("127.0.0.1:" + port);
-                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
                     using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Pay.dll"))
                     {
                         var users = ConfigOf(host.Plugins.Single()).Users;
@@ -117,7 +112,6 @@ namespace Tallenor.Tests
             }
             finally
             {
-                WebRequest.DefaultWebProxy = old;
                 new Tallenor.Pay.Config().Save();
             }
             Assert.Equal(5, TallenorDb.GetQQPay(qq).Money);

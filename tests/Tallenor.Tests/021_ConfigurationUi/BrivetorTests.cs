@@ -4,8 +4,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -86,29 +84,18 @@ namespace Tallenor.Tests
         [Fact]
         public void MidnightTimer_MailsTheMonthLogs()
         {
-            var me = TallenorConfig.Me;
-            var saved = new object[] { me.SMTP, me.EmailPort, me.EmailAccount, me.EmailPassword, me.SSL };
-            var server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            try
+            using (var smtp = new TestMail("bot@example.com"))
             {
-                me.SMTP = "localhost"; me.EmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
-                me.EmailAccount = "bot@example.com"; me.EmailPassword = "pw"; me.SSL = false;
                 Say("日志一行");
                 WaitLog("日志一行");
                 // The timer waits for the next midnight; the test brings its tick forward.
                 var timer = (System.Threading.Timer)typeof(BrivetorPlugin).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
                 timer.Change(0, Timeout.Infinite);
-                var mail = TestMail.ReceiveMail(server);
+                var mail = smtp.Receive();
                 Assert.Contains("RCPT TO:<bot@example.com>", mail);
                 Assert.Contains("自动发送", DecodeSubject(mail));
                 Assert.Contains(DateTime.Now.AddDays(-1).ToShortDateString(), DecodeSubject(mail));
                 Assert.Contains("123456.log", mail);
-            }
-            finally
-            {
-                server.Stop();
-                me.SMTP = (string)saved[0]; me.EmailPort = (int)saved[1]; me.EmailAccount = (string)saved[2]; me.EmailPassword = (string)saved[3]; me.SSL = (bool)saved[4];
             }
         }
 

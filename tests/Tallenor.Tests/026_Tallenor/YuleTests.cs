@@ -285,14 +285,9 @@ namespace Tallenor.Tests
         public void Start_WithoutTheDataFile_DownloadsTheZipThroughTheWebStandIn_AndAnswersItsRandomFile()
         {
             File.Delete(Txt);
-            var port = ChildProcess.FreePort();
-            var old = WebRequest.DefaultWebProxy;
-            using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+            using (var stub = new WebStandIn())
             {
-                stub.WaitFor("127.0.0.1:" + port);
-                WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-                try { Assert.EndsWith("早上好", Say(A, "早安")); }
-                finally { WebRequest.DefaultWebProxy = old; }
+                Assert.EndsWith("早上好", Say(A, "早安"));
                 stub.WaitFor("GET http://www.plugins.example/Plugins/Yule/Yule/latest.zip");
             }
             Assert.True(File.Exists(Txt));

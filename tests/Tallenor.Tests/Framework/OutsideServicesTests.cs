@@ -69,13 +69,31 @@ namespace Tallenor.Tests
             l.Stop();
             return port;
         }
+    }
 
-        public static string Root()
+    /// <summary>The web stand-in (bin/WebStub) on a free port, the default proxy until disposed; its output lines are kept.</summary>
+    public sealed class WebStandIn : IDisposable
+    {
+        readonly int port = ChildProcess.FreePort();
+        readonly ChildProcess log;
+        readonly IWebProxy old = WebRequest.DefaultWebProxy;
+
+        public WebStandIn()
         {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "Tallenor.sln")))
-                root = root.Parent;
-            return root.FullName;
+            log = new ChildProcess("mono", Path.Combine(QQTestHost.Root, "bin", "WebStub", "WebStub.exe") + " " + port);
+            try { log.WaitFor("127.0.0.1:" + port); }
+            catch { log.Dispose(); throw; }
+            // what http_proxy=http://127.0.0.1:<port> gives a run (Mono reads it once per process)
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+        }
+
+        /// <summary>the first output line holding the text (a request is logged as "GET http://host/path"), waiting up to 20 s</summary>
+        public string WaitFor(string text) => log.WaitFor(text);
+
+        public void Dispose()
+        {
+            WebRequest.DefaultWebProxy = old;
+            log.Dispose();
         }
     }
 
@@ -85,26 +103,14 @@ namespace Tallenor.Tests
         [Fact]
         public void ShortLinkCallOfToDWZIsAnsweredByTheWebStandInForThatUrl()
         {
-            var port = ChildProcess.FreePort();
-            using (var stub = new ChildProcess("mono", Path.Combine(ChildProcess.Root(), "bin", "WebStub", "WebStub.exe") + " " + port))
+            using (var stub = new WebStandIn())
             {
-                stub.WaitFor("127.0.0.1:" + port);
-                var old = WebRequest.DefaultWebProxy;
-                try
-                {
-                    // what http_proxy=http://127.0.0.1:<port> gives a run (Mono reads it once per process)
-                    WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-                    var one = "http://bot.example/res/qrcode/1.png".ToDWZ();
-                    var two = "http://bot.example/res/qrcode/2.png".ToDWZ();
-                    Assert.StartsWith("http://t.cn/", one);
-                    Assert.StartsWith("http://t.cn/", two);
-                    Assert.NotEqual(one, two);
-                    stub.WaitFor("POST http://api.t.sina.com.cn/short_url/shorten.json");
-                }
-                finally
-                {
-                    WebRequest.DefaultWebProxy = old;
-                }
+                var one = "http://bot.example/res/qrcode/1.png".ToDWZ();
+                var two = "http://bot.example/res/qrcode/2.png".ToDWZ();
+                Assert.StartsWith("http://t.cn/", one);
+                Assert.StartsWith("http://t.cn/", two);
+                Assert.NotEqual(one, two);
+                stub.WaitFor("POST http://api.t.sina.com.cn/short_url/shorten.json");
             }
         }
 

@@ -1,17 +1,40 @@
 /*
- * A minimal SMTP server for one mail, for tests that check what a plugin mails.
+ * A minimal SMTP server for one mail, for tests that check what a plugin mails: while alive, the host's mail
+ * settings (TallenorConfig.Me) point at it; Dispose stops it and puts the settings back.
  */
+using System;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Tallenor.Framework;
 using Xunit;
 
 namespace Tallenor.Tests
 {
-    public static class TestMail
+    public sealed class TestMail : IDisposable
     {
+        readonly TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+        readonly TallenorConfig me = TallenorConfig.Me;
+        readonly object[] saved;
+
+        // account: the bot's mail account (the sender), password "pw", no SSL
+        public TestMail(string account)
+        {
+            saved = new object[] { me.SMTP, me.EmailPort, me.EmailAccount, me.EmailPassword, me.SSL };
+            server.Start();
+            me.SMTP = "127.0.0.1"; me.EmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
+            me.EmailAccount = account; me.EmailPassword = "pw"; me.SSL = false;
+        }
+
+        public void Dispose()
+        {
+            server.Stop();
+            me.SMTP = (string)saved[0]; me.EmailPort = (int)saved[1]; me.EmailAccount = (string)saved[2]; me.EmailPassword = (string)saved[3]; me.SSL = (bool)saved[4];
+        }
+
         // A minimal SMTP conversation: the client's commands and the message text, as one string.
-        public static string ReceiveMail(TcpListener server)
+        public string Receive()
         {
             var got = new StringBuilder();
             var accept = server.AcceptTcpClientAsync();
