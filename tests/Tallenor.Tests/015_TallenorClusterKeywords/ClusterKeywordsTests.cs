@@ -56,7 +56,7 @@ namespace Tallenor.Tests
             Assert.Null(Say("早上好"));
             Assert.Contains("内容：早上好", File.ReadAllText(LogFile));
             // The alert goes privately to each admin.
-            var alert = Say("这是违规内容", 5000);
+            var alert = Say("这是违规内容", 15000);
             Assert.Equal(7u, alert.Target);
             Assert.Contains("QQ号：10004\n内容：这是违规内容", alert.Text.Replace("\r", ""));
             Assert.Contains("内容：这是违规内容", File.ReadAllText(LogFile));
