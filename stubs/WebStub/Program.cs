@@ -36,6 +36,21 @@ namespace Tallenor.WebStub
 
         static string Json(object o) => new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(o);
 
+        /// <summary>A zip of the given entries, name then text; a name ending in '/' is a folder.</summary>
+        static byte[] Zip(params string[] namesAndTexts)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new System.IO.Compression.ZipArchive(ms, System.IO.Compression.ZipArchiveMode.Create))
+                for (int i = 0; i < namesAndTexts.Length; i += 2)
+                {
+                    var entry = zip.CreateEntry(namesAndTexts[i]);
+                    if (!namesAndTexts[i].EndsWith("/"))
+                        using (var w = new StreamWriter(entry.Open()))
+                            w.Write(namesAndTexts[i + 1]);
+                }
+            return ms.ToArray();
+        }
+
         /// <summary>A number taken from the input, so the same input always gets the same answer.</summary>
         static int Seed(string text)
         {
