@@ -251,6 +251,17 @@ namespace Tallenor.Tests
         }
 
         [Fact]
+        public void Join_SilentWatch_KicksTheNewcomerWhoStaysSilent_NotTheOneWhoSpoke()
+        {
+            cc.FirstTime = 2;
+            host.Deliver("join 123456 20015");
+            host.Deliver("join 123456 20016");
+            Say(20016, "你好");
+            Sent("kick", 20015, 8000);
+            Assert.Null(host.Next("kick", 3000));
+        }
+
+        [Fact]
         public void Exit_BlacklistsPerExitBlack()
         {
             cc.ExitMsg = "走了";

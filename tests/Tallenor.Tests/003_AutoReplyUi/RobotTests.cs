@@ -105,7 +105,9 @@ namespace Tallenor.Tests
                 host.Deliver("signature 10002 新签名");
                 Assert.Equal(T(1296), host.Next("friend-message")?.Text);
                 host.Deliver("vibrate 10002");
-                Assert.Contains(host.Next("friend-message")?.Text, new[] { T(1564), T(1376) });
+                Assert.Equal(T(1564), host.Next("friend-message")?.Text);
+                host.Deliver("vibrate 10002");
+                Assert.Equal(T(1376), host.Next("friend-message")?.Text);
                 host.Deliver("friend " + QQTestHost.FriendQQ + " 在吗");
                 Assert.Equal("在忙", host.Next("friend-message")?.Text);
             }

@@ -91,6 +91,26 @@ namespace Tallenor.Tests
         }
 
         [Fact]
+        public void Toubao_ABetThatThePointPluginFailsOn_StillReachesTheGame_AndThePointPluginsErrorIsLogged()
+        {
+            var log = new List<string>();
+            EventHandler<string> keep = (s, text) => { lock (log) log.Add(text); };
+            Tallenor.Framework.SDK.Plugin.Log += keep;
+            try
+            {
+                host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Point.dll", "Tallenor.Yule.dll");
+                var c = Cfg<ToubaoConfig>();
+                c.zuozhuangReply = "宝官【[member]】坐庄"; c.MinExtcredits = 0; c.MinExtcreditsType = 1;
+                SetPoints(B, 100); SetPoints(A, 100);
+                Assert.EndsWith("坐庄", Say(B, "做庄"));
+                // 020's 买<n><unit><type> matches 买6 20 with the type " 20", which is no point type: its rate lookup throws
+                Assert.Contains("投入20金钱", Say(A, "买6 20"));
+                lock (log) Assert.Contains(log, text => text.StartsWith("积分管理 (Tallenor.Point.dll):"));
+            }
+            finally { Tallenor.Framework.SDK.Plugin.Log -= keep; }
+        }
+
+        [Fact]
         public void Toubao_Winner_FollowsTheBetTable()
         {
             var cluster = new Cluster { ExternalId = G };
@@ -294,14 +314,20 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void Start_WithoutTheDataFile_AndNoDownload_ReturnsFalse()
+        public void Start_WithoutTheDataFile_AndNoDownload_GivesFalse_TheHostListsItStopped_AsOneWhoseStartThrows()
         {
-            var p = new YulePlugin();
-            p.InitQQClient(new QQClient(QQTestHost.BotQQ, "pw"));
+            var stopped = new HashSet<Tallenor.Framework.SDK.Plugin>();
             var old = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");   // nothing answers there
             File.Delete(Txt);
-            try { Assert.False(p.Start()); }
+            try
+            {
+                // 004's Start throws at its store (its connection string is a hidden string)
+                Tallenor.Framework.SDK.Plugin.PluginPath = Path.Combine(QQTestHost.Root, "bin", "Plugins");
+                var plugins = Program.LoadPlugins(new QQClient(QQTestHost.BotQQ, "pw"), new[] { "Tallenor.Qiushibaike.dll", "Tallenor.Yule.dll" }, stopped);
+                Assert.Equal(new[] { "QiushibaikePlugin", "YulePlugin" }, plugins.Select(p => p.GetType().Name));
+                Assert.True(stopped.SetEquals(plugins));
+            }
             finally { WebRequest.DefaultWebProxy = old; File.WriteAllText(Txt, "歌"); }
         }
 

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Tallenor.Framework.SDK;
 
@@ -13,14 +14,15 @@ namespace Tallenor.Framework
     public class FormMain : FormBase
     {
         private readonly List<Plugin> plugins;
-        private readonly HashSet<Plugin> stopped = new HashSet<Plugin>();
+        private readonly ISet<Plugin> stopped;
         private readonly ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false };
         private readonly ListBox contacts = new ListBox { Dock = DockStyle.Right, Width = 200 };
         private readonly TextBox log = new TextBox { Dock = DockStyle.Bottom, Height = 150, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
 
-        public FormMain(QQClient client, List<Plugin> plugins)
+        public FormMain(QQClient client, List<Plugin> plugins, ISet<Plugin> stopped, IEnumerable<string> startLog)
         {
             this.plugins = plugins;
+            this.stopped = stopped;
             Text = SoftOEM.Instance.SoftName + " " + client.User.QQ;
             Width = 920;
             Height = 480;
@@ -37,6 +39,7 @@ namespace Tallenor.Framework
             Controls.Add(contacts);
             Controls.Add(log);
             Controls.Add(buttons);
+            log.Text = string.Concat(startLog.Select(text => text + Environment.NewLine));
             Plugin.Log += (s, text) => BeginInvoke(new Action(() => log.AppendText(text + Environment.NewLine)));
             Fill();
         }
@@ -57,9 +60,12 @@ namespace Tallenor.Framework
             {
                 return;
             }
-            if (stopped.Remove(plugin))
+            if (stopped.Contains(plugin))
             {
-                plugin.Start();
+                if (Program.Start(plugin))
+                {
+                    stopped.Remove(plugin);
+                }
             }
             else if (plugin.Stop())
             {

@@ -51,6 +51,8 @@ namespace Tallenor.Framework
         private bool loadingContacts;
         /// <summary>the last group messages, so that a recall names the message it takes back</summary>
         private readonly List<ReceiveClusterIMQQEventArgs> recentClusterIMs = new List<ReceiveClusterIMQQEventArgs>();
+        /// <summary>抖过我的QQ：第一次抖时First为true</summary>
+        private readonly HashSet<uint> vibrated = new HashSet<uint>();
 
         /// <summary>
         /// 登录设置里的服务器（TallenorConfig.Server，"主机:端口"）；密码不对时返回false，User.LoginStatus为WrongPassword
@@ -263,7 +265,12 @@ namespace Tallenor.Framework
                     var message = push.Message;
                     if (message.IsStatusNotice())
                     {
-                        SDK.OnReceiveVibration(this, new ReceiveVibrationQQEventArgs { QQ = message.GetFromUin(), First = true });
+                        bool first;
+                        lock (vibrated)
+                        {
+                            first = vibrated.Add(message.GetFromUin());
+                        }
+                        SDK.OnReceiveVibration(this, new ReceiveVibrationQQEventArgs { QQ = message.GetFromUin(), First = first });
                     }
                     else if (!string.IsNullOrEmpty(message.Message))
                     {
@@ -275,6 +282,7 @@ namespace Tallenor.Framework
                     {
                         break;
                     }
+                    push.GetSenderMember().LastTime = DateTime.Now;
                     var clusterIM = new ReceiveClusterIMQQEventArgs { Cluster = cluster, ClusterMember = push.GetSenderMember(), Message = im.Message, MessageId = im.MessageId, SendTime = im.SendTime, Style = new FontStyle() };
                     lock (recentClusterIMs)
                     {
@@ -300,6 +308,7 @@ namespace Tallenor.Framework
                             cluster.members.Add(push.GetTargetMember());
                         }
                     }
+                    push.GetTargetMember().JoinTime = DateTime.Now;
                     SDK.OnAddedToCluster(this, new AddedToClusterQQEventArgs { Cluster = cluster, ClusterMember = push.GetTargetMember(), ClusterMemberAdmin = push.GetSenderMember() });
                     break;
                 case PushCommand.JoinApproved:

@@ -2,7 +2,8 @@
  * The base class of every plugin. The host makes a plugin, hands it the client (InitQQClient), then
  * calls Install and Start; Stop, ShowForm and UnInstall follow the user's choices in the main window.
  * Its events add and remove handlers on the one QQClientSDK that the client holds, and its actions
- * are handed to the client. Stop takes off every handler the plugin put on.
+ * are handed to the client. Stop takes off every handler the plugin put on. A handler that throws is
+ * logged under the plugin's name, and the event still reaches the other plugins.
  */
 using System;
 using System.Collections.Generic;
@@ -72,34 +73,61 @@ namespace Tallenor.Framework.SDK
             }
         }
 
-        public event EventHandler<LoginSuccessedQQEventArgs> LoginSuccessed { add { Hook(() => SDK.LoginSuccessed += value, () => SDK.LoginSuccessed -= value); } remove { SDK.LoginSuccessed -= value; } }
-        public event EventHandler<ReceiveNormalIMQQEventArgs> ReceiveNormalIM { add { Hook(() => SDK.ReceiveNormalIM += value, () => SDK.ReceiveNormalIM -= value); } remove { SDK.ReceiveNormalIM -= value; } }
-        public event EventHandler<ReceiveTempIMQQEventArgs> ReceiveTempIM { add { Hook(() => SDK.ReceiveTempIM += value, () => SDK.ReceiveTempIM -= value); } remove { SDK.ReceiveTempIM -= value; } }
-        public event EventHandler<ReceiveVibrationQQEventArgs> ReceiveVibration { add { Hook(() => SDK.ReceiveVibration += value, () => SDK.ReceiveVibration -= value); } remove { SDK.ReceiveVibration -= value; } }
-        public event EventHandler<ReceiveSubjectIMQQEventArgs> ReceiveSubjectIM { add { Hook(() => SDK.ReceiveSubjectIM += value, () => SDK.ReceiveSubjectIM -= value); } remove { SDK.ReceiveSubjectIM -= value; } }
-        public event EventHandler<ReceiveClusterIMQQEventArgs> ReceiveClusterIM { add { Hook(() => SDK.ReceiveClusterIM += value, () => SDK.ReceiveClusterIM -= value); } remove { SDK.ReceiveClusterIM -= value; } }
-        public event EventHandler<LostConnectionQQEventArgs> LostConnection { add { Hook(() => SDK.LostConnection += value, () => SDK.LostConnection -= value); } remove { SDK.LostConnection -= value; } }
-        public event EventHandler<SignatureChangedQQEventArgs> SignatureChanged { add { Hook(() => SDK.SignatureChanged += value, () => SDK.SignatureChanged -= value); } remove { SDK.SignatureChanged -= value; } }
-        public event EventHandler<StatusChangedQQEventArgs> StatusChanged { add { Hook(() => SDK.StatusChanged += value, () => SDK.StatusChanged -= value); } remove { SDK.StatusChanged -= value; } }
-        public event EventHandler<AddedToClusterInviteQQEventArgs> AddedToClusterInvite { add { Hook(() => SDK.AddedToClusterInvite += value, () => SDK.AddedToClusterInvite -= value); } remove { SDK.AddedToClusterInvite -= value; } }
-        public event EventHandler<AddedToClusterQQEventArgs> AddedToCluster { add { Hook(() => SDK.AddedToCluster += value, () => SDK.AddedToCluster -= value); } remove { SDK.AddedToCluster -= value; } }
-        public event EventHandler<RejectJoinClusterQQEventArgs> RejectJoinCluster { add { Hook(() => SDK.RejectJoinCluster += value, () => SDK.RejectJoinCluster -= value); } remove { SDK.RejectJoinCluster -= value; } }
-        public event EventHandler<AddToClusterNeedAuthQQEventArgs> AddToClusterNeedAuth { add { Hook(() => SDK.AddToClusterNeedAuth += value, () => SDK.AddToClusterNeedAuth -= value); } remove { SDK.AddToClusterNeedAuth -= value; } }
-        public event EventHandler<MemberExitClusterQQEventArgs> MemberExitCluster { add { Hook(() => SDK.MemberExitCluster += value, () => SDK.MemberExitCluster -= value); } remove { SDK.MemberExitCluster -= value; } }
-        public event EventHandler<ClusterEventArgs> ClusterEvent { add { Hook(() => SDK.ClusterEvent += value, () => SDK.ClusterEvent -= value); } remove { SDK.ClusterEvent -= value; } }
-        public event EventHandler<AddMeFriendQQEventArgs> AddMeFriend { add { Hook(() => SDK.AddMeFriend += value, () => SDK.AddMeFriend -= value); } remove { SDK.AddMeFriend -= value; } }
-        public event EventHandler<AddMeFriendNeedAuthQQEventArgs> AddMeFriendNeedAuth { add { Hook(() => SDK.AddMeFriendNeedAuth += value, () => SDK.AddMeFriendNeedAuth -= value); } remove { SDK.AddMeFriendNeedAuth -= value; } }
-        public event EventHandler<CardChangedQQEventArgs> CardChanged { add { Hook(() => SDK.CardChanged += value, () => SDK.CardChanged -= value); } remove { SDK.CardChanged -= value; } }
-        public event EventHandler<ClusterAdminChangedQQEventArgs> ClusterAdminChanged { add { Hook(() => SDK.ClusterAdminChanged += value, () => SDK.ClusterAdminChanged -= value); } remove { SDK.ClusterAdminChanged -= value; } }
-        public event EventHandler<KeepAliveQQEventArgs> KeepAlive { add { Hook(() => SDK.KeepAlive += value, () => SDK.KeepAlive -= value); } remove { SDK.KeepAlive -= value; } }
-        public event EventHandler<QQLevelQQEventArgs> QQLevel { add { Hook(() => SDK.QQLevel += value, () => SDK.QQLevel -= value); } remove { SDK.QQLevel -= value; } }
-        public event EventHandler<LicenceQQEventArgs> Licence { add { Hook(() => SDK.Licence += value, () => SDK.Licence -= value); } remove { SDK.Licence -= value; } }
-        public event EventHandler<ClusterNoticeChangedEventArgs> ClusterNoticeChanged { add { Hook(() => SDK.ClusterNoticeChanged += value, () => SDK.ClusterNoticeChanged -= value); } remove { SDK.ClusterNoticeChanged -= value; } }
-        public event EventHandler<SilencedQQEventArgs> SilencedQQEvent { add { Hook(() => SDK.SilencedQQEvent += value, () => SDK.SilencedQQEvent -= value); } remove { SDK.SilencedQQEvent -= value; } }
-        public event EventHandler<QQPayEventArgs> QQPayEvent { add { Hook(() => SDK.QQPayEvent += value, () => SDK.QQPayEvent -= value); } remove { SDK.QQPayEvent -= value; } }
-        public event EventHandler<SignQQEventArgs> SignQQEvent { add { Hook(() => SDK.SignQQEvent += value, () => SDK.SignQQEvent -= value); } remove { SDK.SignQQEvent -= value; } }
-        public event EventHandler<RecallEventArgs> RecallQQEvent { add { Hook(() => SDK.RecallQQEvent += value, () => SDK.RecallQQEvent -= value); } remove { SDK.RecallQQEvent -= value; } }
-        public event EventHandler<OutputReplaceEventArgs> OutputReplace { add { Hook(() => SDK.OutputReplace += value, () => SDK.OutputReplace -= value); } remove { SDK.OutputReplace -= value; } }
+        private readonly Dictionary<Delegate, Delegate> guarded = new Dictionary<Delegate, Delegate>();
+
+        /// <summary>
+        /// 交给SDK的处理：出错时记下插件名和错误，不打断后面插件的处理
+        /// </summary>
+        private EventHandler<T> Guard<T>(EventHandler<T> value)
+        {
+            lock (guarded)
+            {
+                if (!guarded.TryGetValue(value, out var handler))
+                {
+                    guarded[value] = handler = new EventHandler<T>((s, e) =>
+                    {
+                        try
+                        {
+                            value(s, e);
+                        }
+                        catch (Exception ex)
+                        {
+                            OnError(ex);
+                        }
+                    });
+                }
+                return (EventHandler<T>)handler;
+            }
+        }
+
+        public event EventHandler<LoginSuccessedQQEventArgs> LoginSuccessed { add { Hook(() => SDK.LoginSuccessed += Guard(value), () => SDK.LoginSuccessed -= Guard(value)); } remove { SDK.LoginSuccessed -= Guard(value); } }
+        public event EventHandler<ReceiveNormalIMQQEventArgs> ReceiveNormalIM { add { Hook(() => SDK.ReceiveNormalIM += Guard(value), () => SDK.ReceiveNormalIM -= Guard(value)); } remove { SDK.ReceiveNormalIM -= Guard(value); } }
+        public event EventHandler<ReceiveTempIMQQEventArgs> ReceiveTempIM { add { Hook(() => SDK.ReceiveTempIM += Guard(value), () => SDK.ReceiveTempIM -= Guard(value)); } remove { SDK.ReceiveTempIM -= Guard(value); } }
+        public event EventHandler<ReceiveVibrationQQEventArgs> ReceiveVibration { add { Hook(() => SDK.ReceiveVibration += Guard(value), () => SDK.ReceiveVibration -= Guard(value)); } remove { SDK.ReceiveVibration -= Guard(value); } }
+        public event EventHandler<ReceiveSubjectIMQQEventArgs> ReceiveSubjectIM { add { Hook(() => SDK.ReceiveSubjectIM += Guard(value), () => SDK.ReceiveSubjectIM -= Guard(value)); } remove { SDK.ReceiveSubjectIM -= Guard(value); } }
+        public event EventHandler<ReceiveClusterIMQQEventArgs> ReceiveClusterIM { add { Hook(() => SDK.ReceiveClusterIM += Guard(value), () => SDK.ReceiveClusterIM -= Guard(value)); } remove { SDK.ReceiveClusterIM -= Guard(value); } }
+        public event EventHandler<LostConnectionQQEventArgs> LostConnection { add { Hook(() => SDK.LostConnection += Guard(value), () => SDK.LostConnection -= Guard(value)); } remove { SDK.LostConnection -= Guard(value); } }
+        public event EventHandler<SignatureChangedQQEventArgs> SignatureChanged { add { Hook(() => SDK.SignatureChanged += Guard(value), () => SDK.SignatureChanged -= Guard(value)); } remove { SDK.SignatureChanged -= Guard(value); } }
+        public event EventHandler<StatusChangedQQEventArgs> StatusChanged { add { Hook(() => SDK.StatusChanged += Guard(value), () => SDK.StatusChanged -= Guard(value)); } remove { SDK.StatusChanged -= Guard(value); } }
+        public event EventHandler<AddedToClusterInviteQQEventArgs> AddedToClusterInvite { add { Hook(() => SDK.AddedToClusterInvite += Guard(value), () => SDK.AddedToClusterInvite -= Guard(value)); } remove { SDK.AddedToClusterInvite -= Guard(value); } }
+        public event EventHandler<AddedToClusterQQEventArgs> AddedToCluster { add { Hook(() => SDK.AddedToCluster += Guard(value), () => SDK.AddedToCluster -= Guard(value)); } remove { SDK.AddedToCluster -= Guard(value); } }
+        public event EventHandler<RejectJoinClusterQQEventArgs> RejectJoinCluster { add { Hook(() => SDK.RejectJoinCluster += Guard(value), () => SDK.RejectJoinCluster -= Guard(value)); } remove { SDK.RejectJoinCluster -= Guard(value); } }
+        public event EventHandler<AddToClusterNeedAuthQQEventArgs> AddToClusterNeedAuth { add { Hook(() => SDK.AddToClusterNeedAuth += Guard(value), () => SDK.AddToClusterNeedAuth -= Guard(value)); } remove { SDK.AddToClusterNeedAuth -= Guard(value); } }
+        public event EventHandler<MemberExitClusterQQEventArgs> MemberExitCluster { add { Hook(() => SDK.MemberExitCluster += Guard(value), () => SDK.MemberExitCluster -= Guard(value)); } remove { SDK.MemberExitCluster -= Guard(value); } }
+        public event EventHandler<ClusterEventArgs> ClusterEvent { add { Hook(() => SDK.ClusterEvent += Guard(value), () => SDK.ClusterEvent -= Guard(value)); } remove { SDK.ClusterEvent -= Guard(value); } }
+        public event EventHandler<AddMeFriendQQEventArgs> AddMeFriend { add { Hook(() => SDK.AddMeFriend += Guard(value), () => SDK.AddMeFriend -= Guard(value)); } remove { SDK.AddMeFriend -= Guard(value); } }
+        public event EventHandler<AddMeFriendNeedAuthQQEventArgs> AddMeFriendNeedAuth { add { Hook(() => SDK.AddMeFriendNeedAuth += Guard(value), () => SDK.AddMeFriendNeedAuth -= Guard(value)); } remove { SDK.AddMeFriendNeedAuth -= Guard(value); } }
+        public event EventHandler<CardChangedQQEventArgs> CardChanged { add { Hook(() => SDK.CardChanged += Guard(value), () => SDK.CardChanged -= Guard(value)); } remove { SDK.CardChanged -= Guard(value); } }
+        public event EventHandler<ClusterAdminChangedQQEventArgs> ClusterAdminChanged { add { Hook(() => SDK.ClusterAdminChanged += Guard(value), () => SDK.ClusterAdminChanged -= Guard(value)); } remove { SDK.ClusterAdminChanged -= Guard(value); } }
+        public event EventHandler<KeepAliveQQEventArgs> KeepAlive { add { Hook(() => SDK.KeepAlive += Guard(value), () => SDK.KeepAlive -= Guard(value)); } remove { SDK.KeepAlive -= Guard(value); } }
+        public event EventHandler<QQLevelQQEventArgs> QQLevel { add { Hook(() => SDK.QQLevel += Guard(value), () => SDK.QQLevel -= Guard(value)); } remove { SDK.QQLevel -= Guard(value); } }
+        public event EventHandler<LicenceQQEventArgs> Licence { add { Hook(() => SDK.Licence += Guard(value), () => SDK.Licence -= Guard(value)); } remove { SDK.Licence -= Guard(value); } }
+        public event EventHandler<ClusterNoticeChangedEventArgs> ClusterNoticeChanged { add { Hook(() => SDK.ClusterNoticeChanged += Guard(value), () => SDK.ClusterNoticeChanged -= Guard(value)); } remove { SDK.ClusterNoticeChanged -= Guard(value); } }
+        public event EventHandler<SilencedQQEventArgs> SilencedQQEvent { add { Hook(() => SDK.SilencedQQEvent += Guard(value), () => SDK.SilencedQQEvent -= Guard(value)); } remove { SDK.SilencedQQEvent -= Guard(value); } }
+        public event EventHandler<QQPayEventArgs> QQPayEvent { add { Hook(() => SDK.QQPayEvent += Guard(value), () => SDK.QQPayEvent -= Guard(value)); } remove { SDK.QQPayEvent -= Guard(value); } }
+        public event EventHandler<SignQQEventArgs> SignQQEvent { add { Hook(() => SDK.SignQQEvent += Guard(value), () => SDK.SignQQEvent -= Guard(value)); } remove { SDK.SignQQEvent -= Guard(value); } }
+        public event EventHandler<RecallEventArgs> RecallQQEvent { add { Hook(() => SDK.RecallQQEvent += Guard(value), () => SDK.RecallQQEvent -= Guard(value)); } remove { SDK.RecallQQEvent -= Guard(value); } }
+        public event EventHandler<OutputReplaceEventArgs> OutputReplace { add { Hook(() => SDK.OutputReplace += Guard(value), () => SDK.OutputReplace -= Guard(value)); } remove { SDK.OutputReplace -= Guard(value); } }
         #endregion
 
         #region 日志、回复、邮件
@@ -117,6 +145,15 @@ namespace Tallenor.Framework.SDK
             {
                 Log?.Invoke(this, text);
             }
+        }
+
+        /// <summary>
+        /// 记下插件出的错：错误日志，和写日志一样显示插件名和错误
+        /// </summary>
+        internal void OnError(Exception ex)
+        {
+            QQLog.Error(FileName, ex);
+            OnLog(PluginName + " (" + FileName + "):", ex.Message);
         }
 
         /// <summary>
