@@ -36,17 +36,21 @@ namespace Tallenor.WebStub
 
         static string Json(object o) => new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(o);
 
-        /// <summary>A zip of the given entries, name then text; a name ending in '/' is a folder.</summary>
-        static byte[] Zip(params string[] namesAndTexts)
+        /// <summary>A zip of the given entries, name then text (or a file's bytes); a name ending in '/' is a folder.</summary>
+        static byte[] Zip(params object[] namesAndTexts)
         {
             var ms = new MemoryStream();
             using (var zip = new System.IO.Compression.ZipArchive(ms, System.IO.Compression.ZipArchiveMode.Create))
                 for (int i = 0; i < namesAndTexts.Length; i += 2)
                 {
-                    var entry = zip.CreateEntry(namesAndTexts[i]);
-                    if (!namesAndTexts[i].EndsWith("/"))
-                        using (var w = new StreamWriter(entry.Open()))
-                            w.Write(namesAndTexts[i + 1]);
+                    var name = (string)namesAndTexts[i];
+                    var entry = zip.CreateEntry(name);
+                    if (!name.EndsWith("/"))
+                        using (var w = entry.Open())
+                        {
+                            var bytes = namesAndTexts[i + 1] as byte[] ?? new UTF8Encoding(false).GetBytes((string)namesAndTexts[i + 1]);
+                            w.Write(bytes, 0, bytes.Length);
+                        }
                 }
             return ms.ToArray();
         }
