@@ -1,7 +1,7 @@
 // Tests of 026_Tallenor (group games, YulePlugin): the host runs the plugin (QQTestHost), group and private messages
 // are delivered at the QQ stand-in and the replies it received are checked, with the credits store (Data.db) and the
-// game store (Data/yule.db; GameDatabase is internal: reached by reflection). The data download goes through the web
-// stand-in (bin/WebStub). Rule tests of the bet table and the rob reply tags run on the classes directly.
+// game store (Data/yule.db: the project's data file 026_Tallenor/Data/yule.db, put in place before the plugin opens it;
+// GameDatabase is internal: reached by reflection). The data download goes through the web stand-in (bin/WebStub). Rule tests of the bet table and the rob reply tags run on the classes directly.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,15 +26,21 @@ namespace Tallenor.Tests
     {
         const uint G = 123456, Owner = QQTestHost.OwnerQQ, A = 10004, B = 10005; // bin/QQServer.state.txt: 小明, 小红
         static readonly Type Db = typeof(YulePlugin).Assembly.GetType("YuleStorage.GameDatabase");
-        static readonly string Txt = Util.MapFile("酷狗热歌榜.txt");
+        static readonly string Txt = Util.MapFile("酷狗热歌榜.txt"), Store = Util.MapFile("Data/yule.db"), Shipped = Path.Combine(QQTestHost.Root, "026_Tallenor", "Data", "yule.db");
         QQTestHost host;
+
+        // the games' data as the project ships it (quiz questions, fortune sticks, idioms), before GameDatabase first opens it
+        static YuleTests()
+        {
+            Directory.CreateDirectory(Util.MapPath("Data"));
+            File.Copy(Shipped, Store, true);
+        }
 
         public YuleTests()
         {
             if (!TallenorConfig.Me.AdminQQs.Contains(Owner)) TallenorConfig.Me.AdminQQs.Add(Owner);
             TallenorConfig.Me.ExtcreditsType = new List<string> { "经验", "金钱", "物品", "威望" };
             File.WriteAllText(Txt, "歌");
-            Directory.CreateDirectory(Util.MapPath("Data"));
             Assert.NotEmpty(Configs);
             Sql("delete from game_robuser");
         }
@@ -51,7 +57,7 @@ namespace Tallenor.Tests
         static RobUser RobRow(uint qq) => (RobUser)Call("GetOrCreateUser", (long)G, (long)qq);
         static void Sql(string sql)
         {
-            using (var c = new SQLiteConnection("Data Source=" + Util.MapFile("Data/yule.db"))) c.Execute(sql);
+            using (var c = new SQLiteConnection("Data Source=" + Store)) c.Execute(sql);
         }
         static long Points(uint qq) => TallenorDb.GetExtcredits(G, qq).Get(1);
         static void SetPoints(uint qq, long value) => TallenorDb.UpdateExtcredits(G, qq, 1, value - Points(qq));
@@ -160,13 +166,13 @@ namespace Tallenor.Tests
         [Fact]
         public void Yizhan_QuestionFromTheStore_RightAnswerPays()
         {
-            Sql("delete from game_config where name='yizhandaodi'; insert into game_config(name,data) values('yizhandaodi','一加一等于几，2')");
             var c = Cfg<YizhandaodiConfig>();
             c.MinExtcredits = 0; c.QuestionCount = 1; c.OkExtcredits = 4; c.OkExtcreditsType = 1; c.ReplyTimeout = 30; c.OkReply = "对"; c.EndReply = "答对[okCount]题";
             var before = Points(A);
             Say(A, "一战到底1V1");
-            Assert.Contains("第1/1题：一加一等于几", Host.Next("group-message")?.Text);
-            Assert.EndsWith("对", Say(A, "2"));
+            var row = Sessions("yiZhanSessions").Cast<YiZhanSession>().Single().Questions.Single().Split('，');   // a shipped "题目，答案"
+            Assert.Contains("第1/1题：" + row[0], Host.Next("group-message")?.Text);
+            Assert.EndsWith("对", Say(A, row[1]));
             Assert.EndsWith("答对1题", Host.Next("group-message")?.Text);
             Assert.Equal(before + 4, Points(A));
         }
@@ -174,11 +180,9 @@ namespace Tallenor.Tests
         [Fact]
         public void Chengyu_StartsFromTheIdiomTable_FollowerPays()
         {
-            Sql("create table if not exists idiom(id integer primary key, name text)");
-            Sql("delete from idiom; insert into idiom(name) values('一心一意'),('意气风发'),('发愤图强'),('强人所难'),('难能可贵'),('贵人多忘')");
             var c = Cfg<ChengyujielongConfig>();
             c.MinExtcredits = 0; c.BeginExtcredits = 5; c.BeginExtcreditsType = 1; c.AddExtcredits = 7; c.AddExtcreditsType = 1;
-            var chain = new[] { "一心一意", "意气风发", "发愤图强", "强人所难", "难能可贵", "贵人多忘" };
+            var chain = new[] { "一心一意", "意气风发", "发扬光大", "大公无私", "私心杂念", "念念不忘", "忘乎所以", "以身作则" };   // the shipped idioms
             SetPoints(A, 0); SetPoints(B, 0);
             var first = Say(A, "成语接龙").Split('\n').Last();
             Assert.Equal(-5, Points(A));
@@ -231,13 +235,14 @@ namespace Tallenor.Tests
         [Fact]
         public void Chouqian_DrawInTheGroup_ReadingByPrivateMessage()
         {
-            Sql("delete from game_config where name='chouqian'; insert into game_config(name,data) values('chouqian','第一签|钟离成道|上上|诗|大意|解|典')");
             var c = Cfg<ChouqianConfig>();
             c.MinExtcredits = 0; c.ChouqianExtcredits = 2; c.JieqianExtcredits = 3; c.ChouqianExtcreditsType = c.JieqianExtcreditsType = 1;
             SetPoints(Owner, 0);
-            Assert.NotNull(Say(Owner, "抽签"));
+            var drawn = Say(Owner, "抽签");
+            var f = Sessions("chouqianSessions").Cast<ChouqianSession>().Single().Text.Split('|');   // a shipped stick
+            Assert.EndsWith("抽到：" + f[0] + "-" + f[1] + f[2] + "，为了保密，请私聊我：解签，我将告诉你解签内容", drawn);
             Assert.Equal(-2, Points(Owner));
-            Assert.Equal("您的签结果：第一签,签文：钟离成道\n解签：吉凶：上上\n诗曰：诗\n【大意】大意\n【解签】解\n公案典目：典\n", Private(Owner, "解签").Replace("\r", ""));
+            Assert.Equal($"您的签结果：{f[0]},签文：{f[1]}\n解签：吉凶：{f[2]}\n诗曰：{f[3]}\n【大意】{f[4]}\n【解签】{f[5]}\n公案典目：{f[6]}\n", Private(Owner, "解签").Replace("\r", ""));
             Assert.Equal(-5, Points(Owner));
             Assert.Equal(c.ReplyCmd, Private(Owner, "解签"));
         }
@@ -285,12 +290,18 @@ namespace Tallenor.Tests
         public void Start_WithoutTheDataFile_DownloadsTheZipThroughTheWebStandIn_AndAnswersItsRandomFile()
         {
             File.Delete(Txt);
-            using (var stub = new WebStandIn())
+            var kept = File.ReadAllBytes(Store);   // the zip's Data/yule.db replaces the store this process holds open
+            try
             {
-                Assert.EndsWith("早上好", Say(A, "早安"));
-                stub.WaitFor("GET http://www.plugins.example/Plugins/Yule/Yule/latest.zip");
+                using (var stub = new WebStandIn())
+                {
+                    Assert.EndsWith("早上好", Say(A, "早安"));
+                    stub.WaitFor("GET http://www.plugins.example/Plugins/Yule/Yule/latest.zip");
+                }
+                Assert.True(File.Exists(Txt));
+                Assert.Equal(File.ReadAllBytes(Shipped), File.ReadAllBytes(Store));
             }
-            Assert.True(File.Exists(Txt));
+            finally { File.WriteAllBytes(Store, kept); SQLiteConnection.ClearAllPools(); }
         }
 
         [Fact]
