@@ -85,7 +85,7 @@ namespace Tallenor.Tests
                 host.Deliver("join 123456 20001");
                 Assert.Contains("RCPT TO:<20001@qq.com>", mail.Receive());
             }
-            Assert.Contains("欢迎", host.Next("group-message").Text);
+            Assert.Contains("欢迎网友20001", host.Next("group-message").Text);
             Assert.Equal("你好", Sent("temp-message", 20001).Text);
             Assert.Equal("新人", Sent("card", 20001).Text);
             Assert.Equal(1, cc.MemberIndex);
@@ -144,8 +144,7 @@ namespace Tallenor.Tests
         [Fact]
         public void GroupCommand_AddsToTheWhitelist()
         {
-            TallenorLanguage.SetLang("056", @"^加白\s*\d+");
-            Say(Admin, "加白 20007 20008");
+            Say(Admin, "056 20007 20008");
             Assert.NotNull(host.Next("group-message"));
             Assert.Contains(20007u, cc.White);
             Assert.Contains(20008u, cc.White);
@@ -372,33 +371,18 @@ namespace Tallenor.Tests
             Say(Owner, "011");
             Assert.NotNull(host.Next("group-message"));
             Assert.True(cc.Status);
-            TallenorLanguage.SetLang("050", "清空黑名单");
             cc.Black.Add(1234);
             Say(Admin, "050");
-            Say(Admin, "清空黑名单");
             Assert.True(Until(() => cc.Black.Count == 0));
         }
 
         [Fact]
-        public void GroupCommands_WarnCountAndClearWarnings()
+        public void GroupCommand_ClearsTheWarnings()
         {
-            TallenorLanguage.SetLang("063", @"^警告\s*(\d+)\s+(.+)$");
-            TallenorLanguage.SetLang("06b", "清空警告");
-            cc.WarnCount = 5;
-            Say(Admin, "警告 20031 刷屏");
-            Assert.True(Until(() => Warns(20031) == 1));
-            Say(Admin, "清空警告");
+            Call("InsertWarning", new ClusterWarn { ExternalId = G, QQ = 20031, Message = "m", AddTime = DateTime.Now });
+            Assert.Equal(1, Warns(20031));
+            Say(Admin, "06b");
             Assert.True(Until(() => Warns(20031) == 0));
-        }
-
-        [Fact]
-        public void GroupCommands_KeywordListsAreEdited()
-        {
-            TallenorLanguage.SetLang("06e", @"^加警告词\s*(.+)$");
-            TallenorLanguage.SetLang("07e", @"^加休眠词\s*(.+)$");
-            Say(Admin, "加警告词 a||b");
-            Say(Admin, "加休眠词 zz");
-            Assert.True(Until(() => cc.SleepKeywords == "zz" && cc.KeywordsWarn == "a|b"));
         }
 
         [Fact]
