@@ -37,7 +37,7 @@ namespace Tallenor.Agent {
 QQ：{1}
 群：{2}
 内容：{3}
-回复：{4}", DateTime.Now, e.Cluster, e.ClusterMember, e.Message, retMsg);
+回复：{4}", DateTime.Now, e.ClusterMember, e.Cluster, e.Message, retMsg);
                 Reply(e, retMsg);
             }
         }

@@ -52,15 +52,26 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void ChangeBalance_InAGroup_CallsTheApiWithTheAmountChargesPriceTimesItAndReplies()
+        public void ChangeBalance_InAGroup_CallsTheApiWithTheAmountChargesPriceTimesItRepliesAndReportsToTheAdmins()
         {
             TallenorDb.UpdateQQPay(qq, 100);
-            using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Agent.dll"))
-            using (var web = new LocalWebAnswer(u => "充值成功"))
+            TallenorConfig.Me.AdminQQs.Add(QQTestHost.FriendQQ);
+            try
             {
-                host.Deliver("group " + QQTestHost.GroupNumber + " " + qq + " 改余额 123456 2");
-                Assert.EndsWith("充值成功", host.Next("group-message").Text);
-                Assert.Contains(web.Urls, u => u.EndsWith("&money=2&useqq=123456"));
+                using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Agent.dll"))
+                using (var web = new LocalWebAnswer(u => "充值成功"))
+                {
+                    host.Deliver("group " + QQTestHost.GroupNumber + " " + qq + " 改余额 123456 2");
+                    var report = host.Next("friend-message").Text.Split('\n');
+                    Assert.Contains(report, l => l.StartsWith("QQ：") && l.Contains(qq.ToString()));
+                    Assert.Contains(report, l => l.StartsWith("群：") && l.Contains(QQTestHost.GroupNumber.ToString()));
+                    Assert.EndsWith("充值成功", host.Next("group-message").Text);
+                    Assert.Contains(web.Urls, u => u.EndsWith("&money=2&useqq=123456"));
+                }
+            }
+            finally
+            {
+                TallenorConfig.Me.AdminQQs.Remove(QQTestHost.FriendQQ);
             }
             Assert.Equal(40, Money(qq));
         }
