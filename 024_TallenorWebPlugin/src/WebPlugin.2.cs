@@ -287,7 +287,7 @@ namespace Tallenor.WebPlugin
             {
                 OnLog("回调数据异常", ex.Message, ex.StackTrace);
                 ret = new { ret = "1", result = new List<object>() };
-                ret.result.Add(ex);
+                ret.result.Add(ex.Message);
 
             }
             return ret;

@@ -180,6 +180,18 @@ namespace Tallenor.Tests
         // ---- rules ----
 
         [Fact]
+        public void HttpServer_AnswersABadCommandAtOnce_WithTheError()
+        {
+            var port = FreePort();
+            using (Host(c => c.Port = port))
+            {
+                var call = System.Threading.Tasks.Task.Run(() => Call("http://127.0.0.1:" + port + "/?auth=k24&ret=" + Enc("SendMessage,abc,z")));
+                Assert.True(call.Wait(5000), "no answer");
+                Assert.StartsWith("{\"ret\":\"1\",\"result\":[\"", call.Result);
+            }
+        }
+
+        [Fact]
         public void Webhook_PostsEachEventWithItsType()
         {
             var keepAlive = QQClient.KeepAliveInterval;
