@@ -8,7 +8,7 @@ namespace Tallenor.Bianmin
     public class BianminPlugin : Plugin
     {
 
-        internal BianminConfig go7nJHrvq;
+        internal BianminConfig Config;
         EventHandler<ReceiveClusterIMQQEventArgs> onClusterIM;
         public BianminPlugin()
         {
@@ -24,10 +24,10 @@ namespace Tallenor.Bianmin
 
         public override bool Start()
         {
-            // go7nJHrvq holds this plugin's settings; base.Config is used for admin QQs and
+            // This Config field hides base.Config; base.Config is still used for admin QQs and
             // credit type names.
-            go7nJHrvq = PluginConfig.Init<BianminConfig>("");
-            go7nJHrvq.IniFun(); ;
+            Config = PluginConfig.Init<BianminConfig>("");
+            Config.IniFun(); ;
             this.ReceiveClusterIM += onClusterIM = (o, e) =>
             {
                 var result = "";
@@ -41,15 +41,15 @@ namespace Tallenor.Bianmin
                         var cc = new ClusterConfig { ExternalId = e.Cluster.ExternalId, functions = new List<string>() };
                         // Each group keeps at most one entry, so the old one is dropped before the
                         // new list is added.
-                        go7nJHrvq.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
+                        Config.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
                         // Only functions whose Status is on are enabled; later changes to Status
                         // do not update this saved list.
-                        go7nJHrvq.functions.Where(t => t.Status).ToList().ForEach(t =>
+                        Config.functions.Where(t => t.Status).ToList().ForEach(t =>
                         {
                             cc.functions.Add(t.Name);
                         });
-                        go7nJHrvq.ClusterConfigs.Add(cc);
-                        go7nJHrvq.Save();
+                        Config.ClusterConfigs.Add(cc);
+                        Config.Save();
                         result = string.Format("已启用功能:{0}", string.Join("|", cc.functions));
                         Reply(e, result);
                         return;
@@ -58,8 +58,8 @@ namespace Tallenor.Bianmin
                     else if (e.Message == ".关闭功能")
                     {
 
-                        go7nJHrvq.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
-                        go7nJHrvq.Save();
+                        Config.ClusterConfigs.RemoveAll(t => t.ExternalId == e.Cluster.ExternalId);
+                        Config.Save();
                         result = "已关闭功能。";
                         Reply(e, result);
                         return;
@@ -67,7 +67,7 @@ namespace Tallenor.Bianmin
                     }
                     else if (e.Message == ".功能列表")
                     {
-                        var cc = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                        var cc = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                         if (cc == null || cc.functions == null || cc.functions.Count == 0)
                         {
                             Reply(e, "功能未启用！");
@@ -81,20 +81,20 @@ namespace Tallenor.Bianmin
                         var name = e.Message.Substring(3).Trim();
                         // Only functions whose Status is on can be enabled, but closing below
                         // accepts any known name.
-                        var c = go7nJHrvq.functions.FirstOrDefault(t => t.Name == name && t.Status);
+                        var c = Config.functions.FirstOrDefault(t => t.Name == name && t.Status);
                         if (c != null)
                         {
-                            var cc = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                            var cc = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                             if (cc == null)
                             {
                                 cc = new ClusterConfig { ExternalId = e.Cluster.ExternalId, functions = new List<string>() };
-                                go7nJHrvq.ClusterConfigs.Add(cc);
+                                Config.ClusterConfigs.Add(cc);
                             }
                             // Removing before adding keeps each name in the list once, even when
                             // it is enabled twice.
                             cc.functions.Remove(c.Name);
                             cc.functions.Add(c.Name);
-                            go7nJHrvq.Save();
+                            Config.Save();
                             Reply(e, name + "已启用。");
                             return;
                         }
@@ -102,14 +102,14 @@ namespace Tallenor.Bianmin
                     else if (e.Message.StartsWith(".关闭 "))
                     {
                         var name = e.Message.Substring(3).Trim();
-                        var c = go7nJHrvq.functions.FirstOrDefault(t => t.Name == name);
+                        var c = Config.functions.FirstOrDefault(t => t.Name == name);
                         if (c != null)
                         {
-                            var cc = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                            var cc = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                             if (cc != null && cc.functions != null)
                             {
                                 cc.functions.Remove(c.Name);
-                                go7nJHrvq.Save();
+                                Config.Save();
                             }
                             Reply(e, name + "已关闭。");
                             return;
@@ -118,21 +118,21 @@ namespace Tallenor.Bianmin
                 }
 
                 // Groups with no entry get no commands at all, including non-admin messages.
-                var cc1 = go7nJHrvq.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
+                var cc1 = Config.ClusterConfigs.FirstOrDefault(t => t.ExternalId == e.Cluster.ExternalId);
                 if (cc1 == null || cc1.functions == null) return;
                 var Message = e.Message.Trim();
 
                 // Every enabled function whose pattern matches runs, so one message can trigger
                 // several replies.
-                go7nJHrvq.functions.Where(t => t.Status && cc1.functions.Contains(t.Name)).ToList().ForEach((c) =>
+                Config.functions.Where(t => t.Status && cc1.functions.Contains(t.Name)).ToList().ForEach((c) =>
                 {
                     if (c.IsMatch(Message))
                     {
                         // The balance is checked before the command runs. When FeeExtcredits is 0
                         // or less, nothing is checked or charged.
-                        if (go7nJHrvq.FeeExtcredits > 0 && Dapper.TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ).Get(go7nJHrvq.FeeExtcreditsType) < go7nJHrvq.FeeExtcredits)
+                        if (Config.FeeExtcredits > 0 && Dapper.TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ).Get(Config.FeeExtcreditsType) < Config.FeeExtcredits)
                         {
-                            Reply(e, string.Format("余额不足，本次操作需要{0}{1}，请先去领取积分吧！", base.Config.ExtcreditsType[go7nJHrvq.FeeExtcreditsType], go7nJHrvq.FeeExtcredits));
+                            Reply(e, string.Format("余额不足，本次操作需要{0}{1}，请先去领取积分吧！", base.Config.ExtcreditsType[Config.FeeExtcreditsType], Config.FeeExtcredits));
                             // This return leaves only the current function's lambda; other
                             // matching functions still run.
                             return;
@@ -143,16 +143,16 @@ namespace Tallenor.Bianmin
                         {
                             // Plain-text results are wrapped in the reply template with [msg]
                             // replaced. JSON results skip the template and the charge.
-                            result = go7nJHrvq.Reply.Replace("[msg]", result);
-                            if (go7nJHrvq.FeeExtcredits > 0)
+                            result = Config.Reply.Replace("[msg]", result);
+                            if (Config.FeeExtcredits > 0)
                             {
                                 // The charge is made after Process returns, so a plain-text
                                 // fallback reply is charged too. Example: fee 2 takes 2 of the
                                 // chosen credit type.
-                                Dapper.TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, go7nJHrvq.FeeExtcreditsType, -1 * go7nJHrvq.FeeExtcredits);
+                                Dapper.TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, Config.FeeExtcreditsType, -1 * Config.FeeExtcredits);
                                 // [extcredits] becomes the amount followed by the credit type
                                 // name, such as "2" plus the name.
-                                result = result.Replace("[extcredits]", go7nJHrvq.FeeExtcredits + base.Config.ExtcreditsType[go7nJHrvq.FeeExtcreditsType]);
+                                result = result.Replace("[extcredits]", Config.FeeExtcredits + base.Config.ExtcreditsType[Config.FeeExtcreditsType]);
                             }
                         }
                         Reply(e, result);

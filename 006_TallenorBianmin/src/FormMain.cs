@@ -17,8 +17,8 @@ namespace Tallenor.Bianmin
         {
             bianminPlugin = plugin;
             // The form reads and writes settings on this object; the combo box items come from
-            // plugin.Config instead. Save persists this object.
-            config = plugin.go7nJHrvq;
+            // the host settings (the Plugin base's Config) instead. Save persists this object.
+            config = plugin.Config;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -26,7 +26,7 @@ namespace Tallenor.Bianmin
         {
             // NumericUpDown throws if the stored fee is outside 0 to 100000.
             numericUpDownFee.Value = config.FeeExtcredits;
-            comboBoxNCType.Items.AddRange(bianminPlugin.Config.ExtcreditsType.ToArray());
+            comboBoxNCType.Items.AddRange(((Tallenor.Framework.SDK.Plugin)bianminPlugin).Config.ExtcreditsType.ToArray());
             // An out-of-range stored type leaves no selection, and saving then stores -1.
             if (comboBoxNCType.Items.Count > config.FeeExtcreditsType)
             {
