@@ -1,4 +1,4 @@
-// Stand-in for the obfuscator's start-up hook that RobConfigForm calls; it does nothing (shared/DESIGN.md).
+// Stand-in for the obfuscator's start-up hook that RobConfigForm calls; it does nothing.
 namespace Bootstrap
 {
     internal static class BootstrapHelper
