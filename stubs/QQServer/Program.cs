@@ -3,7 +3,7 @@
  * it holds a small state read at start (the bot's account and password, a few groups with members and
  * roles, a few friends; see state.txt), answers what Tallenor's client sends over the client's own
  * protocol code (the login exchange designed in QQClient.Net.cs, keep-alive, friend and group lists,
- * group members and cards, the actions' requests) and prints each request decoded:
+ * group members, cards and nicknames, the actions' requests) and prints each request decoded:
  *     > <kind>  group=<group number>  target=<QQ>  text=<text>
  * A person (console line) or a test (a line on the control port, the UDP port + 1 on 127.0.0.1) delivers
  * a message or event to the bot; the commands are listed under Usage below. The control port also
@@ -34,6 +34,7 @@ namespace Tallenor.QQServer
         public uint QQ;
         public byte Role; // 0 member, 1 admin, 2 owner (ProtocolConstants' role bits)
         public string Card = "";
+        public string Nick = "";
     }
 
     internal class Group
@@ -112,7 +113,7 @@ namespace Tallenor.QQServer
                         var g = new Group { Id = 0x1000000 + nextId++, Number = uint.Parse(p[1]), Name = p[2] };
                         foreach (var m in p.Skip(3).Select(x => x.Split(':')))
                         {
-                            g.Members.Add(new Member { QQ = uint.Parse(m[0]), Role = (byte)(m.Length < 2 ? 0 : m[1] == "owner" ? 2 : m[1] == "admin" ? 1 : 0), Card = m.Length > 2 ? m[2] : "" });
+                            g.Members.Add(new Member { QQ = uint.Parse(m[0]), Role = (byte)(m.Length < 2 ? 0 : m[1] == "owner" ? 2 : m[1] == "admin" ? 1 : 0), Card = m.Length > 2 ? m[2] : "", Nick = m.Length > 3 ? m[3] : "" });
                         }
                         groups.Add(g);
                         break;
@@ -388,6 +389,7 @@ namespace Tallenor.QQServer
                     g.Members.ForEach(m => info.WriteUInt32(m.QQ).WriteByte(0).WriteByte(m.Role));
                     return info.ToArray();
                 case 143:
+                    Push(CommandCode.Cluster, Nicks(g, g.Members));
                     return Roster(g, g.Members);
                 case 142:
                     var qq = r.ReadUInt32();
@@ -443,6 +445,18 @@ namespace Tallenor.QQServer
                 roster.WriteUInt32(m.QQ).WriteByte((byte)card.Length).WriteBytes(card);
             }
             return roster.ToArray();
+        }
+
+        /// <summary>the members' nicknames, as the client reads them (kind 5): [u32 QQ][4][u8 n][nick][4] each</summary>
+        private static byte[] Nicks(Group g, IEnumerable<Member> members)
+        {
+            var nicks = new PacketBuffer().WriteByte(5).WriteByte(0).WriteUInt32(g.Id);
+            foreach (var m in members)
+            {
+                var nick = Encoding.UTF8.GetBytes(m.Nick);
+                nicks.WriteUInt32(m.QQ).WriteBytes(new byte[4]).WriteByte((byte)nick.Length).WriteBytes(nick).WriteBytes(new byte[4]);
+            }
+            return nicks.ToArray();
         }
 
         /// <summary>the text of message elements: [01][u16][01][u16 n][UTF-8], [02][u16][..face..]</summary>
@@ -561,7 +575,11 @@ namespace Tallenor.QQServer
                     case "join":
                         g = ByNumber(p[1]);
                         qq = uint.Parse(p[2]);
-                        g.Members.Add(new Member { QQ = qq });
+                        var joined = new Member { QQ = qq, Nick = "网友" + qq };
+                        g.Members.Add(joined);
+                        // the newcomer's nickname first, so that the client knows it when the join comes
+                        Push(CommandCode.Cluster, Nicks(g, new[] { joined }));
+                        Thread.Sleep(200);
                         Push(CommandCode.ClusterMessage, Header(g.Id, 0, Op.MemberJoined).WriteUInt16(0).WriteUInt16(0).WriteUInt32(g.Number)
                             .WriteByte(0).WriteUInt32(p.Length > 3 ? uint.Parse(p[3]) : g.Members.First(m => m.Role == 2).QQ).WriteByte(0).WriteUInt32(qq).ToArray());
                         return "ok";
@@ -582,7 +600,12 @@ namespace Tallenor.QQServer
                     case "card":
                         g = ByNumber(p[1]);
                         qq = uint.Parse(p[2]);
-                        var member = g.Members.First(m => m.QQ == qq);
+                        // a member the stand-in does not hold (joined in an earlier run) is taken in
+                        var member = g.Members.FirstOrDefault(m => m.QQ == qq);
+                        if (member == null)
+                        {
+                            g.Members.Add(member = new Member { QQ = qq });
+                        }
                         member.Card = Rest(p, 3);
                         Push(CommandCode.Cluster, Roster(g, new[] { member }));
                         return "ok";
