@@ -1,9 +1,12 @@
 #!/usr/bin/env bash
 # Builds the stand-ins: the kernel32 shim (bin/libkernel32.so, beside Tallenor.exe), the example native
-# plugin (bin/Plugins/NativeExample.dll) and the web stand-in (bin/WebStub/WebStub.exe).
+# plugin (bin/Plugins/NativeExample.dll) and the web stand-in (bin/WebStub/WebStub.exe) with its stand-in CA
+# (bin/WebStub/ca.pem, ca.key; made once), added to Mono's trust store for the user so https reaches the stand-in.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 mkdir -p bin/Plugins
 gcc -shared -fPIC -O2 -o bin/libkernel32.so stubs/kernel32/kernel32.c -ldl
 gcc -shared -fPIC -O2 -o bin/Plugins/NativeExample.dll stubs/kernel32/example_plugin.c
 dotnet build stubs/WebStub/WebStub.csproj -nologo -v q
+[ -f bin/WebStub/ca.key ] || openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=Tallenor web stand-in CA" -keyout bin/WebStub/ca.key -out bin/WebStub/ca.pem 2>/dev/null
+cert-sync --quiet --user bin/WebStub/ca.pem

@@ -2,16 +2,21 @@
  * WebStub: a STAND-IN for the third-party web services the plugins call (short links, lottery draws,
  * chat, recharge ...); it is none of them. Each route answers in the format its caller's code parses,
  * built from the request's own input. The program reaches it as its HTTP proxy, so no URL in the code
- * changes: http_proxy=http://127.0.0.1:8118 (Mono's WebRequest and WebClient honour it). HTTPS
- * (CONNECT) is not served. Start: mono bin/WebStub/WebStub.exe [port], default 8118; every request
- * line is logged on stdout. Routes: one Routes.<plugin>.cs file a plugin, keyed by host + path.
+ * changes: http_proxy=http://127.0.0.1:8118 (Mono's WebRequest and WebClient honour it). HTTPS comes
+ * as CONNECT host:443: the stand-in takes the tunnel itself and speaks TLS with a certificate for that
+ * host, made with openssl and signed by the stand-in CA (bin/WebStub/ca.pem, ca.key), which
+ * stubs/build.sh makes and adds to Mono's trust store for the user. Start: mono bin/WebStub/WebStub.exe
+ * [port], default 8118; every request line is logged on stdout (https ones with the full URL). Routes:
+ * one Routes.<plugin>.cs file a plugin, keyed by host + path (the same for http and https).
  */
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -74,6 +79,7 @@ namespace Tallenor.WebStub
             Routes.Faq();
             Routes.Pay();
             Routes.Yule();
+            Routes.ChaIP();
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Log("WebStub, a stand-in for third-party web services, on 127.0.0.1:" + port);
@@ -103,16 +109,44 @@ namespace Tallenor.WebStub
             return b < 0 && bytes.Count == 0 ? null : Encoding.UTF8.GetString(bytes.ToArray());
         }
 
+        static readonly Dictionary<string, X509Certificate2> certificates = new Dictionary<string, X509Certificate2>();
+
+        /// <summary>A certificate for the host, signed by the stand-in CA beside this program (made once a host).</summary>
+        static X509Certificate2 Certificate(string host)
+        {
+            lock (certificates)
+            {
+                if (!certificates.ContainsKey(host))
+                {
+                    var dir = AppDomain.CurrentDomain.BaseDirectory;
+                    var openssl = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", "-c \"openssl req -x509 -CA ca.pem -CAkey ca.key -newkey rsa:2048 -nodes -subj /CN=$0 -addext subjectAltName=DNS:$0 -addext basicConstraints=CA:FALSE -days 825 -keyout - -out - 2>/dev/null | openssl pkcs12 -export -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1 -passout pass:\" " + host) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true });
+                    var pfx = new MemoryStream();
+                    openssl.StandardOutput.BaseStream.CopyTo(pfx);
+                    openssl.WaitForExit();
+                    certificates[host] = new X509Certificate2(pfx.ToArray(), "");
+                }
+                return certificates[host];
+            }
+        }
+
         static void Serve(TcpClient client)
         {
             using (client)
             using (var stream = client.GetStream())
+                Serve(stream, null);
+        }
+
+        /// <summary>origin: "https://host" inside a CONNECT tunnel, where the request line has the path alone</summary>
+        static void Serve(Stream stream, string origin)
+        {
             {
                 try
                 {
                     var line = ReadLine(stream);
                     if (string.IsNullOrEmpty(line))
                         return;
+                    if (origin != null)
+                        line = line.Insert(line.IndexOf(' ') + 1, origin);
                     Log(line);
                     var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
                     for (var h = ReadLine(stream); !string.IsNullOrEmpty(h); h = ReadLine(stream))
@@ -124,12 +158,20 @@ namespace Tallenor.WebStub
                     var parts = line.Split(' ');
                     if (parts[0] == "CONNECT")
                     {
-                        Answer(stream, 501, "HTTPS is not served by the stand-in: " + parts[1]);
+                        var host = parts[1].Split(':')[0];
+                        var certificate = Certificate(host);
+                        var ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                        stream.Write(ok, 0, ok.Length);
+                        using (var tls = new SslStream(stream, true))
+                        {
+                            tls.AuthenticateAsServer(certificate);
+                            Serve(tls, "https://" + host);
+                        }
                         return;
                     }
                     var body = new byte[int.Parse(headers["Content-Length"] ?? "0")];
                     for (int n = 0, r; n < body.Length && (r = stream.Read(body, n, body.Length - n)) > 0; n += r) { }
-                    var uri = parts[1].StartsWith("http://") ? new Uri(parts[1]) : new Uri("http://" + headers["Host"] + parts[1]);
+                    var uri = parts[1].Contains("://") ? new Uri(parts[1]) : new Uri("http://" + headers["Host"] + parts[1]);
                     var request = new Request
                     {
                         Method = parts[0],

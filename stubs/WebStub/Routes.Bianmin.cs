@@ -7,7 +7,10 @@
  * api.jisuapi.com/astro/fortune ([{astro, day, fortune[{type, content}]}]); zhaoshici.com home page and its poem page;
  * qt.gtimg.cn/q={code} ("~" fields); lizhi.fm/audioapi/s/0/1/50/0/{key}/0/ (XML); pc.zol.com.cn/ajax/newtao/search?kw;
  * life.tenpay.com flag and features ('…' in a callback); the five cgi-shike topic pages (<summary>);
- * fundgz.1234567.com.cn/js/{code}.js (jsonpgz(…)); api.fanyi.baidu.com translate (trans_result); m.cp.show.360.cn/cp.php (POST).
+ * fundgz.1234567.com.cn/js/{code}.js (jsonpgz(…)); api.fanyi.baidu.com translate (trans_result); m.cp.show.360.cn/cp.php (POST);
+ * and over https: www.kuaidi100.com/autonumber/auto?num ([{comCode, noCount, lengthPre, cName, num}]), baike.baidu.com/search/word?word
+ * (<a target="_blank" title=… href="item/{word}">) and item/{word} (<div class="lemma-summary" …>), www.qqmymusic.com/qqlrc.php?key
+ * (<textarea name="lrc" …>, one line: the parser reads no line break).
  * Inputs that sit in the path (stock and fund codes, song names) are read from the path below the route.
  * The stand-in translates nothing: it answers the text with the languages asked.
  */
@@ -161,6 +164,15 @@ namespace Tallenor.WebStub
                 var to = q.Any(c => c >= 0x4e00 && c <= 0x9fff) ? "en" : "zh";
                 return Json(new { from = to == "en" ? "zh" : "en", to, trans_result = q.Split('\n').Select(src => new { src, dst = src + "（→" + to + "）" }).ToArray() });
             });
+            Add("www.kuaidi100.com/autonumber/auto", r =>
+            {
+                var num = r.Query["num"] ?? "";
+                var carrier = Pick(new[] { "debangwuliu|德邦", "aae|AAE", "coe|COE" }, num).Split('|');
+                return "[" + Json(new { comCode = carrier[0], noCount = 1, lengthPre = num.Length, cName = carrier[1], num }) + "]";
+            });
+            Add("baike.baidu.com/search/word", r => "<a target=\"_blank\" title=词条 href=\"item/" + Uri.EscapeDataString(r.Query["word"] ?? "") + "\">" + r.Query["word"] + "</a>");
+            Add("baike.baidu.com/item/", r => "<div class=\"lemma-summary\" label-module=\"lemmaSummary\"><div class=\"para\">" + r.Path.Substring(6) + "是一个词条。</div><div class=\"para\">摘要" + Seed(r.Path) % 1000 + "</div></div><div class=\"para-title level-2\">");
+            Add("www.qqmymusic.com/qqlrc.php", r => "<textarea name=\"lrc\" cols=\"100\" rows=\"25\">[ti:" + r.Query["key"] + "][00:01.00]" + r.Query["key"] + " 第一句 [00:05.00]第二句</textarea>");
             Add("m.cp.show.360.cn/cp.php", r => "<div class=\"c-result-item\" ><p>车牌号码：" + r.Form["province"] + r.Form["province_code"] + r.Form["info"] + "</p><p>归属地：" + Pick(provinces, r.Form["province"] + r.Form["province_code"]) + "</p></div>\t\t\t\t</div>");
         }
     }
