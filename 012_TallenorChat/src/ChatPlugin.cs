@@ -31,6 +31,7 @@ namespace Tallenor.Chat
         {
 
             //检测文本是否存在，不存在就下载
+            Util.MapPath("model");
             var aimlpath = Util.MapFile("model\\chat.xml");
             if (!File.Exists(aimlpath))
             {
