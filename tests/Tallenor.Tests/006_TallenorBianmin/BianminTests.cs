@@ -1,7 +1,6 @@
 // Tests of 006_TallenorBianmin (convenience services, BianminPlugin): the host runs the plugin (QQTestHost), group
 // messages are delivered at the QQ stand-in and the replies it received are checked, with the settings file and the
-// Extcredits table; the web services are answered by the web stand-in (bin/WebStub, the proxy), the https ones
-// (express, encyclopedia, lyrics) by LocalWebAnswer (a loopback proxy).
+// Extcredits table; the web services, https ones too, are answered by the web stand-in (bin/WebStub, the proxy).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,20 +134,19 @@ namespace Tallenor.Tests
             }
         }
 
-        // The https services: the web stand-in refuses CONNECT, so their pages come from LocalWebAnswer.
+        // The https services, answered by the web stand-in through CONNECT as in a run.
         [Theory]
-        [InlineData("baike 长城", "<a target=\"_blank\" title=长城 href=\"item/1\"><div class=\"lemma-summary\" label-module=\"lemmaSummary\"><div class=\"para\">长城是古代的军事工程</div><div class=\"para-title level-2\">", "长城是古代的军事工程", "https://baike.baidu.com/item/1")]
-        [InlineData("kd debangwuliu 1150060889950", "[{\"comCode\":\"debangkuaiyun\",\"noCount\":1,\"lengthPre\":13,\"cName\":\"德邦\",\"num\":\"1150060889950\"}]", "debangkuaiyun", "https://www.kuaidi100.com/autonumber/auto?num=1150060889950")]
-        [InlineData("lrc 蓝莲花", "<textarea name=\"lrc\" cols=\"100\" rows=\"25\">[00:01]没有什么能够阻挡</textarea>", "[00:01]没有什么能够阻挡", "https://www.qqmymusic.com/qqlrc.php?key=%e8%93%9d")]
-        public void HttpsService_FromTheHost_RepliesWithTheLoopbackPage(string message, string page, string expected, string asked)
+        [InlineData("baike 长城", "长城是一个词条。", "GET https://baike.baidu.com/item/%E9%95%BF%E5%9F%8E ")]
+        [InlineData("kd debangwuliu 1150060889950", "coe", "GET https://www.kuaidi100.com/autonumber/auto?num=1150060889950&")]
+        [InlineData("lrc 蓝莲花", "[ti:蓝莲花][00:01.00]蓝莲花 第一句", "GET https://www.qqmymusic.com/qqlrc.php?key=%E8%93%9D%E8%8E%B2%E8%8A%B1 ")]
+        public void HttpsService_FromTheHost_RepliesWithTheStandInsPage(string message, string expected, string asked)
         {
             using (var host = Host())
-            using (var loopback = new LocalWebAnswer(u => page))
             {
                 Say(host, admin, ".启用功能");
                 SetPoints(member, 3);
                 Assert.Contains(expected, Say(host, member, message));
-                Assert.Contains(loopback.Urls, u => u.StartsWith(asked, StringComparison.OrdinalIgnoreCase));
+                web.WaitFor(asked);
             }
         }
 

@@ -1,19 +1,14 @@
 using System;
-using System.Linq;
 // Tests of 010_TallenorChaIP (IP query, ChaIPPlugin): the plugin runs in the host (QQTestHost), messages are
-// delivered at the QQ stand-in and the replies it received are checked; the query host is answered by
-// LocalWebAnswer (a loopback proxy, https through CONNECT), and the asked URLs are checked.
-using System.Threading;
+// delivered at the QQ stand-in and the replies it received are checked; the https query page is answered by the
+// web stand-in (bin/WebStub, through CONNECT as in a run), whose log holds the asked URLs.
 using Xunit;
 
 namespace Tallenor.Tests
 {
-    [Collection("LocalWebAnswer")]
     public class ChaIPTests
     {
-        const string Page = "<div class=\"conWrapper\"><div>IP 1.2.3.4 北京</div></div><!-- End Left part -->";
-
-        // the plugin running in the host (QQTestHost), the query host answered with the page
+        // the plugin running in the host (QQTestHost)
         static QQTestHost Host() => QQTestHost.Start(QQTestHost.Password, "Tallenor.ChaIP.dll");
 
         // ---- one test a job ----
@@ -22,13 +17,13 @@ namespace Tallenor.Tests
         public void ChaIP_InPrivate_QueriesAndRepliesInTheTemplate()
         {
             using (var host = Host())
-            using (var web = new LocalWebAnswer(u => Page))
+            using (var web = new WebStandIn())
             {
                 host.Deliver("friend 20001 chaip");
                 var reply = host.Next("friend-message");
                 Assert.Equal(20001u, reply.Target);
-                Assert.Contains("<div>IP 1.2.3.4 北京</div>", reply.Text);
-                Assert.Contains("https://ipquery.example/query.aspx?q=10001&g=0&k=20001", web.Urls);
+                Assert.Contains("<div>QQ20001 的IP：", reply.Text);
+                web.WaitFor("GET https://ipquery.example/query.aspx?q=10001&g=0&k=20001 ");
             }
         }
 
@@ -36,14 +31,13 @@ namespace Tallenor.Tests
         public void ChaIP_InAGroup_RepliesAndQueriesAgainLater()
         {
             using (var host = Host())
-            using (var web = new LocalWebAnswer(u => Page))
+            using (var web = new WebStandIn())
             {
                 host.Deliver("group 123456 20002 ChaIP");
-                Assert.Contains("<div>IP 1.2.3.4 北京</div>", host.Next("group-message").Text);
-                Assert.Contains("https://ipquery.example/query.aspx?q=10001&g=123456&k=20002", web.Urls);
-                Func<string, bool> again = u => u.StartsWith("https://ipquery.example/query.aspx?q=%3Cdiv%3EIP");
-                for (int i = 0; i < 40 && !web.Urls.ToArray().Any(again); i++) Thread.Sleep(500);
-                Assert.Contains(web.Urls, u => again(u));
+                Assert.Contains("<div>QQ20002 的IP：", host.Next("group-message").Text);
+                web.WaitFor("GET https://ipquery.example/query.aspx?q=10001&g=123456&k=20002 ");
+                Assert.Contains("<div>QQ20002 的IP：", host.Next("group-message", 20000)?.Text);
+                web.WaitFor("GET https://ipquery.example/query.aspx?q=%0A%3Cdiv%3EQQ20002");
             }
         }
 
@@ -51,11 +45,11 @@ namespace Tallenor.Tests
         public void IpCommand_RepliesWithTheRawAnswerForTheAddress_OtherTextIsNotAnswered()
         {
             using (var host = Host())
-            using (var web = new LocalWebAnswer(u => "raw"))
+            using (var web = new WebStandIn())
             {
                 host.Deliver("friend 20003 w2x7IP D1.2.3.4");
-                Assert.Equal("raw", host.Next("friend-message").Text);
-                Assert.Contains("https://ipquery.example/query.aspx?q=1.2.3.4", web.Urls);
+                Assert.StartsWith("1.2.3.4 的归属地：", host.Next("friend-message").Text);
+                web.WaitFor("GET https://ipquery.example/query.aspx?q=1.2.3.4 ");
                 host.Deliver("friend 20004 你好");
                 Assert.Null(host.Next("friend-message", 1000));
             }

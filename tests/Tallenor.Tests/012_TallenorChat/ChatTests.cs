@@ -1,5 +1,6 @@
 // Tests of 012_TallenorChat (ChatPlugin): the jobs run in the host at the QQ stand-in (QQTestHost), which receives
-// the replies, with the corpora download and the 智能回复 web API answered by the web stand-in (bin/WebStub). The
+// the replies, with the corpora download and the 智能回复 web API answered by the web stand-in (bin/WebStub, one for
+// the class: each Start fetches the corpora it misses, as in a run). The
 // rules run on a client without a server, messages raised through its QQClientSDK and replies read at its
 // OutputReplace (stopped there). Each rule test uses a group of its own.
 using System;
@@ -17,23 +18,22 @@ using Xunit;
 
 namespace Tallenor.Tests
 {
-    public class ChatTests : IDisposable
+    public class ChatTests : IDisposable, IClassFixture<WebStandIn>
     {
         const uint Admin = 120001, Owner = 120002, Member = 120003;
         static long next = 1200000000 + DateTime.UtcNow.Ticks / 10000 % 1000000000;
         readonly uint group = (uint)Interlocked.Add(ref next, 10);
         static readonly string SettingsFile = Tallenor.Framework.Utils.Util.MapFile(string.Format(StringResources.StringTable.GetString(21242), typeof(ChatConfig).ToString()));
-        static readonly string ChatXml = Tallenor.Framework.Utils.Util.MapFile("model\\chat.xml"), BankXml = Tallenor.Framework.Utils.Util.MapFile("model\\bank.xml");
+        static readonly string BankXml = Tallenor.Framework.Utils.Util.MapFile("model\\bank.xml");
         readonly QQClient client = new QQClient(120000, "pw");
         readonly List<string> sent = new List<string>();
+        readonly WebStandIn web;
         Plugin plugin;
 
-        public ChatTests()
+        public ChatTests(WebStandIn web)
         {
+            this.web = web;
             File.Delete(SettingsFile);
-            Directory.CreateDirectory(Tallenor.Framework.Utils.Util.MapFile("model"));
-            File.WriteAllText(ChatXml, "你好$#$你也好\r\n");
-            File.WriteAllText(BankXml, "贷款$#$请到柜台\r\n");
             if (!TallenorConfig.Me.AdminQQs.Contains(Admin)) TallenorConfig.Me.AdminQQs.Add(Admin);
             client.User.Clusters.Add(new Cluster { ExternalId = group, Name = "g", Creator = Owner });
             client.SDK.OutputReplace += (s, e) => { sent.Add(e.Type + ":" + e.Message); e.Cancel = true; };
@@ -93,14 +93,14 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void MissingCorporaAreFetched_AndRepliesInTheGroupPrivatelyAndFromTheWebApi_ReachTheQQStandIn()
+        public void WithNoModelFolder_CorporaAreFetched_AndRepliesInTheGroupPrivatelyAndFromTheWebApi_ReachTheQQStandIn()
         {
             var c = Saved();
             c.GetClusterConfig(2).Status = true;
             c.Save();
-            File.Delete(ChatXml);
-            File.Delete(BankXml);
-            using (var stub = new WebStandIn())
+            var model = Tallenor.Framework.Utils.Util.MapFile("model");
+            if (Directory.Exists(model))
+                Directory.Delete(model, true);
             using (var host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Chat.dll"))
             {
                 Assert.Equal("贷款$#$请到柜台\r\n", File.ReadAllText(BankXml));
@@ -112,7 +112,7 @@ namespace Tallenor.Tests
                 Say2(QQTestHost.AdminQQ, "设置数据源=智能回复");
                 Say2(QQTestHost.AdminQQ, "设置智能回复Key=k1");
                 Assert.EndsWith("你说的是“天气”", Say2(QQTestHost.MemberQQ, "#天气"));
-                stub.WaitFor("GET http://www.tuling123.com/openapi/api?key=k1&info=%E5%A4%A9%E6%B0%94&userid=" + QQTestHost.MemberQQ);
+                web.WaitFor("GET http://www.tuling123.com/openapi/api?key=k1&info=%E5%A4%A9%E6%B0%94&userid=" + QQTestHost.MemberQQ);
                 // a train list (305000): place, train number, departure time and link of each train
                 Assert.Matches(@"亲，已帮你找到列车信息\s+\[北京\](G\d+)次列车\s+\[\d+:00\]过后不能乘坐\s+\[dotted\]http://train\.tuling123\.com/\1", Say2(QQTestHost.MemberQQ, "#北京到上海的火车"));
             }
