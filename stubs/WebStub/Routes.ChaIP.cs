@@ -16,7 +16,7 @@ namespace Tallenor.WebStub
                 var q = r.Query["q"];
                 var k = r.Query["k"];
                 if (k == null)
-                    return q + " 的归属地：" + places[Seed(q) % places.Length];
+                    return q.Trim() + " 的归属地：" + places[Seed(q) % places.Length];
                 var seed = Seed(k);
                 return "<div class=\"conWrapper\">\n<div>QQ" + k + " 的IP：" + (seed % 223 + 1) + "." + seed / 7 % 256 + "." + seed / 11 % 256 + "." + seed / 13 % 254 + " " + places[seed % places.Length] + "</div>\n</div>\n<!-- End Left part -->";
             });
