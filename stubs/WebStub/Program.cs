@@ -139,67 +139,65 @@ namespace Tallenor.WebStub
         /// <summary>origin: "https://host" inside a CONNECT tunnel, where the request line has the path alone</summary>
         static void Serve(Stream stream, string origin)
         {
+            try
             {
-                try
+                var line = ReadLine(stream);
+                if (string.IsNullOrEmpty(line))
+                    return;
+                if (origin != null)
+                    line = line.Insert(line.IndexOf(' ') + 1, origin);
+                Log(line);
+                var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+                for (var h = ReadLine(stream); !string.IsNullOrEmpty(h); h = ReadLine(stream))
                 {
-                    var line = ReadLine(stream);
-                    if (string.IsNullOrEmpty(line))
-                        return;
-                    if (origin != null)
-                        line = line.Insert(line.IndexOf(' ') + 1, origin);
-                    Log(line);
-                    var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
-                    for (var h = ReadLine(stream); !string.IsNullOrEmpty(h); h = ReadLine(stream))
-                    {
-                        int i = h.IndexOf(':');
-                        if (i > 0)
-                            headers[h.Substring(0, i).Trim()] = h.Substring(i + 1).Trim();
-                    }
-                    var parts = line.Split(' ');
-                    if (parts[0] == "CONNECT")
-                    {
-                        var host = parts[1].Split(':')[0];
-                        var certificate = Certificate(host);
-                        var ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
-                        stream.Write(ok, 0, ok.Length);
-                        using (var tls = new SslStream(stream, true))
-                        {
-                            tls.AuthenticateAsServer(certificate);
-                            Serve(tls, "https://" + host);
-                        }
-                        return;
-                    }
-                    var body = new byte[int.Parse(headers["Content-Length"] ?? "0")];
-                    for (int n = 0, r; n < body.Length && (r = stream.Read(body, n, body.Length - n)) > 0; n += r) { }
-                    var uri = parts[1].Contains("://") ? new Uri(parts[1]) : new Uri("http://" + headers["Host"] + parts[1]);
-                    var request = new Request
-                    {
-                        Method = parts[0],
-                        Host = uri.Host,
-                        Path = Uri.UnescapeDataString(uri.AbsolutePath),
-                        Query = HttpUtility.ParseQueryString(uri.Query, Encoding.UTF8),
-                        Body = Encoding.UTF8.GetString(body),
-                    };
-                    request.Form = HttpUtility.ParseQueryString(request.Body, Encoding.UTF8);
-                    Func<Request, string> route;
-                    Func<Request, byte[]> file;
-                    var gzip = (headers["Accept-Encoding"] ?? "").Contains("gzip");
-                    var key = uri.Host + Uri.UnescapeDataString(uri.AbsolutePath);
-                    // a route ending in '/' also answers the paths below it, where the input sits in the path
-                    for (int up; !Routes.Table.ContainsKey(key) && !Routes.Files.ContainsKey(key) && (up = key.LastIndexOf('/', key.Length - 2)) > 0; )
-                        key = key.Substring(0, up + 1);
-                    if (Routes.Table.TryGetValue(key, out route))
-                        Answer(stream, 200, route(request), gzip);
-                    else if (Routes.Files.TryGetValue(key, out file))
-                        Answer(stream, 200, file(request), "application/octet-stream", false);
-                    else
-                        Answer(stream, 404, "no stand-in route for " + uri.Host + uri.AbsolutePath);
+                    int i = h.IndexOf(':');
+                    if (i > 0)
+                        headers[h.Substring(0, i).Trim()] = h.Substring(i + 1).Trim();
                 }
-                catch (Exception e)
+                var parts = line.Split(' ');
+                if (parts[0] == "CONNECT")
                 {
-                    Log("error: " + e.Message);
-                    try { Answer(stream, 500, e.Message); } catch (IOException) { }
+                    var host = parts[1].Split(':')[0];
+                    var certificate = Certificate(host);
+                    var ok = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                    stream.Write(ok, 0, ok.Length);
+                    using (var tls = new SslStream(stream, true))
+                    {
+                        tls.AuthenticateAsServer(certificate);
+                        Serve(tls, "https://" + host);
+                    }
+                    return;
                 }
+                var body = new byte[int.Parse(headers["Content-Length"] ?? "0")];
+                for (int n = 0, r; n < body.Length && (r = stream.Read(body, n, body.Length - n)) > 0; n += r) { }
+                var uri = parts[1].Contains("://") ? new Uri(parts[1]) : new Uri("http://" + headers["Host"] + parts[1]);
+                var request = new Request
+                {
+                    Method = parts[0],
+                    Host = uri.Host,
+                    Path = Uri.UnescapeDataString(uri.AbsolutePath),
+                    Query = HttpUtility.ParseQueryString(uri.Query, Encoding.UTF8),
+                    Body = Encoding.UTF8.GetString(body),
+                };
+                request.Form = HttpUtility.ParseQueryString(request.Body, Encoding.UTF8);
+                Func<Request, string> route;
+                Func<Request, byte[]> file;
+                var gzip = (headers["Accept-Encoding"] ?? "").Contains("gzip");
+                var key = uri.Host + Uri.UnescapeDataString(uri.AbsolutePath);
+                // a route ending in '/' also answers the paths below it, where the input sits in the path
+                for (int up; !Routes.Table.ContainsKey(key) && !Routes.Files.ContainsKey(key) && (up = key.LastIndexOf('/', key.Length - 2)) > 0; )
+                    key = key.Substring(0, up + 1);
+                if (Routes.Table.TryGetValue(key, out route))
+                    Answer(stream, 200, route(request), gzip);
+                else if (Routes.Files.TryGetValue(key, out file))
+                    Answer(stream, 200, file(request), "application/octet-stream", false);
+                else
+                    Answer(stream, 404, "no stand-in route for " + uri.Host + uri.AbsolutePath);
+            }
+            catch (Exception e)
+            {
+                Log("error: " + e.Message);
+                try { Answer(stream, 500, e.Message); } catch (IOException) { }
             }
         }
 
