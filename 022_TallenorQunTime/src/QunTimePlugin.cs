@@ -275,13 +275,12 @@ namespace Tallenor.QunTime
                                 dprice = config.Price1000;
                             else
                                 dprice = config.Price500;
-                            // The new tier uses the same cut-offs as the old one.
+                            // The new tier only ever picks Price2000 or Price1000, so a group that
+                            // grows to any size under 2000 is charged at the Price1000 rate.
                             if (cluster.gMaxMem >= 2000)
                                 cprice = config.Price2000;
-                            else if (cluster.gMaxMem >= 1000)
-                                cprice = config.Price1000;
                             else
-                                cprice = config.Price500;
+                                cprice = config.Price1000;
                             // Remaining paid days are converted at the old price over the new
                             // price, so the money already paid is kept. Example: 30 days left
                             // bought at Price1000 = 100, upgraded to Price2000 = 200, gives 30 *

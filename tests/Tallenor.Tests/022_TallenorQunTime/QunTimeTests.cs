@@ -96,10 +96,10 @@ namespace Tallenor.Tests
             Start(1000);
             plugin.config.Exit = true;
             var ct = Paid(G1, 30, 200);
-            host.Client.GetCluster(G1).gMaxMem = 1000;
+            host.Client.GetCluster(G1).gMaxMem = 800;
             Assert.Equal(G2, host.Next("leave").Group);
-            Assert.Contains("您的群人数已升级到1000人，群付费期限更改为", host.Next("group-message").Text);
-            // 30 days bought at Price500 (10) are worth 20 days at Price1000 (15)
+            Assert.Contains("您的群人数已升级到800人，群付费期限更改为", host.Next("group-message").Text);
+            // the new tier is Price2000 or Price1000 only: 30 days bought at Price500 (10) are worth 20 days at Price1000 (15)
             Assert.InRange((ct.EndTime - DateTime.Now).TotalDays, 19.9, 20.1);
             ct.EndTime = DateTime.Now.AddHours(12);
             var reminder = host.Next("group-message");
