@@ -7,8 +7,8 @@
  *     > <kind>  group=<group number>  target=<QQ>  text=<text>
  * A person (console line) or a test (a line on the control port, the UDP port + 1 on 127.0.0.1) delivers
  * a message or event to the bot; the commands are listed under Usage below. The control port also
- * writes back every request line, each prefixed with "> ". Payment notices are sent only on the "pay"
- * command, which only tests use.
+ * writes back every request line, each prefixed with "> ". It composes no payment notice: a test that needs
+ * one builds it and hands it over as raw message elements ("elements").
  *
  * Start: mono bin/QQServer.exe <port> [state file]   (then set the host's Server to 127.0.0.1:<port>)
  */
@@ -56,7 +56,7 @@ namespace Tallenor.QQServer
   signature <QQ> <text>                   signature changed  notice <group number> <QQ>        notice changed
   status <QQ> <status byte>               a friend's status (10 online, 20 offline, 30 away ...)
   mute <group number> <QQ> <seconds> [admin QQ]             recall <group number> <QQ> <message id>
-  event <group number> <QQ> <xml>         group event        pay <QQ> <fee> <intro>            payment notice (tests only)
+  event <group number> <QQ> <xml>         group event        elements <QQ> <hex>               friend message of raw elements
   (\n in a text: a line break)";
 
         private static uint botQQ, nextMessageId = 1000;
@@ -545,14 +545,8 @@ namespace Tallenor.QQServer
                     case "vibrate":
                         Push(CommandCode.ClusterMessage, FriendMessage(uint.Parse(p[1]), 175).WriteUInt32(0).ToArray());
                         return "ok";
-                    case "pay":
-                        var payment = Proto(new PacketBuffer(), 3, p[2]);
-                        Proto(payment, 5, Rest(p, 3));
-                        Proto(payment, 6, "pay?id=" + nextMessageId++);
-                        var detail = Proto(Proto(new PacketBuffer(), 1, uint.Parse(p[1])), 2, payment.ToArray());
-                        var envelope = Proto(new PacketBuffer(), 24, Proto(new PacketBuffer(), 1, detail.ToArray()).ToArray()).ToArray();
-                        var inner = new PacketBuffer().WriteByte(1).WriteBlock(envelope).ToArray();
-                        Push(CommandCode.ClusterMessage, FriendText(uint.Parse(p[1]), new PacketBuffer().WriteByte(25).WriteBlock(inner).ToArray()).ToArray());
+                    case "elements":
+                        Push(CommandCode.ClusterMessage, FriendText(uint.Parse(p[1]), Tallenor.Framework.Utils.Util.ToBytes(p[2])).ToArray());
                         return "ok";
                     case "discuss":
                         Push(CommandCode.ClusterMessage, Header(0, uint.Parse(p[2]), Op.ClusterSystemMessage).WriteUInt16(0).WriteUInt16(0)

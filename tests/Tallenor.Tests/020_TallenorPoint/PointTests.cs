@@ -59,7 +59,7 @@ namespace Tallenor.Tests
         {
             using (var host = Host())
             {
-                host.Deliver("pay " + qq + " 5 " + other);
+                host.Deliver(QQTestHost.Payment(qq, "5", other.ToString()));
                 var reply = host.Next("friend-message");
                 Assert.Equal(qq, reply.Target);
                 Assert.Equal("已自动录入你的充值，链接后即可查询余额。", reply.Text);

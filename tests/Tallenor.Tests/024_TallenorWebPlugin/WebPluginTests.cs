@@ -193,7 +193,7 @@ namespace Tallenor.Tests
                     foreach (var command in new[] { "friend 10002 你好", "temp 123456 10004 你好", "discuss 777 10004 你好", "join 123456 10007", "leave 123456 10007",
                         "admin 123456 10005 1", "card 123456 10004 新名片", "request 123456 10008 请加我", "invite 654321 10003", "reject 123456 10003 不行",
                         "friendrequest 10009 路人 加个好友", "vibrate 10002", "signature 10002 新签名", "mute 123456 10004 60", "recall 123456 10004 " + id,
-                        "event 123456 10004 <x/>", "pay 10002 100 充值", "status 10002 30" })
+                        "event 123456 10004 <x/>", QQTestHost.Payment(10002, "100", "充值"), "status 10002 30" })
                         host.Deliver(command);
                     var sdk = host.Client.SDK;
                     sdk.OnLicence(host.Client, new LicenceQQEventArgs { ExpTime = new DateTime(2030, 1, 1) });

@@ -168,7 +168,7 @@ namespace Tallenor.Tests
             new object[] { "notice 123456 10002", "ClusterNoticeChanged", "Cluster.ExternalId", 123456u },
             new object[] { "mute 123456 10005 600 10003", "SilencedQQEvent", "Time", 600u },
             new object[] { "event 123456 10002 <e/>", "ClusterEvent", "XML", "<e/>" },
-            new object[] { "pay 10002 1.50 红包", "QQPayEvent", "Fee", 1.50m },
+            new object[] { QQTestHost.Payment(10002, "1.50", "红包"), "QQPayEvent", "Fee", 1.50m },
         };
 
         [Theory]

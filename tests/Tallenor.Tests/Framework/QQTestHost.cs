@@ -23,6 +23,8 @@ using System.Text;
 using System.Threading;
 using Tallenor.Framework;
 using Tallenor.Framework.SDK;
+using Tallenor.Framework.Utils;
+using Protocol3;
 
 namespace Tallenor.Tests
 {
@@ -193,6 +195,37 @@ namespace Tallenor.Tests
                 throw new InvalidOperationException("QQServer: " + command + ": " + (answer ?? "no answer"));
             }
             return answer;
+        }
+
+        /// <summary>
+        /// The stand-in's command that delivers a payment notice (qq paid fee, with a note) as a friend message of raw
+        /// elements; the stand-in composes none, so a payment comes only from the tests. Element 25: [1][block] protobuf
+        /// 24 { 1 { 1: qq, 2 { 3: fee, 5: intro, 6: link ending in its id } } }.
+        /// </summary>
+        public static string Payment(uint qq, string fee, string intro)
+        {
+            var payment = Proto(Proto(Proto(new PacketBuffer(), 3, fee), 5, intro), 6, "pay?id=" + DateTime.Now.Ticks).ToArray();
+            var detail = Proto(Proto(new PacketBuffer(), 1, qq), 2, payment).ToArray();
+            var envelope = Proto(new PacketBuffer(), 24, Proto(new PacketBuffer(), 1, detail).ToArray()).ToArray();
+            var inner = new PacketBuffer().WriteByte(1).WriteBlock(envelope).ToArray();
+            return "elements " + qq + " " + Util.ToHex(new PacketBuffer().WriteByte(25).WriteBlock(inner).ToArray(), "", "{0}");
+        }
+
+        /// <summary>a protobuf field: a varint for a number, else length-delimited</summary>
+        private static PacketBuffer Proto(PacketBuffer b, int field, object value)
+        {
+            var bytes = value as byte[] ?? (value is string s ? Encoding.UTF8.GetBytes(s) : null);
+            Varint(b, (ulong)(field << 3 | (bytes == null ? 0 : 2)));
+            return bytes == null ? Varint(b, Convert.ToUInt64(value)) : Varint(b, (ulong)bytes.Length).WriteBytes(bytes);
+        }
+
+        private static PacketBuffer Varint(PacketBuffer b, ulong v)
+        {
+            for (; v > 0x7F; v >>= 7)
+            {
+                b.WriteByte((byte)(v | 0x80));
+            }
+            return b.WriteByte((byte)v);
         }
 
         /// <summary>the next request of that kind the client sent (waiting up to timeoutMs), or null</summary>
