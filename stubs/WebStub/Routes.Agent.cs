@@ -1,6 +1,7 @@
 /*
  * Stand-in route for 008_TallenorAgent (recharge API): chongzhiagentapi.php?paytype&qq&password&money&useqq
- * answers plain text; the plugin charges its user only when the text holds "充值成功".
+ * answers plain text; the plugin charges its user only when the text holds "充值成功". A billing service: this
+ * stand-in refuses every recharge (an account error naming the agent account asked for), never "充值成功".
  */
 namespace Tallenor.WebStub
 {
@@ -16,7 +17,7 @@ namespace Tallenor.WebStub
                     return "充值失败：代理账号或密码为空";
                 if (!uint.TryParse(r.Query["useqq"], out qq) || !int.TryParse(r.Query["money"], out money) || money <= 0)
                     return "充值失败：参数错误";
-                return string.Format("充值成功：{0} 已充值 {1} 元（{2}）", qq, money, r.Query["paytype"]);
+                return string.Format("充值失败：代理账号{0}不存在或密码错误", r.Query["qq"]);
             });
         }
     }
