@@ -48,7 +48,7 @@ namespace Tallenor.Tests
 
         static List<ClusterConfig> Saved() => PluginConfig.Init<ShishicaiConfig>("").Clusters;
 
-        Exception Private(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
+        string Private(uint from, string text) => QQTestHost.Logged(plugin, () => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
 
         void Say(uint from, string text) => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
         {

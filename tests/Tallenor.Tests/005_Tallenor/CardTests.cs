@@ -54,14 +54,14 @@ namespace Tallenor.Tests
             Assert.True(plugin.Start());
         }
 
-        Exception InGroup(string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        string InGroup(string text) => QQTestHost.Logged(plugin, () => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
         {
             Cluster = new Cluster { ExternalId = Group },
             ClusterMember = new ClusterMember { QQ = qq },
             Message = text
         }));
 
-        Exception Private(string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = text }));
+        string Private(string text) => QQTestHost.Logged(plugin, () => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = qq, Message = text }));
 
         static string Stock() => PluginConfig.Init<CardConfig>("").Card.Trim();
         decimal Balance(uint q = 0) => TallenorDb.GetQQPay(q == 0 ? qq : q).Money;

@@ -25,12 +25,14 @@ namespace Tallenor.Tests
             var saved = PluginConfig.FromFile<Config>("");
             saved.Admin = Agent; saved.Password = "secret"; saved.Money = 30; saved.NoMoneyReply = "余额不足";
             saved.Save();
-            var plugin = PluginUtil.CreatePluginInstance(typeof(AgentPlugin).Assembly);
+            plugin = PluginUtil.CreatePluginInstance(typeof(AgentPlugin).Assembly);
             plugin.InitQQClient(client);
             plugin.Start();
         }
 
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
+        readonly Plugin plugin;
+
+        string Say(uint from, string text) => QQTestHost.Logged(plugin, () => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
         static decimal Money(uint who) => TallenorDb.GetQQPay(who).Money;
 
         // ---- one test a job ----
@@ -84,7 +86,7 @@ namespace Tallenor.Tests
             TallenorDb.UpdateQQPay(qq, 10);
             using (var web = new LocalWebAnswer(u => "充值成功"))
             {
-                Assert.Contains("QQClient.", Say(qq, "开通 123456").Message);
+                Assert.Contains("QQClient.", Say(qq, "开通 123456"));
                 Assert.Empty(web.Urls);
             }
             Assert.Equal(10, Money(qq));

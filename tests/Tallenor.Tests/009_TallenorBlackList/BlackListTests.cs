@@ -44,7 +44,7 @@ namespace Tallenor.Tests
             return e;
         }
 
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
+        string Say(uint from, string text) => QQTestHost.Logged(plugin, () => client.SDK.OnReceiveNormalIM(client, new ReceiveNormalIMQQEventArgs { QQ = from, Message = text }));
 
         string Ask(uint from, string text) => (string)typeof(BlackListPlugin).GetMethod("receive", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, new object[] { from, text });
 

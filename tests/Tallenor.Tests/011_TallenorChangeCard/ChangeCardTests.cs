@@ -45,13 +45,13 @@ namespace Tallenor.Tests
             return c;
         }
 
-        Exception CardChanged(uint qq, string card) => Record.Exception(() => client.SDK.OnCardChanged(client, new CardChangedQQEventArgs
+        string CardChanged(uint qq, string card) => QQTestHost.Logged(plugin, () => client.SDK.OnCardChanged(client, new CardChangedQQEventArgs
         {
             Cluster = new Cluster { ExternalId = group, Creator = Owner },
             ClusterMember = new ClusterMember { QQ = qq, Card = card }
         }));
 
-        Exception Say(uint from, string text) => Record.Exception(() => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
+        string Say(uint from, string text) => QQTestHost.Logged(plugin, () => client.SDK.OnReceiveClusterIM(client, new ReceiveClusterIMQQEventArgs
         {
             Cluster = new Cluster { ExternalId = group, Creator = Owner },
             ClusterMember = new ClusterMember { QQ = from },

@@ -198,6 +198,20 @@ namespace Tallenor.Tests
         }
 
         /// <summary>
+        /// Raises an event at a client: the error the plugin's handler threw, as the host logs it under the plugin's name
+        /// (an offline client names the send it was asked for), or null.
+        /// </summary>
+        public static string Logged(Plugin plugin, Action raise)
+        {
+            string logged = null;
+            EventHandler<string> keep = (s, text) => { if (s == plugin && text.StartsWith(plugin.PluginName + " (" + plugin.FileName + "):")) logged = text; };
+            Plugin.Log += keep;
+            try { raise(); }
+            finally { Plugin.Log -= keep; }
+            return logged;
+        }
+
+        /// <summary>
         /// The stand-in's command that delivers a payment notice (qq paid fee, with a note) as a friend message of raw
         /// elements; the stand-in composes none, so a payment comes only from the tests. Element 25: [1][block] protobuf
         /// 24 { 1 { 1: qq, 2 { 3: fee, 5: intro, 6: link ending in its id } } }.
