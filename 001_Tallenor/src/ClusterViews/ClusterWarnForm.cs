@@ -53,13 +53,25 @@ namespace ClusterViews
             if (!string.IsNullOrWhiteSpace(clusterTextBox.Text))
             {
                 sql.Append(StringTable.GetString(9120));
-                // A non-numeric entry throws FormatException before any query runs.
-                parameters.Add(StringTable.GetString(9178), long.Parse(clusterTextBox.Text));
+                // A non-numeric entry is reported and no query runs.
+                long clusterValue;
+                if (!long.TryParse(clusterTextBox.Text, out clusterValue))
+                {
+                    MessageBox.Show("请输入数字");
+                    return;
+                }
+                parameters.Add(StringTable.GetString(9178), clusterValue);
             }
             if (!string.IsNullOrWhiteSpace(qqTextBox.Text))
             {
                 sql.Append(StringTable.GetString(9202));
-                parameters.Add(StringTable.GetString(9228), long.Parse(qqTextBox.Text));
+                long qqValue;
+                if (!long.TryParse(qqTextBox.Text, out qqValue))
+                {
+                    MessageBox.Show("请输入数字");
+                    return;
+                }
+                parameters.Add(StringTable.GetString(9228), qqValue);
             }
             if (!string.IsNullOrWhiteSpace(messageTextBox.Text))
             {
@@ -124,9 +136,12 @@ namespace ClusterViews
             // The database is touched only when at least one row was selected.
             if (ids.Count > 0)
             {
-                using (ClusterRepository repository = new ClusterRepository())
+                lock (ClusterRepository.StoreLock)
                 {
-                    repository.Conn.Execute(StringTable.GetString(9424), new ArrayParameter<long[]>(ids.ToArray()));
+                    using (ClusterRepository repository = new ClusterRepository())
+                    {
+                        repository.Conn.Execute(StringTable.GetString(9424), new ArrayParameter<long[]>(ids.ToArray()));
+                    }
                 }
                 MessageBox.Show(StringTable.GetString(9508) + ids.Count + StringTable.GetString(9522));
             }
