@@ -294,8 +294,14 @@ namespace Tallenor.Qqunguanjia
 						// back later, off this thread.
 						string cardOk = config.CardOK;
 						config.CardOK = string.Empty;
-						broadcast.Members.ForEach(context.UpdateMemberCard);
-						Task.Factory.StartNew(context.DelayedSetCardOk, cardOk);
+						try
+						{
+							broadcast.Members.ForEach(context.UpdateMemberCard);
+						}
+						finally
+						{
+							Task.Factory.StartNew(context.DelayedSetCardOk, cardOk);
+						}
 						// The reply reports how many members were sent to UpdateMemberCard.
 						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(14498)), broadcast.Members.Count);
 						return result;
@@ -822,8 +828,14 @@ namespace Tallenor.Qqunguanjia
 						// afterwards.
 						string kickoutMsg = config.KickoutMsg;
 						config.KickoutMsg = null;
-						snapshot2.GetMembers().ForEach(context.KickMember);
-						config.KickoutMsg = kickoutMsg;
+						try
+						{
+							snapshot2.GetMembers().ForEach(context.KickMember);
+						}
+						finally
+						{
+							config.KickoutMsg = kickoutMsg;
+						}
 						// The snapshot is dropped once used, so repeating the command finds
 						// nothing.
 						PendingKicks.Remove(snapshot2);
