@@ -436,7 +436,10 @@ namespace Tallenor.Qqunguanjia
 				Friend Friend = GetFriend(e.ClusterMemberAdmin.QQ);
 				// The inviter's nick is replaced from the friend record before it is formatted
 				// into the request text.
-				e.ClusterMemberAdmin.Nick = Friend.NickName;
+				if (Friend != null)
+				{
+					e.ClusterMemberAdmin.Nick = Friend.NickName;
+				}
 				if (e.ClusterMember.QQ != User.QQ)
 				{
 					// Invites go through the same screening as join requests. The request text
