@@ -21,8 +21,7 @@ namespace Tallenor.Qqunguanjia
         /// <summary>
         /// Starts from every member of the cluster and narrows the list one rule at a time, so each
         /// rule removes members and never adds them back. An empty rules string yields the full
-        /// member list. If any step throws, the error is logged and the list as narrowed up to that
-        /// point is returned.
+        /// member list. If any step throws, the error is logged and an empty list is returned.
         /// </summary>
         private List<ClusterMember> FilterMembers(Cluster cluster, string rules = "")
         {
@@ -261,6 +260,7 @@ namespace Tallenor.Qqunguanjia
             catch (Exception ex)
             {
                 base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(18790), new object[] { ex.Message });
+                members.Clear();
             }
             return members;
         }
