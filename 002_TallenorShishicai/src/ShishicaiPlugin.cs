@@ -41,6 +41,7 @@ namespace Tallenor.Shishicai
             private int currTime;
             private qcurissue curr;
             private Timer timer;
+            private readonly object tickLock = new object();
             public Shishicai(int type)
             {
                 codes = new List<DrawResult>();
@@ -99,6 +100,8 @@ namespace Tallenor.Shishicai
                     }
                     Thread.Sleep(1000);
                 }
+                // Still the stored issue: the next tick matches and polls again.
+                curr.iEndTime = currTime;
             }
             /// <summary>
             /// Up to 30 attempts, two seconds apart, so about a minute. A result counts only if
@@ -174,6 +177,10 @@ namespace Tallenor.Shishicai
             }
             private void TimerTick(object o)
             {
+                if (!Monitor.TryEnter(tickLock))
+                {
+                    return;
+                }
                 try
                 {
                     // Post-increment compares the old value, so this fires on the tick where the
@@ -203,9 +210,20 @@ namespace Tallenor.Shishicai
                 }
                 catch (Exception)
                 {
+                    if (curr != null)
+                    {
+                        currTime = curr.iEndTime;
+                    }
+                }
+                finally
+                {
+                    Monitor.Exit(tickLock);
                 }
             }
         }
+
+        private readonly object _StartLock = new object();
+        private bool _Stopped;
 
         public ShishicaiPlugin()
         {
@@ -221,12 +239,41 @@ namespace Tallenor.Shishicai
 
             // The constructors make blocking network calls, so they run on a task and Start
             // returns at once.
+            lock (_StartLock)
+            {
+                _Stopped = false;
+            }
             Task.Factory.StartNew(new Action(() =>
             {
-                ssc = new Shishicai(255401);
-                ssc.notify += new EventHandler<EventArgs>(ssc_notify);
-                kl8 = new Shishicai(258001);
-                kl8.notify += new EventHandler<EventArgs>(kl8_notify);
+                try
+                {
+                    var newSsc = new Shishicai(255401);
+                    lock (_StartLock)
+                    {
+                        if (_Stopped)
+                        {
+                            newSsc.StopKeepAlive();
+                            return;
+                        }
+                        ssc = newSsc;
+                        ssc.notify += new EventHandler<EventArgs>(ssc_notify);
+                    }
+                    var newKl8 = new Shishicai(258001);
+                    lock (_StartLock)
+                    {
+                        if (_Stopped)
+                        {
+                            newKl8.StopKeepAlive();
+                            return;
+                        }
+                        kl8 = newKl8;
+                        kl8.notify += new EventHandler<EventArgs>(kl8_notify);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    OnLog(ex.ToString());
+                }
             }));
 
             return base.Start();
@@ -239,7 +286,9 @@ namespace Tallenor.Shishicai
                 return;
             }
             var sb = new StringBuilder(TallenorLanguage.GetLang("<font size=\"20\" color=\"red\" style=\"stHeiti\">"));
-            kl8.codes.ForEach(d => sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), d.issue.Substring(6), d.Numbers.Replace(TallenorLanguage.GetLang(","), TallenorLanguage.GetLang("")), d.h3Style));
+            kl8.codes.Take(kl8.codes.Count() - 1).ToList().ForEach(d => sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), d.issue.Substring(6), d.Numbers.Replace(TallenorLanguage.GetLang(","), TallenorLanguage.GetLang("")), d.h3Style));
+            var kl8qkj = kl8.codes[kl8.codes.Count() - 1];
+            sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), kl8qkj.issue.Substring(6), kl8qkj.Numbers.Replace(",", ""), kl8qkj.h3Style);
             var message = sb.ToString();
             OnLog(message);
             // ToList snapshots the enabled groups before sending. The half-second pause spaces out
@@ -258,7 +307,9 @@ namespace Tallenor.Shishicai
                 return;
             }
             var sb = new StringBuilder(TallenorLanguage.GetLang("<font size=\"20\" color=\"red\" style=\"stHeiti\">"));
-            ssc.codes.ForEach(d => sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), d.issue.Substring(6), d.Numbers.Replace(",", ""), d.h3Style));
+            ssc.codes.Take(ssc.codes.Count() - 1).ToList().ForEach(d => sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), d.issue.Substring(6), d.Numbers.Replace(",", ""), d.h3Style));
+            var qkj = ssc.codes[ssc.codes.Count() - 1];
+            sb.AppendFormat(TallenorLanguage.GetLang("<br />{0}期开奖号码：<br /><h3 color=\"{2}\">{1}</h3>"), qkj.issue.Substring(6), qkj.Numbers.Replace(",", ""), qkj.h3Style);
             var message = sb.ToString();
             OnLog(message);
             // This game goes to groups with OldStatus.
@@ -271,16 +322,20 @@ namespace Tallenor.Shishicai
 
         public override bool Stop()
         {
-            if (kl8 != null)
+            lock (_StartLock)
             {
-                kl8.StopKeepAlive();
-                kl8.notify -= kl8_notify;
-            }
+                _Stopped = true;
+                if (kl8 != null)
+                {
+                    kl8.StopKeepAlive();
+                    kl8.notify -= kl8_notify;
+                }
 
-            if (ssc != null)
-            {
-                ssc.StopKeepAlive();
-                ssc.notify -= ssc_notify;
+                if (ssc != null)
+                {
+                    ssc.StopKeepAlive();
+                    ssc.notify -= ssc_notify;
+                }
             }
             return base.Stop();
         }
