@@ -18,7 +18,7 @@ namespace Tallenor.Bianmin
 
         public override bool ShowForm()
         {
-            new FormMain(this).ShowDialog();
+            using (var form = new FormMain(this)) form.ShowDialog();
             return base.ShowForm();
         }
 

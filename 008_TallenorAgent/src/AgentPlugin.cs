@@ -15,7 +15,7 @@ namespace Tallenor.Agent {
             Description = "代理商端，1微信=1元余额，开通机器人=收30元月租，代理商自己做账，自己多少余额，客户就多少余额";
         }
         public override bool ShowForm() {
-            new Framework.FormConfig(Config, "设置").ShowDialog();
+            using (var form = new Framework.FormConfig(Config, "设置")) form.ShowDialog();
             return base.ShowForm();
         }
         public override bool Start() {

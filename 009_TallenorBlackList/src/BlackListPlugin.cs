@@ -179,7 +179,7 @@ namespace Tallenor.BlackList
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool ShowForm()
         {
-            new FormConfig(config, "反刷屏插件").ShowDialog();
+            using (var form = new FormConfig(config, "反刷屏插件")) form.ShowDialog();
             return true;
         }
 

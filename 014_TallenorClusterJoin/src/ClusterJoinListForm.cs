@@ -21,7 +21,7 @@ namespace ClusterJoinUi
             listBox = new ListBox { Dock = DockStyle.Fill };
             listBox.DoubleClick += (s, e) => Edit();
             var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 32 };
-            panel.Controls.Add(Button("添加", (s, e) => { var join = new ClusterJoin(); new FormAdd(join).ShowDialog(); config.ClusterJoins.Add(join); Fill(); }));
+            panel.Controls.Add(Button("添加", (s, e) => { var join = new ClusterJoin(); using (var form = new FormAdd(join)) form.ShowDialog(); config.ClusterJoins.Add(join); Fill(); }));
             panel.Controls.Add(Button("修改", (s, e) => Edit()));
             panel.Controls.Add(Button("删除", (s, e) => { if (listBox.SelectedIndex >= 0) { config.ClusterJoins.RemoveAt(listBox.SelectedIndex); Fill(); } }));
             this.Controls.Add(listBox);
@@ -41,7 +41,7 @@ namespace ClusterJoinUi
         {
             if (listBox.SelectedIndex >= 0)
             {
-                new FormAdd(config.ClusterJoins[listBox.SelectedIndex]).ShowDialog();
+                using (var form = new FormAdd(config.ClusterJoins[listBox.SelectedIndex])) form.ShowDialog();
                 Fill();
             }
         }

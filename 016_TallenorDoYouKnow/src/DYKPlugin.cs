@@ -48,7 +48,7 @@ namespace Tallenor.DoYouKnow
 
 		public override bool ShowForm()
 		{
-			new FormConfig(config, StringTable.UbijgoZPX(1118)).ShowDialog();
+			using (var form = new FormConfig(config, StringTable.UbijgoZPX(1118))) form.ShowDialog();
 			return base.ShowForm();
 		}
 

@@ -51,7 +51,7 @@ namespace Tallenor.Faq
 
 		public override bool ShowForm()
 		{
-			new FaqManagerForm(this).ShowDialog();
+			using (var form = new FaqManagerForm(this)) form.ShowDialog();
 			return base.ShowForm();
 		}
 

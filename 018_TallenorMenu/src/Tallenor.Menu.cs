@@ -48,7 +48,7 @@ namespace Tallenor.Menu
 
         public override bool ShowForm()
         {
-            new FormConfig(config, "编辑配置文件").ShowDialog();
+            using (var form = new FormConfig(config, "编辑配置文件")) form.ShowDialog();
             return base.ShowForm();
         }
 

@@ -22,7 +22,7 @@ namespace Tallenor.Point
 
         public override bool ShowForm()
         {
-            new Tallenor.Framework.FormConfig(this.config, this.PluginName).ShowDialog();
+            using (var form = new Tallenor.Framework.FormConfig(this.config, this.PluginName)) form.ShowDialog();
 
             return base.ShowForm();
         }

@@ -26,7 +26,7 @@ namespace Tallenor.Card
             lock (this)
             {
                 config.Card = config.Card.Trim();
-                new FormConfig(config, "说明").ShowDialog();
+                using (var form = new FormConfig(config, "说明")) form.ShowDialog();
                 config.Card = "\n" + config.Card.Trim() + "\n";
             }
             return base.ShowForm();

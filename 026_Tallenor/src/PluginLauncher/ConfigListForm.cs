@@ -55,28 +55,28 @@ namespace PluginLauncher
                 switch(lviItem.SubItems[0].Text)
                 {
                     case "小花":
-                        new CreditPluginUi.SettingsForm(plugin, cConfig as XiaohuaConfig).ShowDialog();
+                        using (var form = new CreditPluginUi.SettingsForm(plugin, cConfig as XiaohuaConfig)) form.ShowDialog();
                         break;
                     case "一战到底1V1":
                         new NX8qdmbqLdEdVrft1e.YizhandaodiDialog(plugin, cConfig as YizhandaodiConfig).ShowDialog();
                         break;
                     case "抽签和解签":
-                        new App.Chouqian.Forms.ChouqianConfigForm(plugin, cConfig as ChouqianConfig).ShowDialog();
+                        using (var form = new App.Chouqian.Forms.ChouqianConfigForm(plugin, cConfig as ChouqianConfig)) form.ShowDialog();
                         break;
                     case "神猜数字":
-                        new BullsCowsSettingsUi.SettingsForm(plugin, cConfig as BullsCowsConfig).ShowDialog();
+                        using (var form = new BullsCowsSettingsUi.SettingsForm(plugin, cConfig as BullsCowsConfig)) form.ShowDialog();
                         break;
                     case "成语接龙":
-                        new ExtcreditsPlugin.SettingsForm(plugin, cConfig as ChengyujielongConfig).ShowDialog();
+                        using (var form = new ExtcreditsPlugin.SettingsForm(plugin, cConfig as ChengyujielongConfig)) form.ShowDialog();
                         break;
                     case "猜拳":
-                        new App.Caiquan.Forms.CaiquanConfigForm(plugin, cConfig as CaiquanConfig).ShowDialog();
+                        using (var form = new App.Caiquan.Forms.CaiquanConfigForm(plugin, cConfig as CaiquanConfig)) form.ShowDialog();
                         break;
                     case "三公":
-                        new App.Sangong.Forms.SangongSettingsForm(plugin, cConfig as SangongConfig).ShowDialog();
+                        using (var form = new App.Sangong.Forms.SangongSettingsForm(plugin, cConfig as SangongConfig)) form.ShowDialog();
                         break;
                     case "抢劫系统":
-                        new RobSettingsUi.RobConfigForm(plugin, cConfig as RobConfig).ShowDialog();
+                        using (var form = new RobSettingsUi.RobConfigForm(plugin, cConfig as RobConfig)) form.ShowDialog();
                         break;
                     case "游玩乐园":
                         new Form道具(plugin, cConfig as PlayConfig).ShowDialog();

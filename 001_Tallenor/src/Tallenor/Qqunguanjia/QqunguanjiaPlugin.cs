@@ -60,7 +60,7 @@ namespace Tallenor.Qqunguanjia
 		public override bool ShowForm()
 		{
 			// ShowDialog blocks until the form is closed, and only then does the base call run.
-			new ClusterListForm(this).ShowDialog();
+			using (var form = new ClusterListForm(this)) form.ShowDialog();
 			return base.ShowForm();
 		}
 		#endregion

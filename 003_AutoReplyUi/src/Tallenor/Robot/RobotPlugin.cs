@@ -225,7 +225,10 @@ namespace Tallenor.Robot
 		{
 			// Blocks until the dialog closes. The form gets the same config instance the handlers
 			// read.
-			new AutoReplySettingsForm(config).ShowDialog();
+			using (var form = new AutoReplySettingsForm(config))
+			{
+				form.ShowDialog();
+			}
 			return base.ShowForm();
 		}
 	}

@@ -104,7 +104,7 @@ namespace Tallenor.Qiushibaike
         //窗口显示
         public override bool ShowForm()
         {
-            new ConfigForm(this).ShowDialog();
+            using (var form = new ConfigForm(this)) form.ShowDialog();
             return base.ShowForm();
         }
 

@@ -31,7 +31,7 @@ namespace Tallenor.Pay
         public override bool ShowForm()
         {
             if (config == null) config = Tallenor.Framework.SDK.PluginConfig.Init<Config>();
-            (new TradeLogForm(config)).ShowDialog();
+            using (var form = new TradeLogForm(config)) form.ShowDialog();
             if (_timer != null) Start_Timer();
             return base.ShowForm();
         }

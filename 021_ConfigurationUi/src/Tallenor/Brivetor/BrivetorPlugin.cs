@@ -105,7 +105,7 @@ namespace Tallenor.Brivetor
         /// <returns></returns>
         public override bool ShowForm()
         {
-            new ConfigForm(this).ShowDialog();
+            using (var form = new ConfigForm(this)) form.ShowDialog();
 
             return base.ShowForm();
         }

@@ -31,7 +31,7 @@ namespace Tallenor.Sign
         }
         public override bool ShowForm()
         {
-            new ClusterSignForm(this).ShowDialog();
+            using (var form = new ClusterSignForm(this)) form.ShowDialog();
             return base.ShowForm();
         }
 
