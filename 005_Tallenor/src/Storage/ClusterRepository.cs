@@ -38,7 +38,7 @@ namespace Tallenor.Storage
                         db.Conn.Execute(@"
 CREATE TABLE Cards
 (
-	[Id] Integer NOT NULL,
+	[Id] Integer PRIMARY KEY AUTOINCREMENT NOT NULL,
 	[ExternalId] bigint NOT NULL,
 	[ClusterName] nvarchar(200) NULL,
 	[EndTime] datetime NOT NULL,
@@ -52,11 +52,14 @@ CREATE TABLE Cards
         }
 
         /// <summary>
-        /// Returns the shared cached list itself, without taking the lock.
+        /// Returns a copy of the cached list, taken under the lock.
         /// </summary>
         public static List<ClusterTime> GetClusters()
         {
-            return ClusterList;
+            lock (syncLock)
+            {
+                return ClusterList.ToList();
+            }
         }
 
         internal static ClusterTime FindByExternalId(long extId)
