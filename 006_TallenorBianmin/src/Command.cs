@@ -84,7 +84,7 @@ namespace Tallenor.Bianmin
 
                 using (WebClient webClient = new HttpWebClient())
                 {
-                    htmlString = Encoding.GetEncoding("GB2312").GetString(webClient.DownloadData(htmlUrl));
+                    htmlString = Encoding.GetEncoding("GB2312").GetString(webClient.DownloadData(htmlUrl + HttpUtility.UrlEncode(m.Groups[2].Value.Trim())));
                 }
 
 
@@ -148,10 +148,13 @@ namespace Tallenor.Bianmin
             string strContent = String.Format("province={0}&province_code={1}&info={2}", sPaiZhao, sHao, sChepai);
 
             byte[] bData = Encoding.UTF8.GetBytes(strContent);
-            WebClient client = new HttpWebClient();
-            client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-            client.Headers.Add("Referer", "http://m.maps.show.360.cn/view_service.php?service_id=distance_cp");
-            byte[] btResult = client.UploadData(URL, "POST", bData);
+            byte[] btResult;
+            using (WebClient client = new HttpWebClient())
+            {
+                client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
+                client.Headers.Add("Referer", "http://m.maps.show.360.cn/view_service.php?service_id=distance_cp");
+                btResult = client.UploadData(URL, "POST", bData);
+            }
             string htmlResult = Encoding.UTF8.GetString(btResult);
             if (!String.IsNullOrEmpty(htmlResult))
             {
@@ -257,7 +260,7 @@ namespace Tallenor.Bianmin
         {
 
             var http012 = new HttpWebClient();
-            var data = new HttpWebClient().DownloadData(@"http://sj.qq.com/myapp/appapi.htm?metho=getappinfo&pname=index&packageName=" + realBianma);
+            var data = http012.DownloadData(@"http://sj.qq.com/myapp/appapi.htm?metho=getappinfo&pname=index&packageName=" + realBianma);
             string htmlResult = System.Text.Encoding.UTF8.GetString(data);
             StringBuilder strResult = new StringBuilder();
             // An empty reply gives "NODATA!". A reply with no result object gives an empty string.
@@ -355,12 +358,13 @@ namespace Tallenor.Bianmin
             try
             {
                 var Url = "http://www.4371.net/Article/Articlelist_burst_index.asp";
-                WebClient client = new HttpWebClient();
+                using (WebClient client = new HttpWebClient())
+                {
                 client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                 client.Headers.Add("Referer", "http://m.maps.show.360.cn/view_service.php?service_id=distance_cp");
                 if (mChoulinkModel == null)
                 {
-                    var htmlResult = System.Text.Encoding.UTF8.GetString(client.DownloadData(Url));
+                    var htmlResult = System.Text.Encoding.GetEncoding("GB2312").GetString(client.DownloadData(Url));
                     Regex reg = new Regex("<a href=\"(.+)\" target=_blank>(.+)</a></li>");
 
                     mChoulinkModel = reg.Matches(htmlResult);
@@ -373,10 +377,10 @@ namespace Tallenor.Bianmin
                     // Next(Count) returns an index from 0 to Count - 1.
                     var strIndex = mChoulinkModel[rd.Next(mChoulinkModel.Count)];
 
-                    // The captured href is appended directly to the list page URL.
-                    byte[] bResult = client.DownloadData(Url + strIndex.Groups[1].Value);
+                    // The captured href is resolved against the list page URL.
+                    byte[] bResult = client.DownloadData(new Uri(new Uri(Url), strIndex.Groups[1].Value));
                     client.Dispose();
-                    var htmlResult1 = System.Text.Encoding.UTF8.GetString(bResult);
+                    var htmlResult1 = System.Text.Encoding.GetEncoding("GB2312").GetString(bResult);
 
                     // The captured text is a single line, because "." does not match a newline.
                     Regex regUrl = new Regex("绕口令菜单\\s+(.+)\\s+<a href=/gif/zhxsdh.htm target=_blank>");
@@ -388,6 +392,7 @@ namespace Tallenor.Bianmin
 
                 }
 
+                }
             }
             catch
             {
