@@ -41,9 +41,13 @@ namespace Tallenor.Bianmin
         {
             // Column 1 holds the function's Name, so rows are matched to config entries by name.
             // With duplicate names, the first entry wins.
-            var name = dataGridViewNC.Rows[e.RowIndex].Cells[1].Value.ToString();
+            var name = Convert.ToString(dataGridViewNC.Rows[e.RowIndex].Cells[1].Value);
             var row = dataGridViewNC.Rows[e.RowIndex];
             var item = config.functions.FirstOrDefault(t => t.Name == name);
+            if (item == null)
+            {
+                return;
+            }
             item.Status = (bool)row.Cells[0].Value;
             item.Command = (string)row.Cells[3].Value;
             item.data = (string)row.Cells[4].Value;
