@@ -45,6 +45,7 @@ namespace Tallenor.Bianmin
 				for (int i = 0; i < name.Length; i++)
 				{
 					value += char.ConvertToUtf32(name, i);
+					if (char.IsSurrogatePair(name, i)) i++;
 				}
 				// Adds whole days since the epoch, taken from local time, so a name keeps one
 				// score all day and changes at local midnight. Example: code points summing to
@@ -144,11 +145,12 @@ namespace Tallenor.Bianmin
 				for (int i = 0; i < name.Length; i++)
 				{
 					num += char.ConvertToUtf32(name, i);
+					if (char.IsSurrogatePair(name, i)) i++;
 				}
 			}
 			// The table has 100 entries, so the index wraps modulo the entry count rather than a
 			// fixed constant.
-			num %= list.Length;
+			num = ((num % list.Length) + list.Length) % list.Length;
 			
 			string[] strs = list[num].Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 			

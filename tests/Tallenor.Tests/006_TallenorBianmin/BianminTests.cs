@@ -94,6 +94,7 @@ namespace Tallenor.Tests
         [InlineData("计算 1+2*3", "7", null)]
         [InlineData("人品 张三", "100点", null)]
         [InlineData("运势 23", "运势签：23", null)]
+        [InlineData("运势 -23", "运势签：77", null)]
         [InlineData("现在几点了", "当前时间是", null)]
         [InlineData("thunder magnet:?xt=1", "thunder://bWFnbmV0Oj94dD0x", null)]
         [InlineData("NR abc", "qr.liantu.com/api.php?text=abc", null)]
