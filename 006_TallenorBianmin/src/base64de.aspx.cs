@@ -28,9 +28,16 @@ namespace Tallenor.Bianmin
 		{
 			var result = m.Groups[2].Value.Trim();
 			
-			// Input that is not valid Base64 throws FormatException, which is not caught here.
+			// Input that is not valid Base64 throws FormatException, which is caught here and answered with a reply.
 			// Decoded bytes are read as UTF-8.
-			return string.Format("{0}的base64解码结果：\r\n{1}", result, System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(result)));
+			try
+			{
+				return string.Format("{0}的base64解码结果：\r\n{1}", result, System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(result)));
+			}
+			catch (FormatException)
+			{
+				return string.Format("{0}不是有效的base64字符串", result);
+			}
 		}
 	}
 }
