@@ -34,7 +34,7 @@ namespace Tallenor.Bianmin
 
                 // Only the text inside the textarea is returned. Any markup left in it is
                 // stripped.
-                Match match = Regex.Match(html, @"<textarea name=""lrc"" cols=""100"" rows=""25"">(.*?)</textarea>", RegexOptions.IgnoreCase);
+                Match match = Regex.Match(html, @"<textarea name=""lrc"" cols=""100"" rows=""25"">(.*?)</textarea>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
                 if (match.Success)
                 {
