@@ -131,8 +131,17 @@ namespace App.Clusters.Messages
 			case ClusterMessageKind.DenyInvitation:
 				buffer.WriteUInt32(this.RequestId);
 				byte[] bytes2 = Encoding.UTF8.GetBytes(this.Message);
-				// The reason's byte count is cast to one byte, so its UTF-8 form must stay under
-				// 256 bytes; a 300-byte reason would be announced as 44.
+				// The reason's byte count is written as one byte, so a longer UTF-8 reason is cut
+				// to at most 255 bytes at a character boundary.
+				if (bytes2.Length > 255)
+				{
+					int cut = 255;
+					while (cut > 0 && (bytes2[cut] & 0xC0) == 0x80)
+					{
+						cut--;
+					}
+					System.Array.Resize(ref bytes2, cut);
+				}
 				buffer.WriteByte((byte)bytes2.Length);
 				buffer.WriteBytes(bytes2);
 				buffer.WriteBlock(this.GetPayload());
