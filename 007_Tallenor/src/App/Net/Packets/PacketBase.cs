@@ -72,12 +72,14 @@ namespace App.Net.Packets
 				catch (Exception ex)
 				{
 					QQLog.Error("!!!!处理请求异常: " + Util.ToHex(Payload(), "", " "), ex);
+					throw;
 				}
 				Options(data[data.Length - 1]);
 			}
 			catch (Exception ex)
 			{
 				QQLog.Error(ex, "解析响应失败，FULL：", buffer);
+				throw;
 			}
 		}
 
