@@ -407,7 +407,8 @@ namespace Avatars
                     SetFileKey(string.Format(StringResources.StringTable.GetString(288804), Guid.Parse(Tallenor.Framework.Utils.Util.ToHex(Md5Hash, "", StringResources.StringTable.GetString(1618))).ToString().ToUpper(), extension));
                     // Decodes the bytes only to measure them, so data that is not an image makes
                     // FromStream throw.
-                    image = System.Drawing.Image.FromStream(new MemoryStream(GetImageData()));
+                    MemoryStream imageStream = new MemoryStream(GetImageData());
+                    image = System.Drawing.Image.FromStream(imageStream);
                     SetImageWidth(image.Width);
                     SetImageHeight(image.Height);
                     // FileSize comes from SetFileSize, unlike DataLength, which is the byte count
@@ -425,6 +426,8 @@ namespace Avatars
                         ContentType = Convert.ToByte(1),
                         Flag = Convert.ToByte(0),
                     };
+                    image.Dispose();
+                    imageStream.Dispose();
                     break;
                 case 2:
                     body.UrlInfo = new AvatarUrlInfo()
