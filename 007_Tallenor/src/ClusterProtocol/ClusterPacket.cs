@@ -647,8 +647,8 @@ namespace ClusterProtocol
 				}
 				return;
 			}
-			// The cluster and the member are looked up here without creating new ones. A miss only
-			// writes a log line with the command and the payload in hex.
+			// The cluster and the member are looked up here without creating new ones. A miss
+			// writes a log line with the command and the payload in hex and ends the parse.
 			case CommandId.AdminChanged:
 			{
 				buffer.fCXx0xXEo3();
@@ -662,6 +662,7 @@ namespace ClusterProtocol
 						this.Command(),
 						Util.ToHex(this.Payload(), "", StringTable.nAhFaVXAiS(2826))
 					});
+					return;
 				}
 				buffer.k5AxmO5ARu();
 				// The second byte is the role flag, and the QQ after it names the member whose
@@ -676,6 +677,7 @@ namespace ClusterProtocol
 						this.Command(),
 						Util.ToHex(this.Payload(), "", StringTable.nAhFaVXAiS(2826))
 					});
+					return;
 				}
 				// A flag of 1 is ORed into the member's current role, and any other flag is ANDed
 				// with it. Current 2 with flag 1 gives 3, current 3 with flag 0 gives 0, and
@@ -1102,11 +1104,11 @@ namespace ClusterProtocol
 				{
 					buffer.k5AxmO5ARu();
 					this.QQ = buffer.yZBxggjxtR();
-					this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
+					this.SetTargetMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
 					this.Timestamp(buffer.WGNx1qtkdt());
 					buffer.xYTxY5hNAr(2u);
 					this.QQ = buffer.yZBxggjxtR();
-					this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
+					this.SetSenderMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
 					this.Time = buffer.yZBxggjxtR();
 					return;
 				}
