@@ -234,6 +234,12 @@ namespace FileTransfer2
                         break;
                     }
                     rsp.Peers().RemoveAll(CompareAddress);
+                    if (rsp.Peers().Count == 0)
+                    {
+                        _isSuccess = false;
+                        GetWaitEvent().Set();
+                        break;
+                    }
                     this.ConnectToServer(rsp.Peers()[0]);
                     var retryConnection = _connection;
                     var req = new ClusterMessage(GetClient()) { ClusterId = ClusterId };
