@@ -319,8 +319,8 @@ namespace Messaging2
                         var part = parts[i];
                         for (int j = 0; j < part.Length; j++)
                         {
-                            var character = part[j];
-                            var characterBytes = Encoding.UTF8.GetBytes(character.ToString());
+                            var character = char.IsHighSurrogate(part[j]) && j + 1 < part.Length ? part.Substring(j++, 2) : part[j].ToString();
+                            var characterBytes = Encoding.UTF8.GetBytes(character);
                             if ((text.URiZCCVB3x() + characterBytes.Length) > remaining)
                             {
                                 packet.DwYxQSLfMb(1);
@@ -331,6 +331,7 @@ namespace Messaging2
                                 result.Add(packet.XikxXRHrU8());
                                 packet = new PacketBuffer();
                                 text = new PacketBuffer();
+                                remaining = (uint)(699 - packet.URiZCCVB3x());
                             }
                             text.ALZxtDptZL(characterBytes);
                         }
