@@ -3,7 +3,7 @@
  * address that takes them, and stores a tagged confirmation record as response data. OnSend reads
  * a fixed header from the payload, decodes a protobuf ReportRequest from the body, then branches
  * on the mode byte. Mode 1 uses PrimaryHost with a blocking upload, mode 3 uses SecondaryHost with
- * an asynchronous one, and any other mode leaves the response data unset. The nested contract
+ * a blocking one as well, and any other mode leaves the response data unset. The nested contract
  * classes map message fields by protobuf tag number. The original request packet supplies the
  * image bytes, size, dimensions and content key.
  */
@@ -711,10 +711,9 @@ namespace NetworkReport
 							})
 							{
 								webClient2.Headers.Add(StringTable.GetString(4922), StringTable.GetString(15666));
-								// UploadDataAsync returns once the request has started, so break
-								// follows the first address where starting raises no exception,
-								// and later upload errors never reach this catch.
-								webClient2.UploadDataAsync(new Uri(text2), StringTable.GetString(3670), avatarPacket.GetImageData());
+								// UploadData blocks until the server answers, so reaching break
+								// means this address accepted the image.
+								webClient2.UploadData(new Uri(text2), StringTable.GetString(3670), avatarPacket.GetImageData());
 							}
 							break;
 						}
