@@ -1,7 +1,7 @@
 /*
  * Converts raw nickname bytes into text by walking the UTF-8 sequences by hand, so each multi-byte
  * character can be checked against a lookup list before it is decoded. Three- and four-byte
- * sequences whose dotted hex form appears in emojiCodes become [emoji=…/] tags. Everything else is
+ * sequences whose decoded character appears in emojiCodes become [emoji=…/] tags in dotted hex form. Everything else is
  * decoded with Encoding.UTF8.
  */
 using System;
@@ -44,9 +44,9 @@ namespace Tallenor.Framework.Encodings
                     {
                         // Each byte is printed as lowercase hex without padding, and the parts are
                         // joined with dots. For example, bytes E5 80 81 give "e5.80.81", which is
-                        // the string looked up in emojiCodes.
+                        // the string placed in the tag.
                         String One = String.Format("{0}.{1}.{2}", a[i].ToString("x"), a[i + 1].ToString("x"), a[i + 2].ToString("x"));
-                        if (emojiCodes.Contains(One))
+                        if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(a, i, 3)))
                         {
                             builder.AppendFormat("[emoji={0}/]", One);
                         }
@@ -59,7 +59,7 @@ namespace Tallenor.Framework.Encodings
                     else // Four-byte sequence
                     {
                         String One = String.Format("{0}.{1}.{2}.{3}", a[i].ToString("x"), a[i + 1].ToString("x"), a[i + 2].ToString("x"), a[i + 3].ToString("x"));
-                        if (emojiCodes.Contains(One))
+                        if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(a, i, 4)))
                         {
                             builder.AppendFormat("[emoji={0}/]", One);
                         }
