@@ -72,7 +72,7 @@ namespace Tallenor.Framework.Entities
 
         /// <summary>
         /// Parses the five fields in the order ToString writes them, adding a leading # to the
-        /// color when it has none. Blank input keeps every default. Fewer than five entries, or a
+        /// color when it has none and is not a known color name. Blank input keeps every default. Fewer than five entries, or a
         /// field that fails to parse, throws here uncaught. Empty fields are dropped by
         /// RemoveEmptyEntries, which shifts the later fields left.
         /// </summary>
@@ -84,7 +84,7 @@ namespace Tallenor.Framework.Entities
                 var list = value.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 this.FontName = list[0];
                 this.FontSize = byte.Parse(list[1]);
-                this.Color = ColorTranslator.FromHtml(list[2].StartsWith("#") ? list[2] : "#" + list[2]);
+                this.Color = ColorTranslator.FromHtml(list[2].StartsWith("#") || Color.FromName(list[2]).IsKnownColor ? list[2] : "#" + list[2]);
                 this.FontFlag = (FontFlag)Enum.Parse(typeof(FontFlag), list[3]);
                 this.RandColor = bool.Parse(list[4]);
             }
