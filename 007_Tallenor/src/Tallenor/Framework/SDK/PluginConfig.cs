@@ -60,7 +60,7 @@ namespace Tallenor.Framework.SDK
             {
                 var content = File.ReadAllText(_FileName);              
                 JavaScriptSerializer serial = new JavaScriptSerializer();
-                inst = serial.Deserialize<T>(content);
+                inst = serial.Deserialize<T>(content) ?? new T();
             }
             else
             {
