@@ -60,7 +60,7 @@ namespace Tallenor.Framework.SDK
                     foreach (Type type in asm.GetTypes())
                     {
                         // Matches subclasses at any depth but never Plugin itself.
-                        if (type.IsSubclassOf(typeof(Plugin)))
+                        if (!type.IsAbstract && type.IsSubclassOf(typeof(Plugin)))
                         {
                             // Needs a public parameterless constructor; otherwise the exception is
                             // logged below and null is returned.
