@@ -89,13 +89,15 @@ namespace Tallenor.Framework.SDK
             if (string.IsNullOrWhiteSpace (value)) {
                 return value;
             }
-            if (Langs.ContainsKey (value)) {
-                return Langs[value];
-            } else {
-                // On a miss the text becomes its own translation: "Login".GetLang() returns
-                // "Login" and saves "Login":"Login".
-                SetLang(value, value);
-                return value;
+            lock (Langs) {
+                if (Langs.ContainsKey (value)) {
+                    return Langs[value];
+                } else {
+                    // On a miss the text becomes its own translation: "Login".GetLang() returns
+                    // "Login" and saves "Login":"Login".
+                    SetLang(value, value);
+                    return value;
+                }
             }
         }
 
@@ -109,15 +111,17 @@ namespace Tallenor.Framework.SDK
         {
             // Tries key, then value's translation copied under key, then value itself; with
             // "OK"->"确定", "OK".GetLang("btn_ok") saves btn_ok->确定.
-            if (Langs.ContainsKey (key)) {
-                return Langs[key];
-            } else {
-                if (Langs.ContainsKey (value)) {
-                    SetLang(key, Langs[value]);
-                    return Langs[value];
+            lock (Langs) {
+                if (Langs.ContainsKey (key)) {
+                    return Langs[key];
                 } else {
-                    SetLang(key, value);
-                    return value;
+                    if (Langs.ContainsKey (value)) {
+                        SetLang(key, Langs[value]);
+                        return Langs[value];
+                    } else {
+                        SetLang(key, value);
+                        return value;
+                    }
                 }
             }
         }
