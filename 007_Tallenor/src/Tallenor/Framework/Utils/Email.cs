@@ -12,16 +12,19 @@ namespace Tallenor.Framework.Utils {
     using System.Text;
     public class Email {
         public static string Send(string smtp, int port, string username, string password, bool ssl, string nick, string to, string subject, string body, IList<string> files = null) {
+            MailMessage message = null;
+            SmtpClient smtpClient = null;
             try {
-                var message = new MailMessage();
+                message = new MailMessage();
                 if (string.IsNullOrWhiteSpace(username) || string.IsNullOrWhiteSpace(password) || string.IsNullOrWhiteSpace(to)) {
+                    message.Dispose();
                     return "发送邮箱或密码接收邮箱不能为空!";
                 }
                 if (string.IsNullOrWhiteSpace(smtp)) {
                     var username_arr = username.Split("@".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     smtp = "smtp." + username_arr[1];
                 }
-                var smtpClient = new SmtpClient(smtp, port);
+                smtpClient = new SmtpClient(smtp, port);
                 smtpClient.Credentials = new NetworkCredential(username, password);
                 smtpClient.EnableSsl = ssl;
                 message.From = new MailAddress(string.Format("\"{0}\" <{1}>", nick, username));
@@ -38,10 +41,20 @@ namespace Tallenor.Framework.Utils {
                 }
                 // SendAsync returns before delivery, so errors during transmission never reach the
                 // catch block and "SUCCESS" means only that the send was started.
+                smtpClient.SendCompleted += (sender, args) => {
+                    message.Dispose();
+                    smtpClient.Dispose();
+                };
                 smtpClient.SendAsync(message, null);
                 return "SUCCESS";
             } catch (Exception e) {
                 QQLog.Error("邮件发送失败", e);
+                if (smtpClient != null) {
+                    smtpClient.Dispose();
+                }
+                if (message != null) {
+                    message.Dispose();
+                }
             }
             return "FAIL";
         }
