@@ -29,13 +29,13 @@ namespace Tallenor.Framework.Utils {
                 if (edSvc != null) {
                     // Word wrap is off and both scroll bars are on, so each list entry stays on
                     // its own unbroken line.
-                    var str_style = new TextBox {
+                    using (var str_style = new TextBox {
                         Multiline = true,
                         WordWrap = false,
                         AcceptsReturn = true,
                         ScrollBars = ScrollBars.Both,
                         Height = 200
-                    };
+                    }) {
                     // A null value matches none of these type checks and is returned as it is.
                     if (value is string) {
                         str_style.Text = value.ToString();
@@ -101,6 +101,7 @@ namespace Tallenor.Framework.Utils {
                         }
                         edSvc.DropDownControl(str_style);
                         return Util.ToStringArrList(str_style.Text);
+                    }
                     }
                 }
             } catch (Exception ex) {
