@@ -201,6 +201,8 @@ namespace Tallenor.Tests
             var said = (ReceiveClusterIMQQEventArgs)Raise("ReceiveClusterIM", () => host.Deliver("group 123456 10004 说错了"));
             var e = (RecallEventArgs)Raise("RecallQQEvent", () => host.Deliver("recall 123456 10004 " + said.MessageId));
             Assert.Same(said, e.ClusterIM);
+            // The stand-in stamps the recall with its clock, as seconds since 1970 UTC.
+            Assert.InRange(e.Time, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         }
 
         private object Raise(string eventName, Action deliver)

@@ -60,7 +60,7 @@ namespace Tallenor.Framework.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime GetDateTime(int TimeSpan)
         {
-            return UnixEpoch.AddSeconds(TimeSpan).ToLocalTime();
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(TimeSpan).ToLocalTime();
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Tallenor.Framework.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] ToBytes(string hexStr)
         {
-            hexStr = hexStr.Replace("[", "");
+            hexStr = hexStr.Replace("[", "").Replace("]", "").Replace("\r", "").Replace("\n", "");
             int i = hexStr.Length;
             byte[] bys = new byte[i / 2];
             for (int j = 0; j < i; j += 2)
@@ -103,7 +103,7 @@ namespace Tallenor.Framework.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static DateTime FromEpochMilliseconds(long TimeSpan)
         {
-            return UnixEpoch.AddTicks(TimeSpan * 10000).AddHours(8);
+            return UnixEpoch.AddTicks(TimeSpan * 10000);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -300,7 +300,9 @@ namespace Tallenor.Framework.Utils
                 {
                     for (Match match = Regex.Match(str, @"\d+"); match.Success; match = match.NextMatch())
                     {
-                        idList.Add(uint.Parse(match.Value));
+                        uint n;
+                        if (uint.TryParse(match.Value, out n))
+                            idList.Add(n);
                     }
                 }
             }
@@ -319,7 +321,9 @@ namespace Tallenor.Framework.Utils
                 {
                     for (Match match = Regex.Match(str, @"\d+"); match.Success; match = match.NextMatch())
                     {
-                        idList.Add(long.Parse(match.Value));
+                        long n;
+                        if (long.TryParse(match.Value, out n))
+                            idList.Add(n);
                     }
                 }
             }
@@ -358,7 +362,9 @@ namespace Tallenor.Framework.Utils
                 {
                     for (Match match = Regex.Match(str, @"\d+"); match.Success; match = match.NextMatch())
                     {
-                        idList.Add(int.Parse(match.Value));
+                        int n;
+                        if (int.TryParse(match.Value, out n))
+                            idList.Add(n);
                     }
                 }
             }
