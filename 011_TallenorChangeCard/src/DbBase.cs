@@ -71,12 +71,12 @@ namespace Tallenor.ChangeCard
         /// </summary>
         void OpenOrClose()
         {
-            // Disposing commits a transaction left open rather than rolling it back.
+            // Disposing rolls back a transaction left open rather than committing it.
             if (_conn != null && _conn.State == ConnectionState.Open)
             {
                 if (_tran != null)
                 {
-                    _tran.Commit();
+                    _tran.Rollback();
                     _tran = null;
                 }
                 _conn.Close();

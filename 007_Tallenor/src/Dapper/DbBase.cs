@@ -1,7 +1,7 @@
 /*
  * Wraps one SQLite connection and at most one transaction. The connection opens at construction,
  * and Conn reopens it whenever it is found closed. BeginTransation, EndTransaction and RollBack
- * manage the transaction, and Dispose commits any transaction still open before closing.
+ * manage the transaction, and Dispose rolls back any transaction still open before closing.
  */
 using System;
 using System.Data;
@@ -54,8 +54,8 @@ namespace Dapper
 			{
 				if (this._Tran != null)
 				{
-					// Dispose treats an unfinished transaction as committed, not rolled back.
-					this._Tran.Commit();
+					// Dispose treats an unfinished transaction as rolled back, not committed.
+					this._Tran.Rollback();
 					this._Tran = null;
 				}
 				this._Conn.Close();
