@@ -43,7 +43,10 @@ namespace Tallenor.Chat
                 uint clusterId = uint.Parse(this.listViewClusters.SelectedItems[0].SubItems[0].Text);
                 // ShowDialog blocks until the editor closes, and the editor saves the
                 // configuration on closing.
-                new FormConfig(this.chatPlugin.config.GetClusterConfig(clusterId), this.chatPlugin).ShowDialog();
+                using (FormConfig formConfig = new FormConfig(this.chatPlugin.config.GetClusterConfig(clusterId), this.chatPlugin))
+                {
+                    formConfig.ShowDialog();
+                }
             }
         }
     }
