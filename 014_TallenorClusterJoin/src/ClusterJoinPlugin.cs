@@ -56,6 +56,12 @@ namespace Tallenor.ClusterJoin
             return base.Start();
         }
 
+        private static bool PatternMatches(string message, string pattern)
+        {
+            try { return Regex.IsMatch(message, pattern); }
+            catch (ArgumentException) { return false; }
+        }
+
         void ClusterJoinPlugin_ReceiveClusterIM(object sender, ReceiveClusterIMQQEventArgs e)
         {
             // A rule fires when its source list holds 1 or this group, its sender list is empty or
@@ -63,7 +69,7 @@ namespace Tallenor.ClusterJoin
             // stripping.
             var joins = Config.ClusterJoins.Where(c => (c.ExternalId1.Contains(1) || c.ExternalId1.Contains(e.Cluster.ExternalId)) 
                 && (c.QQ1.Count == 0 || c.QQ1.Contains(e.ClusterMember.QQ)) 
-                && (string.IsNullOrWhiteSpace(c.Pattern) || Regex.IsMatch(e.Message,c.Pattern))).ToList();
+                && (string.IsNullOrWhiteSpace(c.Pattern) || PatternMatches(e.Message,c.Pattern))).ToList();
             var regImage = new Regex(@"\[pic=(.*?),([0-9]{1,}),([0-9]{1,})\]", RegexOptions.IgnoreCase);
             var regAudio = new Regex(@"\[audio=(.*?),(.*?),([0-9]{1,}),([0-9]{1,})\]", RegexOptions.IgnoreCase);
             // Lookarounds keep the start and end markers, so only the body between them is removed
@@ -126,7 +132,7 @@ namespace Tallenor.ClusterJoin
         {
             // Private messages only use rules with no source groups; unlike group rules, an empty
             // sender list matches nobody here, so 1 or the sender must be listed.
-            var joins = Config.ClusterJoins.Where(c => c.ExternalId1.Count == 0 && (c.QQ1.Contains(1) || c.QQ1.Contains(e.QQ)) && (string.IsNullOrWhiteSpace(c.Pattern) || Regex.IsMatch(e.Message, c.Pattern))).ToList();
+            var joins = Config.ClusterJoins.Where(c => c.ExternalId1.Count == 0 && (c.QQ1.Contains(1) || c.QQ1.Contains(e.QQ)) && (string.IsNullOrWhiteSpace(c.Pattern) || PatternMatches(e.Message, c.Pattern))).ToList();
 
 
             var regImage = new Regex(@"\[pic=(.*?),([0-9]{1,}),([0-9]{1,})\]", RegexOptions.IgnoreCase);
@@ -181,7 +187,7 @@ namespace Tallenor.ClusterJoin
                     }
                     if (join.QQ2.Contains(1))
                     {
-                        User.Friends.ForEach(q => { SendMessage(q.QQ, msg); });
+                        User.Friends.Where(t => t.QQ != User.QQ && t.QQ != e.QQ).ToList().ForEach(q => { SendMessage(q.QQ, msg); });
 
                     }
                     else

@@ -75,7 +75,9 @@ namespace Tallenor.Tests
         [Fact]
         public void SenderListPatternAndStrippingFilterMessages()
         {
-            Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 1 }, QQ1 = new List<uint> { 10004 }, Pattern = "^(转|\\[pic)", ExternalId2 = new List<uint> { Target }, Image = false });
+            // A rule whose pattern is no regular expression forwards nothing and keeps no other rule from forwarding.
+            Start(new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 1 }, Pattern = "(", ExternalId2 = new List<uint> { Target } },
+                new Tallenor.ClusterJoin.ClusterJoin { ExternalId1 = new List<uint> { 1 }, QQ1 = new List<uint> { 10004 }, Pattern = "^(转|\\[pic)", ExternalId2 = new List<uint> { Target }, Image = false });
             Assert.Null(Group(10005, "转 a"));
             Assert.Null(Group(10004, "不转"));
             // A picture-only message is empty once pictures are stripped: nothing is sent.
