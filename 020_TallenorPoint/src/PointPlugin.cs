@@ -151,6 +151,8 @@ namespace Tallenor.Point
                 {
                     var cetype = match.Groups[3].Value;
                     var cee = base.Config.ExtcreditsType.IndexOf(cetype);
+                    if (cee < 0 || cee >= this.config.Money2Point.Count())
+                        return TallenorLanguage.GetLang("操作失败，参数错误。");
 
                     decimal money = 0;
                     long point = 0;
@@ -251,6 +253,8 @@ namespace Tallenor.Point
                 if (match.Success)
                 {
                     var cee = base.Config.ExtcreditsType.IndexOf(match.Groups["cee"].Value);
+                    if (cee < 0 || cee >= this.config.TransferFee.Count())
+                        return TallenorLanguage.GetLang("操作失败，参数错误。");
 
                     var toQq = uint.Parse(match.Groups["qq"].Value);
 

@@ -97,23 +97,18 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void Toubao_ABetThatThePointPluginFailsOn_StillReachesTheGame_AndThePointPluginsErrorIsLogged()
+        public void Toubao_ABetThatThePointPluginRefuses_StillReachesTheGame()
         {
-            var log = new List<string>();
-            EventHandler<string> keep = (s, text) => { lock (log) log.Add(text); };
-            Tallenor.Framework.SDK.Plugin.Log += keep;
-            try
-            {
-                host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Point.dll", "Tallenor.Yule.dll");
-                var c = Cfg<ToubaoConfig>();
-                c.zuozhuangReply = "宝官【[member]】坐庄"; c.MinExtcredits = 0; c.MinExtcreditsType = 1;
-                SetPoints(B, 100); SetPoints(A, 100);
-                Assert.EndsWith("坐庄", Say(B, "做庄"));
-                // 020's 买<n><unit><type> matches 买6 20 with the type " 20", which is no point type: its rate lookup throws
-                Assert.Contains("投入20金钱", Say(A, "买6 20"));
-                lock (log) Assert.Contains(log, text => text.StartsWith("积分管理 (Tallenor.Point.dll):"));
-            }
-            finally { Tallenor.Framework.SDK.Plugin.Log -= keep; }
+            host = QQTestHost.Start(QQTestHost.Password, "Tallenor.Point.dll", "Tallenor.Yule.dll");
+            var c = Cfg<ToubaoConfig>();
+            c.zuozhuangReply = "宝官【[member]】坐庄"; c.MinExtcredits = 0; c.MinExtcreditsType = 1;
+            SetPoints(B, 100); SetPoints(A, 100);
+            Assert.EndsWith("坐庄", Say(B, "做庄"));
+            // 020's 买<n><unit><type> matches 买6 20 with the type " 20", which is no point type: 020 refuses it
+            Host.Deliver($"group {G} {A} 买6 20");
+            var texts = new[] { Host.Next("group-message")?.Text, Host.Next("group-message")?.Text };
+            Assert.Contains(texts, t => t != null && t.Contains("操作失败，参数错误。"));
+            Assert.Contains(texts, t => t != null && t.Contains("投入20金钱"));
         }
 
         [Fact]
