@@ -35,8 +35,10 @@ namespace Tallenor.QunTime
         }
         private void menuItem1_Click(object c, EventArgs e)
         {
-            FormConfig fConfig = new FormConfig(_config, "开通指令");
-            fConfig.ShowDialog();
+            using (FormConfig fConfig = new FormConfig(_config, "开通指令"))
+            {
+                fConfig.ShowDialog();
+            }
         }
 
         /// <summary>
