@@ -78,7 +78,7 @@ namespace ClusterSigning
                     externalId.ToString(),
                     "主人",
                     "-", "-",
-                    config.ConfigObj.Status ? "已开启" : "未开启"
+                    config != null && config.ConfigObj.Status ? "已开启" : "未开启"
                 }));
 
             externalId = 0;
@@ -87,7 +87,7 @@ namespace ClusterSigning
                     externalId.ToString(),
                     "私信",
                     "-", "-",
-                    config.ConfigObj.Status ? "已开启" : "未开启"
+                    config != null && config.ConfigObj.Status ? "已开启" : "未开启"
                 }));
 
             List<long> ExternalIds = new List<long>();
@@ -280,7 +280,7 @@ namespace ClusterSigning
             if (mList.Count > 0)
             {
                 // Cancelling here leaves every record in place.
-                if (MessageBox.Show(string.Format("将清理 {0} 条记录（{1}），是否继续？", mList.Count(), mList.GroupBy(c => c.Extcredits).Count()), "提示", MessageBoxButtons.OKCancel) != DialogResult.OK)
+                if (MessageBox.Show(string.Format("将清理 {0} 条记录（{1}），是否继续？", mList.Count(), mList.GroupBy(c => c.ExternalId).Count()), "提示", MessageBoxButtons.OKCancel) != DialogResult.OK)
                 {
                     return;
                 }
