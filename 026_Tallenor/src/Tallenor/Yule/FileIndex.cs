@@ -35,7 +35,9 @@ namespace Tallenor.Yule
             if (this.Index.ContainsKey(input))
             {
                 var list = this.Index[input];
-                // An empty folder gives list.Count 0, and Next(0) returns 0, so list[0] throws.
+                // An empty folder has nothing to pick, so it returns null like an unknown key.
+                if (list.Count == 0)
+                    return null;
                 string path = list[Util.Random.Next(list.Count)];
                 // The extension decides the reply form. Any other extension returns null, the same
                 // as an unknown key.
