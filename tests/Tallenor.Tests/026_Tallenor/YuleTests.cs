@@ -135,6 +135,14 @@ namespace Tallenor.Tests
         }
 
         [Fact]
+        public void Sangong_ThreeCourtCardsOfOneRank_BeatMixedCourtCards()
+        {
+            Player Hand(params Rank[] ranks) { var p = new Player(); foreach (var r in ranks) p.AddCard(new Tallenor.Yule.Card(Suit.黑桃, r)); return p; }
+            Assert.True(Hand(Rank.Jack, Rank.Jack, Rank.Jack).CompareTo(Hand(Rank.King, Rank.Queen, Rank.Jack)) > 0);
+            Assert.True(Hand(Rank.King, Rank.Queen, Rank.Jack).CompareTo(Hand(Rank.Jack, Rank.Jack, Rank.Jack)) < 0);
+        }
+
+        [Fact]
         public void Sangong_OpenAndJoinPayFees_TimeoutDealsAndSettles()
         {
             var c = Cfg<SangongConfig>();

@@ -171,7 +171,7 @@ namespace Tallenor.Yule
             Player p = player as Player;
 
             // When both hands are of the same sangong kind, only the leading cards decide.
-            if ((this.IsDaSangong && p.IsDaSangong) || (this.IsXiaoSangong && p.IsXiaoSangong) || (IsHunSangong && p.IsHunSangong))
+            if ((this.IsDaSangong && p.IsDaSangong) || (this.IsXiaoSangong && p.IsXiaoSangong) || (IsHunSangong && p.IsHunSangong && this.IsDaSangong == p.IsDaSangong))
             {
                 return this.Cards[0].CompareTo(p.Cards[0]);
             }
