@@ -323,9 +323,13 @@ namespace Tallenor.Yule
 				// Config.Time is in seconds and this blocks the whole thread for that long.
 				Thread.Sleep(r.Config.Time * 1000);
 				// If the packet already left the list, no end message is sent.
-				if (ContextOwner.Owner.reds.Contains(r))
+				bool removed;
+				lock (ContextOwner.Owner.reds)
 				{
-					ContextOwner.Owner.reds.Remove(r);
+					removed = ContextOwner.Owner.reds.Remove(r);
+				}
+				if (removed)
+				{
 					string text;
 					// A guessing packet (普通: a secret Sum, no queue) reports with caiErr; other types
 					// fill the GrabEndReply template.

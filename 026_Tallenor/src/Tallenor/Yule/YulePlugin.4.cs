@@ -112,7 +112,8 @@ namespace Tallenor.Yule
 
       // 红包: "发红包 类型 个数 金额", "抢红包", and "猜 金额" for the guessing packet (普通).
       var dc = Game<RedConfig>(ctx, cd.IsQuinaryConfig);
-      var red = reds.FirstOrDefault(ctx.IsRedsInClusterA);
+      Reds red;
+      lock (reds) red = reds.FirstOrDefault(ctx.IsRedsInClusterA);
       if (dc != null && (m = Regex.Match(msg, @"^发红包\s*(\S+)\s+(\d+)\s+(\d+)$")).Success) { SendRed(e, ctx, dc, red, m.Groups[1].Value, int.Parse(m.Groups[2].Value), long.Parse(m.Groups[3].Value)); return; }
       if (dc != null && red != null && red.type != "普通" && msg == TallenorLanguage.GetLang("抢红包")) { GrabRed(e, ctx, dc, red); return; }
       if (dc != null && red != null && red.type == "普通" && (m = Regex.Match(msg, @"^猜\s*(\d+)$")).Success) { GuessRed(e, dc, red, long.Parse(m.Groups[1].Value)); return; }
@@ -298,7 +299,7 @@ namespace Tallenor.Yule
       if (TallenorDb.GetExtcredits(ext, qq).Get(c.MinExtcreditsType) < cost) { Reply(e, TallenorLanguage.GetLang("余额不足，需要") + cost + Config.ExtcreditsType[c.MinExtcreditsType]); return; }
       red = new Reds(e, c, type, count, point);
       TallenorDb.UpdateExtcredits(ext, qq, c.MinExtcreditsType, -red.Sum);
-      reds.Add(red);
+      lock (reds) reds.Add(red);
       Task.Factory.StartNew(new RedPacketContext { RedSettings = c, ContextOwner = ctx }.RunRedTimer, red);
       Reply(e, type == "普通"
         ? string.Format(c.caiBegin, TallenorDb.GetExtcredits(ext, qq).Get(c.MinExtcreditsType), TallenorDb.GetQQPay(qq).Money, type, string.Format(c.GuessInProgressNotice, count, point, type))
@@ -315,7 +316,7 @@ namespace Tallenor.Yule
       TallenorDb.UpdateExtcredits(ext, qq, c.MinExtcreditsType, item.Point);
       if (red.RedCount() == 0)
       {
-        reds.Remove(red);
+        lock (reds) reds.Remove(red);
         Reply(e, string.Format(c.GrabFailReply, qq, item.Point, red.member.QQ));
         return;
       }
@@ -328,7 +329,7 @@ namespace Tallenor.Yule
       red.caiCount++;
       if (n < red.Sum) { Reply(e, string.Format(c.small, n).Replace("[QQ]", qq.ToString())); return; }
       if (n > red.Sum) { Reply(e, string.Format(c.GuessTooBigReply, n).Replace("[QQ]", qq.ToString())); return; }
-      reds.Remove(red);
+      lock (reds) reds.Remove(red);
       TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, qq, c.MinExtcreditsType, red.Sum);
       Reply(e, string.Format(c.GuessWinReply, red.Sum, qq, red.caiCount, (int)(DateTime.Now - red.beginTime).TotalSeconds,
         TallenorDb.GetExtcredits(e.Cluster.ExternalId, qq).Get(c.MinExtcreditsType), TallenorDb.GetQQPay(qq).Money).Replace("[QQ]", red.member.QQ.ToString()));
