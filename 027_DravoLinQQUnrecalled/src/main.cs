@@ -118,7 +118,10 @@ namespace DravoLin.QQUnrecalled
         }
         public override bool ShowForm()
         {
-            new Main(this).ShowDialog();
+            using (Main form = new Main(this))
+            {
+                form.ShowDialog();
+            }
             // Reloads the settings after the dialog closes, so any values saved through the form
             // replace the copy held since startup.
             C = PluginConfig.Init<Config>("");
