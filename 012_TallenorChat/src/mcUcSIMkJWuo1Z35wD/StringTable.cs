@@ -1,7 +1,7 @@
 // Stand-in hand-on for the obfuscated string table this folder calls: nothing is decoded, it returns the marker of StringResources.StringTable (007).
 namespace mcUcSIMkJWuo1Z35wD
 {
-    public static class reMdcHEW3oftaILFXV
+    public static class StringTable
     {
         public static string QHfj5oJh0S(int index) => StringResources.StringTable.GetString(index);
     }
