@@ -1,5 +1,5 @@
 // Stand-in hand-on for the obfuscated string table this folder calls: nothing is decoded, it returns the marker of StringResources.StringTable (007).
-namespace mcUcSIMkJWuo1Z35wD
+namespace ResourceStrings
 {
     public static class StringTable
     {
