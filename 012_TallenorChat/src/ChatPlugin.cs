@@ -455,7 +455,7 @@ namespace Tallenor.Chat
         #region AIML排列组合
 
         object syncLock = new object();
-        QR5OxI1Fhvy6YllPjp.RemoteResponder responder;
+        Xunfei.RemoteResponder responder;
 
         /// <summary>
         /// 讯飞回复消息
@@ -472,7 +472,7 @@ namespace Tallenor.Chat
                     {
                         if (responder == null)
                         {
-                            responder = new QR5OxI1Fhvy6YllPjp.RemoteResponder();
+                            responder = new Xunfei.RemoteResponder();
                         }
                     }
                 }
