@@ -10,7 +10,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
-using R8OhfQGHjsI7Dr26xX;
+using ResourceStrings;
 
 namespace Tallenor.DoYouKnow
 {

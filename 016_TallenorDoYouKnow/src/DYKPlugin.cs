@@ -10,7 +10,7 @@ using System.Threading;
 using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
-using R8OhfQGHjsI7Dr26xX;
+using ResourceStrings;
 
 namespace Tallenor.DoYouKnow
 {

@@ -1,6 +1,6 @@
 // Stand-in for this plugin's string-table accessor, which the first commit does not hold: hands on to
 // the framework's StringResources.StringTable, which returns a marker; nothing is decoded.
-namespace R8OhfQGHjsI7Dr26xX
+namespace ResourceStrings
 {
 	internal static class StringTable
 	{
