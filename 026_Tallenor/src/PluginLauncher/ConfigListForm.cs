@@ -58,7 +58,7 @@ namespace PluginLauncher
                         using (var form = new CreditPluginUi.SettingsForm(plugin, cConfig as XiaohuaConfig)) form.ShowDialog();
                         break;
                     case "一战到底1V1":
-                        new NX8qdmbqLdEdVrft1e.YizhandaodiDialog(plugin, cConfig as YizhandaodiConfig).ShowDialog();
+                        new YizhandaodiSettingsUi.YizhandaodiDialog(plugin, cConfig as YizhandaodiConfig).ShowDialog();
                         break;
                     case "抽签和解签":
                         using (var form = new App.Chouqian.Forms.ChouqianConfigForm(plugin, cConfig as ChouqianConfig)) form.ShowDialog();

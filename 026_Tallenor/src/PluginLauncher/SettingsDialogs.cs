@@ -31,7 +31,7 @@ namespace CreditPluginUi
     }
 }
 
-namespace NX8qdmbqLdEdVrft1e
+namespace YizhandaodiSettingsUi
 {
     internal class YizhandaodiDialog : PluginLauncher.ConfigGridForm
     {
