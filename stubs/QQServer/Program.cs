@@ -24,7 +24,7 @@ using System.Threading;
 using Crypto;
 using Protocol3;
 using CommandCode = CommandId.CommandCode;
-using ClusterKind = CyH1MEnCKSxV3wWyNv.ClusterKind;
+using ClusterKind = Kinds.ClusterKind;
 using Op = Commands.CommandId;
 
 namespace Tallenor.QQServer

@@ -2,7 +2,7 @@
  * Adds a ClusterKind tag to a protocol Packet, so code that handles packets can tell which cluster
  * operation a packet belongs to.
  */
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 using Packets;
 using Protocol;
 using Tallenor.Framework;

@@ -50,7 +50,7 @@ namespace ClusterAssignReply
 			}
 		}
 
-		public ClusterAssignPacket(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)50, (Packets.Packet)packet)
+		public ClusterAssignPacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)50, (Packets.Packet)packet)
 		{
 			PacketBuffer buffer = new PacketBuffer(packet.Payload());
 			buffer.k5AxmO5ARu();

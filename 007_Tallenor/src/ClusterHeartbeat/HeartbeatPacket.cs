@@ -9,7 +9,7 @@ namespace ClusterHeartbeat
 {
 	internal class HeartbeatPacket : Tallenor.Framework.ClusterMessages.ClusterRequest
 	{
-		public HeartbeatPacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)13)
+		public HeartbeatPacket(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)13)
 		{
 		}
 

@@ -49,7 +49,7 @@ namespace ClusterInfoReply
 			this.fontStyle = value;
 		}
 
-		public ClusterInfoPacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)42)
+		public ClusterInfoPacket(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)42)
 		{
 		}
 

@@ -49,7 +49,7 @@ namespace ClusterJoinReply
 			}
 		}
 
-		public ClusterJoinPacket(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)42, (Packets.Packet)packet)
+		public ClusterJoinPacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)42, (Packets.Packet)packet)
 		{
 			PacketBuffer buffer = new PacketBuffer(packet.Payload());
 			// The first payload byte is skipped; the reply code is the second.

@@ -24,7 +24,7 @@ namespace ClusterModeSync
 			this.mode = value;
 		}
 
-		public ClusterModePacket(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)12, (Packets.Packet)packet)
+		public ClusterModePacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)12, (Packets.Packet)packet)
 		{
 		}
 

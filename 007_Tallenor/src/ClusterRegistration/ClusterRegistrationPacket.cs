@@ -51,7 +51,7 @@ namespace ClusterRegistration
 			}
 		}
 
-		public ClusterRegistrationPacket(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)59, (Packets.Packet)packet)
+		public ClusterRegistrationPacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)59, (Packets.Packet)packet)
 		{
 			PacketBuffer buffer = new PacketBuffer(packet.Payload());
 			buffer.k5AxmO5ARu();

@@ -25,7 +25,7 @@ namespace ClusterStatusReply
 			}
 		}
 
-		public ClusterStatusPacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)50)
+		public ClusterStatusPacket(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)50)
 		{
 		}
 

@@ -50,7 +50,7 @@ namespace ClusterUpdates
 			this.members = value;
 		}
 
-		public ClusterUpdatePacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)12)
+		public ClusterUpdatePacket(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)12)
 		{
 		}
 

@@ -8,7 +8,7 @@ namespace ConnectionAck
 {
 	internal class ConnectionAckPacket : Tallenor.Framework.ClusterMessages.ClusterRequest
 	{
-		public ConnectionAckPacket(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)54)
+		public ConnectionAckPacket(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)54)
 		{
 		}
 

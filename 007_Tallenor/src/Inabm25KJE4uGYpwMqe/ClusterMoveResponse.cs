@@ -67,7 +67,7 @@ namespace Inabm25KJE4uGYpwMqe {
         /// Kind 126 is also the number that ClusterStatusRequest is built with.
         /// </summary>
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterMoveResponse(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)126, (Packets.Packet)packet)
+		public ClusterMoveResponse(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)126, (Packets.Packet)packet)
 		{
 		}
 

@@ -1,5 +1,5 @@
 // Kinds and Results name the same enums as the namespaces below.
-global using ClusterKind = CyH1MEnCKSxV3wWyNv.ClusterKind;
+global using ClusterKind = Kinds.ClusterKind;
 global using ResultCode = v04BDtzkOU8qY3gKh2.ResultCode;
 
 /*
@@ -84,7 +84,7 @@ namespace Commands
 	}
 }
 
-namespace CyH1MEnCKSxV3wWyNv
+namespace Kinds
 {
 	/// <summary>the first body byte of a CommandCode.Cluster packet</summary>
 	public enum ClusterKind : byte
@@ -142,10 +142,6 @@ namespace c63Njk9IPsDCurHelo6
 	public enum OpCode : ushort
 	{
 	}
-}
-
-namespace Kinds
-{
 }
 
 namespace Results

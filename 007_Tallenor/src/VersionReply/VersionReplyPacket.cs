@@ -22,7 +22,7 @@ namespace VersionReply
 			this.replyCode = value;
 		}
 
-		public VersionReplyPacket(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)50, (Packets.Packet)packet)
+		public VersionReplyPacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)50, (Packets.Packet)packet)
 		{
 			new PacketBuffer(packet.Payload());
 		}

@@ -98,7 +98,7 @@ namespace App.Clusters.Card {
 
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterCardRequest(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)142)
+		public ClusterCardRequest(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)142)
 		{
 		}
 

@@ -86,7 +86,7 @@ namespace App.Clusters.Info {
 		/// The client and kind 143 go to the base ClusterRequest.
 		/// </summary>
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterInfoRequest(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)143)
+		public ClusterInfoRequest(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)143)
 		{
 		}
 		

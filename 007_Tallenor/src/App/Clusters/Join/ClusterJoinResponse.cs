@@ -136,7 +136,7 @@ namespace App.Clusters.Join {
 		/// built with.
 		/// </summary>
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterJoinResponse(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)122, (Packets.Packet)packet)
+		public ClusterJoinResponse(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)122, (Packets.Packet)packet)
 		{
 		}
 

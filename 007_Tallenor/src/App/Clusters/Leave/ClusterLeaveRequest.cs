@@ -52,7 +52,7 @@ namespace App.Clusters.Leave {
 		/// The client and kind 122 go to the base ClusterRequest.
 		/// </summary>
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterLeaveRequest(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)122)
+		public ClusterLeaveRequest(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)122)
 		{
 		}
 

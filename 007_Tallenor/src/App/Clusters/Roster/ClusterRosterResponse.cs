@@ -178,7 +178,7 @@ namespace App.Clusters.Roster {
         /// Kind 143 is also the number that ClusterInfoRequest is built with.
         /// </summary>
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterRosterResponse(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)143, (Packets.Packet)packet)
+		public ClusterRosterResponse(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)143, (Packets.Packet)packet)
 		{
 		}
 		/// <summary>

@@ -89,7 +89,7 @@ namespace App.Clusters.Status {
 
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterStatusRequest(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)126)
+		public ClusterStatusRequest(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)126)
 		{
 		}
 

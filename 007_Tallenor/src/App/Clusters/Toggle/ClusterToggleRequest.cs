@@ -76,7 +76,7 @@ namespace App.Clusters.Toggle {
 
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterToggleRequest(Tallenor.Framework.QQClient client) : base(client, (CyH1MEnCKSxV3wWyNv.ClusterKind)125)
+		public ClusterToggleRequest(Tallenor.Framework.QQClient client) : base(client, (Kinds.ClusterKind)125)
 		{
 		}
 

@@ -114,7 +114,7 @@ namespace App.Clusters.Transfer {
         /// Kind 142 is also the number that ClusterCardRequest is built with.
         /// </summary>
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterTransferResponse(ClientPackets.ClusterPacket packet) : base((CyH1MEnCKSxV3wWyNv.ClusterKind)142, (Packets.Packet)packet)
+		public ClusterTransferResponse(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)142, (Packets.Packet)packet)
 		{
 		}
 		

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Tallenor.Framework.Entities;
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 using Protocol3;
 
 namespace App.Net.ClusterDetails

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Tallenor.Framework.Entities;
 using ClientPackets;
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 using Packets;
 using Protocol3;
 

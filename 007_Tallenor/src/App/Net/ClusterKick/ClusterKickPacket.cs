@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Protocol3;
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 
 namespace App.Net.ClusterKick
 {

@@ -7,7 +7,7 @@ using System;
 using System.Runtime.CompilerServices;
 using Messages;
 using ClientPackets;
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 using Packets;
 using Protocol3;
 

@@ -2,7 +2,7 @@
  * Describes an outgoing cluster request. It always goes out with command code
  * CommandId.CommandCode.b0Uq5mD8U3 and records a ClusterKind along with a ClusterId.
  */
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 using Protocol;
 
 namespace Tallenor.Framework.ClusterMessages

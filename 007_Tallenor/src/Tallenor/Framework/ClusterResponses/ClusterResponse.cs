@@ -2,7 +2,7 @@
  * Reads a cluster reply payload into a status code and then, depending on that status, either a
  * ClusterId or an error Message.
  */
-using CyH1MEnCKSxV3wWyNv;
+using Kinds;
 using ClientPackets;
 using v04BDtzkOU8qY3gKh2;
 
