@@ -1,6 +1,6 @@
-// Kinds and Results name the same enums as the namespaces below.
+// Every file names ClusterKind and ResultCode without their namespaces (Kinds, Results below).
 global using ClusterKind = Kinds.ClusterKind;
-global using ResultCode = v04BDtzkOU8qY3gKh2.ResultCode;
+global using ResultCode = Results.ResultCode;
 
 /*
  * The command codes of the main (0x02) and file (0x05) channels, with the push opcodes, the cluster
@@ -97,7 +97,7 @@ namespace Kinds
 	}
 }
 
-namespace v04BDtzkOU8qY3gKh2
+namespace Results
 {
 	public enum ResultCode : byte
 	{
@@ -142,10 +142,6 @@ namespace c63Njk9IPsDCurHelo6
 	public enum OpCode : ushort
 	{
 	}
-}
-
-namespace Results
-{
 }
 
 namespace Tallenor.Framework.Entities

@@ -4,7 +4,7 @@
  */
 using Kinds;
 using ClientPackets;
-using v04BDtzkOU8qY3gKh2;
+using Results;
 
 namespace Tallenor.Framework.ClusterResponses
 {
