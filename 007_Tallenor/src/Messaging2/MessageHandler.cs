@@ -12,7 +12,7 @@ using Tallenor.Framework.Encodings;
 using Ionic.Zlib;
 using ProtoBuf;
 using Protocol3;
-using c63Njk9IPsDCurHelo6;
+using OpCodes;
 using Avatars;
 using CommandId;
 using Transfers;

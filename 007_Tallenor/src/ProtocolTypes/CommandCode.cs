@@ -137,7 +137,7 @@ namespace Enums
 	}
 }
 
-namespace c63Njk9IPsDCurHelo6
+namespace OpCodes
 {
 	public enum OpCode : ushort
 	{
