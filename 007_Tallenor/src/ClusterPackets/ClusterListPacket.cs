@@ -12,7 +12,7 @@ using Tallenor.Framework.Entities;
 using Protocol;
 using Protocol3;
 using CommandId;
-using Commands2;
+using EndpointKinds;
 
 namespace ClusterPackets
 {

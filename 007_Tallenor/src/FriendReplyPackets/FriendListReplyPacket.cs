@@ -12,7 +12,7 @@ using Tallenor.Framework.Entities;
 using Protocol;
 using Protocol3;
 using Packets;
-using Commands2;
+using EndpointKinds;
 
 namespace FriendReplyPackets
 {

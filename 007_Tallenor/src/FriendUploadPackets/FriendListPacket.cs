@@ -14,7 +14,7 @@ using Tallenor.Framework.Entities;
 using Protocol;
 using Protocol3;
 using CommandId;
-using Commands2;
+using EndpointKinds;
 
 namespace FriendUploadPackets
 {

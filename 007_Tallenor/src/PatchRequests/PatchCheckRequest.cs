@@ -20,14 +20,14 @@ namespace PatchRequests
 
 		private uint revision;
 
-		private Commands2.EndpointKind mode;
+		private EndpointKinds.EndpointKind mode;
 
-		public Commands2.EndpointKind GetMode()
+		public EndpointKinds.EndpointKind GetMode()
 		{
 			return mode;
 		}
 
-		public void SetMode(Commands2.EndpointKind value)
+		public void SetMode(EndpointKinds.EndpointKind value)
 		{
 			mode = value;
 		}
@@ -86,10 +86,10 @@ namespace PatchRequests
 			// The mode byte leads the packet so the receiver knows which layout follows; any other
 			// mode value yields a packet of just this one byte.
 			s.WriteByte((byte)GetMode());
-			Commands2.EndpointKind currentMode = GetMode();
+			EndpointKinds.EndpointKind currentMode = GetMode();
 			switch (currentMode)
 			{
-			case Commands2.EndpointKind.Default:
+			case EndpointKinds.EndpointKind.Default:
 				s.WriteUInt32(User().QQ);
 				s.WriteUInt32(Version);
 				s.WriteBytes(new byte[]
@@ -116,7 +116,7 @@ namespace PatchRequests
 				s.WriteBlock(bytes);
 				s.WriteBytes(new byte[6]);
 				break;
-			case Commands2.EndpointKind.Alternate:
+			case EndpointKinds.EndpointKind.Alternate:
 				s.WriteUInt32(Version);
 				s.WriteUInt32(1u);
 				// For "patch.dat" this gives "patch", so only the name without its extension is

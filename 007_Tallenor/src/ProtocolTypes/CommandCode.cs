@@ -121,7 +121,7 @@ namespace States
 	}
 }
 
-namespace Commands2
+namespace EndpointKinds
 {
 	public enum EndpointKind : byte
 	{

@@ -13,7 +13,7 @@ using Tallenor.Framework.Entities;
 
 using Protocol;
 using Protocol3;
-using Commands2;
+using EndpointKinds;
 
 namespace ServerAddressPackets
 {
