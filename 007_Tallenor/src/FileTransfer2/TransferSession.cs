@@ -8,7 +8,7 @@ using Tallenor.Framework;
 using Tallenor.Framework.Utils;
 using App.Net.Peers;
 using CommandId;
-using Events2;
+using Events;
 using Messages.Cluster2;
 using Messages.Heartbeat;
 using Messages.Login;

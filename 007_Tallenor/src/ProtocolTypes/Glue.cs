@@ -10,7 +10,7 @@ using Packets;
 using Protocol;
 using Tallenor.Framework;
 
-namespace Events2
+namespace Events
 {
 	/// <summary>
 	/// A reply (or null) and the request it answers, for the user whose connection raised it.

@@ -11,7 +11,7 @@ using System.Net.Sockets;
 using System.Threading;
 using App.Clusters.Leave;
 using Crypto;
-using Events2;
+using Events;
 using Networking.Sessions;
 using Packets;
 using Protocol;

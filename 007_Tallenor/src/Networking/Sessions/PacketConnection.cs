@@ -23,7 +23,7 @@ using Tallenor.Framework.Utils;
 using CommandId;
 using Defaults;
 using Events.Errors;
-using Events2;
+using Events;
 using Network.Packets;
 using Networking2;
 using Packets;

@@ -23,7 +23,7 @@ using App.Net.ClusterKick;
 using App.Protocol.KeepAlive;
 using ClusterPackets;
 using Crypto;
-using Events2;
+using Events;
 using FriendUploadPackets;
 using Networking.Sessions;
 using Packets;
