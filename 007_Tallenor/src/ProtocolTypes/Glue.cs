@@ -35,7 +35,7 @@ namespace Events
 	}
 }
 
-namespace Networking2
+namespace Networking
 {
 	/// <summary>
 	/// A socket whose Connect takes the callback of an asynchronous connect.

@@ -25,7 +25,7 @@ using Defaults;
 using Events.Errors;
 using Events;
 using Network.Packets;
-using Networking2;
+using Networking;
 using Packets;
 using Protocol;
 using StringResources;
