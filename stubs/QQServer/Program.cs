@@ -22,7 +22,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Crypto;
-using Protocol3;
+using Buffers;
 using CommandCode = CommandId.CommandCode;
 using ClusterKind = Kinds.ClusterKind;
 using Op = Commands.CommandId;

@@ -378,7 +378,7 @@ namespace Avatars
             System.Drawing.Image image;
             AvatarUploadRequest.AvatarUploadBody body = new AvatarUploadBody() { UploadType = GetUploadType() };
             byte[] data;
-            Protocol3.PacketBuffer buffer;
+            Buffers.PacketBuffer buffer;
             byte type = GetUploadType();
             switch (type)
             {
@@ -446,7 +446,7 @@ namespace Avatars
             }
             // A body with neither info object still serialises, carrying only UploadType.
             data = Tallenor.Framework.Utils.Util.ProtoSerialize(body);
-            buffer = new Protocol3.PacketBuffer();
+            buffer = new Buffers.PacketBuffer();
             // The frame is four fixed bytes, the body length as a 32-bit value, six fixed bytes
             // and the upload type, then the body; the length counts only the body, so a 120-byte
             // body gives 4 + 4 + 6 + 1 + 120 = 135 bytes.
@@ -463,7 +463,7 @@ namespace Avatars
         /// </summary>
         public override byte[] BuildPrefix()
         {
-            return new Protocol3.PacketBuffer().AppendBytes(new byte[] { 4, 0, 0 }).AppendUInt32(Defaults.ProtocolConstants.ClientRevision).AppendUInt32(Defaults.ProtocolConstants.HeaderSeed).AppendUInt32(0).AppendUInt32(0).ToArray();
+            return new Buffers.PacketBuffer().AppendBytes(new byte[] { 4, 0, 0 }).AppendUInt32(Defaults.ProtocolConstants.ClientRevision).AppendUInt32(Defaults.ProtocolConstants.HeaderSeed).AppendUInt32(0).AppendUInt32(0).ToArray();
         }
     }
 }

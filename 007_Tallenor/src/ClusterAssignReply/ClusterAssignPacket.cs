@@ -3,7 +3,7 @@
  * the external id and the group id.
  */
 using Tallenor.Framework;
-using Protocol3;
+using Buffers;
 using ClientPackets;
 using Packets;
 namespace ClusterAssignReply

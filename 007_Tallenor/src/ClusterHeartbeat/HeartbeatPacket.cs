@@ -4,7 +4,7 @@
  */
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
-using Protocol3;
+using Buffers;
 namespace ClusterHeartbeat
 {
 	internal class HeartbeatPacket : Tallenor.Framework.ClusterMessages.ClusterRequest

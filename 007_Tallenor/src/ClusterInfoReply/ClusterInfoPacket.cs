@@ -6,7 +6,7 @@
  */
 using System;
 using Tallenor.Framework.ClusterMessages;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 namespace ClusterInfoReply

@@ -3,7 +3,7 @@
  * and, only on success, the group id from the payload.
  */
 using ClientPackets;
-using Protocol3;
+using Buffers;
 using Packets;
 namespace ClusterJoinReply
 {

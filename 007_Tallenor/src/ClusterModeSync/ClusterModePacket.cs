@@ -3,7 +3,7 @@
  * GetMode returns zero until OnSend has run.
  */
 using Tallenor.Framework;
-using Protocol3;
+using Buffers;
 using ClientPackets;
 using Packets;
 namespace ClusterModeSync

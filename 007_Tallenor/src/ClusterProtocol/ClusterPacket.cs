@@ -21,7 +21,7 @@ using Packets;
 using Protocol;
 using ProtoBuf;
 using Sessions;
-using PacketBuffer = Protocol3.PacketBuffer;
+using PacketBuffer = Buffers.PacketBuffer;
 using StringTable = StringResources.StringTable;
 
 namespace ClusterProtocol

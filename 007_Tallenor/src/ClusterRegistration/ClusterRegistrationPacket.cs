@@ -4,7 +4,7 @@
  * follow.
  */
 using Tallenor.Framework;
-using Protocol3;
+using Buffers;
 using ClientPackets;
 using Packets;
 namespace ClusterRegistration

@@ -4,7 +4,7 @@
  */
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework.Entities;
 
 namespace ClusterStatusReply

@@ -6,7 +6,7 @@
  */
 using System.Collections.Generic;
 using Tallenor.Framework.ClusterMessages;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework;
 namespace ClusterUpdates
 {

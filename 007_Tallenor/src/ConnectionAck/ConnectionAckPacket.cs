@@ -3,7 +3,7 @@
  * the kind given to the base but is written as a literal instead of through GetKind.
  */
 using Tallenor.Framework.ClusterMessages;
-using Protocol3;
+using Buffers;
 namespace ConnectionAck
 {
 	internal class ConnectionAckPacket : Tallenor.Framework.ClusterMessages.ClusterRequest

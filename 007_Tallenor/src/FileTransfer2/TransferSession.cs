@@ -16,7 +16,7 @@ using Messages.Status;
 using Networking.Sessions;
 using Packets;
 using Protocol;
-using Protocol3;
+using Buffers;
 using RawPackets;
 
 namespace FileTransfer2

@@ -99,7 +99,7 @@ namespace FileTransferRequests
 
 		public override byte[] ReceiveData()
 		{
-			Protocol3.PacketBuffer s = new Protocol3.PacketBuffer();
+			Buffers.PacketBuffer s = new Buffers.PacketBuffer();
 			s.WriteByte((byte)GetRequestType());
 			Enums.ResponseType type = GetRequestType();
 			switch (type)

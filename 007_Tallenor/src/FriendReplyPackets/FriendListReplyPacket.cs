@@ -10,7 +10,7 @@ using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 
 using Protocol;
-using Protocol3;
+using Buffers;
 using Packets;
 using EndpointKinds;
 

@@ -31,7 +31,7 @@ namespace FriendStatusPackets
         }
         public override void OnSend()
         {
-            var br = new Protocol3.PacketBuffer(Payload());
+            var br = new Buffers.PacketBuffer(Payload());
             QQ = br.ReadUInt32();
 
             /* Record status changed */

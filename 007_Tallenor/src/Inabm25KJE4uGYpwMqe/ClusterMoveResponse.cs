@@ -15,7 +15,7 @@ namespace Inabm25KJE4uGYpwMqe {
         /// </summary>
         public override void OnSend() {
 
-			var reader = new Protocol3.PacketBuffer(Payload());
+			var reader = new Buffers.PacketBuffer(Payload());
 
 
 

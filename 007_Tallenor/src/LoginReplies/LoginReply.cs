@@ -118,7 +118,7 @@ namespace LoginReplies
 
 		public override void OnSend()
 		{
-			Protocol3.PacketBuffer s = new Protocol3.PacketBuffer(Payload());
+			Buffers.PacketBuffer s = new Buffers.PacketBuffer(Payload());
 			// Fields are read strictly in wire order, so the type and result code must come first;
 			// reading out of order would shift every later field.
 			SetResponseType((Enums.ResponseType)s.ReadByte());

@@ -6,7 +6,7 @@
  * leaves the ids as they were.
  */
 using System;
-using Protocol3;
+using Buffers;
 namespace Messages
 {
 	internal class MessageHeader

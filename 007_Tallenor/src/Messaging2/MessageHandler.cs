@@ -11,7 +11,7 @@ using Tallenor.Framework.Utils;
 using Tallenor.Framework.Encodings;
 using Ionic.Zlib;
 using ProtoBuf;
-using Protocol3;
+using Buffers;
 using OpCodes;
 using Avatars;
 using CommandId;

@@ -16,7 +16,7 @@ using Tallenor.Framework.Utils;
 using ProtoBuf;
 using Packets;
 using Protocol;
-using Protocol3;
+using Buffers;
 using StringResources;
 
 namespace NetworkReport

@@ -10,7 +10,7 @@ using Tallenor.Framework.Utils;
 using CommandId;
 using Core;
 using Protocol;
-using Protocol3;
+using Buffers;
 using StringResources;
 
 namespace Packets

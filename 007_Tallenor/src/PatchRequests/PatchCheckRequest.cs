@@ -82,7 +82,7 @@ namespace PatchRequests
 
 		public override byte[] ReceiveData()
 		{
-			Protocol3.PacketBuffer s = new Protocol3.PacketBuffer();
+			Buffers.PacketBuffer s = new Buffers.PacketBuffer();
 			// The mode byte leads the packet so the receiver knows which layout follows; any other
 			// mode value yields a packet of just this one byte.
 			s.WriteByte((byte)GetMode());

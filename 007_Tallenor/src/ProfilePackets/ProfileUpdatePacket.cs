@@ -36,7 +36,7 @@ namespace ProfilePackets
 
         public override Byte[] ReceiveData()
         {
-            Protocol3.PacketBuffer buf = new Protocol3.PacketBuffer();
+            Buffers.PacketBuffer buf = new Buffers.PacketBuffer();
             // With no SetCommandCode call, the field keeps its zero value and that byte is
             // written.
             buf.WriteUInt8((byte)this.GetCommandCode());

@@ -14,7 +14,7 @@ using CommandId;
 using Core;
 using Defaults;
 using Packets;
-using Protocol3;
+using Buffers;
 using StringResources;
 
 namespace Protocol

@@ -1,5 +1,5 @@
 /*
- * The protocol's big-endian byte buffer: one class that the files name PacketBuffer, Protocol3.PacketBuffer
+ * The protocol's big-endian byte buffer: one class that the files name PacketBuffer, Buffers.PacketBuffer
  * and PacketReader. One position serves reads and writes: a write overwrites the bytes at the position and
  * appends past the end, so a length can be patched in after a Seek; the obfuscated names the callers use
  * stand beside the plain ones and do the same work.
@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace Protocol3
+namespace Buffers
 {
 	public class PacketBuffer
 	{

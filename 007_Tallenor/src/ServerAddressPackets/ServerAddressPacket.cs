@@ -12,7 +12,7 @@ using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 
 using Protocol;
-using Protocol3;
+using Buffers;
 using EndpointKinds;
 
 namespace ServerAddressPackets

@@ -18,7 +18,7 @@ namespace Transfers
 	using Tallenor.Framework;
 	using Tallenor.Framework.Utils;
 	using Packets;
-	using Protocol3;
+	using Buffers;
 	using Avatars;
 
 	internal class FileTransferPacket : Packet

@@ -3,7 +3,7 @@
  * written only through its get and set methods.
  */
 using Tallenor.Framework;
-using Protocol3;
+using Buffers;
 using ClientPackets;
 using Packets;
 namespace VersionReply

@@ -15,7 +15,7 @@ using Events;
 using Networking.Sessions;
 using Packets;
 using Protocol;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;

@@ -24,7 +24,7 @@ using System.Threading;
 using Tallenor.Framework;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
-using Protocol3;
+using Buffers;
 
 namespace Tallenor.Tests
 {

@@ -63,7 +63,7 @@ namespace Messages.Cluster2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override byte[] ReceiveData()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt16( 1100 )
                 .WriteUInt32( (uint) ClusterId )
                 .WriteUInt32( (uint) GetSequence() )
@@ -80,7 +80,7 @@ namespace Messages.Cluster2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override byte[] BuildPrefix()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt32( (uint) 0 )
                 .WritePrefixedBytes( User().ToBytes() )
                 .ToArray();

@@ -29,7 +29,7 @@ namespace Messages.Heartbeat
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override byte[] ReceiveData()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt16( 1100 )
                 .ToArray();
         }
@@ -40,7 +40,7 @@ namespace Messages.Heartbeat
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override byte[] BuildPrefix()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt32( GetTick() )
                 .ToArray();
         }

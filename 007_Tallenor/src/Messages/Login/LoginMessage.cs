@@ -92,7 +92,7 @@ namespace Messages.Login
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override byte[] ReceiveData()
         {
-            var buffer = new Protocol3.PacketBuffer();
+            var buffer = new Buffers.PacketBuffer();
             if( GetRawPayload() != null )
                 buffer.WriteBytes( GetRawPayload() );
             else
@@ -121,7 +121,7 @@ namespace Messages.Login
             // The outer body is a random UInt32 drawn on every call, followed by the inner block
             // through WritePrefixedBytes. Two builds from the same fields can therefore differ in
             // their first four bytes.
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt32( (uint) Tallenor.Framework.Utils.Util.Random.Next() )
 				.WritePrefixedBytes( buffer.ToArray() )
                 .ToArray();
@@ -130,7 +130,7 @@ namespace Messages.Login
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override byte[] BuildPrefix()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt32( GetNonce() )
                 .ToArray();
         }

@@ -39,7 +39,7 @@ namespace Messages.Ping
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void OnSend()
         {
-            var reader = new Protocol3.PacketBuffer( Payload() );
+            var reader = new Buffers.PacketBuffer( Payload() );
             SetPingId( reader.ReadUInt32() );
             SetPongTime( reader.ReadUInt32() );
 

@@ -38,7 +38,7 @@ namespace Messages.ServerList
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void OnSend()
         {
-            var reader = new Protocol3.PacketBuffer( Payload() );
+            var reader = new Buffers.PacketBuffer( Payload() );
 
             SetListType( reader.ReadUInt16() );
 
@@ -46,7 +46,7 @@ namespace Messages.ServerList
             // reads a UInt16 count, then that many addresses. Type 3 reads addresses until fewer
             // than 4 bytes remain and drops any 1 to 3 bytes left over. Any other type leaves the
             // list empty.
-            reader = new Protocol3.PacketBuffer( reader.ReadBytes() );
+            reader = new Buffers.PacketBuffer( reader.ReadBytes() );
             SetServers( new List<System.Net.IPAddress>() );
             if( GetListType() == 0 )
             {

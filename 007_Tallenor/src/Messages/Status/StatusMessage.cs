@@ -42,7 +42,7 @@ namespace Messages.Status
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void OnSend()
 		{
-			var reader = new Protocol3.PacketBuffer( Payload() );
+			var reader = new Buffers.PacketBuffer( Payload() );
             
 			SetServerTime( reader.ReadUInt32() );
 

@@ -70,7 +70,7 @@ namespace Messages.Ticket
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public override byte[] ReceiveData()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WriteUInt32( (uint) ClusterId )
                 .WriteUInt32( (uint) GetFlags() )
                 .WriteBytes( GetTicket() )
@@ -86,7 +86,7 @@ namespace Messages.Ticket
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override byte[] BuildPrefix()
         {
-            return new Protocol3.PacketBuffer()
+            return new Buffers.PacketBuffer()
                 .WritePrefixedBytes( User().ToBytes() )
                 .ToArray();
         }

@@ -26,7 +26,7 @@ using MessageKinds;
 using Messaging2;
 using Protocol;
 using Packets;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework.ClusterMessages;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;

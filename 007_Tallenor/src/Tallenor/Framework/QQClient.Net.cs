@@ -28,7 +28,7 @@ using FriendUploadPackets;
 using Networking.Sessions;
 using Packets;
 using Protocol;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;

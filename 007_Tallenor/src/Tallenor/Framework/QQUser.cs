@@ -231,7 +231,7 @@ public partial class QQUser
 		// Builds a buffer of the password hash followed by a 32-bit zero and the 32-bit account
 		// number, and keeps its MD5 digest, always 16 bytes, as the login key. A 16-byte hash
 		// gives a 24-byte input.
-		SetLoginKey(new MD5CryptoServiceProvider().ComputeHash(new Protocol3.PacketBuffer().WriteBytes(md5_1).WriteUInt32(0u).WriteUInt32(QQ)
+		SetLoginKey(new MD5CryptoServiceProvider().ComputeHash(new Buffers.PacketBuffer().WriteBytes(md5_1).WriteUInt32(0u).WriteUInt32(QQ)
 			.ToByteArray()));
 		// New accounts default to UDP; callers switch this before connecting if they want another
 		// transport.

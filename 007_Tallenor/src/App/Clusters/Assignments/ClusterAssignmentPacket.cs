@@ -4,7 +4,7 @@
  */
 using ClientPackets;
 using Kinds;
-using Protocol3;
+using Buffers;
 using Results;
 using System.Runtime.CompilerServices;
 

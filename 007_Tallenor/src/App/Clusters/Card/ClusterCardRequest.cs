@@ -19,7 +19,7 @@ namespace App.Clusters.Card {
 
         public override byte[] ReceiveData() {
 
-			var writer = new Protocol3.PacketBuffer();
+			var writer = new Buffers.PacketBuffer();
 
 
 

@@ -6,7 +6,7 @@
 using ClientPackets;
 using Tallenor.Framework.Entities;
 using Kinds;
-using Protocol3;
+using Buffers;
 using Results;
 using System.Runtime.CompilerServices;
 

@@ -5,7 +5,7 @@
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Kinds;
-using Protocol3;
+using Buffers;
 using System.Runtime.CompilerServices;
 
 namespace App.Clusters.ExternalIds

@@ -5,7 +5,7 @@
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Kinds;
-using Protocol3;
+using Buffers;
 
 namespace App.Clusters.Heartbeats
 {

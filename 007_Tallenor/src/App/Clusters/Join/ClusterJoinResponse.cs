@@ -21,7 +21,7 @@ namespace App.Clusters.Join {
 
         public override void OnSend() {
 
-			var reader = new Protocol3.PacketBuffer(Payload());
+			var reader = new Buffers.PacketBuffer(Payload());
 
 
 

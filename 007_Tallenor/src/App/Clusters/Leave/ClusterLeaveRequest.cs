@@ -15,7 +15,7 @@ namespace App.Clusters.Leave {
 
         public override byte[] ReceiveData() {
 
-			var writer = new Protocol3.PacketBuffer();
+			var writer = new Buffers.PacketBuffer();
 
 
 

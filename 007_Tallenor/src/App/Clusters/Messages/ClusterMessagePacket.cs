@@ -8,7 +8,7 @@ using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Kinds;
 using MessageKinds;
-using Protocol3;
+using Buffers;
 using System.Runtime.CompilerServices;
 using System.Text;
 

@@ -7,7 +7,7 @@
 using ClientPackets;
 using Tallenor.Framework.Entities;
 using Kinds;
-using Protocol3;
+using Buffers;
 using System.Linq;
 using System.Runtime.CompilerServices;
 

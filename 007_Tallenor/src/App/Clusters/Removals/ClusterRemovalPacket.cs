@@ -5,7 +5,7 @@
  */
 using ClientPackets;
 using Kinds;
-using Protocol3;
+using Buffers;
 using Results;
 using System.Runtime.CompilerServices;
 

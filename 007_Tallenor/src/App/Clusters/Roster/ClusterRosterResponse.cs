@@ -28,7 +28,7 @@ namespace App.Clusters.Roster {
         /// </summary>
         public override void OnSend() {
 
-			var reader = new Protocol3.PacketBuffer(Payload());
+			var reader = new Buffers.PacketBuffer(Payload());
 
 
 

@@ -6,7 +6,7 @@
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Kinds;
-using Protocol3;
+using Buffers;
 using States;
 using System.Runtime.CompilerServices;
 

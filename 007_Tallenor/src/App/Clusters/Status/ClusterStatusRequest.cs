@@ -20,7 +20,7 @@ namespace App.Clusters.Status {
 
 		public override byte[] ReceiveData() {
 
-			var writer = new Protocol3.PacketBuffer();
+			var writer = new Buffers.PacketBuffer();
 
 
 

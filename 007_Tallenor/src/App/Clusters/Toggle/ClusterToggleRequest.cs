@@ -16,7 +16,7 @@ namespace App.Clusters.Toggle {
 
         public override byte[] ReceiveData() {
 
-			var writer = new Protocol3.PacketBuffer();
+			var writer = new Buffers.PacketBuffer();
 
 
 

@@ -17,7 +17,7 @@ namespace App.Clusters.Transfer {
         /// </summary>
         public override void OnSend() {
 
-			var reader = new Protocol3.PacketBuffer(Payload());
+			var reader = new Buffers.PacketBuffer(Payload());
 
 
 

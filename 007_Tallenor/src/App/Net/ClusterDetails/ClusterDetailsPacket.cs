@@ -10,7 +10,7 @@ using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
 using Tallenor.Framework.Entities;
 using Kinds;
-using Protocol3;
+using Buffers;
 
 namespace App.Net.ClusterDetails
 {

@@ -11,7 +11,7 @@ using Tallenor.Framework.Entities;
 using ClientPackets;
 using Kinds;
 using Packets;
-using Protocol3;
+using Buffers;
 
 namespace App.Net.ClusterJoin
 {

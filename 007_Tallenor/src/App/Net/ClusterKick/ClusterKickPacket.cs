@@ -5,7 +5,7 @@
 using System.Runtime.CompilerServices;
 using Tallenor.Framework;
 using Tallenor.Framework.ClusterMessages;
-using Protocol3;
+using Buffers;
 using Kinds;
 
 namespace App.Net.ClusterKick

@@ -9,7 +9,7 @@ using Messages;
 using ClientPackets;
 using Kinds;
 using Packets;
-using Protocol3;
+using Buffers;
 
 namespace App.Net.ClusterMemberSync
 {

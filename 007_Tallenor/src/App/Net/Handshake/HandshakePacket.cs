@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Protocol;
 using Tallenor.Framework;
-using Protocol3;
+using Buffers;
 using Tallenor.Framework.Utils;
 using CommandId;
 
@@ -42,7 +42,7 @@ namespace App.Net.Handshake
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override byte[] BuildRequest()
 		{
-			Protocol3.PacketBuffer buffer = new Protocol3.PacketBuffer();
+			Buffers.PacketBuffer buffer = new Buffers.PacketBuffer();
 			buffer.WriteByte(5);
 			buffer.WriteUInt16(Defaults.ProtocolConstants.ClientVersion);
 			buffer.WriteUInt16(0);

@@ -46,7 +46,7 @@ namespace App.Net.Packets
 		{
 			Client(client);
 			User(client.User);
-			Protocol3.PacketBuffer buffer = new Protocol3.PacketBuffer(data);
+			Buffers.PacketBuffer buffer = new Buffers.PacketBuffer(data);
 			try
 			{
 				Flags(buffer.ReadByte());

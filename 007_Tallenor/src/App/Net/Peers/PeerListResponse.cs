@@ -5,7 +5,7 @@
  * getters hold those values afterwards.
  */
 using App.Net.Packets;
-using Protocol3;
+using Buffers;
 using System.Runtime.CompilerServices;
 using Protocol;
 using System.Collections.Generic;
@@ -106,7 +106,7 @@ namespace App.Net.Peers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void OnSend()
 		{
-			Protocol3.PacketBuffer buffer = new Protocol3.PacketBuffer(Payload());
+			Buffers.PacketBuffer buffer = new Buffers.PacketBuffer(Payload());
 			ResultCode(buffer.ReadUInt16());
 			Peers(new List<IPEndPoint>());
 			// Result 0 carries a 4-byte token, a 16-bit port and a 32-bit interval; the peer list

@@ -3,7 +3,7 @@
  */
 namespace App.Protocol.ClusterGroups
 {
-    using Protocol3;
+    using Buffers;
     using Packets;
     using global::Protocol;
     using Tallenor.Framework;

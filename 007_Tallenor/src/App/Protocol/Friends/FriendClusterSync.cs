@@ -8,7 +8,7 @@
  */
 namespace App.Protocol.Friends
 {
-    using Protocol3;
+    using Buffers;
     using Packets;
     using global::Protocol;
     using Tallenor.Framework;

@@ -4,7 +4,7 @@
  */
 namespace App.Protocol.Status
 {
-    using Protocol3;
+    using Buffers;
     using global::Protocol;
     using CommandId;
     using Tallenor.Framework;

@@ -5,7 +5,7 @@
  */
 namespace App.Protocol.UserInfo
 {
-    using Protocol3;
+    using Buffers;
     using Packets;
     using global::Protocol;
     using Tallenor.Framework;

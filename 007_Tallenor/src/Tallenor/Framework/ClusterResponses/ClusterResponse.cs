@@ -50,7 +50,7 @@ namespace Tallenor.Framework.ClusterResponses
 		{
 			// The buffer reads the payload in order, so the sequence of reads here has to follow
 			// the layout of the payload.
-			Protocol3.PacketBuffer buffer = new Protocol3.PacketBuffer(this.Payload());
+			Buffers.PacketBuffer buffer = new Buffers.PacketBuffer(this.Payload());
 			// The first value is read and thrown away so that the next read lands on the status.
 			buffer.k5AxmO5ARu();
 			this.SetStatus((ResultCode)buffer.k5AxmO5ARu());

@@ -116,7 +116,7 @@ namespace Tallenor.Framework.Entities
         /// Each length byte is read just before the string that uses it, and it is passed as the
         /// count to Ucjxj1Vmt4; moving any read out of order shifts every field after it.
         /// </summary>
-        internal void ReadClusterInfo(Protocol3.PacketBuffer a)
+        internal void ReadClusterInfo(Buffers.PacketBuffer a)
         {
             try
             {
@@ -143,7 +143,7 @@ namespace Tallenor.Framework.Entities
             }
         }
 
-        internal void ReadNewMembers(Protocol3.PacketBuffer a)
+        internal void ReadNewMembers(Buffers.PacketBuffer a)
         {
             try
             {
@@ -166,7 +166,7 @@ namespace Tallenor.Framework.Entities
             }
         }
 
-        internal List<ClusterMember> ReadCardUpdates(Protocol3.PacketBuffer a)
+        internal List<ClusterMember> ReadCardUpdates(Buffers.PacketBuffer a)
         {
             List<ClusterMember> changed = new List<ClusterMember>();
             try
@@ -215,7 +215,7 @@ namespace Tallenor.Framework.Entities
         /// Uses the same find-or-add step by QQ as ReadCardUpdates, but it overwrites Nick without
         /// recording any change.
         /// </summary>
-        internal void ReadNickUpdates(Protocol3.PacketBuffer a)
+        internal void ReadNickUpdates(Buffers.PacketBuffer a)
         {
             try
             {

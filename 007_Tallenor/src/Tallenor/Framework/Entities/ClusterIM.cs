@@ -6,7 +6,7 @@
  */
 using System;
 using Messaging2;
-using Protocol3;
+using Buffers;
 
 namespace Tallenor.Framework.Entities
 {

@@ -217,7 +217,7 @@ namespace Tallenor.Framework.Entities
         /// Reads in wire order: QQ from yZBxggjxtR, then the status byte and the role byte from two
         /// successive k5AxmO5ARu calls. Swapping the two Set calls would swap the fields.
         /// </summary>
-        internal void LoadFrom(Protocol3.PacketBuffer a)
+        internal void LoadFrom(Buffers.PacketBuffer a)
         {
             QQ = a.yZBxggjxtR();
             this.SetStatus(a.k5AxmO5ARu());

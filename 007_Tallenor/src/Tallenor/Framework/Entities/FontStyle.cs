@@ -97,7 +97,7 @@ namespace Tallenor.Framework.Entities
         }
 
         #region 内部使用
-        internal void Write(Protocol3.PacketBuffer a)
+        internal void Write(Buffers.PacketBuffer a)
         {
             try
             {
@@ -130,7 +130,7 @@ namespace Tallenor.Framework.Entities
             }
         }
 
-        internal FontStyle Read(Protocol3.PacketBuffer a)
+        internal FontStyle Read(Buffers.PacketBuffer a)
         {
             try
             {
@@ -162,7 +162,7 @@ namespace Tallenor.Framework.Entities
         /// </summary>
         /// <param name="a"></param>
         /// <returns></returns>
-        internal FontStyle ReadCompact(Protocol3.PacketBuffer a)
+        internal FontStyle ReadCompact(Buffers.PacketBuffer a)
         {
             try
             {

@@ -264,7 +264,7 @@ namespace Tallenor.Framework.Entities
 		/// age, gender byte, length-prefixed nickname and a 32-byte tail. On failure, fields
 		/// already assigned keep their new values.
 		/// </summary>
-		internal void ReadBasicInfo(Protocol3.PacketBuffer buffer)
+		internal void ReadBasicInfo(Buffers.PacketBuffer buffer)
 		{
 			try
 			{
@@ -288,7 +288,7 @@ namespace Tallenor.Framework.Entities
 		/// Consumes exactly 38 bytes: 8 leading bytes skipped, one status byte and 29 trailing
 		/// bytes skipped. Only the status changes.
 		/// </summary>
-		internal void ReadStatus(Protocol3.PacketBuffer buffer)
+		internal void ReadStatus(Buffers.PacketBuffer buffer)
 		{
 			try
 			{
@@ -306,14 +306,14 @@ namespace Tallenor.Framework.Entities
 		/// of that many bytes, so the outer buffer always advances by exactly length plus one, even
 		/// if the inner fields are shorter or longer than expected.
 		/// </summary>
-		internal void ReadDetailInfo(Protocol3.PacketBuffer buffer)
+		internal void ReadDetailInfo(Buffers.PacketBuffer buffer)
 		{
 			try
 			{
 				ushort num = buffer.ReadByte();
 				// Wrapping the slice in its own buffer means a read past the slice's end fails
 				// inside the try instead of eating into the next record.
-				Protocol3.PacketBuffer body = new Protocol3.PacketBuffer(buffer.ReadBytes((uint)num));
+				Buffers.PacketBuffer body = new Buffers.PacketBuffer(buffer.ReadBytes((uint)num));
 				this.QQ = body.ReadUInt32();
                 // One byte between the number and the status is skipped, and 4 more after the
                 // status.
@@ -343,7 +343,7 @@ namespace Tallenor.Framework.Entities
 		/// one skipped byte, age, one skipped byte, status, UTF-8 nickname, 12 region bytes,
 		/// header, 3 tail bytes.
 		/// </summary>
-		internal void ReadSummaryInfo(Protocol3.PacketBuffer buffer)
+		internal void ReadSummaryInfo(Buffers.PacketBuffer buffer)
 		{
 			try
 			{
@@ -377,7 +377,7 @@ namespace Tallenor.Framework.Entities
 			string text = string.Empty;
 			try
 			{
-				Protocol3.PacketBuffer byteBuffer = new Protocol3.PacketBuffer(content);
+				Buffers.PacketBuffer byteBuffer = new Buffers.PacketBuffer(content);
                 // TrimStart with new char[1] strips leading '\0' characters, so zero-padded codes
                 // match the table keys. The three codes are then combined with a resource format
                 // string and split back apart below.
@@ -431,7 +431,7 @@ namespace Tallenor.Framework.Entities
 		/// Known keys update the matching property, and unknown keys are read and discarded so the
 		/// stream stays aligned.
 		/// </summary>
-		internal void ReadProfileFields(Protocol3.PacketBuffer buffer)
+		internal void ReadProfileFields(Buffers.PacketBuffer buffer)
 		{
 			try
 			{

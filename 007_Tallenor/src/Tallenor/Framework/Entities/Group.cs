@@ -24,7 +24,7 @@ namespace Tallenor.Framework.Entities
 
         internal Group Deserialize(byte[] data)
         {
-            var reader = new Protocol3.PacketBuffer(data);
+            var reader = new Buffers.PacketBuffer(data);
             // Two bytes come before the string, so both reads are needed to reach the name;
             // GroupId keeps only the second byte.
             GroupId = reader.ReadByte();
@@ -34,7 +34,7 @@ namespace Tallenor.Framework.Entities
         }
         internal Group Parse(byte[] data)
         {
-            var reader = new Protocol3.PacketBuffer(data);
+            var reader = new Buffers.PacketBuffer(data);
             GroupId = reader.ReadByte();
             GroupId = reader.ReadByte();
             Name = System.Text.Encoding.UTF8.GetString(reader.ReadString());

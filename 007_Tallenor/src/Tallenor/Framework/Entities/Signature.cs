@@ -4,7 +4,7 @@
  * malformed packet Sig and ModifiedTime keep whatever was read before the failure.
  */
 using Tallenor.Framework.Utils;
-using Protocol3;
+using Buffers;
 using System;
 using System.Text;
 namespace Tallenor.Framework.Entities

@@ -224,7 +224,7 @@ namespace Tallenor.Framework.Utils
         internal static string BuildSignature(uint key, byte[] hash, string suffix)
         {
             var md5 = MD5.Create();
-            var buffer = new Protocol3.PacketBuffer();
+            var buffer = new Buffers.PacketBuffer();
             buffer.WriteBytes(hash);
             buffer.WriteUInt(0);
             buffer.WriteUInt(key);
