@@ -16,7 +16,7 @@ using Tallenor.Framework;
 using Tallenor.Framework.Entities;
 using Tallenor.Framework.SDK;
 using Tallenor.Framework.Utils;
-using Messaging2;
+using Messaging;
 using Packets;
 using Protocol;
 using ProtoBuf;

@@ -18,7 +18,7 @@ using CommandId;
 using Transfers;
 using StringResources;
 
-namespace Messaging2
+namespace Messaging
 {
     class MessageHandler
     {

@@ -23,7 +23,7 @@ using App.Net.ClusterKick;
 using ClusterInfoReply;
 using ClusterJoinReply;
 using MessageKinds;
-using Messaging2;
+using Messaging;
 using Protocol;
 using Packets;
 using Buffers;

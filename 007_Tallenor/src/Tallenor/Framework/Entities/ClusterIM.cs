@@ -5,7 +5,7 @@
  * MessageHandler.BuildMessageData built, and ClusterInfoPacket writes it out.
  */
 using System;
-using Messaging2;
+using Messaging;
 using Buffers;
 
 namespace Tallenor.Framework.Entities
