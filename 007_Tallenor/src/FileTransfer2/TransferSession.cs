@@ -19,7 +19,7 @@ using Protocol;
 using Buffers;
 using RawPackets;
 
-namespace FileTransfer2
+namespace FileTransfer
 {
     /// <summary>
     /// 群文件上传连接类
