@@ -9,7 +9,7 @@ using Tallenor.Framework.Utils;
 using App.Net.Peers;
 using CommandId;
 using Events;
-using Messages.Cluster2;
+using Messages.Cluster;
 using Messages.Heartbeat;
 using Messages.Login;
 using Messages.Status;

@@ -9,7 +9,7 @@
 using System.Windows.Forms;
 using Tallenor.Framework;
 
-namespace Messages.Cluster2
+namespace Messages.Cluster
 {
     class ClusterMessage : App.Net.Handshake.HandshakePacket
     {
