@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 
 
 
-namespace Inabm25KJE4uGYpwMqe {
+namespace ClusterMoveReply {
 	internal class ClusterMoveResponse : ClientPackets.ClusterPacket {
 		/// <summary>从字节数组中解析消息体内容
 
