@@ -1,5 +1,5 @@
 // 群消息分发: the group-message handler that Start hooks (ReceiveClusterIM) and the game steps the first commit
-// lacks, written from the closures and helpers of YulePlugin.2.cs and YulePlugin.3.cs. A group seen for the first
+// lacks, written from the closures and helpers of YulePlugin.GameRounds.cs and YulePlugin.GameContexts.cs. A group seen for the first
 // time gets every game on its function list (config.ClusterConfigs); a game answers where its name is on that list
 // and its settings (GameDatabase.AllConfigs, edited in ConfigListForm) have Status on. Games whose settings carry
 // no command answer to their settings name (骰宝, 三公, 成语接龙); the others to the words their reply texts name.
