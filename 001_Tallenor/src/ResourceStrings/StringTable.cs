@@ -9,7 +9,5 @@ namespace ResourceStrings
 		public static string GetString(int index) => StringResources.StringTable.GetString(index);
 
 		public static string Get(int index) => StringResources.StringTable.GetString(index);
-
-		public static string ihMtvvL3oh(int index) => StringResources.StringTable.GetString(index);
 	}
 }

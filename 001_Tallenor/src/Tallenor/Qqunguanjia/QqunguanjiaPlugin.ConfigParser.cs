@@ -19,7 +19,7 @@ namespace Tallenor.Qqunguanjia
 		{
 			// Group 1 of each match holds the key and group 2 the value, as defined by the pattern
 			// from the string table.
-			Match match = Regex.Match(text, ResourceStrings.StringTable.ihMtvvL3oh(12968));
+			Match match = Regex.Match(text, ResourceStrings.StringTable.GetString(12968));
 			while (match.Success)
 			{
 				// The key is compared exactly as captured, with no trimming and no case folding,
@@ -31,15 +31,15 @@ namespace Tallenor.Qqunguanjia
 				switch (StringHasher.ComputeStringHash(value))
 				{
 				case 3128254724u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(8636))
+					if (value == ResourceStrings.StringTable.GetString(8636))
 					{
 						// A flag is true only when the trimmed value equals this one table string
 						// exactly. Any other value, including an empty one, sets it to false.
-						config.Status = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.Status = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 668119256u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13062))
+					if (value == ResourceStrings.StringTable.GetString(13062))
 					{
 						// int.Parse throws on an empty, non-numeric or out-of-range value, and so
 						// does every int.Parse below. The exception leaves this method, so later
@@ -49,79 +49,79 @@ namespace Tallenor.Qqunguanjia
 					}
 					break;
 				case 3482284749u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13080))
+					if (value == ResourceStrings.StringTable.GetString(13080))
 					{
 						config.HelloMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3531735174u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13094))
+					if (value == ResourceStrings.StringTable.GetString(13094))
 					{
 						config.HelloEmail = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 2442217625u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13110))
+					if (value == ResourceStrings.StringTable.GetString(13110))
 					{
 						config.HelloTempMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3535627266u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(5198))
+					if (value == ResourceStrings.StringTable.GetString(5198))
 					{
 						config.ExitMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 2467654264u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13128))
+					if (value == ResourceStrings.StringTable.GetString(13128))
 					{
 						config.Admin0Msg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3495745652u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13142))
+					if (value == ResourceStrings.StringTable.GetString(13142))
 					{
 						config.Admin1Msg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 840692298u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13156))
+					if (value == ResourceStrings.StringTable.GetString(13156))
 					{
 						config.ModifyCard = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3800447530u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13172))
+					if (value == ResourceStrings.StringTable.GetString(13172))
 					{
 						config.ValidateCardTime = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 4207638838u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13190))
+					if (value == ResourceStrings.StringTable.GetString(13190))
 					{
 						config.CardPattern = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3381277765u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13202))
+					if (value == ResourceStrings.StringTable.GetString(13202))
 					{
 						config.CardOK = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 2967926260u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13218))
+					if (value == ResourceStrings.StringTable.GetString(13218))
 					{
 						config.CardError = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3449387037u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13234))
+					if (value == ResourceStrings.StringTable.GetString(13234))
 					{
-						config.KickoutBlack = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.KickoutBlack = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 3791204913u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13256))
+					if (value == ResourceStrings.StringTable.GetString(13256))
 					{
 						// Whitespace is trimmed first, then the outer '|' separators, so " |a|b| "
 						// becomes "a|b". Empty entries inside, as in "a||b", are kept.
@@ -132,7 +132,7 @@ namespace Tallenor.Qqunguanjia
 					}
 					break;
 				case 429537064u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13270))
+					if (value == ResourceStrings.StringTable.GetString(13270))
 					{
 						config.KeywordsSilence = match.Groups[2].Value.Trim().Trim(new char[]
 						{
@@ -141,19 +141,19 @@ namespace Tallenor.Qqunguanjia
 					}
 					break;
 				case 3124425098u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13284))
+					if (value == ResourceStrings.StringTable.GetString(13284))
 					{
 						config.KeywordsSilenceTime = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 3977393u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13302))
+					if (value == ResourceStrings.StringTable.GetString(13302))
 					{
-						config.ExitBlack = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.ExitBlack = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 2700461941u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13324))
+					if (value == ResourceStrings.StringTable.GetString(13324))
 					{
 						config.KeywordsWarn = match.Groups[2].Value.Trim().Trim(new char[]
 						{
@@ -162,7 +162,7 @@ namespace Tallenor.Qqunguanjia
 					}
 					break;
 				case 2413719497u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13338))
+					if (value == ResourceStrings.StringTable.GetString(13338))
 					{
 						config.SleepKeywords = match.Groups[2].Value.Trim().Trim(new char[]
 						{
@@ -171,134 +171,134 @@ namespace Tallenor.Qqunguanjia
 					}
 					break;
 				case 2603039622u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13356))
+					if (value == ResourceStrings.StringTable.GetString(13356))
 					{
 						config.SleepMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 2452092327u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13374))
+					if (value == ResourceStrings.StringTable.GetString(13374))
 					{
 						config.SleepKickout = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 3512585397u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13390))
+					if (value == ResourceStrings.StringTable.GetString(13390))
 					{
-						config.SleepUserKick = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.SleepUserKick = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 270118808u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13406))
+					if (value == ResourceStrings.StringTable.GetString(13406))
 					{
-						config.SleepTimeout = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.SleepTimeout = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 1975706955u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(6084))
+					if (value == ResourceStrings.StringTable.GetString(6084))
 					{
 						config.KeywordsWarnMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3610228813u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(6188))
+					if (value == ResourceStrings.StringTable.GetString(6188))
 					{
 						config.WarnCount = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 1612327937u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(6224))
+					if (value == ResourceStrings.StringTable.GetString(6224))
 					{
 						config.KickoutMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 265028204u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13420))
+					if (value == ResourceStrings.StringTable.GetString(13420))
 					{
 						config.QQAge = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 2403461883u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13436))
+					if (value == ResourceStrings.StringTable.GetString(13436))
 					{
 						config.QQLevel = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 3987009143u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13456))
+					if (value == ResourceStrings.StringTable.GetString(13456))
 					{
-						config.Credit = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.Credit = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 2766581825u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13476))
+					if (value == ResourceStrings.StringTable.GetString(13476))
 					{
 						config.AutoAgree = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3300054740u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13496))
+					if (value == ResourceStrings.StringTable.GetString(13496))
 					{
 						config.AutoAgreeMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 168414686u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13512))
+					if (value == ResourceStrings.StringTable.GetString(13512))
 					{
 						config.Repeat = Util.ToUintList(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 1983592632u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(6622))
+					if (value == ResourceStrings.StringTable.GetString(6622))
 					{
 						config.RepeatMsg = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 3212722161u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13528))
+					if (value == ResourceStrings.StringTable.GetString(13528))
 					{
 						config.GenderCode = match.Groups[2].Value.Trim();
 					}
 					break;
 				case 1691592411u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13540))
+					if (value == ResourceStrings.StringTable.GetString(13540))
 					{
-						config.Query = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.Query = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 859058986u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(9998))
+					if (value == ResourceStrings.StringTable.GetString(9998))
 					{
 						// Two keys set DisableUpdateCard, and the later one in the text wins.
-						config.DisableUpdateCard = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.DisableUpdateCard = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 3110483913u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13552))
+					if (value == ResourceStrings.StringTable.GetString(13552))
 					{
-						config.DisableUpdateCard = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.DisableUpdateCard = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 459670812u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13568))
+					if (value == ResourceStrings.StringTable.GetString(13568))
 					{
-						config.CardRestore = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.ihMtvvL3oh(8420));
+						config.CardRestore = (match.Groups[2].Value.Trim() == ResourceStrings.StringTable.GetString(8420));
 					}
 					break;
 				case 2099189520u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13584))
+					if (value == ResourceStrings.StringTable.GetString(13584))
 					{
 						config.CardSilence = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 2708174196u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13600))
+					if (value == ResourceStrings.StringTable.GetString(13600))
 					{
 						config.MsgCount = int.Parse(match.Groups[2].Value.Trim());
 					}
 					break;
 				case 1638812242u:
-					if (value == ResourceStrings.StringTable.ihMtvvL3oh(13616))
+					if (value == ResourceStrings.StringTable.GetString(13616))
 					{
 						config.SilenceTime = int.Parse(match.Groups[2].Value.Trim());
 					}

@@ -25,7 +25,7 @@ namespace Tallenor.Qqunguanjia
                     {
                         Plugin.alpcYy2MH7c3iGZyh2(c.ClusterId, c.GroupId);
                         ClusterWarn ow = new ClusterWarn();
-                        ow.Comments =TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(20436));
+                        ow.Comments =TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(20436));
                         ow.ExternalId = c.ClusterId;
                         ow.Message = c.gvspoDIibHeFfxPrT2;
                         ow.QQ = c.GroupId;

@@ -34,48 +34,48 @@ namespace Tallenor.Qqunguanjia
                 members.AddRange((IEnumerable<ClusterMember>)cluster.members);
                 // Rules are applied in the order written. Repeated separators produce no empty
                 // items.
-                string[] items = rules.Split(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18272)).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string[] items = rules.Split(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18272)).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 foreach (string item in items)
                 {
                     // This item ends rule processing, and any items after it are ignored.
-                    if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18284))))
+                    if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18284))))
                     {
                         break;
                     }
 
                     Match match;
-                    if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18296))))
+                    if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18296))))
                     {
                         members.RemoveAll(PredicateCache.Instance.IsBlackMember);
                     }
-                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(17666))))
+                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(17666))))
                     {
                         members.RemoveAll(PredicateCache.Instance.IsNotBlackMember);
                     }
-                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18310))))
+                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18310))))
                     {
                         members.RemoveAll(PredicateCache.Instance.IsNotMaleMember);
                     }
-                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18316))))
+                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18316))))
                     {
                         members.RemoveAll(PredicateCache.Instance.IsNotFemaleMember);
                     }
-                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18322))))
+                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18322))))
                     {
                         members.RemoveAll(PredicateCache.Instance.HasGenderSet);
                     }
-                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(17626))))
+                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(17626))))
                     {
                         ActiveSinceFilter activeFilter = new ActiveSinceFilter();
                         // The cutoff date is fixed here and does not come from the rule text.
                         activeFilter.JoinTime = new DateTime(2000, 1, 1);
                         members.RemoveAll(activeFilter.IsActiveSince);
                     }
-                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(17692))))
+                    else if (item.Equals(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(17692))))
                     {
                         members.RemoveAll(PredicateCache.Instance.HasCardText);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18334)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18334)), RegexOptions.IgnoreCase)).Success)
                     {
                         LastTimeRangeFilter lastFilter = new LastTimeRangeFilter();
                         // int.Parse throws on digits that overflow an int, which lands in the
@@ -88,28 +88,28 @@ namespace Tallenor.Qqunguanjia
                         lastFilter.dMin = DateTime.Now;
                         lastFilter.dMax = lastFilter.dMin;
                         string unit = match.Groups[3].Value;
-                        if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18394))
+                        if (unit == ResourceStrings.StringTable.GetString(18394))
                         {
                             lastFilter.dMin = lastFilter.dMin.AddHours(-1 * from);
                             lastFilter.dMax = lastFilter.dMax.AddHours(-1 * to);
                         }
-                        else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18400) || unit == ResourceStrings.StringTable.ihMtvvL3oh(18406))
+                        else if (unit == ResourceStrings.StringTable.GetString(18400) || unit == ResourceStrings.StringTable.GetString(18406))
                         {
                             lastFilter.dMin = lastFilter.dMin.AddDays(-1 * from);
                             lastFilter.dMax = lastFilter.dMax.AddDays(-1 * to);
                         }
-                        else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18412))
+                        else if (unit == ResourceStrings.StringTable.GetString(18412))
                         {
                             // A week is counted as 7 days.
                             lastFilter.dMin = lastFilter.dMin.AddDays(-7 * from);
                             lastFilter.dMax = lastFilter.dMax.AddDays(-7 * to);
                         }
-                        else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18418))
+                        else if (unit == ResourceStrings.StringTable.GetString(18418))
                         {
                             lastFilter.dMin = lastFilter.dMin.AddMonths(-1 * from);
                             lastFilter.dMax = lastFilter.dMax.AddMonths(-1 * to);
                         }
-                        else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18424))
+                        else if (unit == ResourceStrings.StringTable.GetString(18424))
                         {
                             lastFilter.dMin = lastFilter.dMin.AddYears(-1 * from);
                             lastFilter.dMax = lastFilter.dMax.AddYears(-1 * to);
@@ -122,7 +122,7 @@ namespace Tallenor.Qqunguanjia
                             members.RemoveAll(lastFilter.IsLastTimeInRange);
                         }
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18430)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18430)), RegexOptions.IgnoreCase)).Success)
                     {
                         QQNumberRange qqRange = new QQNumberRange();
                         // The QQ bounds are parsed as long because the values can exceed the int
@@ -131,44 +131,44 @@ namespace Tallenor.Qqunguanjia
                         qqRange.MaxQQ = long.Parse(match.Groups[2].Value);
                         members.RemoveAll(qqRange.IsQqOutsideRange);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18466)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18466)), RegexOptions.IgnoreCase)).Success)
                     {
                         AgeRangeFilter ageFilter = new AgeRangeFilter();
                         ageFilter.MinLevel = int.Parse(match.Groups[1].Value);
                         ageFilter.MaxLevel = int.Parse(match.Groups[2].Value);
                         members.RemoveAll(ageFilter.IsAgeOutsideRange);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18502)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18502)), RegexOptions.IgnoreCase)).Success)
                     {
                         NameExcludeFilter nameFilter = new NameExcludeFilter();
                         nameFilter.Name = match.Groups[1].Value.Trim();
                         members.RemoveAll(nameFilter.ExcludesKeyword);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18526)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18526)), RegexOptions.IgnoreCase)).Success)
                     {
                         CardExcludeFilter cardExclude = new CardExcludeFilter();
                         cardExclude.Nickname = match.Groups[1].Value.Trim();
                         members.RemoveAll(cardExclude.CardExcludesKeyword);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18552)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18552)), RegexOptions.IgnoreCase)).Success)
                     {
                         CardContainsFilter cardContains = new CardContainsFilter();
                         cardContains.Card = match.Groups[1].Value.Trim();
                         members.RemoveAll(cardContains.CardContainsKeyword);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18580)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18580)), RegexOptions.IgnoreCase)).Success)
                     {
                         CardNotEqualsFilter cardNotEquals = new CardNotEqualsFilter();
                         cardNotEquals.Remark = match.Groups[1].Value.Trim();
                         members.RemoveAll(cardNotEquals.CardNotEquals);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18606)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18606)), RegexOptions.IgnoreCase)).Success)
                     {
                         NickExcludeFilter nickExclude = new NickExcludeFilter();
                         nickExclude.Tag = match.Groups[1].Value.Trim();
                         members.RemoveAll(nickExclude.NickExcludesKeyword);
                     }
-                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18632)), RegexOptions.IgnoreCase)).Success)
+                    else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18632)), RegexOptions.IgnoreCase)).Success)
                     {
                         NickContainsFilter nickContains = new NickContainsFilter();
                         nickContains.Signature = match.Groups[1].Value.Trim();
@@ -181,7 +181,7 @@ namespace Tallenor.Qqunguanjia
                         Dictionary<string, object> levelNames = (Dictionary<string, object>)cluster.levelname;
                         if (levelNames != null && levelNames.Values != null && levelNames.Values.Count > 0)
                         {
-                            match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18660)), RegexOptions.IgnoreCase);
+                            match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18660)), RegexOptions.IgnoreCase);
                             if (match.Success)
                             {
                                 GroupLevelRange levelRange = new GroupLevelRange();
@@ -192,13 +192,13 @@ namespace Tallenor.Qqunguanjia
                                 // on an item that already matched.
                                 continue;
                             }
-                            match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18696)), RegexOptions.IgnoreCase);
+                            match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18696)), RegexOptions.IgnoreCase);
                             if (match.Success)
                             {
                                 LevelExcludeFilter levelExclude = new LevelExcludeFilter();
                                 // The level titles are compared exactly against the cluster's
                                 // level names, and each matching key is kept as a level number.
-                                string[] levelTitles = match.Groups[1].Value.Split(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18718)).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                                string[] levelTitles = match.Groups[1].Value.Split(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18718)).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                                 levelExclude.MatchingLevels = new List<int>();
                                 foreach (string level in levelNames.Keys)
                                 {
@@ -213,7 +213,7 @@ namespace Tallenor.Qqunguanjia
                                 continue;
                             }
                         }
-                        match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18730)), RegexOptions.IgnoreCase);
+                        match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18730)), RegexOptions.IgnoreCase);
                         if (match.Success)
                         {
                             // This uses the same bound arithmetic as the last-time range above,
@@ -224,27 +224,27 @@ namespace Tallenor.Qqunguanjia
                             joinFilter.dMin = DateTime.Now;
                             joinFilter.dMax = joinFilter.dMin;
                             string unit = match.Groups[3].Value;
-                            if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18394))
+                            if (unit == ResourceStrings.StringTable.GetString(18394))
                             {
                                 joinFilter.dMin = joinFilter.dMin.AddHours(-1 * from);
                                 joinFilter.dMax = joinFilter.dMax.AddHours(-1 * to);
                             }
-                            else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18400) || unit == ResourceStrings.StringTable.ihMtvvL3oh(18406))
+                            else if (unit == ResourceStrings.StringTable.GetString(18400) || unit == ResourceStrings.StringTable.GetString(18406))
                             {
                                 joinFilter.dMin = joinFilter.dMin.AddDays(-1 * from);
                                 joinFilter.dMax = joinFilter.dMax.AddDays(-1 * to);
                             }
-                            else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18412))
+                            else if (unit == ResourceStrings.StringTable.GetString(18412))
                             {
                                 joinFilter.dMin = joinFilter.dMin.AddDays(-7 * from);
                                 joinFilter.dMax = joinFilter.dMax.AddDays(-7 * to);
                             }
-                            else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18418))
+                            else if (unit == ResourceStrings.StringTable.GetString(18418))
                             {
                                 joinFilter.dMin = joinFilter.dMin.AddMonths(-1 * from);
                                 joinFilter.dMax = joinFilter.dMax.AddMonths(-1 * to);
                             }
-                            else if (unit == ResourceStrings.StringTable.ihMtvvL3oh(18424))
+                            else if (unit == ResourceStrings.StringTable.GetString(18424))
                             {
                                 joinFilter.dMin = joinFilter.dMin.AddYears(-1 * from);
                                 joinFilter.dMax = joinFilter.dMax.AddYears(-1 * to);
@@ -259,7 +259,7 @@ namespace Tallenor.Qqunguanjia
             }
             catch (Exception ex)
             {
-                base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(18790), new object[] { ex.Message });
+                base.OnLog(ResourceStrings.StringTable.GetString(18790), new object[] { ex.Message });
                 members.Clear();
             }
             return members;
@@ -290,11 +290,11 @@ namespace Tallenor.Qqunguanjia
                 snapshot.SetSyncedAt(DateTime.Now.AddSeconds(60));
                 snapshot.SetMembers(clusterMembers);
                 PendingKicks.Add(snapshot);
-                daojishi = string.Format(TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18814)), clusterMembers.Count);
+                daojishi = string.Format(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18814)), clusterMembers.Count);
             }
             else
             {
-                daojishi = TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(18906));
+                daojishi = TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18906));
             }
             return daojishi;
         }
@@ -317,7 +317,7 @@ namespace Tallenor.Qqunguanjia
             if (IsBlacklisted(cc, cm.QQ))
             {
                 base.RemoveMember(cluster.ExternalId, cm.QQ, false, true);
-                base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(18944), new object[] { cluster, cm });
+                base.OnLog(ResourceStrings.StringTable.GetString(18944), new object[] { cluster, cm });
                 e.Cancel = true;
                 return;
             }
@@ -338,8 +338,8 @@ namespace Tallenor.Qqunguanjia
                 {
                     // If the pattern is invalid, the setting is split into plain words and matched
                     // by substring. That fallback match is case-sensitive, unlike the regex.
-                    base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(18974), new object[] { });
-                    foreach (var item in cc.KeywordsKickout.Split(ResourceStrings.StringTable.ihMtvvL3oh(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                    base.OnLog(ResourceStrings.StringTable.GetString(18974), new object[] { });
+                    foreach (var item in cc.KeywordsKickout.Split(ResourceStrings.StringTable.GetString(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                     {
                         if (msg.Contains(item))
                         {
@@ -355,7 +355,7 @@ namespace Tallenor.Qqunguanjia
                 // The removal is recorded as a warning entry together with the offending message.
                 ClusterRepository.InsertWarning(new ClusterWarn()
                 {
-                    Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(19028)),
+                    Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(19028)),
                     ExternalId = cluster.ExternalId,
                     Message = msg,
                     QQ = cm.QQ,
@@ -378,8 +378,8 @@ namespace Tallenor.Qqunguanjia
                 }
                 catch
                 {
-                    base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(19042), new object[] { });
-                    foreach (var item in cc.SleepKeywords.Split(ResourceStrings.StringTable.ihMtvvL3oh(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                    base.OnLog(ResourceStrings.StringTable.GetString(19042), new object[] { });
+                    foreach (var item in cc.SleepKeywords.Split(ResourceStrings.StringTable.GetString(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                     {
                         if (msg.Contains(item))
                         {
@@ -415,8 +415,8 @@ namespace Tallenor.Qqunguanjia
                 }
                 catch
                 {
-                    base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(19100), new object[] { });
-                    foreach (var item in cc.KeywordsSilence.Split(ResourceStrings.StringTable.ihMtvvL3oh(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                    base.OnLog(ResourceStrings.StringTable.GetString(19100), new object[] { });
+                    foreach (var item in cc.KeywordsSilence.Split(ResourceStrings.StringTable.GetString(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                     {
                         if (msg.Contains(item))
                         {
@@ -432,7 +432,7 @@ namespace Tallenor.Qqunguanjia
                 base.Silenced(cluster.ExternalId, cm.QQ, (uint)cc.KeywordsSilenceTime);
                 ClusterRepository.InsertWarning(new ClusterWarn()
                 {
-                    Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(13270)),
+                    Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(13270)),
                     ExternalId = cluster.ExternalId,
                     Message = msg,
                     QQ = cm.QQ,
@@ -451,8 +451,8 @@ namespace Tallenor.Qqunguanjia
                 }
                 catch
                 {
-                    base.OnLog(ResourceStrings.StringTable.ihMtvvL3oh(19154), new object[] { });
-                    foreach (var item in cc.KeywordsWarn.Split(ResourceStrings.StringTable.ihMtvvL3oh(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                    base.OnLog(ResourceStrings.StringTable.GetString(19154), new object[] { });
+                    foreach (var item in cc.KeywordsWarn.Split(ResourceStrings.StringTable.GetString(4740).ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                     {
                         if (msg.Contains(item))
                         {
@@ -473,7 +473,7 @@ namespace Tallenor.Qqunguanjia
                     base.RemoveMember(cluster.ExternalId, cm.QQ, false, true);
                     ClusterRepository.InsertWarning(new ClusterWarn()
                     {
-                        Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(15854)),
+                        Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(15854)),
                         ExternalId = cluster.ExternalId,
                         Message = msg,
                         QQ = cm.QQ,
@@ -484,7 +484,7 @@ namespace Tallenor.Qqunguanjia
                 {
                     ClusterRepository.InsertWarning(new ClusterWarn()
                     {
-                        Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.ihMtvvL3oh(13324)),
+                        Comments = TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(13324)),
                         ExternalId = cluster.ExternalId,
                         Message = msg,
                         QQ = cm.QQ,
@@ -493,7 +493,7 @@ namespace Tallenor.Qqunguanjia
                     if (!string.IsNullOrWhiteSpace(cc.KeywordsWarnMsg))
                     {
                         // KeywordsWarnMsg holds one template per warning number.
-                        string[] Msg_fn = cc.KeywordsWarnMsg.Split(ResourceStrings.StringTable.ihMtvvL3oh(19208).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        string[] Msg_fn = cc.KeywordsWarnMsg.Split(ResourceStrings.StringTable.GetString(19208).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                         // Picks the template by warning index and reuses the last one once the
                         // index runs past the list. For example, with 2 templates, cnt = 0 gives
                         // the first and cnt = 5 gives the second.
@@ -502,7 +502,7 @@ namespace Tallenor.Qqunguanjia
                         ClusterMember op = ((IEnumerable<ClusterMember>)cluster.members).FirstOrDefault(IsBotAccount);
                         // The placeholder is replaced with the number of this warning, not the
                         // number of warnings stored before it.
-                        m = m.Replace(ResourceStrings.StringTable.ihMtvvL3oh(19216), (cnt + 1) + "");
+                        m = m.Replace(ResourceStrings.StringTable.GetString(19216), (cnt + 1) + "");
                         res = ExpandTemplate(cc, m, cluster, cm, op);
                     }
                 }
