@@ -1,5 +1,5 @@
 /*
- * Stand-in for this plugin's obfuscated string table, which the first commit does not hold: each accessor
+ * Stand-in for this plugin's obfuscated string table, which the first commit does not hold: its accessor
  * hands on to the host's marker stand-in StringResources.StringTable. Nothing is decoded.
  */
 namespace ResourceStrings
@@ -7,7 +7,5 @@ namespace ResourceStrings
 	internal static class StringTable
 	{
 		public static string GetString(int index) => StringResources.StringTable.GetString(index);
-
-		public static string Get(int index) => StringResources.StringTable.GetString(index);
 	}
 }

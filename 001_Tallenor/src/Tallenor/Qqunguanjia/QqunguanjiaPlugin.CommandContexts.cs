@@ -138,7 +138,7 @@ public partial class QqunguanjiaPlugin: Plugin
                     // than three have been sent.
                     if (warnings++ < 3)
                     {
-                        Plugin.SendClusterMessage(Cluster, ClusterMember, string.Format(TallenorLanguage.GetLang(ResourceStrings.StringTable.Get(19850)), Config.FirstTime, elapsed), null, true, true);
+                        Plugin.SendClusterMessage(Cluster, ClusterMember, string.Format(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(19850)), Config.FirstTime, elapsed), null, true, true);
                     }
                 }
                 // Refreshes once more after the last sleep, so the removal decision uses current
@@ -149,14 +149,14 @@ public partial class QqunguanjiaPlugin: Plugin
                 // join time. Membership is not checked again here.
                 if (!ClusterMember.LastTime.HasValue || ClusterMember.LastTime < ClusterMember.JoinTime)
                 {
-                    Plugin.OnLog(ResourceStrings.StringTable.Get(19910), new object[] { Cluster, ClusterMember, Config.FirstTime });
+                    Plugin.OnLog(ResourceStrings.StringTable.GetString(19910), new object[] { Cluster, ClusterMember, Config.FirstTime });
                     Plugin.RemoveMember(Cluster.ExternalId, ClusterMember.QQ, false, true);
                 }
             }
             catch (Exception ex)
             {
                 // Any failure is logged and the thread ends without removing the member.
-                Plugin.OnLog(ResourceStrings.StringTable.Get(11232), new object[] { ex.Message, ex.StackTrace });
+                Plugin.OnLog(ResourceStrings.StringTable.GetString(11232), new object[] { ex.Message, ex.StackTrace });
             }
         }
 
@@ -341,53 +341,53 @@ public partial class QqunguanjiaPlugin: Plugin
         internal void AppendMemberField(ClusterMember t)
         {
             string field = MatchContext.Match.Groups[1].Value.ToUpper();
-            if (field == ResourceStrings.StringTable.Get(9228))
+            if (field == ResourceStrings.StringTable.GetString(9228))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20036), ++count, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20036), ++count, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(19950))
+            else if (field == ResourceStrings.StringTable.GetString(19950))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20062), ++count, t.Nick, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20062), ++count, t.Nick, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(19958))
+            else if (field == ResourceStrings.StringTable.GetString(19958))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20102), ++count, t.Gender, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20102), ++count, t.Gender, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(19966))
+            else if (field == ResourceStrings.StringTable.GetString(19966))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20140), ++count, t.Card, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20140), ++count, t.Card, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(19974))
+            else if (field == ResourceStrings.StringTable.GetString(19974))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20140), ++count, t.LastTime, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20140), ++count, t.LastTime, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(19986))
+            else if (field == ResourceStrings.StringTable.GetString(19986))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20140), ++count, t.JoinTime, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20140), ++count, t.JoinTime, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(17666))
+            else if (field == ResourceStrings.StringTable.GetString(17666))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20180), ++count, t.Black, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20180), ++count, t.Black, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(19998))
+            else if (field == ResourceStrings.StringTable.GetString(19998))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20180), ++count, t.Points, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20180), ++count, t.Points, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(20008))
+            else if (field == ResourceStrings.StringTable.GetString(20008))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20218), ++count, t.Level, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20218), ++count, t.Level, t);
             }
-            else if (field == ResourceStrings.StringTable.Get(20018))
+            else if (field == ResourceStrings.StringTable.GetString(20018))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20180), ++count, t.IsAdmin(), t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20180), ++count, t.IsAdmin(), t);
             }
-            else if (field == ResourceStrings.StringTable.Get(20028))
+            else if (field == ResourceStrings.StringTable.GetString(20028))
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20256), ++count, t.QAge, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20256), ++count, t.QAge, t);
             }
             else
             {
-                Builder.AppendFormat(ResourceStrings.StringTable.Get(20140), ++count, t.Card, t);
+                Builder.AppendFormat(ResourceStrings.StringTable.GetString(20140), ++count, t.Card, t);
             }
         }
     }
