@@ -3,6 +3,6 @@ namespace StringTable
 {
 	public static class StringTable
 	{
-		public static string T79R8bv7fY(int index) => StringResources.StringTable.GetString(index);
+		public static string GetString(int index) => StringResources.StringTable.GetString(index);
 	}
 }

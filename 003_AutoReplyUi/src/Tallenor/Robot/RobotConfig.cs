@@ -34,15 +34,15 @@ namespace Tallenor.Robot
 		/// </summary>
 		public RobotConfig()
 		{
-			AddFriend = StringTable.StringTable.T79R8bv7fY(32);
-			ClusterInvite = StringTable.StringTable.T79R8bv7fY(32);
-			ClusterNeedAuth = StringTable.StringTable.T79R8bv7fY(32);
-			AddFriendReply = StringTable.StringTable.T79R8bv7fY(1238);
-			SigChangeReply = StringTable.StringTable.T79R8bv7fY(1296);
-			VibrationReply = StringTable.StringTable.T79R8bv7fY(1376);
-			AddCluster = StringTable.StringTable.T79R8bv7fY(1420);
-			TempReply = StringTable.StringTable.T79R8bv7fY(1488);
-			FirstMessage = StringTable.StringTable.T79R8bv7fY(1564);
+			AddFriend = StringTable.StringTable.GetString(32);
+			ClusterInvite = StringTable.StringTable.GetString(32);
+			ClusterNeedAuth = StringTable.StringTable.GetString(32);
+			AddFriendReply = StringTable.StringTable.GetString(1238);
+			SigChangeReply = StringTable.StringTable.GetString(1296);
+			VibrationReply = StringTable.StringTable.GetString(1376);
+			AddCluster = StringTable.StringTable.GetString(1420);
+			TempReply = StringTable.StringTable.GetString(1488);
+			FirstMessage = StringTable.StringTable.GetString(1564);
 		}
 	}
 }

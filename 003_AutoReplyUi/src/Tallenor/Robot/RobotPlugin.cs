@@ -127,15 +127,15 @@ namespace Tallenor.Robot
 		{
 			var option = config.ClusterNeedAuth;
 			// Entry 0 returns before Cancel is set, so the request is left untouched.
-			if (option == StringTable.StringTable.T79R8bv7fY(0))
+			if (option == StringTable.StringTable.GetString(0))
 			{
 				return;
 			}
-			else if (option == StringTable.StringTable.T79R8bv7fY(32))
+			else if (option == StringTable.StringTable.GetString(32))
 			{
 				AgreeJoinCluster(s.Cluster.ExternalId, s.QQ, true);
 			}
-			else if (option == StringTable.StringTable.T79R8bv7fY(40))
+			else if (option == StringTable.StringTable.GetString(40))
 			{
 				AgreeJoinCluster(s.Cluster.ExternalId, s.QQ, false, config.ClusterNeedAuthNote);
 			}
@@ -162,15 +162,15 @@ namespace Tallenor.Robot
 			if (s.ClusterMember.QQ == User.QQ)
 			{
 				var option = config.ClusterInvite;
-				if (option == StringTable.StringTable.T79R8bv7fY(0))
+				if (option == StringTable.StringTable.GetString(0))
 				{
 					return;
 				}
-				else if (option == StringTable.StringTable.T79R8bv7fY(32))
+				else if (option == StringTable.StringTable.GetString(32))
 				{
 					AgreeAddedToClusterInvite(s.Cluster.ExternalId, true);
 				}
-				else if (option == StringTable.StringTable.T79R8bv7fY(40))
+				else if (option == StringTable.StringTable.GetString(40))
 				{
 					AgreeAddedToClusterInvite(s.Cluster.ExternalId, false, config.ClusterInviteNote);
 				}
@@ -182,21 +182,21 @@ namespace Tallenor.Robot
 		{
 
 			var option = config.AddFriend;
-			if (option == StringTable.StringTable.T79R8bv7fY(0))
+			if (option == StringTable.StringTable.GetString(0))
 			{
 				return;
 			}
-			else if (option == StringTable.StringTable.T79R8bv7fY(8))
+			else if (option == StringTable.StringTable.GetString(8))
 			{
 				OnLog("");
 				AgreeFriendInvite(s.QQ, 3);
 			}
-			else if (option == StringTable.StringTable.T79R8bv7fY(32))
+			else if (option == StringTable.StringTable.GetString(32))
 			{
 				OnLog("");
 				AgreeFriendInvite(s.QQ, 4);
 			}
-			else if (option == StringTable.StringTable.T79R8bv7fY(40))
+			else if (option == StringTable.StringTable.GetString(40))
 			{
 				OnLog("", config.AddFriendNote);
 				AgreeFriendInvite(s.QQ, 5, config.AddFriendNote);
