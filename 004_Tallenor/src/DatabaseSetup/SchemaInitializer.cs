@@ -18,8 +18,8 @@ namespace DatabaseSetup
         static SchemaInitializer()
         {
             SyncRoot = new object();
-            connectionString = string.Format(Strings.StringTable.HjRLYqGOR(0),
-                Util.MapFile(Strings.StringTable.HjRLYqGOR(100)));
+            connectionString = string.Format(Strings.StringTable.GetString(0),
+                Util.MapFile(Strings.StringTable.GetString(100)));
             lock (SyncRoot)
             {
                 using (var db = new SchemaInitializer())
@@ -28,7 +28,7 @@ namespace DatabaseSetup
                         !DapperExtensions.TableExists(db.Conn,
                             "Qiushibaike"))
                     {
-                        db.Conn.Execute(Strings.StringTable.HjRLYqGOR(176));
+                        db.Conn.Execute(Strings.StringTable.GetString(176));
                     }
                 }
             }

@@ -177,7 +177,7 @@ namespace QiushibaikeConfigUi
             this.label1.Name = "label1";
             this.label1.Size = new Size(65, 12);
             this.label1.TabIndex = 1;
-            this.label1.Text = Strings.StringTable.HjRLYqGOR(1162);
+            this.label1.Text = Strings.StringTable.GetString(1162);
             // 
             // label2
             // 
@@ -186,7 +186,7 @@ namespace QiushibaikeConfigUi
             this.label2.Name = "label2";
             this.label2.Size = new Size(125, 12);
             this.label2.TabIndex = 1;
-            this.label2.Text = Strings.StringTable.HjRLYqGOR(1192);
+            this.label2.Text = Strings.StringTable.GetString(1192);
             // 
             // label3
             // 
@@ -195,7 +195,7 @@ namespace QiushibaikeConfigUi
             this.label3.Name = "label3";
             this.label3.Size = new Size(101, 12);
             this.label3.TabIndex = 1;
-            this.label3.Text = Strings.StringTable.HjRLYqGOR(1232);
+            this.label3.Text = Strings.StringTable.GetString(1232);
             // 
             // nudSleep1
             // 
@@ -224,7 +224,7 @@ namespace QiushibaikeConfigUi
             this.label4.Name = "label4";
             this.label4.Size = new Size(173, 12);
             this.label4.TabIndex = 4;
-            this.label4.Text = Strings.StringTable.HjRLYqGOR(1326);
+            this.label4.Text = Strings.StringTable.GetString(1326);
             // 
             // btnOK
             // 
@@ -232,7 +232,7 @@ namespace QiushibaikeConfigUi
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new Size(75, 23);
             this.btnOK.TabIndex = 6;
-            this.btnOK.Text = Strings.StringTable.HjRLYqGOR(1378);
+            this.btnOK.Text = Strings.StringTable.GetString(1378);
             this.btnOK.UseVisualStyleBackColor = true;
             this.btnOK.Click += new EventHandler(this.btnOK_Click);
             // 
@@ -262,22 +262,22 @@ namespace QiushibaikeConfigUi
             // 
             // colId
             // 
-            this.colId.Text = Strings.StringTable.HjRLYqGOR(1428);
+            this.colId.Text = Strings.StringTable.GetString(1428);
             this.colId.Width = 96;
             // 
             // colName
             // 
-            this.colName.Text = Strings.StringTable.HjRLYqGOR(1436);
+            this.colName.Text = Strings.StringTable.GetString(1436);
             this.colName.Width = 123;
             // 
             // colCount
             // 
-            this.colCount.Text = Strings.StringTable.HjRLYqGOR(1446);
+            this.colCount.Text = Strings.StringTable.GetString(1446);
             this.colCount.Width = 40;
             // 
             // colCreator
             // 
-            this.colCreator.Text = Strings.StringTable.HjRLYqGOR(1454);
+            this.colCreator.Text = Strings.StringTable.GetString(1454);
             this.colCreator.Width = 87;
             // 
             // label5
@@ -287,7 +287,7 @@ namespace QiushibaikeConfigUi
             this.label5.Name = "label5";
             this.label5.Size = new Size(185, 24);
             this.label5.TabIndex = 4;
-            this.label5.Text = Strings.StringTable.HjRLYqGOR(1478);
+            this.label5.Text = Strings.StringTable.GetString(1478);
             // 
             // ConfigForm
             // 
@@ -307,7 +307,7 @@ namespace QiushibaikeConfigUi
             this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
             this.Name = "ConfigForm";
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = Strings.StringTable.HjRLYqGOR(1582);
+            this.Text = Strings.StringTable.GetString(1582);
             this.Load += new EventHandler(this.Config_Load);
             ((ISupportInitialize)(this.nudSleep1)).EndInit();
             ((ISupportInitialize)(this.nudSleep)).EndInit();

@@ -3,6 +3,6 @@ namespace Strings
 {
 	public static class StringTable
 	{
-		public static string HjRLYqGOR(int index) => StringResources.StringTable.GetString(index);
+		public static string GetString(int index) => StringResources.StringTable.GetString(index);
 	}
 }
