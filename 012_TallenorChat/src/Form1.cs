@@ -22,11 +22,11 @@ namespace Tallenor.Chat
         {
             // The five fixed rows precede the user's clusters; each row's first column must parse
             // as a uint, because the double-click handler reads it back as the cluster id.
-            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.QHfj5oJh0S(1668), ResourceStrings.StringTable.QHfj5oJh0S(1674), ResourceStrings.StringTable.QHfj5oJh0S(1668)}));
-            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.QHfj5oJh0S(1686), ResourceStrings.StringTable.QHfj5oJh0S(1692), ResourceStrings.StringTable.QHfj5oJh0S(1668)}));
-            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.QHfj5oJh0S(1700), ResourceStrings.StringTable.QHfj5oJh0S(1706), ResourceStrings.StringTable.QHfj5oJh0S(1668)}));
-            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.QHfj5oJh0S(1714), ResourceStrings.StringTable.QHfj5oJh0S(1720), ResourceStrings.StringTable.QHfj5oJh0S(1668)}));
-            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.QHfj5oJh0S(1732), ResourceStrings.StringTable.QHfj5oJh0S(1738), ResourceStrings.StringTable.QHfj5oJh0S(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.GetString(1668), ResourceStrings.StringTable.GetString(1674), ResourceStrings.StringTable.GetString(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.GetString(1686), ResourceStrings.StringTable.GetString(1692), ResourceStrings.StringTable.GetString(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.GetString(1700), ResourceStrings.StringTable.GetString(1706), ResourceStrings.StringTable.GetString(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.GetString(1714), ResourceStrings.StringTable.GetString(1720), ResourceStrings.StringTable.GetString(1668)}));
+            this.listViewClusters.Items.Add(new ListViewItem(new string[] {ResourceStrings.StringTable.GetString(1732), ResourceStrings.StringTable.GetString(1738), ResourceStrings.StringTable.GetString(1668)}));
             // Appends one row per cluster after the fixed rows, so the bot's own groups always
             // appear below them.
             this.chatPlugin.User.Clusters.ForEach(new Action<Tallenor.Framework.Entities.Cluster>(this.AddClusterItem));

@@ -38,7 +38,7 @@ namespace Tallenor.Chat
         private void FormConfig_Load(object sender, EventArgs e)
         {
             string[] titles = new string[] { 
-                ResourceStrings.StringTable.QHfj5oJh0S(1846), ResourceStrings.StringTable.QHfj5oJh0S(1858), ResourceStrings.StringTable.QHfj5oJh0S(1870), ResourceStrings.StringTable.QHfj5oJh0S(1720), ResourceStrings.StringTable.QHfj5oJh0S(1738)
+                ResourceStrings.StringTable.GetString(1846), ResourceStrings.StringTable.GetString(1858), ResourceStrings.StringTable.GetString(1870), ResourceStrings.StringTable.GetString(1720), ResourceStrings.StringTable.GetString(1738)
              };
             // The fixed titles are indexed by id, so only ids 0 to 4 get a title; any other id
             // keeps the designer caption unless a matching cluster is found.
@@ -57,7 +57,7 @@ namespace Tallenor.Chat
 
             // The list and rule fields are flattened into text properties before the grid is
             // bound, so the grid edits those text copies.
-            this.clusterConfig.ChatDatabaseText = string.Join(ResourceStrings.StringTable.QHfj5oJh0S(1882), this.clusterConfig.ChatDatabase);
+            this.clusterConfig.ChatDatabaseText = string.Join(ResourceStrings.StringTable.GetString(1882), this.clusterConfig.ChatDatabase);
             this.clusterConfig.TextText = this.plugin.FormatRules(this.clusterConfig.Text);
             this.clusterConfig.RegexText = this.plugin.FormatRules(this.clusterConfig.Regex);
             this.clusterConfig.ReplaceText = this.plugin.FormatRules(this.clusterConfig.Replace);
@@ -71,7 +71,7 @@ namespace Tallenor.Chat
         /// </summary>
         private void FormConfig_FormClosing(object sender, FormClosingEventArgs e)
         {
-            this.clusterConfig.ChatDatabase = this.clusterConfig.ChatDatabaseText.Split(ResourceStrings.StringTable.QHfj5oJh0S(1882).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            this.clusterConfig.ChatDatabase = this.clusterConfig.ChatDatabaseText.Split(ResourceStrings.StringTable.GetString(1882).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             this.clusterConfig.Regex = this.plugin.ParseRules(this.clusterConfig.RegexText);
             this.clusterConfig.Replace = this.plugin.ParseRules(this.clusterConfig.ReplaceText);
             this.clusterConfig.Text = this.plugin.ParseRules(this.clusterConfig.TextText);

@@ -3,6 +3,6 @@ namespace ResourceStrings
 {
     public static class StringTable
     {
-        public static string QHfj5oJh0S(int index) => StringResources.StringTable.GetString(index);
+        public static string GetString(int index) => StringResources.StringTable.GetString(index);
     }
 }
