@@ -95,7 +95,7 @@ namespace Tallenor.DoYouKnow
 			});
 			SendAll = false;
 			ExternalIds = new List<uint>();
-			Content = Util.ToStringList(StringTable.UbijgoZPX(0));
+			Content = Util.ToStringList(StringTable.GetString(0));
 			// Starts at the current hour, so the next hour's post, advanced first, is that hour's
 			// entry; the plugin wraps it to 0 when the increment reaches the entry count.
 			Index = DateTime.Now.Hour;

@@ -24,8 +24,8 @@ namespace Tallenor.DoYouKnow
 
 		public DYKPlugin()
 		{
-			base.PluginName = StringTable.UbijgoZPX(1118);
-			base.Description = StringTable.UbijgoZPX(1130);
+			base.PluginName = StringTable.GetString(1118);
+			base.Description = StringTable.GetString(1130);
 		}
 
 		public override bool Start()
@@ -48,7 +48,7 @@ namespace Tallenor.DoYouKnow
 
 		public override bool ShowForm()
 		{
-			using (var form = new FormConfig(config, StringTable.UbijgoZPX(1118))) form.ShowDialog();
+			using (var form = new FormConfig(config, StringTable.GetString(1118))) form.ShowDialog();
 			return base.ShowForm();
 		}
 
@@ -70,7 +70,7 @@ namespace Tallenor.DoYouKnow
 				config.Save();
 				// Entries equal to this string-table value use up their turn in the rotation but
 				// are not posted.
-				if (!(config.Content[config.Index] == StringTable.UbijgoZPX(1194)))
+				if (!(config.Content[config.Index] == StringTable.GetString(1194)))
 				{
 					if (config.SendAll)
 					{

@@ -4,6 +4,6 @@ namespace ResourceStrings
 {
 	internal static class StringTable
 	{
-		public static string UbijgoZPX(int n) { return StringResources.StringTable.GetString(n); }
+		public static string GetString(int n) { return StringResources.StringTable.GetString(n); }
 	}
 }
