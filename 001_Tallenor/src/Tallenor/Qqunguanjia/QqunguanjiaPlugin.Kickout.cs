@@ -27,7 +27,7 @@ namespace Tallenor.Qqunguanjia
                         ClusterWarn ow = new ClusterWarn();
                         ow.Comments =TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(20436));
                         ow.ExternalId = c.ClusterId;
-                        ow.Message = c.gvspoDIibHeFfxPrT2;
+                        ow.Message = c.Message;
                         ow.QQ = c.GroupId;
                         // Stored as local time, not UTC.
                         ow.AddTime = DateTime.Now;

@@ -164,12 +164,12 @@ namespace Tallenor.Qqunguanjia
             ClusterId = clusterId;
             GroupId = groupId;
             Time = time;
-            gvspoDIibHeFfxPrT2 = message;
+            Message = message;
         }
 
         public T1 ClusterId { get; }
         public T2 GroupId { get; }
         public T3 Time { get; }
-        public T4 gvspoDIibHeFfxPrT2 { get; }
+        public T4 Message { get; }
     }
 }
