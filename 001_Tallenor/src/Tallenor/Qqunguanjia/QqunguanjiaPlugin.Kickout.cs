@@ -23,7 +23,7 @@ namespace Tallenor.Qqunguanjia
                     // stored.
                     if (Config.SleepTimeout)
                     {
-                        Plugin.alpcYy2MH7c3iGZyh2(c.ClusterId, c.GroupId);
+                        Plugin.RemoveMember(c.ClusterId, c.GroupId, false, true);
                         ClusterWarn ow = new ClusterWarn();
                         ow.Comments =TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(20436));
                         ow.ExternalId = c.ClusterId;

@@ -1,7 +1,7 @@
 /*
  * Parts of QqunguanjiaPlugin that its other files call and no file of the first commit defines: the
- * helper objects the handlers hand out as callbacks and predicates, the sleeper list, the sleep-timeout
- * kick, ReplaceVAL, and the static caches of the dynamic call sites.
+ * helper objects the handlers hand out as callbacks and predicates, the sleeper list,
+ * ReplaceVAL, and the static caches of the dynamic call sites.
  */
 using System;
 using System.Collections.Generic;
@@ -20,14 +20,6 @@ namespace Tallenor.Qqunguanjia
         /// 休眠成员: SilenceEvent entries waiting for 踢 / 不踢 or for the SleepKickout timeout.
         /// </summary>
         private List<object> PendingMembers = new List<object>();
-
-        /// <summary>
-        /// 休眠超时踢出
-        /// </summary>
-        private void alpcYy2MH7c3iGZyh2(uint group, uint qq)
-        {
-            RemoveMember(group, qq, false, true);
-        }
 
         /// <summary>
         /// 替换成员参数: {昵称} {QQ}, and {格式} with the group's CardPattern.
