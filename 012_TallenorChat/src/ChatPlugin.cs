@@ -477,7 +477,7 @@ namespace Tallenor.Chat
                     }
                 }
 
-                return responder.O05lXgNKO(d);
+                return responder.Answer(d);
             }
             catch (Exception)
             {

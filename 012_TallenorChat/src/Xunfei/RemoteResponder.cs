@@ -4,6 +4,6 @@ namespace Xunfei
 {
     public class RemoteResponder
     {
-        public string O05lXgNKO(string message) => null;
+        public string Answer(string message) => null;
     }
 }
