@@ -10,19 +10,19 @@ internal sealed class StringHasher
     [MethodImpl(MethodImplOptions.NoInlining)]
     internal static uint ComputeStringHash(string s)
     {
-        uint num = 0u;
+        uint hash = 0u;
         // Null hashes to 0.
         if (s != null)
         {
             // 32-bit FNV-1a: offset basis 2166136261, prime 16777619, wrapping modulo 2^32.
-            num = 2166136261u;
+            hash = 2166136261u;
             int i = 0;
             while (i < s.Length)
             {
-                num = ((uint)s[i] ^ num) * 16777619u;
+                hash = ((uint)s[i] ^ hash) * 16777619u;
                 i++;
             }
         }
-        return num;
+        return hash;
     }
 }

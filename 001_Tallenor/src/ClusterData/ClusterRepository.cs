@@ -108,16 +108,16 @@ insert into ClusterConfig(ExternalId, Status)select id as ExternalId, 0 as Statu
                     {
                         return ClusterConfigs.FirstOrDefault(t => t.ExternalId == ExternalId);
                     }
-                    var tmp = ClusterConfigs.FirstOrDefault(cc1 => cc1.ExternalId == 0);
+                    var tmp = ClusterConfigs.FirstOrDefault(c => c.ExternalId == 0);
                     if (tmp != null && tmp.Status)
                     {
                         //返回默认
                         return tmp;
                     }
-                    tmp = ClusterConfigs.FirstOrDefault(cc1 => cc1.ExternalId == ExternalId);
+                    tmp = ClusterConfigs.FirstOrDefault(c => c.ExternalId == ExternalId);
                     if (tmp == null)
                     {
-                        tmp = JSON.Clone(ClusterConfigs.FirstOrDefault(cc1 => cc1.ExternalId == 1));
+                        tmp = JSON.Clone(ClusterConfigs.FirstOrDefault(c => c.ExternalId == 1));
                         tmp.ExternalId = ExternalId;
                         ClusterConfigs.Add(tmp);
 

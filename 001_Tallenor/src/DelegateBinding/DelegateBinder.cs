@@ -21,18 +21,18 @@ namespace DelegateBinding
             ManifestModule = typeof(DelegateBinder).Assembly.ManifestModule;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void BindDelegates(int typemdt)
+        internal static void BindDelegates(int typeRow)
         {
-            // Adding 0x02000000 makes typemdt a TypeDef row number in this module.
-            Type t = ManifestModule.ResolveType(0x02000000 + typemdt);
-            FieldInfo[] aT = t.GetFields();
-            foreach (FieldInfo a in aT)
+            // Adding 0x02000000 makes typeRow a TypeDef row number in this module.
+            Type t = ManifestModule.ResolveType(0x02000000 + typeRow);
+            FieldInfo[] fields = t.GetFields();
+            foreach (FieldInfo field in fields)
             {
                 // A field token (0x04 table) plus 0x06000000 lands in table 0x0A, the MemberRef
                 // row with the field's index.
-                MethodInfo method = (MethodInfo)ManifestModule.ResolveMethod(a.MetadataToken + 0x06000000);
+                MethodInfo method = (MethodInfo)ManifestModule.ResolveMethod(field.MetadataToken + 0x06000000);
                 // The null target requires static fields.
-                a.SetValue(null, Delegate.CreateDelegate(t, method));
+                field.SetValue(null, Delegate.CreateDelegate(t, method));
             }
         }
     }

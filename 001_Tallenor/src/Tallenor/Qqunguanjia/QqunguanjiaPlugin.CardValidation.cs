@@ -23,7 +23,7 @@ namespace Tallenor.Qqunguanjia
                 // Both members are bound at run time, so an object lacking ClusterId or GroupId
                 // throws a RuntimeBinderException.
                 return t.ClusterId == Context.cluster.ExternalId &&
-                       t.GroupId == Hash;
+                       t.GroupId == QQ;
             }
         }
 

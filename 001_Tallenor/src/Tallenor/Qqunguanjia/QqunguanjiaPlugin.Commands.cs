@@ -327,8 +327,8 @@ namespace Tallenor.Qqunguanjia
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("048"));
 					if (state.Match.Success)
 					{
-						uint num = uint.Parse(state.Match.Groups[1].Value);
-						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("049"), num, config.Black.Contains(num) ? Tallenor.Framework.SDK.TallenorLanguage.GetLang("04a") : Tallenor.Framework.SDK.TallenorLanguage.GetLang("04b"));
+						uint qq = uint.Parse(state.Match.Groups[1].Value);
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("049"), qq, config.Black.Contains(qq) ? Tallenor.Framework.SDK.TallenorLanguage.GetLang("04a") : Tallenor.Framework.SDK.TallenorLanguage.GetLang("04b"));
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("04c"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -367,8 +367,8 @@ namespace Tallenor.Qqunguanjia
 					if (state.Match.Success)
 					{
 						// Whitelist lookup works like the blacklist one, but tests config.White.
-						uint num = uint.Parse(state.Match.Groups[1].Value);
-						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("055"), num, config.White.Contains(num) ? Tallenor.Framework.SDK.TallenorLanguage.GetLang("04a") : Tallenor.Framework.SDK.TallenorLanguage.GetLang("04b"));
+						uint qq = uint.Parse(state.Match.Groups[1].Value);
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("055"), qq, config.White.Contains(qq) ? Tallenor.Framework.SDK.TallenorLanguage.GetLang("04a") : Tallenor.Framework.SDK.TallenorLanguage.GetLang("04b"));
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("056"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -421,14 +421,14 @@ namespace Tallenor.Qqunguanjia
 						GroupCountNotifier groupNotifier = new GroupCountNotifier();
 						// Same query, but both page arguments come from groups 1 and 2; int.Parse
 						// failures end in the outer catch.
-						List<object> list2 = ClusterRepository.QueryPage(cluster.ExternalId, int.Parse(state.Match.Groups[1].Value), int.Parse(state.Match.Groups[2].Value));
-						if (list2.Count == 0)
+						List<object> page = ClusterRepository.QueryPage(cluster.ExternalId, int.Parse(state.Match.Groups[1].Value), int.Parse(state.Match.Groups[2].Value));
+						if (page.Count == 0)
 						{
 							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("05b");
 							return result;
 						}
 						groupNotifier.Output = new StringBuilder();
-						list2.ToList<object>().ForEach(groupNotifier.AppendLocalizedIfAny);
+						page.ToList<object>().ForEach(groupNotifier.AppendLocalizedIfAny);
 						groupNotifier.Output.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("060"));
 						result = groupNotifier.Output.ToString();
 						return result;
@@ -438,8 +438,8 @@ namespace Tallenor.Qqunguanjia
 					{
 						// Looks up a single value for this cluster and the number in group 1, and
 						// reports it next to that number.
-						long num2 = ClusterRepository.QueryFirstLong(cluster.ExternalId, long.Parse(state.Match.Groups[1].Value));
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("062"), state.Match.Groups[1].Value, num2);
+						long warnCount = ClusterRepository.QueryFirstLong(cluster.ExternalId, long.Parse(state.Match.Groups[1].Value));
+						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("062"), state.Match.Groups[1].Value, warnCount);
 						return result;
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("063"), RegexOptions.IgnoreCase);
@@ -492,8 +492,8 @@ namespace Tallenor.Qqunguanjia
 					{
 						// Deletes this cluster's records by ExternalId and reports how many
 						// DeleteById says it removed.
-						int value2 = ClusterRepository.DeleteById(cluster.ExternalId);
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06a"), value2);
+						int deleted = ClusterRepository.DeleteById(cluster.ExternalId);
+						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06a"), deleted);
 						return result;
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("06c"))
@@ -658,9 +658,9 @@ namespace Tallenor.Qqunguanjia
 						// Every match in the message is parsed with uint.Parse and removed with
 						// false as the first RemoveMember flag; a parse failure stops the loop, so
 						// members already removed stay removed.
-						foreach (object obj in Regex.Matches(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("080"), RegexOptions.None))
+						foreach (object qqMatch in Regex.Matches(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("080"), RegexOptions.None))
 						{
-							base.RemoveMember(cluster.ExternalId, uint.Parse(obj.ToString()), false, true);
+							base.RemoveMember(cluster.ExternalId, uint.Parse(qqMatch.ToString()), false, true);
 						}
 						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("081");
 						return result;
@@ -671,9 +671,9 @@ namespace Tallenor.Qqunguanjia
 					{
 						// Same loop as the one above, but RemoveMember gets true as its first
 						// flag.
-						foreach (object obj2 in Regex.Matches(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("080"), RegexOptions.None))
+						foreach (object qqMatch in Regex.Matches(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("080"), RegexOptions.None))
 						{
-							base.RemoveMember(cluster.ExternalId, uint.Parse(obj2.ToString()), true, true);
+							base.RemoveMember(cluster.ExternalId, uint.Parse(qqMatch.ToString()), true, true);
 						}
 						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 						return result;
@@ -756,10 +756,10 @@ namespace Tallenor.Qqunguanjia
 						// the state and ExpectedId; a hit is dropped from PendingMembers and that
 						// QQ is removed from the group.
 						removal.ExpectedId = uint.Parse(state.Match.Groups[1].Value);
-						dynamic obj3 = PendingMembers.FirstOrDefault(removal.MatchesCluster);
-						if (obj3 != null)
+						dynamic sleeper = PendingMembers.FirstOrDefault(removal.MatchesCluster);
+						if (sleeper != null)
 						{
-							PendingMembers.Remove(obj3);
+							PendingMembers.Remove(sleeper);
 							base.RemoveMember(cluster.ExternalId, removal.ExpectedId, false, true);
 							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 							return result;
@@ -780,10 +780,10 @@ namespace Tallenor.Qqunguanjia
 						// the group.
 						if (holder.ExpectedId != member.QQ)
 						{
-							dynamic obj4 = PendingMembers.FirstOrDefault(holder.IsMatch);
-							if (obj4 != null)
+							dynamic sleeper = PendingMembers.FirstOrDefault(holder.IsMatch);
+							if (sleeper != null)
 							{
-								PendingMembers.Remove(obj4);
+								PendingMembers.Remove(sleeper);
 								result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 								return result;
 							}
@@ -814,15 +814,15 @@ namespace Tallenor.Qqunguanjia
 						// Purges with IsEntryStale, then takes this cluster's snapshot to kick
 						// everyone in it.
 						PendingKicks.RemoveAll(PredicateCache.Instance.IsEntryStale);
-						ClusterSnapshot snapshot2 = PendingKicks.FirstOrDefault(context.IsClusterMatchAlt);
-						if (snapshot2 == null)
+						ClusterSnapshot snapshot = PendingKicks.FirstOrDefault(context.IsClusterMatchAlt);
+						if (snapshot == null)
 						{
 							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("090");
 							return result;
 						}
 						// The reply is built from the member count before any kick runs.
 						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("093"),
-						                       snapshot2.GetMembers().Count);
+						                       snapshot.GetMembers().Count);
 						// KickoutMsg is nulled while the snapshot's members are kicked through
 						// context.KickMember, so each kick sees no message, and is restored
 						// afterwards.
@@ -830,7 +830,7 @@ namespace Tallenor.Qqunguanjia
 						config.KickoutMsg = null;
 						try
 						{
-							snapshot2.GetMembers().ForEach(context.KickMember);
+							snapshot.GetMembers().ForEach(context.KickMember);
 						}
 						finally
 						{
@@ -838,7 +838,7 @@ namespace Tallenor.Qqunguanjia
 						}
 						// The snapshot is dropped once used, so repeating the command finds
 						// nothing.
-						PendingKicks.Remove(snapshot2);
+						PendingKicks.Remove(snapshot);
 						return result;
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("094"))
@@ -908,26 +908,26 @@ namespace Tallenor.Qqunguanjia
 						// Mentions everyone in the group, or the members of a non-empty pending
 						// snapshot, which is then removed from PendingKicks.
 						List<Tallenor.Framework.Entities.ClusterMember> clusterMembers = cluster.members;
-						ClusterSnapshot snapshot3 = PendingKicks.FirstOrDefault(context.IsClusterEntry);
-						if (snapshot3 != null && snapshot3.GetMembers() != null && snapshot3.GetMembers().Count > 0)
+						ClusterSnapshot snapshot = PendingKicks.FirstOrDefault(context.IsClusterEntry);
+						if (snapshot != null && snapshot.GetMembers() != null && snapshot.GetMembers().Count > 0)
 						{
-							PendingKicks.Remove(snapshot3);
-							clusterMembers = snapshot3.GetMembers();
+							PendingKicks.Remove(snapshot);
+							clusterMembers = snapshot.GetMembers();
 						}
-						StringBuilder stringBuilder5 = new StringBuilder();
+						StringBuilder mentions = new StringBuilder();
 						int count = 0;
 						// Mentions are sent in batches of 100 with the trimmed group 1 text after
 						// each batch; for example 250 members give two sends of 100 and a returned
 						// reply holding the last 50.
 						for (int j = 0; j < clusterMembers.Count; j++)
 						{
-							stringBuilder5.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("[CQ:at,qq={0}] "), clusterMembers[j].QQ);
+							mentions.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("[CQ:at,qq={0}] "), clusterMembers[j].QQ);
 							count++;
 							if (count >= 100)
 							{
-								stringBuilder5.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("艾特完成,消息:{0}"), state.Match.Groups[1].Value.Trim());
-								base.SendClusterMessage(cluster, member, stringBuilder5.ToString(), null, true, true);
-								stringBuilder5.Clear();
+								mentions.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("艾特完成,消息:{0}"), state.Match.Groups[1].Value.Trim());
+								base.SendClusterMessage(cluster, member, mentions.ToString(), null, true, true);
+								mentions.Clear();
 								count = 0;
 								// Sleeps three seconds between batches on the calling thread, so
 								// this command blocks the thread for that long per full batch.
@@ -936,10 +936,10 @@ namespace Tallenor.Qqunguanjia
 						}
 						// When the member count is an exact multiple of 100, or zero, the builder
 						// is empty here and the 0a9 reply is returned.
-						if (stringBuilder5.Length > 0)
+						if (mentions.Length > 0)
 						{
-							stringBuilder5.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("艾特完成,消息:{0}"), state.Match.Groups[1].Value.Trim());
-							result = stringBuilder5.ToString();
+							mentions.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("艾特完成,消息:{0}"), state.Match.Groups[1].Value.Trim());
+							result = mentions.ToString();
 							return result;
 						}
 						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("0a9");
@@ -968,16 +968,15 @@ namespace Tallenor.Qqunguanjia
 						// Any earlier snapshot selected by context.IsClusterRecord is removed, so
 						// only the new snapshot of this kind stays in PendingKicks.
 						PendingKicks.RemoveAll(context.IsClusterRecord);
-						List<ClusterSnapshot> jieBan = PendingKicks;
-						ClusterSnapshot newJieBan = new ClusterSnapshot();
-						newJieBan.SetConfig(config);
-						newJieBan.SetCluster(cluster);
+						ClusterSnapshot newSnapshot = new ClusterSnapshot();
+						newSnapshot.SetConfig(config);
+						newSnapshot.SetCluster(cluster);
 						// The new snapshot is stamped 60 seconds ahead and holds this cluster, its
 						// config and the collected members for the later list, kick, cancel and
 						// mention commands.
-						newJieBan.SetSyncedAt(DateTime.Now.AddSeconds(60.0));
-						newJieBan.SetMembers(models.mems);
-						jieBan.Add(newJieBan);
+						newSnapshot.SetSyncedAt(DateTime.Now.AddSeconds(60.0));
+						newSnapshot.SetMembers(models.mems);
+						PendingKicks.Add(newSnapshot);
 						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0af"), models.mems.Count);
 						return result;
 					}

@@ -44,20 +44,20 @@ namespace Tallenor.Qqunguanjia
 
         private sealed class ClusterFilter
         {
-            public uint Mask;
+            public uint QQ;
             public ClusterContext Holder;
 
             internal bool Matches(dynamic t)
             {
                 // Both the cluster id and the group number must match; a match on only one is
                 // rejected.
-                return t.ClusterId == Holder.cluster.ExternalId && t.GroupId == Mask;
+                return t.ClusterId == Holder.cluster.ExternalId && t.GroupId == QQ;
             }
         }
 
         private sealed partial class ClusterMemberFilter
         {
-            public uint Hash;
+            public uint QQ;
             public ClusterContext Context;
         }
     }

@@ -35,9 +35,9 @@ namespace Tallenor.Qqunguanjia
         {
             public ClusterMember Target;
 
-            internal bool MatchesQq(ClusterMember t1)
+            internal bool MatchesQq(ClusterMember member)
             {
-                return t1.QQ == Target.QQ;
+                return member.QQ == Target.QQ;
             }
         }
 

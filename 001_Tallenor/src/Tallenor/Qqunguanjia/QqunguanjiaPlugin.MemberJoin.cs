@@ -50,11 +50,11 @@ namespace Tallenor.Qqunguanjia
                     ClusterFilter filter = new ClusterFilter();
                     filter.Holder = context;
                     uint qq = uint.Parse(M.Groups[2].Value);
-                    filter.Mask = qq;
-                    dynamic cm2 = PendingMembers.FirstOrDefault(filter.Matches);
-                    if (cm2 != null)
+                    filter.QQ = qq;
+                    dynamic sleeper = PendingMembers.FirstOrDefault(filter.Matches);
+                    if (sleeper != null)
                     {
-                        PendingMembers.Remove(cm2);
+                        PendingMembers.Remove(sleeper);
                         RemoveMember(cluster.ExternalId, qq, false, true);
                         return TallenorLanguage.GetLang("已向其发送道歉请求.");
                     }
@@ -68,13 +68,13 @@ namespace Tallenor.Qqunguanjia
                     ClusterMemberFilter memberFilter = new ClusterMemberFilter();
                     memberFilter.Context = context;
                     uint qq = uint.Parse(M.Groups[2].Value);
-                    memberFilter.Hash = qq;
+                    memberFilter.QQ = qq;
                     if (qq != ClusterMember.QQ)
                     {
-                        dynamic cm2 = PendingMembers.FirstOrDefault(memberFilter.MatchesMember);
-                        if (cm2 != null)
+                        dynamic sleeper = PendingMembers.FirstOrDefault(memberFilter.MatchesMember);
+                        if (sleeper != null)
                         {
-                            PendingMembers.Remove(cm2);
+                            PendingMembers.Remove(sleeper);
                             return TallenorLanguage.GetLang("已向其发送道歉请求.");
                         }
                     }
@@ -170,18 +170,18 @@ namespace Tallenor.Qqunguanjia
             {
                 if (member.QQ != User.QQ)
                 {
-                    string s1 = null;
+                    string hello = null;
                     //群内欢迎
                     if (!string.IsNullOrWhiteSpace(config.HelloMsg))
                     {
-                        s1 = ExpandTemplate(config, config.HelloMsg, cluster, member, welcomer);
-                        SendClusterMessage(cluster, member, s1, null, true, true);
+                        hello = ExpandTemplate(config, config.HelloMsg, cluster, member, welcomer);
+                        SendClusterMessage(cluster, member, hello, null, true, true);
                     }
                     //临时会话欢迎
                     if (!string.IsNullOrWhiteSpace(config.HelloTempMsg))
                     {
-                        s1 = ExpandTemplate(config, config.HelloTempMsg, cluster, member, welcomer);
-                        SendTempMessage(cluster.ExternalId, member.QQ, s1, null);
+                        hello = ExpandTemplate(config, config.HelloTempMsg, cluster, member, welcomer);
+                        SendTempMessage(cluster.ExternalId, member.QQ, hello, null);
                     }
                     //发送邮件
                     if (!string.IsNullOrWhiteSpace(config.HelloEmail))
@@ -209,8 +209,8 @@ namespace Tallenor.Qqunguanjia
                     //修改名片
                     if (!string.IsNullOrWhiteSpace(config.ModifyCard))
                     {
-                        string s2 = ExpandTemplate(config, config.ModifyCard, cluster, member, welcomer);
-                        ModifyMemberCard(cluster.ExternalId, member.QQ, s2);
+                        string card = ExpandTemplate(config, config.ModifyCard, cluster, member, welcomer);
+                        ModifyMemberCard(cluster.ExternalId, member.QQ, card);
                     }
                     return true;
                 }

@@ -324,15 +324,15 @@ namespace Tallenor.Qqunguanjia
 
             #region 违禁词
 
-            // Each section returns when flag is true, so flag is always false when the next
+            // Each section returns when matched is true, so matched is always false when the next
             // section starts.
-            bool flag = false;
+            bool matched = false;
             if (!string.IsNullOrWhiteSpace(cc.KeywordsKickout))
             {
                 try
                 {
                     // The keyword setting is tried as a regular expression first.
-                    flag = Regex.IsMatch(msg, cc.KeywordsKickout, RegexOptions.IgnoreCase);
+                    matched = Regex.IsMatch(msg, cc.KeywordsKickout, RegexOptions.IgnoreCase);
                 }
                 catch
                 {
@@ -343,13 +343,13 @@ namespace Tallenor.Qqunguanjia
                     {
                         if (msg.Contains(item))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag == true)
+            if (matched)
             {
                 base.RemoveMember(cluster.ExternalId, cm.QQ, false, true);
                 // The removal is recorded as a warning entry together with the offending message.
@@ -374,7 +374,7 @@ namespace Tallenor.Qqunguanjia
             {
                 try
                 {
-                    flag = Regex.IsMatch(msg, cc.SleepKeywords, RegexOptions.IgnoreCase);
+                    matched = Regex.IsMatch(msg, cc.SleepKeywords, RegexOptions.IgnoreCase);
                 }
                 catch
                 {
@@ -383,13 +383,13 @@ namespace Tallenor.Qqunguanjia
                     {
                         if (msg.Contains(item))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag == true)
+            if (matched)
             {
                 res = ExpandTemplate(cc, cc.SleepMsg, cluster, cm, null);
                 SilenceEvent<uint, uint, DateTime, string> info = new SilenceEvent<uint, uint, DateTime, string>(cluster.ExternalId, cm.QQ, DateTime.Now, msg);
@@ -411,7 +411,7 @@ namespace Tallenor.Qqunguanjia
             {
                 try
                 {
-                    flag = Regex.IsMatch(msg, cc.KeywordsSilence, RegexOptions.IgnoreCase);
+                    matched = Regex.IsMatch(msg, cc.KeywordsSilence, RegexOptions.IgnoreCase);
                 }
                 catch
                 {
@@ -420,13 +420,13 @@ namespace Tallenor.Qqunguanjia
                     {
                         if (msg.Contains(item))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag == true)
+            if (matched)
             {
                 // This path stores a warning but leaves e.Cancel unset, unlike the other branches.
                 base.Silenced(cluster.ExternalId, cm.QQ, (uint)cc.KeywordsSilenceTime);
@@ -447,7 +447,7 @@ namespace Tallenor.Qqunguanjia
             {
                 try
                 {
-                    flag = Regex.IsMatch(msg, cc.KeywordsWarn, RegexOptions.IgnoreCase);
+                    matched = Regex.IsMatch(msg, cc.KeywordsWarn, RegexOptions.IgnoreCase);
                 }
                 catch
                 {
@@ -456,13 +456,13 @@ namespace Tallenor.Qqunguanjia
                     {
                         if (msg.Contains(item))
                         {
-                            flag = true;
+                            matched = true;
                             break;
                         }
                     }
                 }
             }
-            if (flag == true)
+            if (matched)
             {
                 // cnt + 1 is the number of the current offence.
                 long cnt = ClusterRepository.QueryFirstLong(cluster.ExternalId, cm.QQ);
