@@ -30,13 +30,13 @@ namespace QiushibaikeConfigUi
         private ColumnHeader colCount;
         private ColumnHeader colCreator;
 
-		public ConfigForm(QiushibaikePlugin c)
+		public ConfigForm(QiushibaikePlugin plugin)
 		{
 			InitializeComponent();
-            this.plugin = c;
+            this.plugin = plugin;
 		}
 
-        private void Config_Load(object x, EventArgs y)
+        private void Config_Load(object sender, EventArgs e)
         {
             var config = plugin.config;
 
@@ -71,14 +71,14 @@ namespace QiushibaikeConfigUi
             nudSleep1.Value = config.SendSleep;
         } 
 
-        private void btnOK_Click(object x, EventArgs y)
+        private void btnOK_Click(object sender, EventArgs e)
         {
-            List<UInt32> eids = new List<uint>();
-            foreach (ListViewItem z in this.lv.CheckedItems)
+            List<UInt32> externalIds = new List<uint>();
+            foreach (ListViewItem item in this.lv.CheckedItems)
             {
                 // Column 0 holds the ID text written in Config_Load, so it parses back to the same
                 // value.
-                eids.Add(UInt32.Parse(z.SubItems[0].Text));
+                externalIds.Add(UInt32.Parse(item.SubItems[0].Text));
             }
             var times = new List<uint>();
             for (int i = 0; i < 24; i++)
@@ -91,7 +91,7 @@ namespace QiushibaikeConfigUi
 
             // The lists are replaced whole, and the config is saved before StartThread is called.
             var config = plugin.config;
-            config.ExternalIds = eids;
+            config.ExternalIds = externalIds;
             config.Times = times;
             config.SendSleep = nudSleep1.Value;
             config.DownSleep = nudSleep.Value;
@@ -107,33 +107,33 @@ namespace QiushibaikeConfigUi
         /// Tag keeps each column's sort direction. The first click sets it to true and then flips
         /// it, so the first sort passes false; each later click toggles it.
         /// </summary>
-        private void lv_ColumnClick(object x, ColumnClickEventArgs y)
+        private void lv_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            if (this.lv.Columns[y.Column].Tag == null)
+            if (this.lv.Columns[e.Column].Tag == null)
             {
-                this.lv.Columns[y.Column].Tag = true;
+                this.lv.Columns[e.Column].Tag = true;
             }
 
-            if ((bool)this.lv.Columns[y.Column].Tag)
+            if ((bool)this.lv.Columns[e.Column].Tag)
             {
-                this.lv.Columns[y.Column].Tag = false;
+                this.lv.Columns[e.Column].Tag = false;
             }
             else
             {
-                this.lv.Columns[y.Column].Tag = true;
+                this.lv.Columns[e.Column].Tag = true;
             }
 
             // The ID, member count and creator columns sort as numbers; the name column sorts as
             // text.
-            switch (y.Column)
+            switch (e.Column)
             {
                 case 0:
                 case 2:
                 case 3:
-                    this.lv.ListViewItemSorter = new ListViewSort(y.Column, this.lv.Columns[y.Column].Tag, SortType.Value);
+                    this.lv.ListViewItemSorter = new ListViewSort(e.Column, this.lv.Columns[e.Column].Tag, SortType.Value);
                     break;
                 default:
-                    this.lv.ListViewItemSorter = new ListViewSort(y.Column, this.lv.Columns[y.Column].Tag, SortType.String);
+                    this.lv.ListViewItemSorter = new ListViewSort(e.Column, this.lv.Columns[e.Column].Tag, SortType.String);
                     break;
             }
 
