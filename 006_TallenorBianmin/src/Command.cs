@@ -140,12 +140,12 @@ namespace Tallenor.Bianmin
         private static string GetChepaiInfo(string inputStr)
         {
             StringBuilder strResult = new StringBuilder();
-            string sPaiZhao, sHao, sChepai;
+            string province, provinceCode, number;
 
-            analysisChepai(inputStr, out sPaiZhao, out sHao, out sChepai);
+            analysisChepai(inputStr, out province, out provinceCode, out number);
             string URL = "http://m.cp.show.360.cn/cp.php?action=query";
 
-            string strContent = String.Format("province={0}&province_code={1}&info={2}", sPaiZhao, sHao, sChepai);
+            string strContent = String.Format("province={0}&province_code={1}&info={2}", province, provinceCode, number);
 
             byte[] bData = Encoding.UTF8.GetBytes(strContent);
             byte[] btResult;
@@ -188,22 +188,22 @@ namespace Tallenor.Bianmin
             return strResult.ToString().Trim();
         }
 
-        private static void analysisChepai(string Chepai, out string sHao, out string sPaiZhao,
-            out string sChepai)
+        private static void analysisChepai(string Chepai, out string province, out string provinceCode,
+            out string number)
         {
-            sHao = "京";
-            sPaiZhao = "12345";
-            sChepai = "沪A88888";
+            province = "京";
+            provinceCode = "12345";
+            number = "沪A88888";
             // Without spaces, the input is read by position. For "京A12345" that gives "京", "A" and
             // "12345". Characters past the seventh are ignored. Input of 3 to 6 characters makes
             // Substring throw, and the caller's catch turns that into the base reply.
             if (!Chepai.Contains(" "))
             {
-                sHao = Chepai[0].ToString();
+                province = Chepai[0].ToString();
                 if (Chepai.Length >= 2)
-                    sPaiZhao = Chepai[1].ToString();
+                    provinceCode = Chepai[1].ToString();
                 if (Chepai.Length >= 3)
-                    sChepai = Chepai.Substring(2, 5);
+                    number = Chepai.Substring(2, 5);
                 return;
             }
 
@@ -212,21 +212,21 @@ namespace Tallenor.Bianmin
             string[] strs = Chepai.Split(' ');
             if (strs.Length == 0)
             {
-                sHao = Chepai;
+                province = Chepai;
             }
 
             if (strs.Length >= 1)
             {
-                sHao = strs[0];
+                province = strs[0];
             }
             if (strs.Length >= 2)
             {
-                sPaiZhao = strs[1];
+                provinceCode = strs[1];
 
             }
             if (strs.Length >= 3)
             {
-                sChepai = strs[2];
+                number = strs[2];
             }
         }
     }
@@ -259,8 +259,8 @@ namespace Tallenor.Bianmin
         private static string QueryJSONData(string realBianma)
         {
 
-            var http012 = new HttpWebClient();
-            var data = http012.DownloadData(@"http://sj.qq.com/myapp/appapi.htm?metho=getappinfo&pname=index&packageName=" + realBianma);
+            var client = new HttpWebClient();
+            var data = client.DownloadData(@"http://sj.qq.com/myapp/appapi.htm?metho=getappinfo&pname=index&packageName=" + realBianma);
             string htmlResult = System.Text.Encoding.UTF8.GetString(data);
             StringBuilder strResult = new StringBuilder();
             // An empty reply gives "NODATA!". A reply with no result object gives an empty string.
@@ -284,7 +284,7 @@ namespace Tallenor.Bianmin
                 strResult.Append("NODATA!");
             }
 
-            http012.Dispose();
+            client.Dispose();
             return strResult.ToString().Trim();
         }
 
@@ -342,7 +342,7 @@ namespace Tallenor.Bianmin
         /// the life of the process. It is never refreshed. An empty match list also stays cached,
         /// so later calls skip the download and return the base reply.
         /// </summary>
-        static MatchCollection mChoulinkModel = null;
+        static MatchCollection cachedLinks = null;
         public raokoulingConfig()
         {
             Name = "绕口令";
@@ -362,29 +362,29 @@ namespace Tallenor.Bianmin
                 {
                 client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                 client.Headers.Add("Referer", "http://m.maps.show.360.cn/view_service.php?service_id=distance_cp");
-                if (mChoulinkModel == null)
+                if (cachedLinks == null)
                 {
                     var htmlResult = System.Text.Encoding.GetEncoding("GB2312").GetString(client.DownloadData(Url));
                     Regex reg = new Regex("<a href=\"(.+)\" target=_blank>(.+)</a></li>");
 
-                    mChoulinkModel = reg.Matches(htmlResult);
+                    cachedLinks = reg.Matches(htmlResult);
 
                 }
-                if (mChoulinkModel.Count > 0)
+                if (cachedLinks.Count > 0)
                 {
                     // A new Random is created per call and seeded from the clock.
                     Random rd = new Random();
                     // Next(Count) returns an index from 0 to Count - 1.
-                    var strIndex = mChoulinkModel[rd.Next(mChoulinkModel.Count)];
+                    var link = cachedLinks[rd.Next(cachedLinks.Count)];
 
                     // The captured href is resolved against the list page URL.
-                    byte[] bResult = client.DownloadData(new Uri(new Uri(Url), strIndex.Groups[1].Value));
+                    byte[] bResult = client.DownloadData(new Uri(new Uri(Url), link.Groups[1].Value));
                     client.Dispose();
-                    var htmlResult1 = System.Text.Encoding.GetEncoding("GB2312").GetString(bResult);
+                    var articleHtml = System.Text.Encoding.GetEncoding("GB2312").GetString(bResult);
 
                     // The captured text is a single line, because "." does not match a newline.
                     Regex regUrl = new Regex("绕口令菜单\\s+(.+)\\s+<a href=/gif/zhxsdh.htm target=_blank>");
-                    var data = regUrl.Match(htmlResult1);
+                    var data = regUrl.Match(articleHtml);
                     if (data.Success)
                     {
                         return data.Groups[1].Value.NoHTML().Trim();

@@ -11,15 +11,15 @@ namespace Tallenor.Bianmin
 		internal static Module module;
 	
 		[MethodImpl( MethodImplOptions.NoInlining )]
-		static internal void Load( Int32 typemdt )
+		static internal void Load( Int32 typeRow )
 		{
 			// Adding 0x02000000 makes a TypeDef metadata token. Each public static field then
 			// receives a delegate of that type.
-			Type type = module.ResolveType( 0x02000000 + typemdt );
-			foreach( FieldInfo fi in type.GetFields() )
+			Type type = module.ResolveType( 0x02000000 + typeRow );
+			foreach( FieldInfo field in type.GetFields() )
 			{
-				MethodInfo mi = (MethodInfo) module.ResolveMethod( fi.MetadataToken + 0x06000000 );
-				fi.SetValue( null, (MulticastDelegate) Delegate.CreateDelegate( type, mi ) );
+				MethodInfo method = (MethodInfo) module.ResolveMethod( field.MetadataToken + 0x06000000 );
+				field.SetValue( null, Delegate.CreateDelegate( type, method ) );
 			}
 		}
 

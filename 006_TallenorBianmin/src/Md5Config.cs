@@ -33,9 +33,9 @@ namespace Tallenor.Bianmin
 			
 			// Characters 8 through 23 of the 32-character digest form the conventional
 			// 16-character MD5.
-			string str2 = md5Result.Substring(8, 16);
+			string md5Result16 = md5Result.Substring(8, 16);
 			
-			return string.Format("你输入{0}的md5计算结果如下：\r\n32位计算结果：{1}\r\n16位计算结果：{2}", result, md5Result, str2);
+			return string.Format("你输入{0}的md5计算结果如下：\r\n32位计算结果：{1}\r\n16位计算结果：{2}", result, md5Result, md5Result16);
 		}
 	}
 }

@@ -38,17 +38,17 @@ namespace Tallenor.Bianmin
                 if (result.Success)
                 {
                     url = "https://baike.baidu.com/" + result.Groups[1].Value;
-                    var html2 = Encoding.UTF8.GetString(client.DownloadData(url));
+                    var articleHtml = Encoding.UTF8.GetString(client.DownloadData(url));
 
                     // The lookahead ends the summary at the first level-2 heading, and that
                     // heading is left out.
-                    Match match2 = Regex.Match(html2, "<div class=\"lemma-summary\" label-module=\"lemmaSummary\">(.*?)(?=<div class=\"para-title level-2\")", RegexOptions.IgnoreCase);
+                    Match summary = Regex.Match(articleHtml, "<div class=\"lemma-summary\" label-module=\"lemmaSummary\">(.*?)(?=<div class=\"para-title level-2\")", RegexOptions.IgnoreCase);
 
-                    if (match2.Success)
+                    if (summary.Success)
                     {
                         // <br/> and paragraph divs become newlines first, because ClearHTML would
                         // otherwise drop them along with the other tags.
-                        return match2.Groups[1].Value.Replace("<br/>", "\n").Replace("<div class=\"para\">", "\n").ClearHTML().ClearEmptyLine().Trim();
+                        return summary.Groups[1].Value.Replace("<br/>", "\n").Replace("<div class=\"para\">", "\n").ClearHTML().ClearEmptyLine().Trim();
                     }
                 }
 

@@ -30,10 +30,10 @@ namespace Tallenor.Bianmin
 					// the regex then takes everything after 'value': as the JSON to deserialize.
 					ret = ret.SubstringByTag("var searchResultAndChannel = {","}\ndefine(");
 					ret = ret.Trim();
-					var m2 = Regex.Match(ret,@"^.*?'value'\:(.*)$");
-					if(m2.Success)
+					var valueMatch = Regex.Match(ret,@"^.*?'value'\:(.*)$");
+					if(valueMatch.Success)
 					{
-						var j = JSON.Deserialize<jsonRet>(m2.Groups[1].Value);
+						var j = JSON.Deserialize<jsonRet>(valueMatch.Groups[1].Value);
 						// Any missing level of the result, or an empty list, counts as no result
 						// and falls through to the base reply.
 						if(j != null && j.data != null && j.data.softList != null && j.data.softList.list != null && j.data.softList.list.Count > 0){
