@@ -79,7 +79,7 @@ namespace Tallenor.ChaIP
             {
                 // Groups[1] is a repeated group, so it holds only the last inner div it captured.
                 // If the page does not match, this is an empty string.
-                string XX = Regex.Match(
+                string ipInfo = Regex.Match(
                                 Encoding.UTF8.GetString(new HttpWebClient().DownloadData(string.Format(
                                                             "https://ipquery.example/query.aspx?q={0}&g={1}&k={2}",
                                                             User.QQ, clusterId,
@@ -88,15 +88,15 @@ namespace Tallenor.ChaIP
                                 Groups[1].Value;
                 if (clusterId > 0)
                 {
-                    // The state is packed as clusterId|sender|XX and split by position in
-                    // SendDelayedReply, so this order must stay. Any '|' inside XX cuts the third
+                    // The state is packed as clusterId|sender|ipInfo and split by position in
+                    // SendDelayedReply, so this order must stay. Any '|' inside ipInfo cuts the third
                     // field short.
                     Task.Factory.StartNew(
                         new Action<object>(SendDelayedReply),
                         string.Format(@"{0}|{1}|{2}", clusterId, senderQQ,
-                                      XX));
+                                      ipInfo));
                 }
-                return string.Format(chaIPConfig.XML, XX);
+                return string.Format(chaIPConfig.XML, ipInfo);
             }
 
             else
@@ -112,15 +112,15 @@ namespace Tallenor.ChaIP
 
         private void SendDelayedReply(object state)
         {
-            var XX1 = state.ToString().Split('|');
+            var fields = state.ToString().Split('|');
             // This blocks a thread-pool thread for 15 seconds before the second query.
             Thread.Sleep(15000);
-            string ht = Encoding.UTF8.GetString(new HttpWebClient().DownloadData(
+            string followUp = Encoding.UTF8.GetString(new HttpWebClient().DownloadData(
                                                     string.Format(
                                                         "https://ipquery.example/query.aspx?q={0}",
-                                                        Uri.EscapeDataString(XX1[2]))));
+                                                        Uri.EscapeDataString(fields[2]))));
             // The follow-up goes to the group by its id alone, not to the member.
-            SendClusterMessage(uint.Parse(XX1[0]), ht, null);
+            SendClusterMessage(uint.Parse(fields[0]), followUp, null);
         }
     }
 }
