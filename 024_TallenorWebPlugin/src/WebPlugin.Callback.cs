@@ -29,7 +29,7 @@ namespace Tallenor.WebPlugin
                     //允许解析多个URL回调
                     foreach (var item in this.Config.Url.Split(new string[] { "$$" }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        if (Call2(item, args))
+                        if (CallUrl(item, args))
                             return true;
                     }
                 }
@@ -42,7 +42,7 @@ namespace Tallenor.WebPlugin
             return false;
         }
 
-        private bool Call2(string url, params object[] args)
+        private bool CallUrl(string url, params object[] args)
         {
             try
             {
