@@ -42,7 +42,7 @@ namespace ClusterStorage
 				using (ClusterRepository db = new ClusterRepository())
 				{
 					Version version;
-					Version version2;
+					Version upgradeVersion;
 					if (!((DapperExtensions.TableExists(db.Conn, "_history")))){
 						db.Conn.Execute(
 							"CREATE TABLE [_history]  (   [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,   [Ver] nvarchar(4000)  ) ; Insert Into _history Values (1,'0.0.0.0') ");
@@ -68,8 +68,8 @@ namespace ClusterStorage
 					// Only row 1 of _history is read; its Ver string must parse as a Version, or
 					// the type initializer throws and the class cannot be used.
 					version = new Version(db.Conn.Get<Dapper._history>(1L).Ver);
-					version2 = new Version("1.1.1606.01");
-					if (((version < version2))){
+					upgradeVersion = new Version("1.1.1606.01");
+					if (((version < upgradeVersion))){
 						db.Conn.Execute(
 							"CREATE TABLE [configdescript] (   [Id] bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,   [ExternalId] bigint NOT NULL DEFAULT((0)),  [ConfigJSON] ntext NULL DEFAULT(NULL)) ;");
 						DapperExtensions.GetAll<ClusterConfig>(db.Conn).ToList()
@@ -84,7 +84,7 @@ namespace ClusterStorage
 									         "\"Tags\":[\"$1\"],\"$2\":$3}");
 								         DapperExtensions.Update(db.Conn, config);
 							         });
-						db.Conn.Execute("Update _history Set Ver=@ver Where Id=1", new { ver = version2.ToString() });
+						db.Conn.Execute("Update _history Set Ver=@ver Where Id=1", new { ver = upgradeVersion.ToString() });
 					}
 					clusterConfigs = (from _ in DapperExtensions.GetAll<ClusterConfig>(db.Conn)
 								  select _).ToList();

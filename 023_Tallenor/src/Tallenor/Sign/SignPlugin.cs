@@ -243,9 +243,9 @@ namespace Tallenor.Sign
                                         break;
                                     case "随机奖励积分数量":
                                         if (gConfig.OnlyAdminEdit && !Config.AdminQQs.Contains(QQ)) break;
-                                        var ns1 = match1.Groups[2].Value.Trim().Split("-".ToCharArray());
-                                        signConfig.RndMin = int.Parse(ns1[0]);
-                                        signConfig.RndMax = int.Parse(ns1[1]);
+                                        var bounds = match1.Groups[2].Value.Trim().Split("-".ToCharArray());
+                                        signConfig.RndMin = int.Parse(bounds[0]);
+                                        signConfig.RndMax = int.Parse(bounds[1]);
                                         break;
                                     case "Top":
                                         signConfig.Top = int.Parse(match1.Groups[2].Value.Trim());
@@ -555,9 +555,9 @@ namespace Tallenor.Sign
                                     break;
                                 case "随机奖励积分数量":
                                     if (gConfig.OnlyAdminEdit && !Config.AdminQQs.Contains(uin)) break;
-                                    var ns1 = match1.Groups[2].Value.Trim().Split("-".ToCharArray());
-                                    signConfig.RndMin = int.Parse(ns1[0]);
-                                    signConfig.RndMax = int.Parse(ns1[1]);
+                                    var bounds = match1.Groups[2].Value.Trim().Split("-".ToCharArray());
+                                    signConfig.RndMin = int.Parse(bounds[0]);
+                                    signConfig.RndMax = int.Parse(bounds[1]);
                                     break;
                                 case "Top":
                                     signConfig.Top = int.Parse(match1.Groups[2].Value.Trim());
@@ -648,9 +648,9 @@ namespace Tallenor.Sign
             // switched on or configured. Nothing below runs while Status is false.
             if (!signConfig.Status) return;
             DateTime now = DateTime.Now;
-            // D is today at midnight. Sign uses it to tell "yesterday", and the leaderboard
+            // today is the current date at midnight. Sign uses it to tell "yesterday", and the leaderboard
             // queries below use it as a cutoff.
-            DateTime D = new DateTime(now.Year, now.Month, now.Day);
+            DateTime today = new DateTime(now.Year, now.Month, now.Day);
             var clustersign = ClusterRepository.GetClusterSign(e.Cluster.ExternalId, e.ClusterMember.QQ);
             var sendhello = false;
             // A member with no record is created with one message counted, and gets a hello as
@@ -709,7 +709,7 @@ namespace Tallenor.Sign
             //it's first time to sign it ?
             if (signConfig.FirstSign && sendhello)
             {
-                Sign(e, signConfig, now, D, clustersign);
+                Sign(e, signConfig, now, today, clustersign);
             }
             else
             {
@@ -754,7 +754,7 @@ namespace Tallenor.Sign
                         else
                         {
                             //可以签到
-                            Sign(e, signConfig, now, D, clustersign);
+                            Sign(e, signConfig, now, today, clustersign);
                         }
 
                     }
@@ -820,7 +820,7 @@ namespace Tallenor.Sign
             }
             else if (e.Message.Trim().Equals(signConfig.Lang13))
             {
-                var users = ClusterRepository.GetClusterSignsBefore(e.Cluster.ExternalId, signConfig.Top, D);
+                var users = ClusterRepository.GetClusterSignsBefore(e.Cluster.ExternalId, signConfig.Top, today);
                 var ret = GetSign(signConfig.Lang14, users, signConfig);
                 SendClusterMessage(e.Cluster, e.ClusterMember, ret);
                 e.Cancel = true;
@@ -867,7 +867,7 @@ namespace Tallenor.Sign
         /// an early-bird factor; all of clustersign's check-in counters are updated in memory, and
         /// the caller saves them.
         /// </summary>
-        void Sign(ReceiveClusterIMQQEventArgs e, ConfigObj config, DateTime now, DateTime D, ClusterSign clustersign)
+        void Sign(ReceiveClusterIMQQEventArgs e, ConfigObj config, DateTime now, DateTime today, ClusterSign clustersign)
         {
             // Max is exclusive: Min 5 and Max 20 give 5 to 19. Next throws when Min is greater
             // than Max.
@@ -877,7 +877,7 @@ namespace Tallenor.Sign
             // The streak continues only when the last check-in was exactly yesterday by calendar
             // date. The factor uses Continue before it is incremented: with Add 10 and Continue 2,
             // add is 1.1² = 1.21. A gap of one day or more resets Continue to 1 with factor 1.
-            if (clustersign.LastSignTime.HasValue && new DateTime(clustersign.LastSignTime.Value.Year, clustersign.LastSignTime.Value.Month, clustersign.LastSignTime.Value.Day) == D.AddDays(-1))
+            if (clustersign.LastSignTime.HasValue && new DateTime(clustersign.LastSignTime.Value.Year, clustersign.LastSignTime.Value.Month, clustersign.LastSignTime.Value.Day) == today.AddDays(-1))
             {
                 add = Math.Pow((1 + config.Add / 100.0d), clustersign.Continue);
                 clustersign.Continue++;
@@ -890,18 +890,18 @@ namespace Tallenor.Sign
             // count is treated as the number of check-ins so far today. The first Begin members
             // get the bonus: with Begin 3 and BeginExtCredits 50, ranks 1 to 3 get a 1.5 factor.
             // count + 1 is reported as the rank.
-            var count = ClusterRepository.GetLatestSignId(e.Cluster.ExternalId, D);
+            var count = ClusterRepository.GetLatestSignId(e.Cluster.ExternalId, today);
             if (count < config.Begin)
             {
                 addbegin = (1 + config.BeginExtCredits / 100.0d);
             }
             // The cast truncates. num 10 × 1.21 × 1.5 = 18.15, which gives 18 credits.
             long v = (long)(num * (add * addbegin));
-            var nn = TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, config.Type, v);
+            var balance = TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, config.Type, v);
 
             // The month comparison must run before LastSignTime is overwritten at the assignment
             // below. After that it would always match the current month.
-            if (clustersign.LastSignTime.HasValue && clustersign.LastSignTime.Value.Year == D.Year && clustersign.LastSignTime.Value.Month == D.Month)
+            if (clustersign.LastSignTime.HasValue && clustersign.LastSignTime.Value.Year == today.Year && clustersign.LastSignTime.Value.Month == today.Month)
                 clustersign.MonthSignCount++;
             else
                 clustersign.MonthSignCount = 1;
@@ -918,7 +918,7 @@ namespace Tallenor.Sign
             // The second pass fills #获得签到积分# from the value UpdateExtcredits returned. The
             // remaining tags are then replaced with this check-in's own figures, formatted to two
             // decimals.
-            ret = ReplaceTags(ret, config, nn);
+            ret = ReplaceTags(ret, config, balance);
             ret = ret.Replace("#消息#", e.Message).Replace("#排名#", (count + 1).ToString()).Replace("#签到增加#", add.ToString("0.00")).Replace("#赠送增加#", addbegin.ToString("0.00"));
             SendClusterMessage(e.Cluster, e.ClusterMember, ret);
         }
