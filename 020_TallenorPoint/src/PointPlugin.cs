@@ -81,7 +81,7 @@ namespace Tallenor.Point
             }
         }
 
-        private string Ordery(uint gourpId, uint qq, string message)
+        private string Ordery(uint groupId, uint qq, string message)
         {
             #region 管理员操作
             // Admin commands are matched before the enabled-group check, so they work in any group
@@ -108,7 +108,7 @@ namespace Tallenor.Point
                 {
                     var at = Util.ToUintList(message);
                     if (at.Count == 0)
-                        at.Add(gourpId);
+                        at.Add(groupId);
                     // Ids already in the list are skipped so it holds no duplicates.
                     at.ForEach(o => { if (!this.config.ExternalIds.Contains(o)) this.config.ExternalIds.Add(o); });
                     this.config.Save();
@@ -119,7 +119,7 @@ namespace Tallenor.Point
                 {
                     var at = Util.ToUintList(message);
                     if (at.Count == 0)
-                        at.Add(gourpId);
+                        at.Add(groupId);
                     at.ForEach(o => this.config.ExternalIds.Remove(o));
                     this.config.Save();
                     return TallenorLanguage.GetLang("操作成功。");
@@ -129,7 +129,7 @@ namespace Tallenor.Point
 
             // An id of 1 in ExternalIds turns on every group and private chat. Private messages
             // arrive with group id 0, so without it they reach only the admin commands.
-            if (!this.config.ExternalIds.Contains(1) && !this.config.ExternalIds.Contains(gourpId))
+            if (!this.config.ExternalIds.Contains(1) && !this.config.ExternalIds.Contains(groupId))
                 return null;
 
             if (!string.IsNullOrWhiteSpace(this.config.GetMoneyCmd) && this.config.GetMoneyCmd == message)
@@ -138,7 +138,7 @@ namespace Tallenor.Point
             if (!string.IsNullOrWhiteSpace(this.config.GetPointCmd) && this.config.GetPointCmd == message)
             {
                 var reply = this.config.GetPointReply;
-                var extcred = Dapper.TallenorDb.GetExtcredits(gourpId, qq);
+                var extcred = Dapper.TallenorDb.GetExtcredits(groupId, qq);
                 for (int i = 0; i < 10; i++)
                     reply = reply.Replace("[积分" + i + "]", extcred.Get(i).ToString());
                 return reply;
@@ -184,7 +184,7 @@ namespace Tallenor.Point
                             // The balance is debited before the points are credited. Both calls
                             // are separate, with no shared transaction.
                             var newMoney = Dapper.TallenorDb.UpdateQQPay(qq, -1 * money);
-                            var newPoint = Dapper.TallenorDb.UpdateExtcredits(gourpId, qq, cee, point);
+                            var newPoint = Dapper.TallenorDb.UpdateExtcredits(groupId, qq, cee, point);
                             return string.Format(this.config.PayPointReply, money, point, cetype, newMoney, newPoint);
                         }
                         else
@@ -208,7 +208,7 @@ namespace Tallenor.Point
                     {
                         var num = long.Parse(match.Groups["num"].Value);
 
-                        var extcred = Dapper.TallenorDb.GetExtcredits(gourpId, qq);
+                        var extcred = Dapper.TallenorDb.GetExtcredits(groupId, qq);
 
                         // The balance is checked against toCetype, which is the kind that gets
                         // debited, while the credited kind is fromCetype; the group names read the
@@ -229,15 +229,15 @@ namespace Tallenor.Point
 
                             // The fee is taken before the rate is applied, and the cast truncates,
                             // so fractional points are dropped.
-                            var num2 = (long)((num - fee) * rate);
+                            var credited = (long)((num - fee) * rate);
 
-                            Dapper.TallenorDb.UpdateExtcredits(gourpId, qq, toCetype, -1 * num, fromCetype, num2);
+                            Dapper.TallenorDb.UpdateExtcredits(groupId, qq, toCetype, -1 * num, fromCetype, credited);
 
                             // The balances in the reply come from the snapshot read earlier,
                             // adjusted by hand, not from the update's result.
                             return string.Format(this.config.ConvertReply, 
-                                num, match.Groups["toCetype"].Value, num2, match.Groups[TallenorLanguage.GetLang("fromCetype")].Value
-                                , extcred.Get(toCetype) - num, extcred.Get(fromCetype) + num2, fee);
+                                num, match.Groups["toCetype"].Value, credited, match.Groups[TallenorLanguage.GetLang("fromCetype")].Value
+                                , extcred.Get(toCetype) - num, extcred.Get(fromCetype) + credited, fee);
                         }
                         else
                         {
@@ -260,7 +260,7 @@ namespace Tallenor.Point
 
                     var num = long.Parse(match.Groups["num"].Value);
 
-                    var extcred = Dapper.TallenorDb.GetExtcredits(gourpId, qq);
+                    var extcred = Dapper.TallenorDb.GetExtcredits(groupId, qq);
 
                     if (extcred.Get(cee) >= num && num > 0)
                     {
@@ -270,15 +270,15 @@ namespace Tallenor.Point
                         if (fee == 0 && this.config.TransferFee[cee] != 0)
                             fee = 1;
 
-                        var num2 = num - fee;
+                        var received = num - fee;
 
                         // The sender's remaining balance is the return value of this update.
-                        var currMoney = Dapper.TallenorDb.UpdateExtcredits(gourpId, qq, cee, -1 * num);
+                        var currMoney = Dapper.TallenorDb.UpdateExtcredits(groupId, qq, cee, -1 * num);
 
-                        var toMoney = Dapper.TallenorDb.UpdateExtcredits(gourpId, toQq, cee, num2);
+                        var toMoney = Dapper.TallenorDb.UpdateExtcredits(groupId, toQq, cee, received);
 
                         return string.Format(this.config.TransferReply,
-                            num, match.Groups["cee"].Value, fee, currMoney, toQq, num2, toMoney, toQq);
+                            num, match.Groups["cee"].Value, fee, currMoney, toQq, received, toMoney, toQq);
                     }
                     else
                     {
@@ -295,12 +295,12 @@ namespace Tallenor.Point
                 {
                     var cee = base.Config.ExtcreditsType.IndexOf(match.Groups["cee"].Value);
 
-                    var toGourpId = uint.Parse(match.Groups["g"].Value);
+                    var toGroupId = uint.Parse(match.Groups["g"].Value);
                     var toQq = uint.Parse(match.Groups["qq"].Value);
 
                     var num = long.Parse(match.Groups["num"].Value);
 
-                    var extcred = Dapper.TallenorDb.GetExtcredits(gourpId, qq);
+                    var extcred = Dapper.TallenorDb.GetExtcredits(groupId, qq);
 
                     if (extcred.Get(cee) >= num && num > 0)
                     {
@@ -308,16 +308,16 @@ namespace Tallenor.Point
                         if (fee == 0 && this.config.QunTransferFee[cee] != 0)
                             fee = 1;
 
-                        var num2 = num - fee;
+                        var received = num - fee;
 
-                        var currMoney = Dapper.TallenorDb.UpdateExtcredits(gourpId, qq, cee, -1 * num);
+                        var currMoney = Dapper.TallenorDb.UpdateExtcredits(groupId, qq, cee, -1 * num);
 
                         // The receiver is credited in the target group from the message, not in
                         // the sender's group.
-                        var toMoney = Dapper.TallenorDb.UpdateExtcredits(toGourpId, toQq, cee, num2);
+                        var toMoney = Dapper.TallenorDb.UpdateExtcredits(toGroupId, toQq, cee, received);
 
                         return string.Format(this.config.QunTransferReply, 
-                            num, match.Groups["cee"].Value, fee, currMoney, toGourpId, toQq, num2, toMoney);
+                            num, match.Groups["cee"].Value, fee, currMoney, toGroupId, toQq, received, toMoney);
                     }
                     else
                     {
