@@ -62,26 +62,26 @@ namespace Tallenor.Card
         {
             // The name must match a whole entry name: "邀请" does not match "邀请码----". With
             // duplicate names, the first entry is sold.
-            var ci = config.Card.IndexOf("\n" + msg + "----");
-            if (ci >= 0)
+            var start = config.Card.IndexOf("\n" + msg + "----");
+            if (start >= 0)
             {
-                // Starting at ci + 1 skips this entry's own leading marker, so the match ends at
+                // Starting at start + 1 skips this entry's own leading marker, so the match ends at
                 // the next one.
-                var ci2 = config.Card.IndexOf("\n", ci + 1);
-                if (ci2 > ci)
+                var end = config.Card.IndexOf("\n", start + 1);
+                if (end > start)
                 {
-                    var se = config.Card.Substring(ci, ci2 - ci).Split(new string[] { "----" }, StringSplitOptions.RemoveEmptyEntries);
-                    // se[0] is "\nname". Parse throws if the price text is not a number.
-                    decimal price = decimal.Parse(se[1]);
-                    string card = se[2].Trim().Replace("[换行]", "\r\n");
+                    var fields = config.Card.Substring(start, end - start).Split(new string[] { "----" }, StringSplitOptions.RemoveEmptyEntries);
+                    // fields[0] is "\nname". Parse throws if the price text is not a number.
+                    decimal price = decimal.Parse(fields[1]);
+                    string card = fields[2].Trim().Replace("[换行]", "\r\n");
 
-                    var v = Dapper.TallenorDb.GetQQPay(qq);
-                    if (v.Money >= price)
+                    var pay = Dapper.TallenorDb.GetQQPay(qq);
+                    if (pay.Money >= price)
                     {
                         // Charge, cut the entry and save before sending, so the same code is never
                         // sold twice. The cut keeps the next entry's leading marker.
                         Dapper.TallenorDb.UpdateQQPay(qq, -price);
-                        config.Card = config.Card.Remove(ci, ci2 - ci);
+                        config.Card = config.Card.Remove(start, end - start);
                         config.Save();
                         if (config.Mail)
                         {

@@ -104,13 +104,13 @@ CREATE TABLE Cards
                     if (extIds == null)
                     {
                         // The report is built from the cache before deleting.
-                        ClusterList.ForEach(ct1 => sb.AppendFormat("  {0}, {1:G}, {2}\r\n", ct1, ct1.EndTime, ct1.Comments));
+                        ClusterList.ForEach(c => sb.AppendFormat("  {0}, {1:G}, {2}\r\n", c, c.EndTime, c.Comments));
                         cnt = db.Conn.Execute("delete from Cards");
                         ClusterList = new List<ClusterTime>();
                     }
                     else
                     {
-                        ClusterList.Where(ct => extIds.Contains(ct.ExternalId)).ToList().ForEach(ct1 => sb.AppendFormat("  {0}, {1:G}, {2}\r\n", ct1, ct1.EndTime, ct1.Comments));
+                        ClusterList.Where(ct => extIds.Contains(ct.ExternalId)).ToList().ForEach(c => sb.AppendFormat("  {0}, {1:G}, {2}\r\n", c, c.EndTime, c.Comments));
                         // Dapper expands "in @ids" into one parameter per id.
                         cnt = db.Conn.Execute("delete from Cards where ExternalId in @ids", new { ids = extIds });
                         ClusterList.RemoveAll(t => extIds.Contains(t.ExternalId));
