@@ -62,8 +62,8 @@ QQ：{1}
                 }
                 var price = Config.Money * 1;
                 if (!isAdmin) {
-                    var myqq = Dapper.TallenorDb.GetQQPay(qq);
-                    if (myqq.Money < price) {
+                    var pay = Dapper.TallenorDb.GetQQPay(qq);
+                    if (pay.Money < price) {
                         return Config.NoMoneyReply;
                     }
                 }
@@ -71,7 +71,7 @@ QQ：{1}
                     Config.Admin, Config.Password, acceptedQQ);
                 string ret = Encoding.UTF8.GetString(new WebClient().DownloadData(url));
                 if (!isAdmin && !String.IsNullOrWhiteSpace(ret) && ret.Contains("充值成功")) {
-                    Dapper.TallenorDb.UpdateQQPay((Int64)qq, -price);
+                    Dapper.TallenorDb.UpdateQQPay(qq, -price);
                 }
                 return ret;
             }
@@ -84,8 +84,8 @@ QQ：{1}
                 }
                 var price = Config.Money * count;
                 if (!isAdmin) {
-                    var myqq = Dapper.TallenorDb.GetQQPay(qq);
-                    if (myqq.Money < price) {
+                    var pay = Dapper.TallenorDb.GetQQPay(qq);
+                    if (pay.Money < price) {
                         return Config.NoMoneyReply;
                     }
                 }
@@ -93,7 +93,7 @@ QQ：{1}
                     Config.Admin, Config.Password, acceptedQQ, count);
                 string ret = Encoding.UTF8.GetString(new WebClient().DownloadData(url));
                 if (!isAdmin && !String.IsNullOrWhiteSpace(ret) && ret.Contains("充值成功")) {
-                    Dapper.TallenorDb.UpdateQQPay((Int64)qq, -price);
+                    Dapper.TallenorDb.UpdateQQPay(qq, -price);
                 }
                 return ret;
             }
