@@ -124,44 +124,44 @@ namespace Tallenor.ChangeCard
                 {
                     // Each non-empty line after the prefix is read as "key=value". Lines without
                     // '=' and unknown keys are skipped, so a bad line never stops the others.
-                    e.Message.Substring(5).Trim().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(u =>
+                    e.Message.Substring(5).Trim().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(line =>
                     {
-                        if (!string.IsNullOrWhiteSpace(u))
+                        if (!string.IsNullOrWhiteSpace(line))
                         {
                             // Splits at the first '=' only, so a value may contain '='. For
                             // example "警告消息=a=b" sets the warning to "a=b".
-                            var table = u.Trim().Split(new[] { '=' }, 2);
+                            var table = line.Trim().Split(new[] { '=' }, 2);
                             if (table != null && table.Length == 2)
                             {
-                                var pn = table[0].Trim();
+                                var key = table[0].Trim();
                                 // A literal backslash-n typed in chat becomes a real line break in
                                 // the stored text.
-                                var pv = table[1].Trim().Replace("\\n", "\n");
+                                var value = table[1].Trim().Replace("\\n", "\n");
                                 // A value written as two double quotes stores an empty string,
                                 // which turns the warning or kick step off.
-                                if (pv == "\"\"")
+                                if (value == "\"\"")
                                 {
-                                    pv = string.Empty;
+                                    value = string.Empty;
                                 }
-                                switch (pn)
+                                switch (key)
                                 {
                                     case "指令":
-                                        c.Cmd = pv;
+                                        c.Cmd = value;
                                         break;
                                     case "默认名片":
-                                        c.DefaultCard = pv;
+                                        c.DefaultCard = value;
                                         break;
                                     case "警告消息":
-                                        c.Warn = pv;
+                                        c.Warn = value;
                                         break;
                                     case "踢出消息":
-                                        c.Kickout = pv;
+                                        c.Kickout = value;
                                         break;
                                     case "白名单":
-                                        c.WhiteList = pv;
+                                        c.WhiteList = value;
                                         // White must be rebuilt here, because the name-change
                                         // check reads White and not WhiteList.
-                                        c.White = Util.StrToHashSet(pv);
+                                        c.White = Util.StrToHashSet(value);
                                         break;
                                     default:
                                         break;
