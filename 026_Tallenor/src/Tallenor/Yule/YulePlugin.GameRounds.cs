@@ -51,7 +51,7 @@ namespace Tallenor.Yule
       // Players are listed in order of member number so the result text does not depend on join
       // order. Each is paid or booked into Sum by SettleToubaoPlayer.
       var settle = new ToubaoSettleContext { Toubao = Toubao, EventArgs = e, ToubaoConfig = config, OutputBuilder = sb, Plugin = this };
-      Toubao.Player.OrderBy(s2 => s2.Member.QQ)
+      Toubao.Player.OrderBy(p => p.Member.QQ)
         .ToList()
         .ForEach(t =>
         {
@@ -72,50 +72,50 @@ namespace Tallenor.Yule
       Reply(e, sb.ToString());
     }
 
-    void tou(ReceiveClusterIMQQEventArgs a, ToubaoConfig config)
+    void tou(ReceiveClusterIMQQEventArgs e, ToubaoConfig config)
     {
 
       // Only one round per group may be open at a time.
-      Toubao e = toubaoGames.FirstOrDefault(t => t.Cluster.ExternalId == a.Cluster.ExternalId);
-      if (e != null)
+      Toubao round = toubaoGames.FirstOrDefault(t => t.Cluster.ExternalId == e.Cluster.ExternalId);
+      if (round != null)
       {
-        Reply(a, TallenorLanguage.GetLang("本群Toubao未结束"));
+        Reply(e, TallenorLanguage.GetLang("本群Toubao未结束"));
         return;
       }
 
       // The exact banking text selects a member-hosted round; any other trigger text makes the bot
       // the banker.
-      bool zuo = a.Message == TallenorLanguage.GetLang("做庄");
+      bool zuo = e.Message == TallenorLanguage.GetLang("做庄");
       // A MinExtcredits of zero or less switches off the balance check for banking.
       if (zuo && config.MinExtcredits > 0 &&
-        TallenorDb.GetExtcredits(a.Cluster.ExternalId, a.ClusterMember.QQ)
+        TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ)
         .Get(config.MinExtcreditsType) < config.MinExtcredits)
       {
-        Reply(a, string.Format(TallenorLanguage.GetLang("本群做庄运气币要求不低于{0}{1}"), config.MinExtcredits, Config.ExtcreditsType[config.MinExtcreditsType]));
+        Reply(e, string.Format(TallenorLanguage.GetLang("本群做庄运气币要求不低于{0}{1}"), config.MinExtcredits, Config.ExtcreditsType[config.MinExtcreditsType]));
         return;
       }
 
 
       var reply = zuo ? config.zuozhuangReply : config.kaizhuangReply;
-      var member = zuo ? a.ClusterMember :
-        a.Cluster.members.FirstOrDefault(t => t.QQ == User.QQ);
-      e = new Toubao(config, a, zuo, member);
+      var member = zuo ? e.ClusterMember :
+        e.Cluster.members.FirstOrDefault(t => t.QQ == User.QQ);
+      round = new Toubao(config, e, zuo, member);
 
       // The lookarounds keep the brackets out of the match, so replacing the match leaves the
       // brackets around the value in the reply.
       var match = Regex.Match(reply, @"(?<=\[)time.([\d]+)(?=\])");
       if (match.Success)
       {
-        e.EndTime = e.StartTime.AddSeconds(int.Parse(match.Groups[1].Value));
+        round.EndTime = round.StartTime.AddSeconds(int.Parse(match.Groups[1].Value));
         reply = reply.Replace(match.Value, match.Groups[1].Value);
         // The timer sleeps the difference between EndTime and StartTime, so EndTime has to be set
         // before the task starts.
-        Task.Factory.StartNew(t1 =>
+        Task.Factory.StartNew(state =>
         {
-          var e1 = t1 as Toubao;
-          Thread.Sleep(e1.EndTime - e1.StartTime);
-          SettleToubao(e1);
-        }, e);
+          var game = state as Toubao;
+          Thread.Sleep(game.EndTime - game.StartTime);
+          SettleToubao(game);
+        }, round);
       }
 
 
@@ -127,7 +127,7 @@ namespace Tallenor.Yule
         if (match.Success)
         {
           var fee = long.Parse(match.Groups[1].Value);
-          TallenorDb.UpdateExtcredits(a.Cluster.ExternalId, a.ClusterMember.QQ, config.MinExtcreditsType, -1 * fee);
+          TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, config.MinExtcreditsType, -1 * fee);
           reply = reply.Replace(match.Value, fee.ToString() + Config.ExtcreditsType[config.MinExtcreditsType]);
         }
       }
@@ -136,7 +136,7 @@ namespace Tallenor.Yule
       match = Regex.Match(reply, @"(?<=\[)max\.([\d]+)(?=\])");
       if (match.Success)
       {
-        e.Max = long.Parse(match.Groups[1].Value);
+        round.Max = long.Parse(match.Groups[1].Value);
         reply = reply.Replace(match.Value, match.Groups[1].Value + Config.ExtcreditsType[config.MinExtcreditsType]);
       }
 
@@ -146,25 +146,25 @@ namespace Tallenor.Yule
       {
         // The percent tag is stored as a fraction, so [percent.5] gives a Fee of 0.05 and shows as
         // 5%.
-        e.Fee = (double.Parse(match.Groups[1].Value) / 100);
+        round.Fee = (double.Parse(match.Groups[1].Value) / 100);
         reply = reply.Replace(match.Value, match.Groups[1].Value + "%");
       }
 
       // The round is registered only after all tags are parsed, so a round already in the list has
       // its Max and Fee set.
-      toubaoGames.Add(e);
+      toubaoGames.Add(round);
       reply = reply.Replace(@"[member]", member.ToString()).Replace("%s", member.ToString());
-      Reply(a, reply);
+      Reply(e, reply);
     }
 
-    void HandleSangongJoin(ReceiveClusterIMQQEventArgs a, SangongConfig c, long stakes)
+    void HandleSangongJoin(ReceiveClusterIMQQEventArgs e, SangongConfig c, long stakes)
     {
       var msg = string.Empty;
-      var session = sangongSessions.FirstOrDefault(t => t.Cluster.ExternalId == a.Cluster.ExternalId);
+      var session = sangongSessions.FirstOrDefault(t => t.Cluster.ExternalId == e.Cluster.ExternalId);
 
       if (c.MinExtcredits > 0)
       {
-        var extcredits = TallenorDb.GetExtcredits(a.Cluster.ExternalId, a.ClusterMember.QQ);
+        var extcredits = TallenorDb.GetExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ);
         // The balance needed is the larger of MinExtcredits and stakes times MinRate; joiners use
         // the open session's stakes, not their own. For example, stakes 100 at MinRate 3 need 300
         // unless MinExtcredits is higher.
@@ -173,8 +173,8 @@ namespace Tallenor.Yule
         if (extcredits.Get(c.MinExtcreditsType) < min)
         {
           msg = TallenorLanguage.GetLang("余额不足，需要") + min.ToString() + Config.ExtcreditsType[c.MinExtcreditsType];
-          SendClusterMessage(a.Cluster, a.ClusterMember, msg);
-          a.Cancel = true;
+          SendClusterMessage(e.Cluster, e.ClusterMember, msg);
+          e.Cancel = true;
           return;
         }
       }
@@ -182,22 +182,22 @@ namespace Tallenor.Yule
       if (session != null)
       {
         // With Repeat on, the same member can join several times and pays the fee each time.
-        if (!c.Repeat && session.Player.FirstOrDefault(t => t.Member.QQ == a.ClusterMember.QQ) != null)
+        if (!c.Repeat && session.Player.FirstOrDefault(t => t.Member.QQ == e.ClusterMember.QQ) != null)
         {
           msg = TallenorLanguage.GetLang("你已经参加了");
         }
         else
         {
-          session.Player.Add(new Player() { Member = a.ClusterMember });
-          TallenorDb.UpdateExtcredits(a.Cluster.ExternalId, a.ClusterMember.QQ, c.FeeExtcreditsType, -1 * c.FeeExtcredits);
+          session.Player.Add(new Player() { Member = e.ClusterMember });
+          TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, c.FeeExtcreditsType, -1 * c.FeeExtcredits);
           msg = c.JoinMsg
             .Replace("[fee]", c.FeeExtcredits.ToString() + Config.ExtcreditsType[c.FeeExtcreditsType])
             .Replace("[min]", c.MinExtcredits.ToString() + Config.ExtcreditsType[c.MinExtcreditsType])
             .Replace("[stakes]", session.Stakes.ToString() + Config.ExtcreditsType[c.BeginExtcreditsType])
             .Replace("[timeout]", ((int)(session.EndTime - DateTime.Now).TotalSeconds).ToString());
         }
-        SendClusterMessage(a.Cluster, a.ClusterMember, msg);
-        a.Cancel = true;
+        SendClusterMessage(e.Cluster, e.ClusterMember, msg);
+        e.Cancel = true;
         // Reaching PlayNum2 players starts the round at once, without waiting for the timeout.
         if (session.Player.Count >= c.PlayNum2)
         {
@@ -211,33 +211,33 @@ namespace Tallenor.Yule
       if (stakes > c.BeginExtcredits)
       {
         msg = TallenorLanguage.GetLang("赌注不能超过") + c.BeginExtcredits.ToString() + Config.ExtcreditsType[c.BeginExtcreditsType];
-        SendClusterMessage(a.Cluster, a.ClusterMember, msg);
-        a.Cancel = true;
+        SendClusterMessage(e.Cluster, e.ClusterMember, msg);
+        e.Cancel = true;
         return;
       }
 
       var now = DateTime.Now;
       session = new SangongSession()
       {
-        Cluster = a.Cluster,
+        Cluster = e.Cluster,
         StartTime = now,
         EndTime = now.AddSeconds(c.Timeout),
         Stakes = stakes
       };
-      session.Player.Add(new Player() { Member = a.ClusterMember });
+      session.Player.Add(new Player() { Member = e.ClusterMember });
       sangongSessions.Add(session);
-      Task.Factory.StartNew(new SangongJoinContext { EventArgs = a, SangongConfig = c, Session = session, Plugin = this }.TimeoutSangongSession, session);
+      Task.Factory.StartNew(new SangongJoinContext { EventArgs = e, SangongConfig = c, Session = session, Plugin = this }.TimeoutSangongSession, session);
 
       // The opener pays the same entry fee as every joiner.
-      TallenorDb.UpdateExtcredits(a.Cluster.ExternalId, a.ClusterMember.QQ, c.FeeExtcreditsType, -1 * c.FeeExtcredits);
+      TallenorDb.UpdateExtcredits(e.Cluster.ExternalId, e.ClusterMember.QQ, c.FeeExtcreditsType, -1 * c.FeeExtcredits);
       msg = c.BeginMsg
         .Replace("[fee]", c.FeeExtcredits.ToString() + Config.ExtcreditsType[c.FeeExtcreditsType])
         .Replace("[count]", c.PlayNum1.ToString() + "-" + c.PlayNum2.ToString())
         .Replace("[min]", c.MinExtcredits.ToString() + Config.ExtcreditsType[c.MinExtcreditsType])
         .Replace("[stakes]", session.Stakes.ToString() + Config.ExtcreditsType[c.BeginExtcreditsType])
         .Replace("[timeout]", c.Timeout.ToString());
-      SendClusterMessage(a.Cluster, a.ClusterMember, msg);
-      a.Cancel = true;
+      SendClusterMessage(e.Cluster, e.ClusterMember, msg);
+      e.Cancel = true;
     }
 
     void ApplyReplyEffects(uint i, RobUser User, ref string msg)
@@ -336,25 +336,25 @@ namespace Tallenor.Yule
     }
 
 
-    void HandleYizhanAnswer(YiZhanSession a, YizhandaodiConfig c)
+    void HandleYizhanAnswer(YiZhanSession session, YizhandaodiConfig c)
     {
-      var cluster = a.Cluster;
-      var member = a.Member;
-      var Questions = a.Questions;
+      var cluster = session.Cluster;
+      var member = session.Member;
+      var Questions = session.Questions;
 
       // An empty question list ends the quiz: the totals are reported and the session is dropped.
       if (Questions.Count == 0)
       {
-        var msg = c.EndReply.Replace("[add]", a.Add + Config.ExtcreditsType[c.OkExtcreditsType])
-            .Replace("[sub]", a.Sub + Config.ExtcreditsType[c.ErrorExtcreditsType])
-            .Replace("[okCount]", a.OK.ToString())
-            .Replace("[errorCount]", a.Error.ToString())
+        var msg = c.EndReply.Replace("[add]", session.Add + Config.ExtcreditsType[c.OkExtcreditsType])
+            .Replace("[sub]", session.Sub + Config.ExtcreditsType[c.ErrorExtcreditsType])
+            .Replace("[okCount]", session.OK.ToString())
+            .Replace("[errorCount]", session.Error.ToString())
             .Replace(@"[count.current]", (c.QuestionCount - Questions.Count + 1).ToString()
             + "/" + c.QuestionCount);
 
         SendClusterMessage(cluster, member, msg);
-        yiZhanSessions.Remove(a);
-        a = null;
+        yiZhanSessions.Remove(session);
+        session = null;
         return;
       }
 
@@ -369,9 +369,9 @@ namespace Tallenor.Yule
 
       SendClusterMessage(cluster, member, result);
       // EndTime is pushed forward on every question; the timer penalises only if it is still past.
-      a.EndTime = DateTime.Now.AddSeconds(c.ReplyTimeout);
+      session.EndTime = DateTime.Now.AddSeconds(c.ReplyTimeout);
 
-      Task.Factory.StartNew(new AnswerReplyContext { Context = new YizhanAnswerContext { YizhanConfig = c, cluster = cluster, member = member, Owner = this } }.HandleYizhanTimeout, a);
+      Task.Factory.StartNew(new AnswerReplyContext { Context = new YizhanAnswerContext { YizhanConfig = c, cluster = cluster, member = member, Owner = this } }.HandleYizhanTimeout, session);
     }
   }
 }
