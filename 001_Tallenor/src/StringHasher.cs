@@ -19,7 +19,7 @@ internal sealed class StringHasher
             int i = 0;
             while (i < s.Length)
             {
-                hash = ((uint)s[i] ^ hash) * 16777619u;
+                hash = (s[i] ^ hash) * 16777619u;
                 i++;
             }
         }

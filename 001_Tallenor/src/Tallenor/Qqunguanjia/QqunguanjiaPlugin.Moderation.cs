@@ -31,7 +31,7 @@ namespace Tallenor.Qqunguanjia
                 base.SearchGroupMembers(cluster.ExternalId);
                 // The members are copied into a new list, so the RemoveAll calls below change only
                 // this list and never cluster.members.
-                members.AddRange((IEnumerable<ClusterMember>)cluster.members);
+                members.AddRange(cluster.members);
                 // Rules are applied in the order written. Repeated separators produce no empty
                 // items.
                 string[] items = rules.Split(TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18272)).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -178,7 +178,7 @@ namespace Tallenor.Qqunguanjia
                     {
                         // The level rules are tried only when the cluster has level names.
                         // Otherwise the item falls through to the join-time check.
-                        Dictionary<string, object> levelNames = (Dictionary<string, object>)cluster.levelname;
+                        Dictionary<string, object> levelNames = cluster.levelname;
                         if (levelNames != null && levelNames.Values != null && levelNames.Values.Count > 0)
                         {
                             match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18660)), RegexOptions.IgnoreCase);
@@ -499,7 +499,7 @@ namespace Tallenor.Qqunguanjia
                         // the first and cnt = 5 gives the second.
                         string m = cnt < Msg_fn.Length ? Msg_fn[cnt] : Msg_fn[Msg_fn.Length - 1];
                         // op is null when no member matches IsBotAccount.
-                        ClusterMember op = ((IEnumerable<ClusterMember>)cluster.members).FirstOrDefault(IsBotAccount);
+                        ClusterMember op = cluster.members.FirstOrDefault(IsBotAccount);
                         // The placeholder is replaced with the number of this warning, not the
                         // number of warnings stored before it.
                         m = m.Replace(ResourceStrings.StringTable.GetString(19216), (cnt + 1) + "");
