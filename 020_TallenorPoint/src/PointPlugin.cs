@@ -164,7 +164,7 @@ namespace Tallenor.Point
                         money = decimal.Parse(match.Groups[1].Value);
                         // Money is converted to points by the kind's rate, truncated. At a rate of
                         // 100, 1.5 yuan gives 150 points.
-                        point = (long)(money * (decimal)this.config.Money2Point[cee]);
+                        point = (long)(money * this.config.Money2Point[cee]);
                     }
                     else
                     {
