@@ -30,9 +30,9 @@ namespace Tallenor.QunTime
             // Three size tiers in yuan per month. Under 500 members bills at the 500 rate and over
             // 2000 at the 2000 rate, so a 300-member group pays 10 and a 3000-member group pays
             // 20.
-            Price500 = (decimal)10;
-            Price1000 = (decimal)15;
-            Price2000 = (decimal)20;
+            Price500 = 10;
+            Price1000 = 15;
+            Price2000 = 20;
             // Minutes between expiry reminders in a group, so 120 means at most one reminder every
             // two hours.
             TimerSleep = 120;
