@@ -15,7 +15,7 @@ internal sealed class StringHasher
 			num = 2166136261u;
 			for (int i = 0; i < s.Length; i++)
 			{
-				num = ((uint)s[i] ^ num) * 16777619;
+				num = (s[i] ^ num) * 16777619;
 			}
 		}
 		return num;

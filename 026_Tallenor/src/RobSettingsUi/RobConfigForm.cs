@@ -37,7 +37,7 @@ namespace RobSettingsUi
         {
             // Value throws if the number lies outside Minimum to Maximum, so a bad stored setting
             // stops the load.
-            numMinExtcredits.Value = (decimal)source.MinExtcredits;
+            numMinExtcredits.Value = source.MinExtcredits;
             comboExtcreditsType.Items.Clear();
             comboExtcreditsType.Items.AddRange(plugin.Config.ExtcreditsType.ToArray());
             // A stored index past the end of the list leaves nothing selected instead of throwing;
@@ -51,7 +51,7 @@ namespace RobSettingsUi
             textReplyJuankuan.Text = source.ReplyJuankuan;
             textReplyBaoshi.Text = source.ReplyBaoshi;
             textReplyJieyu.Text = source.ReplyJieyu;
-            numMinTili.Value = (decimal)source.MinTili;
+            numMinTili.Value = source.MinTili;
             textLockExpireReply.Text = source.LockExpireReply;
             textWorkTime.Text = string.Join(StringResources.StringTable.DecodeString(11426), source.WorkTime);
         }

@@ -382,7 +382,7 @@ namespace Tallenor.Yule
 					Toubao.Sum -= t.Winner * t.Point;
 					// Pays back the stake plus the gross win minus the fee; the cast truncates.
 					// Example: Point 100, Winner 2, Fee 0.05 gives 100 + (long)(200 * 0.95) = 290.
-					Dapper.TallenorDb.UpdateExtcredits(EventArgs.Cluster.ExternalId, t.Member.QQ, (long)ToubaoConfig.MinExtcreditsType, t.Point + (long)((double)(t.Winner * t.Point) * (1.0 - Toubao.Fee)));
+					Dapper.TallenorDb.UpdateExtcredits(EventArgs.Cluster.ExternalId, t.Member.QQ, ToubaoConfig.MinExtcreditsType, t.Point + (long)(t.Winner * t.Point * (1.0 - Toubao.Fee)));
 					OutputBuilder.AppendFormat(TallenorLanguage.GetLang("s_tou_user_win"), t.Member.QQ, t.input, t.Winner * t.Point, Plugin.Config.ExtcreditsType[ToubaoConfig.MinExtcreditsType]);
 				}
 				else
@@ -463,7 +463,7 @@ namespace Tallenor.Yule
 				if (p.Member.QQ > 0)
 				{
 					// SumPoints times Stakes can be negative, which deducts credits.
-					Dapper.TallenorDb.UpdateExtcredits(Session.Cluster.ExternalId, p.Member.QQ, (long)SangongConfig.BeginExtcreditsType, p.SumPoints * Session.Stakes);
+					Dapper.TallenorDb.UpdateExtcredits(Session.Cluster.ExternalId, p.Member.QQ, SangongConfig.BeginExtcreditsType, p.SumPoints * Session.Stakes);
 					OutputBuilder.AppendFormat("<span>[</span><span>{0}</span><span>]</span><br/><span>{1} 结果: {2}, 点数: {3},</span><br/>积分:{4}{5} (倍率: {6})<br/>", p.Member.QQ, p, p.SumPointsStr, p.SumPoints, p.SumPoints * Session.Stakes, Plugin.Config.ExtcreditsType[SangongConfig.BeginExtcreditsType], Session.Stakes);
 				}
 				else
@@ -500,7 +500,7 @@ namespace Tallenor.Yule
 				// answer that moved EndTime forward cancels this timeout.
 				if (yiZhanSession != null && Context.Owner.yiZhanSessions.Contains(yiZhanSession) && yiZhanSession.EndTime < DateTime.Now)
 				{
-					Dapper.TallenorDb.UpdateExtcredits(Context.cluster.ExternalId, Context.member.QQ, (long)Context.YizhanConfig.ErrorExtcreditsType, -Context.YizhanConfig.ErrorExtcredits);
+					Dapper.TallenorDb.UpdateExtcredits(Context.cluster.ExternalId, Context.member.QQ, Context.YizhanConfig.ErrorExtcreditsType, -Context.YizhanConfig.ErrorExtcredits);
 					// Sub adds up the penalties charged in this session.
 					yiZhanSession.Sub += Context.YizhanConfig.ErrorExtcredits;
 					// TimeoutExit drops every remaining question; otherwise only the current first

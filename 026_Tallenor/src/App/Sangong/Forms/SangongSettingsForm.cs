@@ -55,33 +55,33 @@ namespace App.Sangong.Forms {
         private void SangongSettingsForm_Load(object sender, EventArgs e) {
             // Setting Value outside the control's Minimum/Maximum throws, so stored values must
             // lie inside the ranges set in InitializeComponent.
-            minExtcreditsNumericUpDown.Value = (decimal) config.MinExtcredits;
-            minExtcreditsTypeComboBox.Items.AddRange((object[]) plugin.Config.ExtcreditsType.ToArray());
+            minExtcreditsNumericUpDown.Value = config.MinExtcredits;
+            minExtcreditsTypeComboBox.Items.AddRange(plugin.Config.ExtcreditsType.ToArray());
             // Only selects when the stored index exists in the list, so a shorter credit type list
             // leaves the selection empty instead of throwing.
             if (minExtcreditsTypeComboBox.Items.Count > config.MinExtcreditsType) {
                 minExtcreditsTypeComboBox.SelectedIndex = config.MinExtcreditsType;
             }
-            minRateNumericUpDown.Value = (decimal) config.MinRate;
-            beginExtcreditsNumericUpDown.Value = (decimal) config.BeginExtcredits;
-            beginExtcreditsTypeComboBox.Items.AddRange((object[]) plugin.Config.ExtcreditsType.ToArray());
+            minRateNumericUpDown.Value = config.MinRate;
+            beginExtcreditsNumericUpDown.Value = config.BeginExtcredits;
+            beginExtcreditsTypeComboBox.Items.AddRange(plugin.Config.ExtcreditsType.ToArray());
             if (beginExtcreditsTypeComboBox.Items.Count > config.BeginExtcreditsType) {
                 beginExtcreditsTypeComboBox.SelectedIndex = config.BeginExtcreditsType;
             }
-            feeExtcreditsNumericUpDown.Value = (decimal) config.FeeExtcredits;
-            feeExtcreditsTypeComboBox.Items.AddRange((object[]) plugin.Config.ExtcreditsType.ToArray());
+            feeExtcreditsNumericUpDown.Value = config.FeeExtcredits;
+            feeExtcreditsTypeComboBox.Items.AddRange(plugin.Config.ExtcreditsType.ToArray());
             if (feeExtcreditsTypeComboBox.Items.Count > config.FeeExtcreditsType) {
                 feeExtcreditsTypeComboBox.SelectedIndex = config.FeeExtcreditsType;
             }
             // Both player limits have a minimum of 2, so a stored value below 2 throws here.
-            playNum1NumericUpDown.Value = (decimal) config.PlayNum1;
-            playNum2NumericUpDown.Value = (decimal) config.PlayNum2;
-            timeoutNumericUpDown.Value = (decimal) config.Timeout;
+            playNum1NumericUpDown.Value = config.PlayNum1;
+            playNum2NumericUpDown.Value = config.PlayNum2;
+            timeoutNumericUpDown.Value = config.Timeout;
             beginMsgTextBox.Text = config.BeginMsg;
             joinMsgTextBox.Text = config.JoinMsg;
             endMsgTextBox.Text = config.EndMsg;
             ruleTextBox.Text = config.Rule;
-            minCardComboBox.Items.AddRange((object[]) Card.Number);
+            minCardComboBox.Items.AddRange(Card.Number);
             // MinCard is one-based while the list index is zero-based; MinCard 1 selects index 0,
             // and a MinCard of 0 or less leaves nothing selected.
             if (minCardComboBox.Items.Count > config.MinCard - 1) {
