@@ -8,16 +8,16 @@ internal sealed class StringHasher
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	internal static uint ComputeStringHash(string s)
 	{
-		uint num = default(uint);
+		uint hash = default(uint);
 		if (s != null)
 		{
 			// 32-bit FNV-1a: null yields 0; otherwise xor each char then multiply.
-			num = 2166136261u;
+			hash = 2166136261u;
 			for (int i = 0; i < s.Length; i++)
 			{
-				num = (s[i] ^ num) * 16777619;
+				hash = (s[i] ^ hash) * 16777619;
 			}
 		}
-		return num;
+		return hash;
 	}
 }
