@@ -127,14 +127,14 @@ namespace TradeLogApp
             this.menuCopy.Name = "menuCopy";
             this.menuCopy.Size = new System.Drawing.Size(100, 22);
             this.menuCopy.Text = "复制";
-            this.menuCopy.Click += new System.EventHandler(this.DuChuJr);
+            this.menuCopy.Click += new System.EventHandler(this.MenuCopyClick);
             // 
             // menuDeleteTrade
             // 
             this.menuDeleteTrade.Name = "menuDeleteTrade";
             this.menuDeleteTrade.Size = new System.Drawing.Size(100, 22);
             this.menuDeleteTrade.Text = "删除";
-            this.menuDeleteTrade.Click += new System.EventHandler(this.ButtonItem1Click);
+            this.menuDeleteTrade.Click += new System.EventHandler(this.MenuDeleteTradeClick);
             // 
             // contextMenuPlugins
             // 
@@ -142,14 +142,14 @@ namespace TradeLogApp
             this.EditBtn});
             this.contextMenuPlugins.Name = "contextMenuPlugins";
             this.contextMenuPlugins.Size = new System.Drawing.Size(101, 26);
-            this.contextMenuPlugins.Opening += new System.ComponentModel.CancelEventHandler(this.ContextMenuStrip2Opening);
+            this.contextMenuPlugins.Opening += new System.ComponentModel.CancelEventHandler(this.ContextMenuPluginsOpening);
             // 
             // EditBtn
             // 
             this.EditBtn.Name = "EditBtn";
             this.EditBtn.Size = new System.Drawing.Size(100, 22);
             this.EditBtn.Text = "删除";
-            this.EditBtn.Click += new System.EventHandler(this.ButtonItem4Click);
+            this.EditBtn.Click += new System.EventHandler(this.EditBtnClick);
             // 
             // toolStripMenuItem1
             // 

@@ -335,7 +335,7 @@ namespace TradeLogApp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ButtonItem1Click(object sender, EventArgs e)
+        private void MenuDeleteTradeClick(object sender, EventArgs e)
         {
 
             if (MessageBox.Show("您确定要删除吗？", "提示", MessageBoxButtons.OKCancel) != DialogResult.OK)
@@ -373,7 +373,7 @@ namespace TradeLogApp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void DuChuJr(object sender, EventArgs e)
+        private void MenuCopyClick(object sender, EventArgs e)
         {
             if (this.listViewTrade.SelectedItems.Count == 0)
             {
@@ -502,7 +502,7 @@ namespace TradeLogApp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ButtonItem4Click(object sender, EventArgs e)
+        private void EditBtnClick(object sender, EventArgs e)
         {
             // This relies on one row being selected. The Opening handler hides this menu item when
             // nothing is selected, and listViewPlugins does not allow multiple selection.
@@ -520,10 +520,10 @@ namespace TradeLogApp
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ContextMenuStrip2Opening(object sender, System.ComponentModel.CancelEventArgs e)
+        private void ContextMenuPluginsOpening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // This keeps the delete item from showing when no account row is selected, which is
-            // what ButtonItem4Click depends on.
+            // what EditBtnClick depends on.
             if (this.listViewPlugins.SelectedItems.Count > 0)
             {
                 EditBtn.Visible = true;
