@@ -55,7 +55,7 @@ namespace Tallenor.ChangeCard
     		});
 		}
 
-		private void Main_Closing(object sender, CancelEventArgs e)
+		private void mn_bind_Opening(object sender, CancelEventArgs e)
 		{
 		}
 
@@ -183,7 +183,7 @@ namespace Tallenor.ChangeCard
 									this.mi_config});
 			this.mn_bind.Name = "mn_bind";
 			this.mn_bind.Size = new System.Drawing.Size(130, 48);
-			this.mn_bind.Opening += new System.ComponentModel.CancelEventHandler(this.Main_Closing);
+			this.mn_bind.Opening += new System.ComponentModel.CancelEventHandler(this.mn_bind_Opening);
 			// 
 			// mi_switch
 			// 
