@@ -33,7 +33,7 @@ namespace Tallenor.QunTime
             _config = config;
             InitializeComponent();
         }
-        private void menuItem1_Click(object c, EventArgs e)
+        private void configMenuItem_Click(object c, EventArgs e)
         {
             using (FormConfig fConfig = new FormConfig(_config, "开通指令"))
             {
@@ -98,7 +98,7 @@ namespace Tallenor.QunTime
             configMenuItem.Name = "configMenuItem";
             configMenuItem.Size = new Size(44, 21);
             configMenuItem.Text = "设置";
-            configMenuItem.Click += new EventHandler(menuItem1_Click);
+            configMenuItem.Click += new EventHandler(configMenuItem_Click);
 
             listViewClusters.Columns.AddRange(new ColumnHeader[] { columnExternalId, columnClusterName, columnMaxMem, columnEndTime, columnAdminQQ, columnComments, columnStatus });
             listViewClusters.Dock = DockStyle.Fill;
