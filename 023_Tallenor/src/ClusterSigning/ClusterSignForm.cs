@@ -364,7 +364,7 @@ namespace ClusterSigning
             }
         }
 
-        private void LvRanking_DoubleClick(object sender, MouseEventArgs e)
+        private void lvList_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             ccOpenMember.PerformClick();
         }
@@ -523,7 +523,7 @@ namespace ClusterSigning
             lvList.TabIndex = 0;
             lvList.UseCompatibleStateImageBehavior = false;
             lvList.View = View.Details;
-            lvList.MouseDoubleClick += new MouseEventHandler(LvRanking_DoubleClick);
+            lvList.MouseDoubleClick += new MouseEventHandler(lvList_MouseDoubleClick);
             // 
             // chListId
             // 
