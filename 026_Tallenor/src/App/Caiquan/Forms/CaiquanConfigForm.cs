@@ -31,7 +31,7 @@ namespace App.Caiquan.Forms {
         public CaiquanConfigForm(YulePlugin plugin, CaiquanConfig config)
             : this() { _plugin = plugin; _config = config; }
 
-        void newtonsoftForm1_Load(object sender, EventArgs e) {
+        void CaiquanConfigForm_Load(object sender, EventArgs e) {
             textBox1.Text = _config.Reply;
             textBox2.Text = _config.Reply1;
             textBox4.Text = _config.Reply2;
@@ -46,7 +46,7 @@ namespace App.Caiquan.Forms {
             }
         }
 
-        void newtonsoftForm1_FormClosing(object sender, FormClosingEventArgs e) {
+        void CaiquanConfigForm_FormClosing(object sender, FormClosingEventArgs e) {
             _config.Reply = textBox1.Text;
             _config.Reply1 = textBox2.Text;
             _config.Reply2 = textBox4.Text;
@@ -150,8 +150,8 @@ namespace App.Caiquan.Forms {
             this.Controls.Add(this.label1);
             this.Name = StringResources.StringTable.DecodeString(13400);
             this.Text = StringResources.StringTable.DecodeString(8706);
-            this.FormClosing += new FormClosingEventHandler(this.newtonsoftForm1_FormClosing);
-            this.Load += new EventHandler(this.newtonsoftForm1_Load);
+            this.FormClosing += new FormClosingEventHandler(this.CaiquanConfigForm_FormClosing);
+            this.Load += new EventHandler(this.CaiquanConfigForm_Load);
             ((ISupportInitialize)this.numericUpDown1).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -42,7 +42,7 @@ namespace App.Chouqian.Forms {
         /// Runs on every close, so values are written back to the config however the dialog is
         /// dismissed.
         /// </summary>
-        void newtonsoftForm1_FormClosing(object sender, FormClosingEventArgs e) {
+        void ChouqianConfigForm_FormClosing(object sender, FormClosingEventArgs e) {
             // The spinners allow 0 to 100000 with no decimal places, so the cast to int never
             // loses digits.
             _config.ChouqianExtcredits = (int)numericUpDown2.Value;
@@ -58,7 +58,7 @@ namespace App.Chouqian.Forms {
             _config.MinExtcreditsType = comboBox1.SelectedIndex;
         }
 
-        void newtonsoftForm1_Load(object sender, EventArgs e) {
+        void ChouqianConfigForm_Load(object sender, EventArgs e) {
             // Stored counts must lie within 0..100000, or setting Value throws.
             numericUpDown2.Value = _config.ChouqianExtcredits;
             // Items are filled before the index is set, because SelectedIndex can only point at an
@@ -230,8 +230,8 @@ namespace App.Chouqian.Forms {
             this.Controls.Add(this.numericUpDown2);
             this.Name = StringResources.StringTable.DecodeString(13244);
             this.Text = StringResources.StringTable.DecodeString(8676);
-            this.FormClosing += new FormClosingEventHandler(this.newtonsoftForm1_FormClosing);
-            this.Load += new EventHandler(this.newtonsoftForm1_Load);
+            this.FormClosing += new FormClosingEventHandler(this.ChouqianConfigForm_FormClosing);
+            this.Load += new EventHandler(this.ChouqianConfigForm_Load);
             ((ISupportInitialize)this.numericUpDown4).EndInit();
             ((ISupportInitialize)this.numericUpDown3).EndInit();
             ((ISupportInitialize)this.numericUpDown2).EndInit();
