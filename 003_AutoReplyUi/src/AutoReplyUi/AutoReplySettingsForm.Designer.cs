@@ -275,7 +275,7 @@ namespace AutoReplyUi
             this.Text = "账号设置";
             this.FormClosing
                 += new System.Windows.Forms.FormClosingEventHandler(this.FormListenConfig_FormClosing);
-            this.Load += new System.EventHandler(this.FormListenConfig_Load);
+            this.Load += new System.EventHandler(this.AutoReplySettingsForm_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

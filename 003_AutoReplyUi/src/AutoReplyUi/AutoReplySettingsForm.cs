@@ -11,7 +11,7 @@ namespace AutoReplyUi {
             InitializeComponent();
         }
 
-        private void FormListenConfig_Load(object sender, EventArgs e) {
+        private void AutoReplySettingsForm_Load(object sender, EventArgs e) {
             // Setting Text to an item string changes SelectedIndex, whose handlers set each note
             // box's ReadOnly state. Config stores item strings, not indexes.
             comboBoxAddFriend.Text = config.AddFriend;
