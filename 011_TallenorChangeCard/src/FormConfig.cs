@@ -23,7 +23,7 @@ namespace Tallenor.ChangeCard
 
         //事件处理                   
         //窗体加载处理子过程          
-        private void FormAddFormLoad(object sender, EventArgs e)
+        private void FormConfig_Load(object sender, EventArgs e)
         {
             this.Text = Cluster.ToString();
             chkOff.Checked = cc.Off;
@@ -193,7 +193,7 @@ namespace Tallenor.ChangeCard
             this.Controls.Add(this.chkOff);
             this.Name = "FormConfig";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormConfig_FormClosing);
-            this.Load += new System.EventHandler(this.FormAddFormLoad);
+            this.Load += new System.EventHandler(this.FormConfig_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
