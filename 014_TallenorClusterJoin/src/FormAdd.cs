@@ -34,7 +34,7 @@ namespace Tallenor.ClusterJoin
 
 
         // 加载配置
-        private void FormLogSetting_Load(object sender, EventArgs e)
+        private void FormAdd_Load(object sender, EventArgs e)
         {
             // The object is attached on Load, after InitializeComponent has created the grid.
             propertyGrid.SelectedObject = join;
@@ -78,7 +78,7 @@ namespace Tallenor.ClusterJoin
             this.Controls.Add(this.propertyGrid);
             this.Name = "FormLogSetting";
             this.Text = "加群转发设置";
-            this.Load += new System.EventHandler(this.FormLogSetting_Load);
+            this.Load += new System.EventHandler(this.FormAdd_Load);
             this.ResumeLayout(false);
 
         }
