@@ -20,7 +20,7 @@ namespace ConfigurationUi
             InitializeComponent();
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void ConfigForm_Load(object sender, EventArgs e)
         {
             cb_allMessage.Checked = config.AllMessage;
             cb_joinCluster.Checked = config.JoinCluster;
