@@ -66,7 +66,7 @@ namespace ClusterSigning
             InitializeComponent();
         }
 
-        private void SignWnd_Load(object sender, EventArgs e)
+        private void ClusterSignForm_Load(object sender, EventArgs e)
         {
             // The checkbox shows the saved setting. It is stored again only when the save button
             // is pressed.
@@ -726,7 +726,7 @@ namespace ClusterSigning
             this.Name = "ClusterSignForm";
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "签到管理";
-            this.Load += new EventHandler(SignWnd_Load);
+            this.Load += new EventHandler(ClusterSignForm_Load);
             tabControl1.ResumeLayout(false);
             tabSettings.ResumeLayout(false);
             tabSettings.PerformLayout();
