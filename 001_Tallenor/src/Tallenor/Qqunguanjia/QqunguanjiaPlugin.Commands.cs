@@ -175,8 +175,7 @@ namespace Tallenor.Qqunguanjia
 						// lookup.
 						if (top != 0u && top != 1u && top <= 10000u)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("03e");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("03e");
 						}
 						// A missing source config, or a clone that comes back null, falls through
 						// to the 040 failure reply.
@@ -196,18 +195,15 @@ namespace Tallenor.Qqunguanjia
 								ClusterRepository.ClusterConfigs.RemoveAll(context.IsSameConfig);
 								ClusterRepository.ClusterConfigs.Add(clusterConfigNew);
 								ClusterRepository.SaveConfigs();
-								result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("03f");
-								return result;
+								return Tallenor.Framework.SDK.TallenorLanguage.GetLang("03f");
 							}
 						}
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("040");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("040");
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("2cd"))
 					{
 						// Lists this group's extra admins joined into one string.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("041"), string.Join(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0dc"), config.Admin));
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("041"), string.Join(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0dc"), config.Admin));
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("042"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -217,8 +213,7 @@ namespace Tallenor.Qqunguanjia
 						// save for the whole batch.
 						state.Match.Groups[1].Value.Split(ResourceStrings.StringTable.GetString(12886).ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(context.AddAdmin);
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("043");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("043");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("044"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -227,8 +222,7 @@ namespace Tallenor.Qqunguanjia
 						// context.RemoveAdmin.
 						state.Match.Groups[1].Value.Split(ResourceStrings.StringTable.GetString(12886).ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(context.RemoveAdmin);
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("045");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("045");
 					}
 					// Sort-and-list command: group 1 names the comparer's field, group 2 is
 					// compared with a table string to give the comparer's flag, and group 3 is how
@@ -303,8 +297,7 @@ namespace Tallenor.Qqunguanjia
 							Task.Factory.StartNew(context.DelayedSetCardOk, cardOk);
 						}
 						// The reply reports how many members were sent to UpdateMemberCard.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(14498)), broadcast.Members.Count);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(14498)), broadcast.Members.Count);
 					}
 				}
 				// Once the group is switched off, every command below is skipped and any result
@@ -338,8 +331,7 @@ namespace Tallenor.Qqunguanjia
 						// context.BlacklistMember.
 						Util.ToUintList(message).ForEach(context.BlacklistMember);
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("04d");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("04d");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("04e"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -348,16 +340,14 @@ namespace Tallenor.Qqunguanjia
 						// context.RemoveBlack before one save.
 						Util.ToUintList(message).ForEach(context.RemoveBlack);
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("04f");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("04f");
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("050"))
 					{
 						// Empties the blacklist in place and saves.
 						config.Black.Clear();
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("051");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("051");
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("052"))
 					{
@@ -377,24 +367,21 @@ namespace Tallenor.Qqunguanjia
 						// formats the current time into the 057 text.
 						Util.ToUintList(message).ForEach(context.AddWhite);
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("058"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
 					{
 						Util.ToUintList(message).ForEach(context.RemoveWhite);
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("059"))
 					{
 						// Empties the whitelist in place and saves.
 						config.White.Clear();
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("05a"))
 					{
@@ -404,16 +391,14 @@ namespace Tallenor.Qqunguanjia
 						List<object> list = ClusterRepository.QueryPage(cluster.ExternalId, 1, 10);
 						if (list.Count == 0)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("05b");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("05b");
 						}
 						notifier.Builder = new StringBuilder();
 						// notifier.NotifyIfCountPositive appends a line for each row it accepts,
 						// and a closing text is appended after the loop.
 						list.ToList<object>().ForEach(notifier.NotifyIfCountPositive);
 						notifier.Builder.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("05d"));
-						result = notifier.Builder.ToString();
-						return result;
+						return notifier.Builder.ToString();
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("05e"));
 					if (state.Match.Success)
@@ -424,14 +409,12 @@ namespace Tallenor.Qqunguanjia
 						List<object> page = ClusterRepository.QueryPage(cluster.ExternalId, int.Parse(state.Match.Groups[1].Value), int.Parse(state.Match.Groups[2].Value));
 						if (page.Count == 0)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("05b");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("05b");
 						}
 						groupNotifier.Output = new StringBuilder();
 						page.ToList<object>().ForEach(groupNotifier.AppendLocalizedIfAny);
 						groupNotifier.Output.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("060"));
-						result = groupNotifier.Output.ToString();
-						return result;
+						return groupNotifier.Output.ToString();
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("061"));
 					if (state.Match.Success)
@@ -439,8 +422,7 @@ namespace Tallenor.Qqunguanjia
 						// Looks up a single value for this cluster and the number in group 1, and
 						// reports it next to that number.
 						long warnCount = ClusterRepository.QueryFirstLong(cluster.ExternalId, long.Parse(state.Match.Groups[1].Value));
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("062"), state.Match.Groups[1].Value, warnCount);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("062"), state.Match.Groups[1].Value, warnCount);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("063"), RegexOptions.IgnoreCase);
 					if (state.Match.Success)
@@ -472,11 +454,9 @@ namespace Tallenor.Qqunguanjia
 								QQ = uint.Parse(state.Match.Groups[1].Value),
 								AddTime = DateTime.Now
 							});
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("067");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("067");
 						}
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("068"), state.Match.Groups[1].Value, state.Match.Groups[2].Value);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("068"), state.Match.Groups[1].Value, state.Match.Groups[2].Value);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("069"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -485,22 +465,19 @@ namespace Tallenor.Qqunguanjia
 						// UpdateMemberIds; the reply shows the count it returns.
 						List<long> qqList = Util.ToLongList(message);
 						int value = ClusterRepository.UpdateMemberIds(cluster.ExternalId, qqList);
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06a"), value);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06a"), value);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("06b"))
 					{
 						// Deletes this cluster's records by ExternalId and reports how many
 						// DeleteById says it removed.
 						int deleted = ClusterRepository.DeleteById(cluster.ExternalId);
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06a"), deleted);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06a"), deleted);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("06c"))
 					{
 						// Shows the warn keyword list as one pipe-separated string.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06d"), config.KeywordsWarn);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("06d"), config.KeywordsWarn);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("06e"), RegexOptions.IgnoreCase | RegexOptions.Singleline);
 					if (state.Match.Success)
@@ -514,8 +491,7 @@ namespace Tallenor.Qqunguanjia
 						// "a|b".
 						config.KeywordsWarn = config.KeywordsWarn.Trim("|".ToCharArray());
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(16178)),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -536,14 +512,12 @@ namespace Tallenor.Qqunguanjia
 						// reply reports.
 						config.KeywordsWarn = string.Join("|", warnFilter.newks);
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), warnFilter.count);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), warnFilter.count);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("073"))
 					{
 						// Shows the kick keyword list.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("074"), config.KeywordsKickout);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("074"), config.KeywordsKickout);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("06f"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -556,8 +530,7 @@ namespace Tallenor.Qqunguanjia
 						config.KeywordsKickout = config.KeywordsKickout + "|" + string.Join("|", array);
 						config.KeywordsKickout = config.KeywordsKickout.Trim("|".ToCharArray());
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("070");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("070");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("075"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -573,14 +546,12 @@ namespace Tallenor.Qqunguanjia
 						config.KeywordsKickout.Split(new[] {'|'}).ToList().ForEach(kickoutEditor.Collect);
 						config.KeywordsKickout = string.Join("|", kickoutEditor.newks);
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), kickoutEditor.count);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), kickoutEditor.count);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("077"))
 					{
 						// Shows the mute keyword list.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("078"), config.KeywordsSilence);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("078"), config.KeywordsSilence);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("079"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -593,8 +564,7 @@ namespace Tallenor.Qqunguanjia
 						config.KeywordsSilence = config.KeywordsSilence + "|" + string.Join("|", array);
 						config.KeywordsSilence = config.KeywordsSilence.Trim("|".ToCharArray());
 						ClusterRepository.SaveConfigs();
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("07a");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("07a");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("07b"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -610,14 +580,12 @@ namespace Tallenor.Qqunguanjia
 						config.KeywordsSilence.Split(new[] {'|'}).ToList().ForEach(silenceFilter.Collect);
 						config.KeywordsSilence = string.Join("|", silenceFilter.newks);
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), silenceFilter.count);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), silenceFilter.count);
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("07c"))
 					{
 						// Shows the sleep keyword list.
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("07d"), config.SleepKeywords);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("07d"), config.SleepKeywords);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("07e"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -630,8 +598,7 @@ namespace Tallenor.Qqunguanjia
 						config.SleepKeywords = config.SleepKeywords + "|" + string.Join("|", array);
 						config.SleepKeywords = config.SleepKeywords.Trim("|".ToCharArray());
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("07f"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -647,8 +614,7 @@ namespace Tallenor.Qqunguanjia
 						config.SleepKeywords.Split(new[] {'|'}).ToList().ForEach(sleepEditor.Collect);
 						config.SleepKeywords = string.Join("|", sleepEditor.newks);
 						ClusterRepository.SaveConfigs();
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), sleepEditor.count);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("076"), sleepEditor.count);
 					}
 
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("खात由說答別視.脅露蹈觀快續達出故以朝祖幅"),
@@ -662,8 +628,7 @@ namespace Tallenor.Qqunguanjia
 						{
 							base.RemoveMember(cluster.ExternalId, uint.Parse(qqMatch.ToString()), false, true);
 						}
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("081");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("081");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("082"),
 					                    RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -675,8 +640,7 @@ namespace Tallenor.Qqunguanjia
 						{
 							base.RemoveMember(cluster.ExternalId, uint.Parse(qqMatch.ToString()), true, true);
 						}
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("057"), DateTime.Now);
 					}
 
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("083"),
@@ -687,23 +651,20 @@ namespace Tallenor.Qqunguanjia
 						// card text.
 						string b = state.Match.Groups[2].Value.Trim();
 						base.ModifyMemberCard(cluster.ExternalId, uint.Parse(state.Match.Groups[1].Value), b);
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("084"))
 					{
 						// Turns the group-wide mute on.
 						base.SilencedALL(cluster.ExternalId, true);
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 					}
 					// Either of two command texts turns the group-wide mute off.
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("085") ||
 					    message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("086"))
 					{
 						base.SilencedALL(cluster.ExternalId, false);
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("087"),
 					                    RegexOptions.IgnoreCase);
@@ -711,8 +672,7 @@ namespace Tallenor.Qqunguanjia
 					{
 						// Calls Silenced with a duration of 0 for the QQ in group 1, and the reply
 						// is whatever Silenced returns.
-						result = base.Silenced(cluster.ExternalId, uint.Parse(state.Match.Groups[1].Value), 0u);
-						return result;
+						return base.Silenced(cluster.ExternalId, uint.Parse(state.Match.Groups[1].Value), 0u);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("088"),
 					                    RegexOptions.IgnoreCase);
@@ -723,11 +683,9 @@ namespace Tallenor.Qqunguanjia
 						uint silenceTime = uint.Parse(state.Match.Groups[2].Value.Trim());
                         if (silenceTime > 2592000)
                         {
-                            result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("089");
-                            return result;
+                            return Tallenor.Framework.SDK.TallenorLanguage.GetLang("089");
                         }
-						result = base.Silenced(cluster.ExternalId, uint.Parse(state.Match.Groups[1].Value), silenceTime);
-						return result;
+						return base.Silenced(cluster.ExternalId, uint.Parse(state.Match.Groups[1].Value), silenceTime);
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("08a"),
 					                    RegexOptions.IgnoreCase);
@@ -743,8 +701,7 @@ namespace Tallenor.Qqunguanjia
 							                       state.Match.Groups[1].Value.Trim());
 							return result;
 						}
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("08c");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("08c");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("08d"),
 					                    RegexOptions.IgnoreCase);
@@ -761,8 +718,7 @@ namespace Tallenor.Qqunguanjia
 						{
 							PendingMembers.Remove(sleeper);
 							base.RemoveMember(cluster.ExternalId, removal.ExpectedId, false, true);
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 						}
 						// Returning null here means a matched command with no pending record
 						// produces no reply.
@@ -784,8 +740,7 @@ namespace Tallenor.Qqunguanjia
 							if (sleeper != null)
 							{
 								PendingMembers.Remove(sleeper);
-								result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
-								return result;
+								return Tallenor.Framework.SDK.TallenorLanguage.GetLang("o");
 							}
 						}
 						return null;
@@ -799,15 +754,13 @@ namespace Tallenor.Qqunguanjia
 						ClusterSnapshot snapshot = PendingKicks.FirstOrDefault(context.IsClusterMatch);
 						if (snapshot == null)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("090");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("090");
 						}
 						lineBuilder.builder = new StringBuilder();
 						// Each pending member becomes one line through
 						// lineBuilder.AppendMemberLine.
 						snapshot.GetMembers().ForEach(lineBuilder.AppendMemberLine);
-						result = lineBuilder.builder.ToString();
-						return result;
+						return lineBuilder.builder.ToString();
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("092"))
 					{
@@ -817,8 +770,7 @@ namespace Tallenor.Qqunguanjia
 						ClusterSnapshot snapshot = PendingKicks.FirstOrDefault(context.IsClusterMatchAlt);
 						if (snapshot == null)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("090");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("090");
 						}
 						// The reply is built from the member count before any kick runs.
 						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("093"),
@@ -848,11 +800,9 @@ namespace Tallenor.Qqunguanjia
 						// positive count gives the 095 reply.
 						if (PendingKicks.RemoveAll(context.IsClusterMember) > 0)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("095");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("095");
 						}
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("096");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("096");
 					}
 					if (message == Tallenor.Framework.SDK.TallenorLanguage.GetLang("097"))
 					{
@@ -939,11 +889,9 @@ namespace Tallenor.Qqunguanjia
 						if (mentions.Length > 0)
 						{
 							mentions.AppendFormat(Tallenor.Framework.SDK.TallenorLanguage.GetLang("艾特完成,消息:{0}"), state.Match.Groups[1].Value.Trim());
-							result = mentions.ToString();
-							return result;
+							return mentions.ToString();
 						}
-						result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("0a9");
-						return result;
+						return Tallenor.Framework.SDK.TallenorLanguage.GetLang("0a9");
 					}
 					state.Match = Regex.Match(message, Tallenor.Framework.SDK.TallenorLanguage.GetLang("0ae"));
 					if (state.Match.Success)
@@ -955,15 +903,13 @@ namespace Tallenor.Qqunguanjia
 						Tallenor.Framework.Entities.Cluster targetCluster = base.User.Clusters.FirstOrDefault(state.IsMatchingCluster);
 						if (targetCluster == null)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("0ab");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("0ab");
 						}
 						models.mems = new List<Tallenor.Framework.Entities.ClusterMember>();
 						targetCluster.members.ForEach(models.CollectIfInCluster);
 						if (models.mems.Count == 0)
 						{
-							result = Tallenor.Framework.SDK.TallenorLanguage.GetLang("0ac");
-							return result;
+							return Tallenor.Framework.SDK.TallenorLanguage.GetLang("0ac");
 						}
 						// Any earlier snapshot selected by context.IsClusterRecord is removed, so
 						// only the new snapshot of this kind stays in PendingKicks.
@@ -977,8 +923,7 @@ namespace Tallenor.Qqunguanjia
 						newSnapshot.SetSyncedAt(DateTime.Now.AddSeconds(60.0));
 						newSnapshot.SetMembers(models.mems);
 						PendingKicks.Add(newSnapshot);
-						result = string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0af"), models.mems.Count);
-						return result;
+						return string.Format(Tallenor.Framework.SDK.TallenorLanguage.GetLang("0af"), models.mems.Count);
 					}
 				}
 			}
