@@ -53,11 +53,11 @@ namespace ClusterAssignReply
 		public ClusterAssignPacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)50, (Packets.Packet)packet)
 		{
 			PacketBuffer buffer = new PacketBuffer(packet.Payload());
-			buffer.k5AxmO5ARu();
-			this.SetReplyCode(buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			this.SetReplyCode(buffer.ReadByte());
 			// Unlike the join and registration replies, the ids are read whatever the reply code
 			// is. One byte is skipped before them, and the external id comes before the group id.
-			buffer.k5AxmO5ARu();
+			buffer.ReadByte();
 			this.ExternalId = buffer.yZBxggjxtR();
 			this.ClusterId = buffer.yZBxggjxtR();
 		}

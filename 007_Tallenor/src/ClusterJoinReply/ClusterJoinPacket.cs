@@ -53,8 +53,8 @@ namespace ClusterJoinReply
 		{
 			PacketBuffer buffer = new PacketBuffer(packet.Payload());
 			// The first payload byte is skipped; the reply code is the second.
-			buffer.k5AxmO5ARu();
-			this.SetReplyCode(buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			this.SetReplyCode(buffer.ReadByte());
 			if (this.GetReplyCode() != 0)
 			{
 				// Any nonzero code stops parsing here, so ClusterId stays at zero.

@@ -32,8 +32,8 @@ namespace ClusterModeSync
 		{
 			PacketBuffer buffer = new PacketBuffer(this.Payload());
 			// The leading payload byte is read and discarded; the mode is the second byte.
-			buffer.k5AxmO5ARu();
-			this.SetMode(buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			this.SetMode(buffer.ReadByte());
 		}
 	}
 }

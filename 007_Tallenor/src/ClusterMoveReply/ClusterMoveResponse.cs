@@ -21,8 +21,8 @@ namespace ClusterMoveReply {
 
 			// The first value read is discarded and the second becomes the result code; this order
 			// is shared with the other replies here.
-			reader.k5AxmO5ARu();
-			SetResultCode(reader.k5AxmO5ARu());
+			reader.ReadByte();
+			SetResultCode(reader.ReadByte());
 			// Read regardless of the result code, so ClusterId is filled in for failed replies
 			// too.
 			ClusterId = reader.yZBxggjxtR();

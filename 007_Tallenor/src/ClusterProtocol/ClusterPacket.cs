@@ -533,7 +533,7 @@ namespace ClusterProtocol
 						ExternalId = externalid
 					});
 				}
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				uint qq = buffer.yZBxggjxtR();
 				// The first QQ after the cluster id is the sender. An unknown sender is added to
 				// the cluster's members, so later packets can find it.
@@ -546,7 +546,7 @@ namespace ClusterProtocol
 					});
 					this.GetCurrentCluster().members.Add(this.GetSenderMember());
 				}
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				uint qq2 = buffer.yZBxggjxtR();
 				// The second QQ becomes the target. Unlike the sender, a newly created target is
 				// not added to members.
@@ -567,7 +567,7 @@ namespace ClusterProtocol
 				buffer.fCXx0xXEo3();
 				buffer.YBcx35380g();
 				uint externalid2 = buffer.yZBxggjxtR();
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
@@ -578,7 +578,7 @@ namespace ClusterProtocol
 					});
 				}
 				uint qq3 = buffer.yZBxggjxtR();
-				this.SetMemberRole(buffer.k5AxmO5ARu());
+				this.SetMemberRole(buffer.ReadByte());
 				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq3));
 				// When the leaving QQ is the logged-in user, the whole cluster is dropped from
 				// User().Clusters and its member list is left as it is. Otherwise a known member
@@ -664,10 +664,10 @@ namespace ClusterProtocol
 					});
 					return;
 				}
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				// The second byte is the role flag, and the QQ after it names the member whose
 				// role changes.
-				byte role = buffer.k5AxmO5ARu();
+				byte role = buffer.ReadByte();
 				uint qq6 = buffer.yZBxggjxtR();
 				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember a) => a.QQ == qq6));
 				if (this.GetSenderMember() == null)
@@ -690,7 +690,7 @@ namespace ClusterProtocol
 				{
 					this.GetSenderMember().SetRole((byte)((int)this.GetSenderMember().GetRole() & (int)role));
 				}
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				return;
 			}
 			// Builds a ClusterEventArgs for the cluster found or created from the header id. A
@@ -741,8 +741,8 @@ namespace ClusterProtocol
 						ExternalId = externalid7
 					});
 				}
-				buffer.k5AxmO5ARu();
-				byte b4 = buffer.k5AxmO5ARu();
+				buffer.ReadByte();
+				byte b4 = buffer.ReadByte();
 				buffer.xYTxY5hNAr(4u);
 				// With b4 == 4 the logged-in user is the sender and no QQ is read here. With b4 ==
 				// 5 the sender's QQ is read from the buffer, so the body holds one more uint. Any
@@ -775,7 +775,7 @@ namespace ClusterProtocol
 				}
 				// The result of the byte call is dropped. The two YBcx35380g results that follow
 				// become the session key and the auth token, in that order.
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				this.SetSessionKey(buffer.YBcx35380g());
 				this.SetAuthToken(buffer.YBcx35380g());
 				// With b4 == 4 the session is keyed by the target's QQ, and with 5 by the
@@ -829,8 +829,8 @@ namespace ClusterProtocol
 			{
 				buffer.fCXx0xXEo3();
 				buffer.YBcx35380g();
-				buffer.k5AxmO5ARu();
-				byte b2 = buffer.k5AxmO5ARu();
+				buffer.ReadByte();
+				byte b2 = buffer.ReadByte();
 				this.SetNickName(buffer.Ucjxj1Vmt4(b2));
 				// Each uint is widened through ulong to long, so it stays in 0..0xFFFFFFFF, the
 				// range IPAddress(long) accepts.
@@ -921,9 +921,9 @@ namespace ClusterProtocol
 					});
 				}
 				uint externalid8 = buffer.yZBxggjxtR();
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				this.SetOperatorQQ(buffer.yZBxggjxtR());
-				byte b5 = buffer.k5AxmO5ARu();
+				byte b5 = buffer.ReadByte();
 				// b5 is the description's byte length, and 0 gives an empty string without reading
 				// anything. For example, b5 = 12 reads 12 bytes of UTF-8.
 				if (b5 > 0)
@@ -955,7 +955,7 @@ namespace ClusterProtocol
 				buffer.fCXx0xXEo3();
 				buffer.YBcx35380g();
 				uint externalid9 = buffer.yZBxggjxtR();
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				lock (this.User().Clusters)
 				{
 					this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
@@ -978,7 +978,7 @@ namespace ClusterProtocol
 				{
 					QQ = buffer.yZBxggjxtR()
 				});
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				this.SetClusterTitle(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
 				return;
 			}
@@ -1000,12 +1000,12 @@ namespace ClusterProtocol
 					QQ = this.User().QQ,
 					Nick = this.User().NickName
 				});
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				this.SetTargetMember(new ClusterMember
 				{
 					QQ = buffer.yZBxggjxtR()
 				});
-				byte b6 = buffer.k5AxmO5ARu();
+				byte b6 = buffer.ReadByte();
 				this.SetMemberNote(buffer.Ucjxj1Vmt4(b6));
 				this.SetMemberData(buffer.YBcx35380g());
 				return;
@@ -1017,15 +1017,15 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
-				buffer.k5AxmO5ARu();
-				byte b8 = buffer.k5AxmO5ARu();
+				buffer.ReadByte();
+				byte b8 = buffer.ReadByte();
 				this.AddMeFriendNeedAuth = new AddMeFriendNeedAuthQQEventArgs
 				{
 					QQ = this.GetOwnClusterId(),
 					Message = buffer.Ucjxj1Vmt4(b8)
 				};
 				buffer.xYTxY5hNAr(30u);
-				b8 = buffer.k5AxmO5ARu();
+				b8 = buffer.ReadByte();
 				this.AddMeFriendNeedAuth.Nick = buffer.Ucjxj1Vmt4(b8);
 				return;
 			}
@@ -1035,7 +1035,7 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
-				buffer.k5AxmO5ARu();
+				buffer.ReadByte();
 				this.QQ = buffer.yZBxggjxtR();
 				this.SetSignature(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
 				this.SetProfileBytes(buffer.YBcx35380g());
@@ -1066,7 +1066,7 @@ namespace ClusterProtocol
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
 				buffer.yZBxggjxtR();
-				this.SetPacketType(buffer.k5AxmO5ARu());
+				this.SetPacketType(buffer.ReadByte());
 				this.QQ = buffer.yZBxggjxtR();
 				if (this.GetPacketType() == 3)
 				{
@@ -1096,13 +1096,13 @@ namespace ClusterProtocol
 				buffer.YBcx35380g();
 				uint externalKey = buffer.yZBxggjxtR();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalKey));
-				this.SetPacketType(buffer.k5AxmO5ARu());
+				this.SetPacketType(buffer.ReadByte());
 				// Type 12 reads two QQs. The first names the target member, and the WGNx1qtkdt
 				// time after it goes to Timestamp. The second replaces QQ with the sender's
 				// number, and the trailing uint goes to Time.
 				if (this.GetPacketType() == 12)
 				{
-					buffer.k5AxmO5ARu();
+					buffer.ReadByte();
 					this.QQ = buffer.yZBxggjxtR();
 					this.SetTargetMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
 					this.Timestamp(buffer.WGNx1qtkdt());
@@ -1120,16 +1120,16 @@ namespace ClusterProtocol
 					inner.xYTxY5hNAr(19u);
 					// When this byte is not 42, one more byte is read before the length fields, so
 					// both layouts line up from that point on.
-					if (inner.k5AxmO5ARu() != 42)
+					if (inner.ReadByte() != 42)
 					{
-						inner.k5AxmO5ARu();
+						inner.ReadByte();
 					}
-					byte length = inner.k5AxmO5ARu();
+					byte length = inner.ReadByte();
 					inner.fCXx0xXEo3();
 					// The first length byte is overwritten without being used, and only this
 					// second one sizes the reason. For example, 20 reads 20 bytes of UTF-8.
-					length = inner.k5AxmO5ARu();
-					inner.k5AxmO5ARu();
+					length = inner.ReadByte();
+					inner.ReadByte();
 					this.SetReason(System.Text.Encoding.UTF8.GetString(inner.xYTxY5hNAr((uint)length)));
 					return;
 				}

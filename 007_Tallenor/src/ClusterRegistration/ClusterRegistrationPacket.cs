@@ -54,15 +54,15 @@ namespace ClusterRegistration
 		public ClusterRegistrationPacket(ClientPackets.ClusterPacket packet) : base((Kinds.ClusterKind)59, (Packets.Packet)packet)
 		{
 			PacketBuffer buffer = new PacketBuffer(packet.Payload());
-			buffer.k5AxmO5ARu();
-			this.SetReplyCode(buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			this.SetReplyCode(buffer.ReadByte());
 			if (this.GetReplyCode() != 0)
 			{
 				// A nonzero code ends parsing here, so both ids stay zero.
 				return;
 			}
 			// One more byte sits between the reply code and the ids and is skipped.
-			buffer.k5AxmO5ARu();
+			buffer.ReadByte();
 			this.ExternalId = buffer.yZBxggjxtR();
 			this.ClusterId = buffer.yZBxggjxtR();
 		}

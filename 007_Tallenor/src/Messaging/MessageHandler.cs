@@ -403,11 +403,11 @@ namespace Messaging
                         PacketBuffer raw = new PacketBuffer();
                         while (buffer.URiZCCVB3x() < buffer.Length - trailerLength)
                         {
-                            var value = buffer.k5AxmO5ARu();
+                            var value = buffer.ReadByte();
                             raw.DwYxQSLfMb(value);
                             if (value == 20)
                             {
-                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.k5AxmO5ARu() - 65)));
+                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {
@@ -425,8 +425,8 @@ namespace Messaging
                         SetTime(buffer.WGNx1qtkdt());
                         buffer.fCXx0xXEo3();
                         buffer.yZBxggjxtR();
-                        var count = buffer.k5AxmO5ARu();
-                        var index = buffer.k5AxmO5ARu();
+                        var count = buffer.ReadByte();
+                        var index = buffer.ReadByte();
                         SetPieceCount(count);
                         SetPieceIndex(index);
                         buffer.xYTxY5hNAr(3);
@@ -435,10 +435,10 @@ namespace Messaging
                         PacketBuffer text = new PacketBuffer();
                         while (buffer.URiZCCVB3x() < buffer.Length - trailerLength)
                         {
-                            var value = buffer.k5AxmO5ARu();
+                            var value = buffer.ReadByte();
                             if (value == 20)
                             {
-                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.k5AxmO5ARu() - 65)));
+                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {
@@ -459,13 +459,13 @@ namespace Messaging
                             case (OpCode)11:
                             {
                                 buffer.xYTxY5hNAr(3);
-                                buffer.k5AxmO5ARu();
-                                var count = buffer.k5AxmO5ARu();
-                                var index = buffer.k5AxmO5ARu();
+                                buffer.ReadByte();
+                                var count = buffer.ReadByte();
+                                var index = buffer.ReadByte();
                                 SetPieceCount(count);
                                 SetPieceIndex(index);
                                 buffer.fCXx0xXEo3();
-                                SetFragmented(buffer.k5AxmO5ARu() == 2);
+                                SetFragmented(buffer.ReadByte() == 2);
                                 buffer.xYTxY5hNAr(8);
                                 SetTime(buffer.WGNx1qtkdt());
                                 SetMessageId(buffer.yZBxggjxtR());
@@ -508,12 +508,12 @@ namespace Messaging
                         case (OpCode)11:
                         {
                             buffer.yZBxggjxtR();
-                            var count = buffer.k5AxmO5ARu();
-                            var index = buffer.k5AxmO5ARu();
+                            var count = buffer.ReadByte();
+                            var index = buffer.ReadByte();
                             SetPieceCount(count);
                             SetPieceIndex(index);
                             buffer.fCXx0xXEo3();
-                            SetFragmented(buffer.k5AxmO5ARu() == 2);
+                            SetFragmented(buffer.ReadByte() == 2);
                             buffer.xYTxY5hNAr(8);
                             SetTime(buffer.WGNx1qtkdt());
                             SetMessageId(buffer.yZBxggjxtR());
@@ -537,14 +537,14 @@ namespace Messaging
             var builder = new StringBuilder();
             while (buffer.kO3ZZLZmVC())
             {
-                byte tag = buffer.k5AxmO5ARu();
+                byte tag = buffer.ReadByte();
                 byte[] data = buffer.YBcx35380g();
                 switch (tag)
                 {
                     case 1:
                         {
                             var textBuffer = new PacketBuffer(data);
-                            textBuffer.k5AxmO5ARu();
+                            textBuffer.ReadByte();
                             var text = Utf8EmojiDecoder.Decode(textBuffer.YBcx35380g());
                             builder.Append(text);
                             break;
@@ -553,7 +553,7 @@ namespace Messaging
                         {
                             var faceBuffer = new PacketBuffer(data);
                             faceBuffer.xYTxY5hNAr(3);
-                            builder.AppendFormat(StringTable.nAhFaVXAiS(6130), faceBuffer.k5AxmO5ARu());
+                            builder.AppendFormat(StringTable.nAhFaVXAiS(6130), faceBuffer.ReadByte());
                             faceBuffer.xYTxY5hNAr(5);
                             break;
                         }
@@ -563,7 +563,7 @@ namespace Messaging
                             string pluginName = null, pluginContent = null;
                             while (pluginBuffer.kO3ZZLZmVC())
                             {
-                                switch (pluginBuffer.k5AxmO5ARu())
+                                switch (pluginBuffer.ReadByte())
                                 {
                                     case 2:
                                         {
@@ -593,7 +593,7 @@ namespace Messaging
                             var richBuffer = new PacketBuffer(data);
                             while (richBuffer.kO3ZZLZmVC())
                             {
-                                byte innerTag = richBuffer.k5AxmO5ARu();
+                                byte innerTag = richBuffer.ReadByte();
                                 byte[] innerData = richBuffer.YBcx35380g();
                                 if (innerTag == 1)
                                 {
@@ -617,7 +617,7 @@ namespace Messaging
                             var paymentBuffer = new PacketBuffer(data);
                             while (paymentBuffer.kO3ZZLZmVC())
                             {
-                                byte innerTag = paymentBuffer.k5AxmO5ARu();
+                                byte innerTag = paymentBuffer.ReadByte();
                                 byte[] innerData = paymentBuffer.YBcx35380g();
                                 if (innerTag == 1)
                                 {

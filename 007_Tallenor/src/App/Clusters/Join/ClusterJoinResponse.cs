@@ -25,8 +25,8 @@ namespace App.Clusters.Join {
 
 
 
-			reader.k5AxmO5ARu();
-			SetResultCode(reader.k5AxmO5ARu());
+			reader.ReadByte();
+			SetResultCode(reader.ReadByte());
 			
 
 			// Any nonzero code returns before ClusterId is read, so ClusterId stays 0 and no local

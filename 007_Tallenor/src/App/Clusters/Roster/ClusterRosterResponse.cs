@@ -32,8 +32,8 @@ namespace App.Clusters.Roster {
 
 
 
-			reader.k5AxmO5ARu();
-			SetResultCode(reader.k5AxmO5ARu());
+			reader.ReadByte();
+			SetResultCode(reader.ReadByte());
 
 			// Each early return leaves the later fields at their defaults: a failed reply keeps
 			// ClusterId 0, the cluster null, the revision 0 and the members null.

@@ -21,8 +21,8 @@ namespace App.Clusters.Transfer {
 
 
 
-			reader.k5AxmO5ARu();
-			SetResultCode(reader.k5AxmO5ARu());
+			reader.ReadByte();
+			SetResultCode(reader.ReadByte());
 
 			// A nonzero code returns before the id reads, leaving ClusterId and QQ at 0.
 			if (GetResultCode() != 0) {

@@ -88,8 +88,8 @@ namespace App.Net.ClusterJoin
 			ClusterFilter filter = new ClusterFilter();
 			PacketBuffer buffer = new PacketBuffer(Payload());
 			// The first value is skipped, and only the second is kept as the state.
-			buffer.k5AxmO5ARu();
-			SetState(buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			SetState(buffer.ReadByte());
 			// Any nonzero state ends parsing and leaves the cluster list and its members
 			// unchanged.
 			if (GetState() != 0)
@@ -135,12 +135,12 @@ namespace App.Net.ClusterJoin
 					// ended.
 					buffer.knDZIU4v97(buffer.URiZCCVB3x() - 3U);
 				}
-				SetIsFinished(buffer.k5AxmO5ARu() == 0);
+				SetIsFinished(buffer.ReadByte() == 0);
 			}
 			else if (GetMode() == 2U)
 			{
 				SetMarkerId(buffer.yZBxggjxtR());
-				SetIsFinished(buffer.k5AxmO5ARu() == 0);
+				SetIsFinished(buffer.ReadByte() == 0);
 			}
 			GetCluster().ReadNewMembers(buffer);
 		}

@@ -76,8 +76,8 @@ namespace App.Net.ClusterMemberSync
 		public override void OnSend()
 		{
 			PacketBuffer buffer = new PacketBuffer(Payload());
-			buffer.k5AxmO5ARu();
-			SetAction(buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			SetAction(buffer.ReadByte());
 			// A nonzero action byte stops parsing and leaves the list as it was.
 			if (GetAction() != 0)
 			{

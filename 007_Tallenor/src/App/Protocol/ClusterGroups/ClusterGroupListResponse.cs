@@ -23,7 +23,7 @@ namespace App.Protocol.ClusterGroups
         {
             PacketBuffer tipUnpacker = new PacketBuffer(Payload());
             tipUnpacker.xYTxY5hNAr(10);
-            tipUnpacker.k5AxmO5ARu();
+            tipUnpacker.ReadByte();
             // A new list is assigned on every reply, so earlier categories are dropped instead of
             // merged.
             base.User().ClusterGroups = new List<Tallenor.Framework.Entities.Group>();

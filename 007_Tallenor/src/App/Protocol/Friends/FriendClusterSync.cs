@@ -139,7 +139,7 @@ entryCount=a;
         public override void OnSend()
         {
             PacketBuffer tipUnpacker = new PacketBuffer(Payload());
-            this.SetResultCode(tipUnpacker.k5AxmO5ARu());
+            this.SetResultCode(tipUnpacker.ReadByte());
 
             // A result code of 0 means a list follows; any other value skips all further reads and
             // only sets the enabled flag.
@@ -160,7 +160,7 @@ entryCount=a;
                     // tmp is declared inside the loop because the lambda in the duplicate check
                     // captures it, so each pass compares against its own entry id.
                     uint tmp = tipUnpacker.yZBxggjxtR();
-                    byte entryType = tipUnpacker.k5AxmO5ARu();
+                    byte entryType = tipUnpacker.ReadByte();
                     switch (entryType)
                     {
                         case 1:
@@ -168,7 +168,7 @@ entryCount=a;
                             tipUnpacker.xYTxY5hNAr(7);
                             Tallenor.Framework.Entities.Friend item = new Tallenor.Framework.Entities.Friend();
                             item.QQ = tmp;
-                            item.GroupId = tipUnpacker.k5AxmO5ARu();
+                            item.GroupId = tipUnpacker.ReadByte();
                             // A friend whose number is 0 is still read through, so the buffer
                             // moves past it, but it is not added. Friends are added with no lock
                             // and no duplicate check, unlike clusters.
@@ -185,17 +185,17 @@ entryCount=a;
                             // This byte picks the entry layout. A value of 0 ends the entry with
                             // no group id. Any other value means one more byte is read and
                             // discarded, and the byte after it becomes GroupId.
-                            if (tipUnpacker.k5AxmO5ARu() == 0)
+                            if (tipUnpacker.ReadByte() == 0)
                             {
                                 item = new Tallenor.Framework.Entities.Cluster();
                                 item.ClusterId = tmp;
                             }
                             else
                             {
-                                tipUnpacker.k5AxmO5ARu();
+                                tipUnpacker.ReadByte();
                                 item = new Tallenor.Framework.Entities.Cluster();
                                 item.ClusterId = tmp;
-                                item.GroupId = tipUnpacker.k5AxmO5ARu();
+                                item.GroupId = tipUnpacker.ReadByte();
                             }
                             // The lock covers both the check and the add, so they happen as one
                             // step. A later entry with the same ClusterId is read but dropped, and

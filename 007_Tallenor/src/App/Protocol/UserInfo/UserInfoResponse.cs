@@ -85,8 +85,8 @@ extraData=a;
             this.RequestPacket();
             PacketBuffer tipUnpacker = new PacketBuffer(Payload());
             // The first byte is kept as the reply type, and the second is read and discarded.
-            byte replyType = tipUnpacker.k5AxmO5ARu();
-            tipUnpacker.k5AxmO5ARu();
+            byte replyType = tipUnpacker.ReadByte();
+            tipUnpacker.ReadByte();
             tipUnpacker.xYTxY5hNAr(5);
             // Nickname, level and avatar are read in this order for every reply type. Reordering
             // these calls would misread every field after them.

@@ -52,8 +52,8 @@ namespace Tallenor.Framework.ClusterResponses
 			// the layout of the payload.
 			Buffers.PacketBuffer buffer = new Buffers.PacketBuffer(this.Payload());
 			// The first value is read and thrown away so that the next read lands on the status.
-			buffer.k5AxmO5ARu();
-			this.SetStatus((ResultCode)buffer.k5AxmO5ARu());
+			buffer.ReadByte();
+			this.SetStatus((ResultCode)buffer.ReadByte());
 			// When the status is u1vSHBqHWS, only ClusterId is filled and Message stays null. For
 			// any other status, Message is decoded as UTF-8 and ClusterId stays 0.
 			if (this.GetStatus() == ResultCode.u1vSHBqHWS)

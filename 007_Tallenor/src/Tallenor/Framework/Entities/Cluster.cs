@@ -124,14 +124,14 @@ namespace Tallenor.Framework.Entities
                 Creator = a.yZBxggjxtR();      // 创建者
                 // The enum cast does no range check, so a value that no ClusterRole member names
                 // is stored unchanged.
-                SetRole((ClusterRole)(a.k5AxmO5ARu()));
+                SetRole((ClusterRole)(a.ReadByte()));
                 a.xYTxY5hNAr(21);
-                byte len = a.k5AxmO5ARu();   // 长度
+                byte len = a.ReadByte();   // 长度
                 Name = a.Ucjxj1Vmt4(len); // 群名
                 a.xYTxY5hNAr(2);
-                len = a.k5AxmO5ARu();    // 长度
+                len = a.ReadByte();    // 长度
                 Notice = a.Ucjxj1Vmt4(len); // 群公告
-                len = a.k5AxmO5ARu();      // 长度
+                len = a.ReadByte();      // 长度
                 Description = a.Ucjxj1Vmt4(len); // 群简介
                 a.YBcx35380g();
             }
@@ -189,7 +189,7 @@ namespace Tallenor.Framework.Entities
                         members.Add(m);
                     }
 
-                    byte length = a.k5AxmO5ARu();   // 名片长度
+                    byte length = a.ReadByte();   // 名片长度
                     // The old card is saved before it is overwritten, so the comparison below and
                     // later callers can see the previous value.
                     m.OldCard = m.Card;
@@ -237,7 +237,7 @@ namespace Tallenor.Framework.Entities
                     // The two xYTxY5hNAr(4) calls around the nickname reads must stay in place, or
                     // the next record's QQ is read from the wrong position.
                     a.xYTxY5hNAr(4);
-                    byte length = a.k5AxmO5ARu();   // 昵称长度
+                    byte length = a.ReadByte();   // 昵称长度
                     m.Nick = a.Ucjxj1Vmt4(length); // 昵称
                     a.xYTxY5hNAr(4);
                 }

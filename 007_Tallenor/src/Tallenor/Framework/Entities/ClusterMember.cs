@@ -215,13 +215,13 @@ namespace Tallenor.Framework.Entities
 
         /// <summary>
         /// Reads in wire order: QQ from yZBxggjxtR, then the status byte and the role byte from two
-        /// successive k5AxmO5ARu calls. Swapping the two Set calls would swap the fields.
+        /// successive ReadByte calls. Swapping the two Set calls would swap the fields.
         /// </summary>
         internal void LoadFrom(Buffers.PacketBuffer a)
         {
             QQ = a.yZBxggjxtR();
-            this.SetStatus(a.k5AxmO5ARu());
-            this.SetRole(a.k5AxmO5ARu());
+            this.SetStatus(a.ReadByte());
+            this.SetRole(a.ReadByte());
         }
         /// <summary>
         /// Same bit test as IsAdmin, but against MajorVersion, on the same role byte.

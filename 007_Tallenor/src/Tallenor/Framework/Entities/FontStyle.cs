@@ -134,18 +134,18 @@ namespace Tallenor.Framework.Entities
         {
             try
             {
-                a.k5AxmO5ARu();//0               
-                var b = a.k5AxmO5ARu();
-                var r = a.k5AxmO5ARu();
-                var g = a.k5AxmO5ARu();
+                a.ReadByte();//0               
+                var b = a.ReadByte();
+                var r = a.ReadByte();
+                var g = a.ReadByte();
                 // The local names are crossed: b, r and g receive the wire's B, G and R bytes, and
                 // FromArgb(g, r, b) passes them on as red, green and blue. For example, wire bytes
                 // 10 20 30 give R=30, G=20, B=10.
                 this.Color = Color.FromArgb(g, r, b);
-                this.FontSize = a.k5AxmO5ARu();
-                this.FontFlag = (FontFlag)a.k5AxmO5ARu();
+                this.FontSize = a.ReadByte();
+                this.FontFlag = (FontFlag)a.ReadByte();
                 a.xYTxY5hNAr(3);//86 02 00
-                var length = a.k5AxmO5ARu();
+                var length = a.ReadByte();
                 this.FontName = a.Ucjxj1Vmt4(length);
                 a.YBcx35380g();//2个00
             }
@@ -167,22 +167,22 @@ namespace Tallenor.Framework.Entities
             try
             {
                 a.xYTxY5hNAr(2);
-                var bt = a.k5AxmO5ARu();
+                var bt = a.ReadByte();
                 // One byte packs flag and size: the top three bits are the flag and the low four
                 // are the size. For example, 0x29 gives flag 1 and size 9. Bit 4 is ignored.
                 this.FontFlag = (FontFlag)(bt >> 5);
                 this.FontSize = (byte)(bt & 0x0F);//其他的字体大小
-                var b = a.k5AxmO5ARu();
-                var r = a.k5AxmO5ARu();
-                var g = a.k5AxmO5ARu();
+                var b = a.ReadByte();
+                var r = a.ReadByte();
+                var g = a.ReadByte();
                 // Same B, G, R wire order as in Read.
                 this.Color = Color.FromArgb(g, r, b);
-                a.k5AxmO5ARu();
+                a.ReadByte();
                 a.xYTxY5hNAr(2);
                 // The font name takes everything left except one final byte, measured as Length
                 // minus URiZCCVB3x minus one. That last byte is then read and dropped.
                 this.FontName = a.HstxuEEF2k(a.Length - a.URiZCCVB3x() - 1);
-                a.k5AxmO5ARu();
+                a.ReadByte();
             }
             catch (Exception exp)
             {
