@@ -171,7 +171,7 @@ namespace ClusterProtocol
 		private byte[] payload;
 
 		/// <summary>
-		/// Read by its own fCXx0xXEo3 call just before the call that gives opcode, so the two hold
+		/// Read by its own ReadUInt16 call just before the call that gives opcode, so the two hold
 		/// different header fields, not one value stored in two types.
 		/// </summary>
 		private ushort rawOpcode;
@@ -496,10 +496,10 @@ namespace ClusterProtocol
 			this.SetSourceQQ(buffer.yZBxggjxtR());
 			this.SetTargetQQ(buffer.yZBxggjxtR());
 			this.SetPayload(buffer.xYTxY5hNAr(4u));
-			this.SetRawOpcode(buffer.fCXx0xXEo3());
+			this.SetRawOpcode(buffer.ReadUInt16());
 			// The second ushort picks the branch below. A value with no case falls to the default
 			// branch and is logged in hex.
-			this.SetOpcode((CommandId)buffer.fCXx0xXEo3());
+			this.SetOpcode((CommandId)buffer.ReadUInt16());
 			CommandId command = this.GetOpcode();
 			switch (command)
 			{
@@ -518,7 +518,7 @@ namespace ClusterProtocol
 				// The results of these leading calls are not kept. The calls stay so that the
 				// externalid call below reads its own field. Most group branches open with the
 				// same prefix.
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				uint externalid = buffer.yZBxggjxtR();
 				// The cluster is found by the header's own cluster id. A missing cluster is
@@ -564,7 +564,7 @@ namespace ClusterProtocol
 			// follows the QQ is kept as memberRole.
 			case CommandId.MemberLeft:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				uint externalid2 = buffer.yZBxggjxtR();
 				buffer.ReadByte();
@@ -622,7 +622,7 @@ namespace ClusterProtocol
 			// added to members.
 			case CommandId.TempClusterMessage:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				this.SetImCluster(new ClusterIM(this.Client())
 				{
@@ -651,7 +651,7 @@ namespace ClusterProtocol
 			// writes a log line with the command and the payload in hex and ends the parse.
 			case CommandId.AdminChanged:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				buffer.yZBxggjxtR();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
@@ -697,7 +697,7 @@ namespace ClusterProtocol
 			// newly created cluster is not added to User().Clusters.
 			case CommandId.ClusterEvent:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				uint externalid3 = buffer.yZBxggjxtR();
 				this.Event = new ClusterEventArgs();
@@ -719,8 +719,8 @@ namespace ClusterProtocol
 				this.Event.QQ = buffer.yZBxggjxtR();
 				// The first ushort is kept as num and sizes the XML text as num - 2 bytes, read
 				// after the second ushort. For example, num = 50 gives 48 bytes of UTF-8.
-				ushort num = buffer.fCXx0xXEo3();
-				buffer.fCXx0xXEo3();
+				ushort num = buffer.ReadUInt16();
+				buffer.ReadUInt16();
 				this.Event.XML = System.Text.Encoding.UTF8.GetString(buffer.xYTxY5hNAr((uint)(num - 2)));
 				return;
 			}
@@ -809,7 +809,7 @@ namespace ClusterProtocol
 			// User().Clusters when it is missing. The rest of the body is not read.
 			case CommandId.ClusterNotice:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				uint externalid4 = buffer.yZBxggjxtR();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
@@ -827,7 +827,7 @@ namespace ClusterProtocol
 			// uints that follow become the client and server addresses.
 			case CommandId.LoginNotice:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				buffer.ReadByte();
 				byte b2 = buffer.ReadByte();
@@ -843,7 +843,7 @@ namespace ClusterProtocol
 			// the rest of the buffer into that friend's Signature.
 			case CommandId.SignatureChanged:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				this.QQ = buffer.yZBxggjxtR();
 				this.SetFriend(System.Linq.Enumerable.FirstOrDefault<Friend>(this.User().Friends, (Friend f) => f.QQ == this.QQ));
@@ -861,7 +861,7 @@ namespace ClusterProtocol
 			// by the id on the parsed ClusterIM.
 			case CommandId.ClusterMessage:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				this.SetImCluster(new ClusterIM(this.Client())
 				{
@@ -899,7 +899,7 @@ namespace ClusterProtocol
 			// set from the header here, and no cluster or member is looked up.
 			case CommandId.ClusterSystemMessage:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				this.SetImCluster(new ClusterIM(this.Client()));
 				this.GetImCluster().ParseClusterMessage(buffer);
@@ -910,7 +910,7 @@ namespace ClusterProtocol
 			// SessionInfo.
 			case CommandId.JoinApproved:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -952,7 +952,7 @@ namespace ClusterProtocol
 			// the target.
 			case CommandId.ClusterCreated:
 			{
-				buffer.fCXx0xXEo3();
+				buffer.ReadUInt16();
 				buffer.YBcx35380g();
 				uint externalid9 = buffer.yZBxggjxtR();
 				buffer.ReadByte();
@@ -1071,7 +1071,7 @@ namespace ClusterProtocol
 				if (this.GetPacketType() == 3)
 				{
 					this.SetEventTime(buffer.WGNx1qtkdt());
-					ushort count = buffer.fCXx0xXEo3();
+					ushort count = buffer.ReadUInt16();
 					this.SetPendingQQs(new List<uint>());
 					// The QQ already read goes first, so the list holds up to count + 1 entries:
 					// count 3 gives at most 4 QQs.
@@ -1125,7 +1125,7 @@ namespace ClusterProtocol
 						inner.ReadByte();
 					}
 					byte length = inner.ReadByte();
-					inner.fCXx0xXEo3();
+					inner.ReadUInt16();
 					// The first length byte is overwritten without being used, and only this
 					// second one sizes the reason. For example, 20 reads 20 bytes of UTF-8.
 					length = inner.ReadByte();

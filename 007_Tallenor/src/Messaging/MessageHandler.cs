@@ -358,16 +358,16 @@ namespace Messaging
 
         internal void Parse(QQClient client, PacketBuffer buffer, CommandCode command)
         {
-            ushort headerLength = buffer.fCXx0xXEo3();
+            ushort headerLength = buffer.ReadUInt16();
             buffer.xYTxY5hNAr(headerLength);
-            ushort messageType = buffer.fCXx0xXEo3();
+            ushort messageType = buffer.ReadUInt16();
             SetFromUin(buffer.yZBxggjxtR());
             SetToUin(buffer.yZBxggjxtR());
             buffer.xYTxY5hNAr(16);
-            SetOpCode((OpCode)buffer.fCXx0xXEo3());
+            SetOpCode((OpCode)buffer.ReadUInt16());
             if (GetOpCode() == (OpCode)1)
             {
-                buffer.fCXx0xXEo3();
+                buffer.ReadUInt16();
                 SetTime(buffer.WGNx1qtkdt());
                 buffer.xYTxY5hNAr(23);
                 Message = buffer.WbIxLMZhNJ();
@@ -383,7 +383,7 @@ namespace Messaging
                 {
                     case 3095:
                     {
-                        buffer.fCXx0xXEo3();
+                        buffer.ReadUInt16();
                         SetTime(buffer.WGNx1qtkdt());
                         if (headerLength == 10)
                         {
@@ -391,7 +391,7 @@ namespace Messaging
                         }
                         else
                         {
-                            buffer.fCXx0xXEo3();
+                            buffer.ReadUInt16();
                             buffer.WGNx1qtkdt();
                             buffer.xYTxY5hNAr(5);
                             SetPieceCount(1);
@@ -421,9 +421,9 @@ namespace Messaging
                     }
                     case 3593:
                     {
-                        buffer.fCXx0xXEo3();
+                        buffer.ReadUInt16();
                         SetTime(buffer.WGNx1qtkdt());
-                        buffer.fCXx0xXEo3();
+                        buffer.ReadUInt16();
                         buffer.yZBxggjxtR();
                         var count = buffer.ReadByte();
                         var index = buffer.ReadByte();
@@ -451,9 +451,9 @@ namespace Messaging
                     }
                     default:
                     {
-                        buffer.fCXx0xXEo3();
+                        buffer.ReadUInt16();
                         SetTime(buffer.WGNx1qtkdt());
-                        buffer.fCXx0xXEo3();
+                        buffer.ReadUInt16();
                         switch (GetOpCode())
                         {
                             case (OpCode)11:
@@ -464,7 +464,7 @@ namespace Messaging
                                 var index = buffer.ReadByte();
                                 SetPieceCount(count);
                                 SetPieceIndex(index);
-                                buffer.fCXx0xXEo3();
+                                buffer.ReadUInt16();
                                 SetFragmented(buffer.ReadByte() == 2);
                                 buffer.xYTxY5hNAr(8);
                                 SetTime(buffer.WGNx1qtkdt());
@@ -487,9 +487,9 @@ namespace Messaging
             {
                 if (messageType == 3095)
                 {
-                    buffer.fCXx0xXEo3();
+                    buffer.ReadUInt16();
                     SetTime(buffer.WGNx1qtkdt());
-                    buffer.fCXx0xXEo3();
+                    buffer.ReadUInt16();
                     SetTime(buffer.WGNx1qtkdt());
                     buffer.xYTxY5hNAr(5);
                     buffer.xYTxY5hNAr(8);
@@ -500,9 +500,9 @@ namespace Messaging
                 }
                 else
                 {
-                    buffer.fCXx0xXEo3();
+                    buffer.ReadUInt16();
                     SetTime(buffer.WGNx1qtkdt());
-                    buffer.fCXx0xXEo3();
+                    buffer.ReadUInt16();
                     switch (GetOpCode())
                     {
                         case (OpCode)11:
@@ -512,7 +512,7 @@ namespace Messaging
                             var index = buffer.ReadByte();
                             SetPieceCount(count);
                             SetPieceIndex(index);
-                            buffer.fCXx0xXEo3();
+                            buffer.ReadUInt16();
                             SetFragmented(buffer.ReadByte() == 2);
                             buffer.xYTxY5hNAr(8);
                             SetTime(buffer.WGNx1qtkdt());

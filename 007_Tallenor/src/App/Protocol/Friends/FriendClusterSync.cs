@@ -147,13 +147,13 @@ entryCount=a;
             {
                 // Every value is read one after another from the same buffer, so these calls must
                 // stay in this order or every later field is read from the wrong place.
-                this.SetSessionId(tipUnpacker.fCXx0xXEo3());
+                this.SetSessionId(tipUnpacker.ReadUInt16());
                 tipUnpacker.xYTxY5hNAr(4);
                 this.Time = tipUnpacker.WGNx1qtkdt();
                 this.SetQqNumber(tipUnpacker.yZBxggjxtR());
                 this.SetEnabled(tipUnpacker.tbgxP4kJbo());
-                this.SetGroupCount(tipUnpacker.fCXx0xXEo3());
-                this.SetEntryCount(tipUnpacker.fCXx0xXEo3());
+                this.SetGroupCount(tipUnpacker.ReadUInt16());
+                this.SetEntryCount(tipUnpacker.ReadUInt16());
 
                 for (int i = 0; i < this.GetEntryCount(); i++)
                 {
@@ -214,8 +214,8 @@ entryCount=a;
                     // end in continue.
                     Tallenor.Framework.Utils.QQLog.Write("Emb{#,#}edd{##}s ", new object[0]);
                 }
-                // The value from this last fCXx0xXEo3 call after the entries is discarded.
-                tipUnpacker.fCXx0xXEo3();
+                // The value from this last ReadUInt16 call after the entries is discarded.
+                tipUnpacker.ReadUInt16();
             }
             else
             {

@@ -91,7 +91,7 @@ extraData=a;
             // Nickname, level and avatar are read in this order for every reply type. Reordering
             // these calls would misread every field after them.
             this.SetNickname(tipUnpacker.sybxzaP0rI());
-            this.SetLevel(tipUnpacker.fCXx0xXEo3());
+            this.SetLevel(tipUnpacker.ReadUInt16());
             this.SetAvatarData(tipUnpacker.YBcx35380g());
             // For any reply type other than 1, extraData keeps its earlier value, which is null on
             // a new instance.
