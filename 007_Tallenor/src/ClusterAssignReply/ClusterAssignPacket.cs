@@ -58,8 +58,8 @@ namespace ClusterAssignReply
 			// Unlike the join and registration replies, the ids are read whatever the reply code
 			// is. One byte is skipped before them, and the external id comes before the group id.
 			buffer.ReadByte();
-			this.ExternalId = buffer.yZBxggjxtR();
-			this.ClusterId = buffer.yZBxggjxtR();
+			this.ExternalId = buffer.ReadUInt32();
+			this.ClusterId = buffer.ReadUInt32();
 		}
 	}
 }

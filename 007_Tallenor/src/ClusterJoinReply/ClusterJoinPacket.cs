@@ -60,7 +60,7 @@ namespace ClusterJoinReply
 				// Any nonzero code stops parsing here, so ClusterId stays at zero.
 				return;
 			}
-			this.ClusterId = buffer.yZBxggjxtR();
+			this.ClusterId = buffer.ReadUInt32();
 		}
 	}
 }

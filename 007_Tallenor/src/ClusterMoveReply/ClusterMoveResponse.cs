@@ -25,7 +25,7 @@ namespace ClusterMoveReply {
 			SetResultCode(reader.ReadByte());
 			// Read regardless of the result code, so ClusterId is filled in for failed replies
 			// too.
-			ClusterId = reader.yZBxggjxtR();
+			ClusterId = reader.ReadUInt32();
 		}
 		private byte resultCode;
 

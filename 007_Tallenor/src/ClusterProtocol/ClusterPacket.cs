@@ -492,9 +492,9 @@ namespace ClusterProtocol
 			// The header is shared by every command: own cluster id, source QQ, target QQ, a
 			// block, then two ushorts.
 			PacketBuffer buffer = new PacketBuffer(this.Payload());
-			this.SetOwnClusterId(buffer.yZBxggjxtR());
-			this.SetSourceQQ(buffer.yZBxggjxtR());
-			this.SetTargetQQ(buffer.yZBxggjxtR());
+			this.SetOwnClusterId(buffer.ReadUInt32());
+			this.SetSourceQQ(buffer.ReadUInt32());
+			this.SetTargetQQ(buffer.ReadUInt32());
 			this.SetPayload(buffer.xYTxY5hNAr(4u));
 			this.SetRawOpcode(buffer.ReadUInt16());
 			// The second ushort picks the branch below. A value with no case falls to the default
@@ -520,7 +520,7 @@ namespace ClusterProtocol
 				// same prefix.
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				uint externalid = buffer.yZBxggjxtR();
+				uint externalid = buffer.ReadUInt32();
 				// The cluster is found by the header's own cluster id. A missing cluster is
 				// created with that id and the external id but, unlike in ClusterMessage and
 				// ClusterCreated, it is not added to User().Clusters.
@@ -534,7 +534,7 @@ namespace ClusterProtocol
 					});
 				}
 				buffer.ReadByte();
-				uint qq = buffer.yZBxggjxtR();
+				uint qq = buffer.ReadUInt32();
 				// The first QQ after the cluster id is the sender. An unknown sender is added to
 				// the cluster's members, so later packets can find it.
 				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == qq));
@@ -547,7 +547,7 @@ namespace ClusterProtocol
 					this.GetCurrentCluster().members.Add(this.GetSenderMember());
 				}
 				buffer.ReadByte();
-				uint qq2 = buffer.yZBxggjxtR();
+				uint qq2 = buffer.ReadUInt32();
 				// The second QQ becomes the target. Unlike the sender, a newly created target is
 				// not added to members.
 				this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq2));
@@ -566,7 +566,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				uint externalid2 = buffer.yZBxggjxtR();
+				uint externalid2 = buffer.ReadUInt32();
 				buffer.ReadByte();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -577,7 +577,7 @@ namespace ClusterProtocol
 						ExternalId = externalid2
 					});
 				}
-				uint qq3 = buffer.yZBxggjxtR();
+				uint qq3 = buffer.ReadUInt32();
 				this.SetMemberRole(buffer.ReadByte());
 				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq3));
 				// When the leaving QQ is the logged-in user, the whole cluster is dropped from
@@ -604,7 +604,7 @@ namespace ClusterProtocol
 				bool flag = this.GetMemberRole() == 3;
 				if (flag)
 				{
-					uint qq5 = buffer.yZBxggjxtR();
+					uint qq5 = buffer.ReadUInt32();
 					this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq5));
 					if (this.GetTargetMember() == null)
 					{
@@ -653,7 +653,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				buffer.yZBxggjxtR();
+				buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
@@ -668,7 +668,7 @@ namespace ClusterProtocol
 				// The second byte is the role flag, and the QQ after it names the member whose
 				// role changes.
 				byte role = buffer.ReadByte();
-				uint qq6 = buffer.yZBxggjxtR();
+				uint qq6 = buffer.ReadUInt32();
 				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember a) => a.QQ == qq6));
 				if (this.GetSenderMember() == null)
 				{
@@ -699,7 +699,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				uint externalid3 = buffer.yZBxggjxtR();
+				uint externalid3 = buffer.ReadUInt32();
 				this.Event = new ClusterEventArgs();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -716,7 +716,7 @@ namespace ClusterProtocol
 				buffer.xYTxY5hNAr(5u);
 				this.Event.DateTime = buffer.WGNx1qtkdt();
 				buffer.xYTxY5hNAr(5u);
-				this.Event.QQ = buffer.yZBxggjxtR();
+				this.Event.QQ = buffer.ReadUInt32();
 				// The first ushort is kept as num and sizes the XML text as num - 2 bytes, read
 				// after the second ushort. For example, num = 50 gives 48 bytes of UTF-8.
 				ushort num = buffer.ReadUInt16();
@@ -731,7 +731,7 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
-				uint externalid7 = buffer.yZBxggjxtR();
+				uint externalid7 = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
@@ -759,12 +759,12 @@ namespace ClusterProtocol
 				{
 					this.SetSenderMember(new ClusterMember
 					{
-						QQ = buffer.yZBxggjxtR()
+						QQ = buffer.ReadUInt32()
 					});
 				}
 				// The next QQ is the target. A newly created target is not added to the cluster's
 				// members.
-				uint qq7 = buffer.yZBxggjxtR();
+				uint qq7 = buffer.ReadUInt32();
 				this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq7));
 				if (this.GetTargetMember() == null)
 				{
@@ -811,7 +811,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				uint externalid4 = buffer.yZBxggjxtR();
+				uint externalid4 = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
@@ -834,8 +834,8 @@ namespace ClusterProtocol
 				this.SetNickName(buffer.Ucjxj1Vmt4(b2));
 				// Each uint is widened through ulong to long, so it stays in 0..0xFFFFFFFF, the
 				// range IPAddress(long) accepts.
-				this.SetClientAddress(new System.Net.IPAddress((long)((ulong)buffer.yZBxggjxtR())));
-				this.SetServerAddress(new System.Net.IPAddress((long)((ulong)buffer.yZBxggjxtR())));
+				this.SetClientAddress(new System.Net.IPAddress((long)((ulong)buffer.ReadUInt32())));
+				this.SetServerAddress(new System.Net.IPAddress((long)((ulong)buffer.ReadUInt32())));
 				return;
 			}
 			// The friend is matched in User().Friends by the QQ read here. An unknown QQ gets a
@@ -845,7 +845,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				this.QQ = buffer.yZBxggjxtR();
+				this.QQ = buffer.ReadUInt32();
 				this.SetFriend(System.Linq.Enumerable.FirstOrDefault<Friend>(this.User().Friends, (Friend f) => f.QQ == this.QQ));
 				if (this.GetFriend() == null)
 				{
@@ -920,9 +920,9 @@ namespace ClusterProtocol
 						ClusterId = this.GetOwnClusterId()
 					});
 				}
-				uint externalid8 = buffer.yZBxggjxtR();
+				uint externalid8 = buffer.ReadUInt32();
 				buffer.ReadByte();
-				this.SetOperatorQQ(buffer.yZBxggjxtR());
+				this.SetOperatorQQ(buffer.ReadUInt32());
 				byte b5 = buffer.ReadByte();
 				// b5 is the description's byte length, and 0 gives an empty string without reading
 				// anything. For example, b5 = 12 reads 12 bytes of UTF-8.
@@ -954,7 +954,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.YBcx35380g();
-				uint externalid9 = buffer.yZBxggjxtR();
+				uint externalid9 = buffer.ReadUInt32();
 				buffer.ReadByte();
 				lock (this.User().Clusters)
 				{
@@ -976,7 +976,7 @@ namespace ClusterProtocol
 				});
 				this.SetTargetMember(new ClusterMember
 				{
-					QQ = buffer.yZBxggjxtR()
+					QQ = buffer.ReadUInt32()
 				});
 				buffer.ReadByte();
 				this.SetClusterTitle(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
@@ -989,7 +989,7 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
-				uint num2 = buffer.yZBxggjxtR();
+				uint num2 = buffer.ReadUInt32();
 				this.SetCurrentCluster(new Cluster
 				{
 					ClusterId = this.GetOwnClusterId(),
@@ -1003,7 +1003,7 @@ namespace ClusterProtocol
 				buffer.ReadByte();
 				this.SetTargetMember(new ClusterMember
 				{
-					QQ = buffer.yZBxggjxtR()
+					QQ = buffer.ReadUInt32()
 				});
 				byte b6 = buffer.ReadByte();
 				this.SetMemberNote(buffer.Ucjxj1Vmt4(b6));
@@ -1036,7 +1036,7 @@ namespace ClusterProtocol
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
 				buffer.ReadByte();
-				this.QQ = buffer.yZBxggjxtR();
+				this.QQ = buffer.ReadUInt32();
 				this.SetSignature(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
 				this.SetProfileBytes(buffer.YBcx35380g());
 				return;
@@ -1055,7 +1055,7 @@ namespace ClusterProtocol
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
 				buffer.xYTxY5hNAr(3u);
-				uint externalId = buffer.yZBxggjxtR();
+				uint externalId = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalId));
 				return;
 			}
@@ -1065,9 +1065,9 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
-				buffer.yZBxggjxtR();
+				buffer.ReadUInt32();
 				this.SetPacketType(buffer.ReadByte());
-				this.QQ = buffer.yZBxggjxtR();
+				this.QQ = buffer.ReadUInt32();
 				if (this.GetPacketType() == 3)
 				{
 					this.SetEventTime(buffer.WGNx1qtkdt());
@@ -1081,7 +1081,7 @@ namespace ClusterProtocol
 					// can end before count entries have been added.
 					while (buffer.UYuZk7EKAY() >= 4u && index < count)
 					{
-						this.GetPendingQQs().Add(buffer.yZBxggjxtR());
+						this.GetPendingQQs().Add(buffer.ReadUInt32());
 						index++;
 					}
 				}
@@ -1094,7 +1094,7 @@ namespace ClusterProtocol
 			{
 				buffer.xYTxY5hNAr(2u);
 				buffer.YBcx35380g();
-				uint externalKey = buffer.yZBxggjxtR();
+				uint externalKey = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalKey));
 				this.SetPacketType(buffer.ReadByte());
 				// Type 12 reads two QQs. The first names the target member, and the WGNx1qtkdt
@@ -1103,13 +1103,13 @@ namespace ClusterProtocol
 				if (this.GetPacketType() == 12)
 				{
 					buffer.ReadByte();
-					this.QQ = buffer.yZBxggjxtR();
+					this.QQ = buffer.ReadUInt32();
 					this.SetTargetMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
 					this.Timestamp(buffer.WGNx1qtkdt());
 					buffer.xYTxY5hNAr(2u);
-					this.QQ = buffer.yZBxggjxtR();
+					this.QQ = buffer.ReadUInt32();
 					this.SetSenderMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
-					this.Time = buffer.yZBxggjxtR();
+					this.Time = buffer.ReadUInt32();
 					return;
 				}
 				// Type 16 nests its body. The YBcx35380g result is wrapped in a second

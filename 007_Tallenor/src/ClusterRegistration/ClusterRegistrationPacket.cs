@@ -63,8 +63,8 @@ namespace ClusterRegistration
 			}
 			// One more byte sits between the reply code and the ids and is skipped.
 			buffer.ReadByte();
-			this.ExternalId = buffer.yZBxggjxtR();
-			this.ClusterId = buffer.yZBxggjxtR();
+			this.ExternalId = buffer.ReadUInt32();
+			this.ClusterId = buffer.ReadUInt32();
 		}
 	}
 }

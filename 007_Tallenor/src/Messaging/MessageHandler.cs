@@ -361,8 +361,8 @@ namespace Messaging
             ushort headerLength = buffer.ReadUInt16();
             buffer.xYTxY5hNAr(headerLength);
             ushort messageType = buffer.ReadUInt16();
-            SetFromUin(buffer.yZBxggjxtR());
-            SetToUin(buffer.yZBxggjxtR());
+            SetFromUin(buffer.ReadUInt32());
+            SetToUin(buffer.ReadUInt32());
             buffer.xYTxY5hNAr(16);
             SetOpCode((OpCode)buffer.ReadUInt16());
             if (GetOpCode() == (OpCode)1)
@@ -424,7 +424,7 @@ namespace Messaging
                         buffer.ReadUInt16();
                         SetTime(buffer.WGNx1qtkdt());
                         buffer.ReadUInt16();
-                        buffer.yZBxggjxtR();
+                        buffer.ReadUInt32();
                         var count = buffer.ReadByte();
                         var index = buffer.ReadByte();
                         SetPieceCount(count);
@@ -468,7 +468,7 @@ namespace Messaging
                                 SetFragmented(buffer.ReadByte() == 2);
                                 buffer.xYTxY5hNAr(8);
                                 SetTime(buffer.WGNx1qtkdt());
-                                SetMessageId(buffer.yZBxggjxtR());
+                                SetMessageId(buffer.ReadUInt32());
                                 SetFontStyle(new FontStyle().Read(buffer));
                                 Message = ParseContent(GetFromUin(), buffer);
                                 break;
@@ -494,7 +494,7 @@ namespace Messaging
                     buffer.xYTxY5hNAr(5);
                     buffer.xYTxY5hNAr(8);
                     SetTime(buffer.WGNx1qtkdt());
-                    SetMessageId(buffer.yZBxggjxtR());
+                    SetMessageId(buffer.ReadUInt32());
                     SetFontStyle(new FontStyle().Read(buffer));
                     Message = ParseContent(GetFromUin(), buffer).TrimEnd(new char[1]);
                 }
@@ -507,7 +507,7 @@ namespace Messaging
                     {
                         case (OpCode)11:
                         {
-                            buffer.yZBxggjxtR();
+                            buffer.ReadUInt32();
                             var count = buffer.ReadByte();
                             var index = buffer.ReadByte();
                             SetPieceCount(count);
@@ -516,7 +516,7 @@ namespace Messaging
                             SetFragmented(buffer.ReadByte() == 2);
                             buffer.xYTxY5hNAr(8);
                             SetTime(buffer.WGNx1qtkdt());
-                            SetMessageId(buffer.yZBxggjxtR());
+                            SetMessageId(buffer.ReadUInt32());
                             SetFontStyle(new FontStyle().Read(buffer));
                             Message = ParseContent(GetFromUin(), buffer);
                             break;

@@ -54,8 +54,8 @@ namespace Transfers
 			PacketBuffer reader = new PacketBuffer(this.Payload());
 			// The first header value is read and discarded; the second gives the byte count of the
 			// protobuf body, and 8 more bytes are consumed before it.
-			reader.yZBxggjxtR();
-			uint length = reader.yZBxggjxtR();
+			reader.ReadUInt32();
+			uint length = reader.ReadUInt32();
 			reader.xYTxY5hNAr(8u);
 			FileTransferPacket.TransferMessage message = Serializer.Deserialize<FileTransferPacket.TransferMessage>(new MemoryStream(reader.xYTxY5hNAr(length)));
 			// A null result or a kind other than 1 or 2 leaves both payload and file names

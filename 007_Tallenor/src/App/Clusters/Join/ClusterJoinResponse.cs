@@ -35,7 +35,7 @@ namespace App.Clusters.Join {
 				return;
 			}
             
-			ClusterId = reader.yZBxggjxtR();
+			ClusterId = reader.ReadUInt32();
 
 
 

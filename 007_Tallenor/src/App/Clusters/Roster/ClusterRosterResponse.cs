@@ -40,7 +40,7 @@ namespace App.Clusters.Roster {
 			if (GetResultCode() != 0) {
 				return;
 			}
-		    ClusterId = reader.yZBxggjxtR();
+		    ClusterId = reader.ReadUInt32();
 		    // The lookup must follow the ClusterId read because IsSameCluster compares against it;
 		    // doing it earlier would match against 0.
 		    SetCluster(User().Clusters.FirstOrDefault(IsSameCluster));
@@ -54,8 +54,8 @@ namespace App.Clusters.Roster {
 
 			// Writes straight into the shared local cluster object taken from User().Clusters, so
 			// the new sync version is visible there at once.
-			GetCluster().SetSyncVersion(reader.yZBxggjxtR());
-			SetRevision(reader.yZBxggjxtR());
+			GetCluster().SetSyncVersion(reader.ReadUInt32());
+			SetRevision(reader.ReadUInt32());
 
 
 			// ReadCardUpdates gets the same reader, positioned after the revision, so this call

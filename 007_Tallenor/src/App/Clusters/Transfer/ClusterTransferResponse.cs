@@ -30,8 +30,8 @@ namespace App.Clusters.Transfer {
 			}
 		    // Order matters: the first uint after the code is the cluster id and the second is the
 		    // member's number; swapping these lines swaps the values.
-		    ClusterId = reader.yZBxggjxtR();
-		    QQ = reader.yZBxggjxtR();
+		    ClusterId = reader.ReadUInt32();
+		    QQ = reader.ReadUInt32();
 		}
 		
 		private byte resultCode;

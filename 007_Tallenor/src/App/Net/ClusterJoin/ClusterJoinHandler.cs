@@ -96,8 +96,8 @@ namespace App.Net.ClusterJoin
 			{
 				return;
 			}
-			filter.ClusterId = buffer.yZBxggjxtR();
-			uint externalId = buffer.yZBxggjxtR();
+			filter.ClusterId = buffer.ReadUInt32();
+			uint externalId = buffer.ReadUInt32();
 			// The lock covers only the lookup and the insert, so two replies handled under it
 			// cannot both add an entry for the same id. The cluster is used without the lock
 			// afterwards.
@@ -118,7 +118,7 @@ namespace App.Net.ClusterJoin
 					GetCluster().ExternalId = externalId;
 				}
 			}
-			SetMode(buffer.yZBxggjxtR());
+			SetMode(buffer.ReadUInt32());
 			// In mode 3 the marker is read from six units before the end of the buffer. The scan
 			// then returns to the saved position and moves forward until it reads that marker
 			// again or four or fewer units remain. A following value of 0 sets the finished flag.
@@ -127,9 +127,9 @@ namespace App.Net.ClusterJoin
 				GetCluster().ReadClusterInfo(buffer);
 				uint position = buffer.URiZCCVB3x();
 				buffer.knDZIU4v97(buffer.Length - 6U);
-				SetMarkerId(buffer.yZBxggjxtR());
+				SetMarkerId(buffer.ReadUInt32());
 				buffer.knDZIU4v97(position);
-				while (buffer.UYuZk7EKAY() > 4U && buffer.yZBxggjxtR() != GetMarkerId())
+				while (buffer.UYuZk7EKAY() > 4U && buffer.ReadUInt32() != GetMarkerId())
 				{
 					// Each unmatched read restarts the scan three units before where that read
 					// ended.
@@ -139,7 +139,7 @@ namespace App.Net.ClusterJoin
 			}
 			else if (GetMode() == 2U)
 			{
-				SetMarkerId(buffer.yZBxggjxtR());
+				SetMarkerId(buffer.ReadUInt32());
 				SetIsFinished(buffer.ReadByte() == 0);
 			}
 			GetCluster().ReadNewMembers(buffer);

@@ -150,7 +150,7 @@ entryCount=a;
                 this.SetSessionId(tipUnpacker.ReadUInt16());
                 tipUnpacker.xYTxY5hNAr(4);
                 this.Time = tipUnpacker.WGNx1qtkdt();
-                this.SetQqNumber(tipUnpacker.yZBxggjxtR());
+                this.SetQqNumber(tipUnpacker.ReadUInt32());
                 this.SetEnabled(tipUnpacker.tbgxP4kJbo());
                 this.SetGroupCount(tipUnpacker.ReadUInt16());
                 this.SetEntryCount(tipUnpacker.ReadUInt16());
@@ -159,7 +159,7 @@ entryCount=a;
                 {
                     // tmp is declared inside the loop because the lambda in the duplicate check
                     // captures it, so each pass compares against its own entry id.
-                    uint tmp = tipUnpacker.yZBxggjxtR();
+                    uint tmp = tipUnpacker.ReadUInt32();
                     byte entryType = tipUnpacker.ReadByte();
                     switch (entryType)
                     {

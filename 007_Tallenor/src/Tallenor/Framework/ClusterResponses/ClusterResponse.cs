@@ -58,7 +58,7 @@ namespace Tallenor.Framework.ClusterResponses
 			// any other status, Message is decoded as UTF-8 and ClusterId stays 0.
 			if (this.GetStatus() == ResultCode.u1vSHBqHWS)
 			{
-				this.ClusterId = buffer.yZBxggjxtR();
+				this.ClusterId = buffer.ReadUInt32();
 				return;
 			}
 			this.Message = System.Text.Encoding.UTF8.GetString(buffer.vgpxDPbP31());

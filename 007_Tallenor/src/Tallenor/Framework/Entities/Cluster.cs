@@ -121,7 +121,7 @@ namespace Tallenor.Framework.Entities
             try
             {
                 a.xYTxY5hNAr(9);
-                Creator = a.yZBxggjxtR();      // 创建者
+                Creator = a.ReadUInt32();      // 创建者
                 // The enum cast does no range check, so a value that no ClusterRole member names
                 // is stored unchanged.
                 SetRole((ClusterRole)(a.ReadByte()));
@@ -173,7 +173,7 @@ namespace Tallenor.Framework.Entities
             {
                 while (a.UYuZk7EKAY() > 4)
                 {
-                    uint curQQ = a.yZBxggjxtR();    // 群成员ID
+                    uint curQQ = a.ReadUInt32();    // 群成员ID
 
                     ClusterMember m = null;
                     lock (members)
@@ -221,7 +221,7 @@ namespace Tallenor.Framework.Entities
             {
                 while (a.UYuZk7EKAY() > 8)
                 {
-                    uint curQQ = a.yZBxggjxtR();    // 群成员ID
+                    uint curQQ = a.ReadUInt32();    // 群成员ID
                     ClusterMember m = null;
                     lock (members)
                     {

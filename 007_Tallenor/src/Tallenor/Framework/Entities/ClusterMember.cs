@@ -214,12 +214,12 @@ namespace Tallenor.Framework.Entities
         internal void SetRole(byte value) { n_MemberStat = value; }
 
         /// <summary>
-        /// Reads in wire order: QQ from yZBxggjxtR, then the status byte and the role byte from two
+        /// Reads in wire order: QQ from ReadUInt32, then the status byte and the role byte from two
         /// successive ReadByte calls. Swapping the two Set calls would swap the fields.
         /// </summary>
         internal void LoadFrom(Buffers.PacketBuffer a)
         {
-            QQ = a.yZBxggjxtR();
+            QQ = a.ReadUInt32();
             this.SetStatus(a.ReadByte());
             this.SetRole(a.ReadByte());
         }
