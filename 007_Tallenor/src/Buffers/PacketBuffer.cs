@@ -124,7 +124,6 @@ namespace Buffers
 		public byte[] ToPacket() => ToArray();
 
 		// the obfuscated names the callers use
-		public byte[] xYTxY5hNAr(long count) => ReadBytes(count);
 		public byte[] YBcx35380g() => ReadBlock();
 		public byte[] vgpxDPbP31() => ReadBlock();
 		public string Ucjxj1Vmt4(long count) => ReadString(count);

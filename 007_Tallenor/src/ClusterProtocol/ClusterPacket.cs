@@ -1,7 +1,7 @@
 /*
  * Turns one received notification packet into typed fields that the rest of the code reads back
  * through getters and properties. OnSend does all the work. It reads a common header from
- * Payload(): three uints, a block from xYTxY5hNAr(4u) and two ushorts. It then switches on the
+ * Payload(): three uints, a block from ReadBytes(4u) and two ushorts. It then switches on the
  * second ushort as a CommandId and reads that command's own layout from the same PacketBuffer.
  * Many branches also change state owned by User(): they look clusters up in User().Clusters, may
  * add or remove clusters and members, and append SessionInfo records to User().Sessions. Each
@@ -495,7 +495,7 @@ namespace ClusterProtocol
 			this.SetOwnClusterId(buffer.ReadUInt32());
 			this.SetSourceQQ(buffer.ReadUInt32());
 			this.SetTargetQQ(buffer.ReadUInt32());
-			this.SetPayload(buffer.xYTxY5hNAr(4u));
+			this.SetPayload(buffer.ReadBytes(4u));
 			this.SetRawOpcode(buffer.ReadUInt16());
 			// The second ushort picks the branch below. A value with no case falls to the default
 			// branch and is logged in hex.
@@ -503,12 +503,12 @@ namespace ClusterProtocol
 			CommandId command = this.GetOpcode();
 			switch (command)
 			{
-			// Friend and stranger messages share one layout. After xYTxY5hNAr(2u), the same buffer
+			// Friend and stranger messages share one layout. After ReadBytes(2u), the same buffer
 			// goes to MessageHandler.i0lTj2GN2C, which continues from the current position.
 			case CommandId.FriendMessage:
 			case CommandId.StrangerMessage:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				this.Message = new MessageHandler(this.Client());
 				this.Message.Parse(this.Client(), buffer, this.Command());
 				return;
@@ -713,15 +713,15 @@ namespace ClusterProtocol
 				this.Event.Cluster = this.GetCurrentCluster();
 				// The time and the QQ each follow a call with argument 5 whose result is not kept.
 				// WGNx1qtkdt gives the DateTime stored on the event.
-				buffer.xYTxY5hNAr(5u);
+				buffer.ReadBytes(5u);
 				this.Event.DateTime = buffer.WGNx1qtkdt();
-				buffer.xYTxY5hNAr(5u);
+				buffer.ReadBytes(5u);
 				this.Event.QQ = buffer.ReadUInt32();
 				// The first ushort is kept as num and sizes the XML text as num - 2 bytes, read
 				// after the second ushort. For example, num = 50 gives 48 bytes of UTF-8.
 				ushort num = buffer.ReadUInt16();
 				buffer.ReadUInt16();
-				this.Event.XML = System.Text.Encoding.UTF8.GetString(buffer.xYTxY5hNAr((uint)(num - 2)));
+				this.Event.XML = System.Text.Encoding.UTF8.GetString(buffer.ReadBytes((uint)(num - 2)));
 				return;
 			}
 			// Both join-request commands share this layout. The byte b4 decides who the sender is
@@ -729,7 +729,7 @@ namespace ClusterProtocol
 			case CommandId.JoinRequest:
 			case CommandId.JoinRequestEx:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
 				uint externalid7 = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
@@ -743,7 +743,7 @@ namespace ClusterProtocol
 				}
 				buffer.ReadByte();
 				byte b4 = buffer.ReadByte();
-				buffer.xYTxY5hNAr(4u);
+				buffer.ReadBytes(4u);
 				// With b4 == 4 the logged-in user is the sender and no QQ is read here. With b4 ==
 				// 5 the sender's QQ is read from the buffer, so the body holds one more uint. Any
 				// other b4 leaves the sender unset.
@@ -928,7 +928,7 @@ namespace ClusterProtocol
 				// anything. For example, b5 = 12 reads 12 bytes of UTF-8.
 				if (b5 > 0)
 				{
-					this.SetClusterDescription(System.Text.Encoding.UTF8.GetString(buffer.xYTxY5hNAr((uint)b5)));
+					this.SetClusterDescription(System.Text.Encoding.UTF8.GetString(buffer.ReadBytes((uint)b5)));
 				}
 				else
 				{
@@ -987,7 +987,7 @@ namespace ClusterProtocol
 			// target, followed by a note whose size comes from the byte b6, then a data block.
 			case CommandId.JoinApplication:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
 				uint num2 = buffer.ReadUInt32();
 				this.SetCurrentCluster(new Cluster
@@ -1015,7 +1015,7 @@ namespace ClusterProtocol
 			// it, and a call with argument 30 separates the two.
 			case CommandId.AddFriendNeedAuth:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
 				buffer.ReadByte();
 				byte b8 = buffer.ReadByte();
@@ -1024,7 +1024,7 @@ namespace ClusterProtocol
 					QQ = this.GetOwnClusterId(),
 					Message = buffer.Ucjxj1Vmt4(b8)
 				};
-				buffer.xYTxY5hNAr(30u);
+				buffer.ReadBytes(30u);
 				b8 = buffer.ReadByte();
 				this.AddMeFriendNeedAuth.Nick = buffer.Ucjxj1Vmt4(b8);
 				return;
@@ -1033,7 +1033,7 @@ namespace ClusterProtocol
 			// only. Unlike SignatureChanged, it does not touch User().Friends.
 			case CommandId.ProfileChanged:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
 				buffer.ReadByte();
 				this.QQ = buffer.ReadUInt32();
@@ -1044,17 +1044,17 @@ namespace ClusterProtocol
 			// Nothing from an acknowledgement is kept. The two calls only run over the body.
 			case CommandId.Acknowledge:
 			{
-				buffer.xYTxY5hNAr(7u);
-				buffer.xYTxY5hNAr(16u);
+				buffer.ReadBytes(7u);
+				buffer.ReadBytes(16u);
 				return;
 			}
 			// Here the cluster is matched by ExternalId, not by the header's id. Nothing is
 			// created when no cluster matches, so GetCurrentCluster may return null.
 			case CommandId.ClusterLookup:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
-				buffer.xYTxY5hNAr(3u);
+				buffer.ReadBytes(3u);
 				uint externalId = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalId));
 				return;
@@ -1063,7 +1063,7 @@ namespace ClusterProtocol
 			// 3 carries a time and a list.
 			case CommandId.MemberListNotice:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
 				buffer.ReadUInt32();
 				this.SetPacketType(buffer.ReadByte());
@@ -1092,7 +1092,7 @@ namespace ClusterProtocol
 			// type.
 			case CommandId.ClusterActivity:
 			{
-				buffer.xYTxY5hNAr(2u);
+				buffer.ReadBytes(2u);
 				buffer.YBcx35380g();
 				uint externalKey = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalKey));
@@ -1106,7 +1106,7 @@ namespace ClusterProtocol
 					this.QQ = buffer.ReadUInt32();
 					this.SetTargetMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
 					this.Timestamp(buffer.WGNx1qtkdt());
-					buffer.xYTxY5hNAr(2u);
+					buffer.ReadBytes(2u);
 					this.QQ = buffer.ReadUInt32();
 					this.SetSenderMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
 					this.Time = buffer.ReadUInt32();
@@ -1117,7 +1117,7 @@ namespace ClusterProtocol
 				if (this.GetPacketType() == 16)
 				{
 					PacketBuffer inner = new PacketBuffer(buffer.YBcx35380g());
-					inner.xYTxY5hNAr(19u);
+					inner.ReadBytes(19u);
 					// When this byte is not 42, one more byte is read before the length fields, so
 					// both layouts line up from that point on.
 					if (inner.ReadByte() != 42)
@@ -1130,7 +1130,7 @@ namespace ClusterProtocol
 					// second one sizes the reason. For example, 20 reads 20 bytes of UTF-8.
 					length = inner.ReadByte();
 					inner.ReadByte();
-					this.SetReason(System.Text.Encoding.UTF8.GetString(inner.xYTxY5hNAr((uint)length)));
+					this.SetReason(System.Text.Encoding.UTF8.GetString(inner.ReadBytes((uint)length)));
 					return;
 				}
 				if (this.GetPacketType() == 17)

@@ -359,17 +359,17 @@ namespace Messaging
         internal void Parse(QQClient client, PacketBuffer buffer, CommandCode command)
         {
             ushort headerLength = buffer.ReadUInt16();
-            buffer.xYTxY5hNAr(headerLength);
+            buffer.ReadBytes(headerLength);
             ushort messageType = buffer.ReadUInt16();
             SetFromUin(buffer.ReadUInt32());
             SetToUin(buffer.ReadUInt32());
-            buffer.xYTxY5hNAr(16);
+            buffer.ReadBytes(16);
             SetOpCode((OpCode)buffer.ReadUInt16());
             if (GetOpCode() == (OpCode)1)
             {
                 buffer.ReadUInt16();
                 SetTime(buffer.WGNx1qtkdt());
-                buffer.xYTxY5hNAr(23);
+                buffer.ReadBytes(23);
                 Message = buffer.WbIxLMZhNJ();
                 return;
             }
@@ -387,13 +387,13 @@ namespace Messaging
                         SetTime(buffer.WGNx1qtkdt());
                         if (headerLength == 10)
                         {
-                            buffer.xYTxY5hNAr(11);
+                            buffer.ReadBytes(11);
                         }
                         else
                         {
                             buffer.ReadUInt16();
                             buffer.WGNx1qtkdt();
-                            buffer.xYTxY5hNAr(5);
+                            buffer.ReadBytes(5);
                             SetPieceCount(1);
                             SetPieceIndex(0);
                             SetFragmented(false);
@@ -429,7 +429,7 @@ namespace Messaging
                         var index = buffer.ReadByte();
                         SetPieceCount(count);
                         SetPieceIndex(index);
-                        buffer.xYTxY5hNAr(3);
+                        buffer.ReadBytes(3);
                         SetFragmented(false);
                         var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
                         PacketBuffer text = new PacketBuffer();
@@ -458,7 +458,7 @@ namespace Messaging
                         {
                             case (OpCode)11:
                             {
-                                buffer.xYTxY5hNAr(3);
+                                buffer.ReadBytes(3);
                                 buffer.ReadByte();
                                 var count = buffer.ReadByte();
                                 var index = buffer.ReadByte();
@@ -466,7 +466,7 @@ namespace Messaging
                                 SetPieceIndex(index);
                                 buffer.ReadUInt16();
                                 SetFragmented(buffer.ReadByte() == 2);
-                                buffer.xYTxY5hNAr(8);
+                                buffer.ReadBytes(8);
                                 SetTime(buffer.WGNx1qtkdt());
                                 SetMessageId(buffer.ReadUInt32());
                                 SetFontStyle(new FontStyle().Read(buffer));
@@ -491,8 +491,8 @@ namespace Messaging
                     SetTime(buffer.WGNx1qtkdt());
                     buffer.ReadUInt16();
                     SetTime(buffer.WGNx1qtkdt());
-                    buffer.xYTxY5hNAr(5);
-                    buffer.xYTxY5hNAr(8);
+                    buffer.ReadBytes(5);
+                    buffer.ReadBytes(8);
                     SetTime(buffer.WGNx1qtkdt());
                     SetMessageId(buffer.ReadUInt32());
                     SetFontStyle(new FontStyle().Read(buffer));
@@ -514,7 +514,7 @@ namespace Messaging
                             SetPieceIndex(index);
                             buffer.ReadUInt16();
                             SetFragmented(buffer.ReadByte() == 2);
-                            buffer.xYTxY5hNAr(8);
+                            buffer.ReadBytes(8);
                             SetTime(buffer.WGNx1qtkdt());
                             SetMessageId(buffer.ReadUInt32());
                             SetFontStyle(new FontStyle().Read(buffer));
@@ -552,9 +552,9 @@ namespace Messaging
                     case 2:
                         {
                             var faceBuffer = new PacketBuffer(data);
-                            faceBuffer.xYTxY5hNAr(3);
+                            faceBuffer.ReadBytes(3);
                             builder.AppendFormat(StringTable.nAhFaVXAiS(6130), faceBuffer.ReadByte());
-                            faceBuffer.xYTxY5hNAr(5);
+                            faceBuffer.ReadBytes(5);
                             break;
                         }
                     case 6:

@@ -56,8 +56,8 @@ namespace Transfers
 			// protobuf body, and 8 more bytes are consumed before it.
 			reader.ReadUInt32();
 			uint length = reader.ReadUInt32();
-			reader.xYTxY5hNAr(8u);
-			FileTransferPacket.TransferMessage message = Serializer.Deserialize<FileTransferPacket.TransferMessage>(new MemoryStream(reader.xYTxY5hNAr(length)));
+			reader.ReadBytes(8u);
+			FileTransferPacket.TransferMessage message = Serializer.Deserialize<FileTransferPacket.TransferMessage>(new MemoryStream(reader.ReadBytes(length)));
 			// A null result or a kind other than 1 or 2 leaves both payload and file names
 			// untouched.
 			if (message != null)

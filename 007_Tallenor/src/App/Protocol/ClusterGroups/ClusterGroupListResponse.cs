@@ -22,7 +22,7 @@ namespace App.Protocol.ClusterGroups
         public override void OnSend()
         {
             PacketBuffer tipUnpacker = new PacketBuffer(Payload());
-            tipUnpacker.xYTxY5hNAr(10);
+            tipUnpacker.ReadBytes(10);
             tipUnpacker.ReadByte();
             // A new list is assigned on every reply, so earlier categories are dropped instead of
             // merged.

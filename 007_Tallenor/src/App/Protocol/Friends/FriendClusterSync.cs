@@ -148,7 +148,7 @@ entryCount=a;
                 // Every value is read one after another from the same buffer, so these calls must
                 // stay in this order or every later field is read from the wrong place.
                 this.SetSessionId(tipUnpacker.ReadUInt16());
-                tipUnpacker.xYTxY5hNAr(4);
+                tipUnpacker.ReadBytes(4);
                 this.Time = tipUnpacker.WGNx1qtkdt();
                 this.SetQqNumber(tipUnpacker.ReadUInt32());
                 this.SetEnabled(tipUnpacker.tbgxP4kJbo());
@@ -165,7 +165,7 @@ entryCount=a;
                     {
                         case 1:
                         {
-                            tipUnpacker.xYTxY5hNAr(7);
+                            tipUnpacker.ReadBytes(7);
                             Tallenor.Framework.Entities.Friend item = new Tallenor.Framework.Entities.Friend();
                             item.QQ = tmp;
                             item.GroupId = tipUnpacker.ReadByte();
@@ -180,7 +180,7 @@ entryCount=a;
                         }
                         case 4:
                         {
-                            tipUnpacker.xYTxY5hNAr(5);
+                            tipUnpacker.ReadBytes(5);
                             Tallenor.Framework.Entities.Cluster item = null;
                             // This byte picks the entry layout. A value of 0 ends the entry with
                             // no group id. Any other value means one more byte is read and

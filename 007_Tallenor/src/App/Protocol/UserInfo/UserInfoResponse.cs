@@ -87,7 +87,7 @@ extraData=a;
             // The first byte is kept as the reply type, and the second is read and discarded.
             byte replyType = tipUnpacker.ReadByte();
             tipUnpacker.ReadByte();
-            tipUnpacker.xYTxY5hNAr(5);
+            tipUnpacker.ReadBytes(5);
             // Nickname, level and avatar are read in this order for every reply type. Reordering
             // these calls would misread every field after them.
             this.SetNickname(tipUnpacker.sybxzaP0rI());

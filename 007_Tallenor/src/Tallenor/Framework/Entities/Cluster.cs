@@ -120,15 +120,15 @@ namespace Tallenor.Framework.Entities
         {
             try
             {
-                a.xYTxY5hNAr(9);
+                a.ReadBytes(9);
                 Creator = a.ReadUInt32();      // 创建者
                 // The enum cast does no range check, so a value that no ClusterRole member names
                 // is stored unchanged.
                 SetRole((ClusterRole)(a.ReadByte()));
-                a.xYTxY5hNAr(21);
+                a.ReadBytes(21);
                 byte len = a.ReadByte();   // 长度
                 Name = a.Ucjxj1Vmt4(len); // 群名
-                a.xYTxY5hNAr(2);
+                a.ReadBytes(2);
                 len = a.ReadByte();    // 长度
                 Notice = a.Ucjxj1Vmt4(len); // 群公告
                 len = a.ReadByte();      // 长度
@@ -234,12 +234,12 @@ namespace Tallenor.Framework.Entities
                         members.Add(m);
                     }
 
-                    // The two xYTxY5hNAr(4) calls around the nickname reads must stay in place, or
+                    // The two ReadBytes(4) calls around the nickname reads must stay in place, or
                     // the next record's QQ is read from the wrong position.
-                    a.xYTxY5hNAr(4);
+                    a.ReadBytes(4);
                     byte length = a.ReadByte();   // 昵称长度
                     m.Nick = a.Ucjxj1Vmt4(length); // 昵称
-                    a.xYTxY5hNAr(4);
+                    a.ReadBytes(4);
                 }
             }
             catch (Exception ex)

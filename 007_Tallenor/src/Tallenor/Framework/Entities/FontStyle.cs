@@ -144,7 +144,7 @@ namespace Tallenor.Framework.Entities
                 this.Color = Color.FromArgb(g, r, b);
                 this.FontSize = a.ReadByte();
                 this.FontFlag = (FontFlag)a.ReadByte();
-                a.xYTxY5hNAr(3);//86 02 00
+                a.ReadBytes(3);//86 02 00
                 var length = a.ReadByte();
                 this.FontName = a.Ucjxj1Vmt4(length);
                 a.YBcx35380g();//2个00
@@ -166,7 +166,7 @@ namespace Tallenor.Framework.Entities
         {
             try
             {
-                a.xYTxY5hNAr(2);
+                a.ReadBytes(2);
                 var bt = a.ReadByte();
                 // One byte packs flag and size: the top three bits are the flag and the low four
                 // are the size. For example, 0x29 gives flag 1 and size 9. Bit 4 is ignored.
@@ -178,7 +178,7 @@ namespace Tallenor.Framework.Entities
                 // Same B, G, R wire order as in Read.
                 this.Color = Color.FromArgb(g, r, b);
                 a.ReadByte();
-                a.xYTxY5hNAr(2);
+                a.ReadBytes(2);
                 // The font name takes everything left except one final byte, measured as Length
                 // minus URiZCCVB3x minus one. That last byte is then read and dropped.
                 this.FontName = a.HstxuEEF2k(a.Length - a.URiZCCVB3x() - 1);
