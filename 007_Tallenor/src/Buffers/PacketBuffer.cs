@@ -124,8 +124,6 @@ namespace Buffers
 		public byte[] ToPacket() => ToArray();
 
 		// the obfuscated names the callers use
-		public byte[] YBcx35380g() => ReadBlock();
-		public byte[] vgpxDPbP31() => ReadBlock();
 		public string Ucjxj1Vmt4(long count) => ReadString(count);
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());

@@ -519,7 +519,7 @@ namespace ClusterProtocol
 				// externalid call below reads its own field. Most group branches open with the
 				// same prefix.
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalid = buffer.ReadUInt32();
 				// The cluster is found by the header's own cluster id. A missing cluster is
 				// created with that id and the external id but, unlike in ClusterMessage and
@@ -565,7 +565,7 @@ namespace ClusterProtocol
 			case CommandId.MemberLeft:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalid2 = buffer.ReadUInt32();
 				buffer.ReadByte();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ClusterId == this.GetOwnClusterId()));
@@ -623,7 +623,7 @@ namespace ClusterProtocol
 			case CommandId.TempClusterMessage:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				this.SetImCluster(new ClusterIM(this.Client())
 				{
 					ClusterId = this.GetOwnClusterId()
@@ -652,7 +652,7 @@ namespace ClusterProtocol
 			case CommandId.AdminChanged:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -698,7 +698,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterEvent:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalid3 = buffer.ReadUInt32();
 				this.Event = new ClusterEventArgs();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
@@ -730,7 +730,7 @@ namespace ClusterProtocol
 			case CommandId.JoinRequestEx:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalid7 = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -773,11 +773,11 @@ namespace ClusterProtocol
 						QQ = qq7
 					});
 				}
-				// The result of the byte call is dropped. The two YBcx35380g results that follow
+				// The result of the byte call is dropped. The two ReadBlock results that follow
 				// become the session key and the auth token, in that order.
 				buffer.ReadByte();
-				this.SetSessionKey(buffer.YBcx35380g());
-				this.SetAuthToken(buffer.YBcx35380g());
+				this.SetSessionKey(buffer.ReadBlock());
+				this.SetAuthToken(buffer.ReadBlock());
 				// With b4 == 4 the session is keyed by the target's QQ, and with 5 by the
 				// sender's. Both use command 2, the cluster's id, this packet's external id and
 				// the session key as payload. Other b4 values add no session.
@@ -810,7 +810,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterNotice:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalid4 = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -828,7 +828,7 @@ namespace ClusterProtocol
 			case CommandId.LoginNotice:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				buffer.ReadByte();
 				byte b2 = buffer.ReadByte();
 				this.SetNickName(buffer.Ucjxj1Vmt4(b2));
@@ -844,7 +844,7 @@ namespace ClusterProtocol
 			case CommandId.SignatureChanged:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				this.QQ = buffer.ReadUInt32();
 				this.SetFriend(System.Linq.Enumerable.FirstOrDefault<Friend>(this.User().Friends, (Friend f) => f.QQ == this.QQ));
 				if (this.GetFriend() == null)
@@ -862,7 +862,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterMessage:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				this.SetImCluster(new ClusterIM(this.Client())
 				{
 					ClusterId = this.GetOwnClusterId()
@@ -900,7 +900,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterSystemMessage:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				this.SetImCluster(new ClusterIM(this.Client()));
 				this.GetImCluster().ParseClusterMessage(buffer);
 				return;
@@ -911,7 +911,7 @@ namespace ClusterProtocol
 			case CommandId.JoinApproved:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
@@ -934,8 +934,8 @@ namespace ClusterProtocol
 				{
 					this.SetClusterDescription(string.Empty);
 				}
-				this.SetClusterNotes(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
-				this.SetSignatureBytes(buffer.YBcx35380g());
+				this.SetClusterNotes(System.Text.Encoding.UTF8.GetString(buffer.ReadBlock()));
+				this.SetSignatureBytes(buffer.ReadBlock());
 				// The session added here is keyed by the operator's QQ and takes the signature
 				// bytes as payload, with command 2 as in the join-request branches.
 				SessionInfo session = new SessionInfo();
@@ -953,7 +953,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterCreated:
 			{
 				buffer.ReadUInt16();
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalid9 = buffer.ReadUInt32();
 				buffer.ReadByte();
 				lock (this.User().Clusters)
@@ -979,7 +979,7 @@ namespace ClusterProtocol
 					QQ = buffer.ReadUInt32()
 				});
 				buffer.ReadByte();
-				this.SetClusterTitle(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
+				this.SetClusterTitle(System.Text.Encoding.UTF8.GetString(buffer.ReadBlock()));
 				return;
 			}
 			// The cluster is always new and never matched against User().Clusters, so its members
@@ -988,7 +988,7 @@ namespace ClusterProtocol
 			case CommandId.JoinApplication:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint num2 = buffer.ReadUInt32();
 				this.SetCurrentCluster(new Cluster
 				{
@@ -1007,7 +1007,7 @@ namespace ClusterProtocol
 				});
 				byte b6 = buffer.ReadByte();
 				this.SetMemberNote(buffer.Ucjxj1Vmt4(b6));
-				this.SetMemberData(buffer.YBcx35380g());
+				this.SetMemberData(buffer.ReadBlock());
 				return;
 			}
 			// The header's first uint, stored as OwnClusterId, is used as the requesting QQ. The
@@ -1016,7 +1016,7 @@ namespace ClusterProtocol
 			case CommandId.AddFriendNeedAuth:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				buffer.ReadByte();
 				byte b8 = buffer.ReadByte();
 				this.AddMeFriendNeedAuth = new AddMeFriendNeedAuthQQEventArgs
@@ -1034,11 +1034,11 @@ namespace ClusterProtocol
 			case CommandId.ProfileChanged:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				buffer.ReadByte();
 				this.QQ = buffer.ReadUInt32();
-				this.SetSignature(System.Text.Encoding.UTF8.GetString(buffer.YBcx35380g()));
-				this.SetProfileBytes(buffer.YBcx35380g());
+				this.SetSignature(System.Text.Encoding.UTF8.GetString(buffer.ReadBlock()));
+				this.SetProfileBytes(buffer.ReadBlock());
 				return;
 			}
 			// Nothing from an acknowledgement is kept. The two calls only run over the body.
@@ -1053,7 +1053,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterLookup:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				buffer.ReadBytes(3u);
 				uint externalId = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalId));
@@ -1064,7 +1064,7 @@ namespace ClusterProtocol
 			case CommandId.MemberListNotice:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				buffer.ReadUInt32();
 				this.SetPacketType(buffer.ReadByte());
 				this.QQ = buffer.ReadUInt32();
@@ -1093,7 +1093,7 @@ namespace ClusterProtocol
 			case CommandId.ClusterActivity:
 			{
 				buffer.ReadBytes(2u);
-				buffer.YBcx35380g();
+				buffer.ReadBlock();
 				uint externalKey = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalKey));
 				this.SetPacketType(buffer.ReadByte());
@@ -1112,11 +1112,11 @@ namespace ClusterProtocol
 					this.Time = buffer.ReadUInt32();
 					return;
 				}
-				// Type 16 nests its body. The YBcx35380g result is wrapped in a second
+				// Type 16 nests its body. The ReadBlock result is wrapped in a second
 				// PacketBuffer, and the reason is read from that buffer, not from the outer one.
 				if (this.GetPacketType() == 16)
 				{
-					PacketBuffer inner = new PacketBuffer(buffer.YBcx35380g());
+					PacketBuffer inner = new PacketBuffer(buffer.ReadBlock());
 					inner.ReadBytes(19u);
 					// When this byte is not 42, one more byte is read before the length fields, so
 					// both layouts line up from that point on.
@@ -1138,7 +1138,7 @@ namespace ClusterProtocol
 					// Type 17 carries a protobuf message that Util.ProtoDeserialize decodes into
 					// ClusterSyncData. Its ExternalId and MemberInfo are kept on this packet only
 					// and are not copied into any cluster or member list.
-					this.SetSyncData(Util.ProtoDeserialize<ClusterPacket.ClusterSyncData>(buffer.YBcx35380g()));
+					this.SetSyncData(Util.ProtoDeserialize<ClusterPacket.ClusterSyncData>(buffer.ReadBlock()));
 				}
 				return;
 			}

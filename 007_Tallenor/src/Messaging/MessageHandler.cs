@@ -538,14 +538,14 @@ namespace Messaging
             while (buffer.kO3ZZLZmVC())
             {
                 byte tag = buffer.ReadByte();
-                byte[] data = buffer.YBcx35380g();
+                byte[] data = buffer.ReadBlock();
                 switch (tag)
                 {
                     case 1:
                         {
                             var textBuffer = new PacketBuffer(data);
                             textBuffer.ReadByte();
-                            var text = Utf8EmojiDecoder.Decode(textBuffer.YBcx35380g());
+                            var text = Utf8EmojiDecoder.Decode(textBuffer.ReadBlock());
                             builder.Append(text);
                             break;
                         }
@@ -567,12 +567,12 @@ namespace Messaging
                                 {
                                     case 2:
                                         {
-                                            pluginName = Encoding.UTF8.GetString(pluginBuffer.YBcx35380g());
+                                            pluginName = Encoding.UTF8.GetString(pluginBuffer.ReadBlock());
                                             break;
                                         }
                                     case 4:
                                         {
-                                            pluginContent = Encoding.UTF8.GetString(pluginBuffer.YBcx35380g());
+                                            pluginContent = Encoding.UTF8.GetString(pluginBuffer.ReadBlock());
                                             break;
                                         }
                                 }
@@ -594,12 +594,12 @@ namespace Messaging
                             while (richBuffer.kO3ZZLZmVC())
                             {
                                 byte innerTag = richBuffer.ReadByte();
-                                byte[] innerData = richBuffer.YBcx35380g();
+                                byte[] innerData = richBuffer.ReadBlock();
                                 if (innerTag == 1)
                                 {
                                     var contentBuffer = new PacketBuffer(innerData);
                                     var compressed = contentBuffer.tbgxP4kJbo();
-                                    var content = contentBuffer.vgpxDPbP31();
+                                    var content = contentBuffer.ReadBlock();
                                     if (compressed)
                                     {
                                         builder.Append(ZlibStream.UncompressString(content));
@@ -618,7 +618,7 @@ namespace Messaging
                             while (paymentBuffer.kO3ZZLZmVC())
                             {
                                 byte innerTag = paymentBuffer.ReadByte();
-                                byte[] innerData = paymentBuffer.YBcx35380g();
+                                byte[] innerData = paymentBuffer.ReadBlock();
                                 if (innerTag == 1)
                                 {
                                     try

@@ -52,7 +52,7 @@ namespace App.Clusters.Join {
 
 				// Runs only for a matched cluster, so a reply for an unknown cluster consumes
 				// nothing past the id.
-				list.SetProfileData(reader.YBcx35380g());
+				list.SetProfileData(reader.ReadBlock());
 
 
 			}

@@ -28,10 +28,10 @@ namespace App.Protocol.ClusterGroups
             // merged.
             base.User().ClusterGroups = new List<Tallenor.Framework.Entities.Group>();
             // The loop stops once UYuZk7EKAY() returns 2 or less. Each pass hands the byte array
-            // from YBcx35380g to Group.Parse.
+            // from ReadBlock to Group.Parse.
             while (tipUnpacker.UYuZk7EKAY() > 2)
             {
-                base.User().ClusterGroups.Add(new Tallenor.Framework.Entities.Group().Parse(tipUnpacker.YBcx35380g()));
+                base.User().ClusterGroups.Add(new Tallenor.Framework.Entities.Group().Parse(tipUnpacker.ReadBlock()));
             }
         }
     }

@@ -92,12 +92,12 @@ extraData=a;
             // these calls would misread every field after them.
             this.SetNickname(tipUnpacker.sybxzaP0rI());
             this.SetLevel(tipUnpacker.ReadUInt16());
-            this.SetAvatarData(tipUnpacker.YBcx35380g());
+            this.SetAvatarData(tipUnpacker.ReadBlock());
             // For any reply type other than 1, extraData keeps its earlier value, which is null on
             // a new instance.
             if (replyType == 1)
             {
-                this.SetExtraData(tipUnpacker.YBcx35380g());
+                this.SetExtraData(tipUnpacker.ReadBlock());
             }
         }
     }

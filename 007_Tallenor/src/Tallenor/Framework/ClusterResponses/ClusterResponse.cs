@@ -61,7 +61,7 @@ namespace Tallenor.Framework.ClusterResponses
 				this.ClusterId = buffer.ReadUInt32();
 				return;
 			}
-			this.Message = System.Text.Encoding.UTF8.GetString(buffer.vgpxDPbP31());
+			this.Message = System.Text.Encoding.UTF8.GetString(buffer.ReadBlock());
 		}
 	}
 }

@@ -133,7 +133,7 @@ namespace Tallenor.Framework.Entities
                 Notice = a.Ucjxj1Vmt4(len); // 群公告
                 len = a.ReadByte();      // 长度
                 Description = a.Ucjxj1Vmt4(len); // 群简介
-                a.YBcx35380g();
+                a.ReadBlock();
             }
             catch (Exception ex)
             {

@@ -147,7 +147,7 @@ namespace Tallenor.Framework.Entities
                 a.ReadBytes(3);//86 02 00
                 var length = a.ReadByte();
                 this.FontName = a.Ucjxj1Vmt4(length);
-                a.YBcx35380g();//2个00
+                a.ReadBlock();//2个00
             }
             catch (Exception exp)
             {
