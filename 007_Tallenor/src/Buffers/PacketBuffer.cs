@@ -124,10 +124,8 @@ namespace Buffers
 		public byte[] ToPacket() => ToArray();
 
 		// the obfuscated names the callers use
-		public string Ucjxj1Vmt4(long count) => ReadString(count);
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
-		public string HstxuEEF2k(long count) => ReadString(count);
 		public DateTime WGNx1qtkdt() => ReadTime();
 		public bool tbgxP4kJbo() => ReadBoolean();
 		public uint UYuZk7EKAY() => Remaining();

@@ -823,7 +823,7 @@ namespace ClusterProtocol
 				}
 				return;
 			}
-			// The second byte is the length passed to Ucjxj1Vmt4 for the nick name, and the two
+			// The second byte is the length passed to ReadString for the nick name, and the two
 			// uints that follow become the client and server addresses.
 			case CommandId.LoginNotice:
 			{
@@ -831,7 +831,7 @@ namespace ClusterProtocol
 				buffer.ReadBlock();
 				buffer.ReadByte();
 				byte b2 = buffer.ReadByte();
-				this.SetNickName(buffer.Ucjxj1Vmt4(b2));
+				this.SetNickName(buffer.ReadString(b2));
 				// Each uint is widened through ulong to long, so it stays in 0..0xFFFFFFFF, the
 				// range IPAddress(long) accepts.
 				this.SetClientAddress(new System.Net.IPAddress((long)((ulong)buffer.ReadUInt32())));
@@ -1006,12 +1006,12 @@ namespace ClusterProtocol
 					QQ = buffer.ReadUInt32()
 				});
 				byte b6 = buffer.ReadByte();
-				this.SetMemberNote(buffer.Ucjxj1Vmt4(b6));
+				this.SetMemberNote(buffer.ReadString(b6));
 				this.SetMemberData(buffer.ReadBlock());
 				return;
 			}
 			// The header's first uint, stored as OwnClusterId, is used as the requesting QQ. The
-			// message and the nick are each read with Ucjxj1Vmt4 using the byte read just before
+			// message and the nick are each read with ReadString using the byte read just before
 			// it, and a call with argument 30 separates the two.
 			case CommandId.AddFriendNeedAuth:
 			{
@@ -1022,11 +1022,11 @@ namespace ClusterProtocol
 				this.AddMeFriendNeedAuth = new AddMeFriendNeedAuthQQEventArgs
 				{
 					QQ = this.GetOwnClusterId(),
-					Message = buffer.Ucjxj1Vmt4(b8)
+					Message = buffer.ReadString(b8)
 				};
 				buffer.ReadBytes(30u);
 				b8 = buffer.ReadByte();
-				this.AddMeFriendNeedAuth.Nick = buffer.Ucjxj1Vmt4(b8);
+				this.AddMeFriendNeedAuth.Nick = buffer.ReadString(b8);
 				return;
 			}
 			// Stores the QQ, the signature as UTF-8 text and a raw profile block on this packet

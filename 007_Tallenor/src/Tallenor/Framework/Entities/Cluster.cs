@@ -114,7 +114,7 @@ namespace Tallenor.Framework.Entities
 
         /// <summary>
         /// Each length byte is read just before the string that uses it, and it is passed as the
-        /// count to Ucjxj1Vmt4; moving any read out of order shifts every field after it.
+        /// count to ReadString; moving any read out of order shifts every field after it.
         /// </summary>
         internal void ReadClusterInfo(Buffers.PacketBuffer a)
         {
@@ -127,12 +127,12 @@ namespace Tallenor.Framework.Entities
                 SetRole((ClusterRole)(a.ReadByte()));
                 a.ReadBytes(21);
                 byte len = a.ReadByte();   // 长度
-                Name = a.Ucjxj1Vmt4(len); // 群名
+                Name = a.ReadString(len); // 群名
                 a.ReadBytes(2);
                 len = a.ReadByte();    // 长度
-                Notice = a.Ucjxj1Vmt4(len); // 群公告
+                Notice = a.ReadString(len); // 群公告
                 len = a.ReadByte();      // 长度
-                Description = a.Ucjxj1Vmt4(len); // 群简介
+                Description = a.ReadString(len); // 群简介
                 a.ReadBlock();
             }
             catch (Exception ex)
@@ -193,7 +193,7 @@ namespace Tallenor.Framework.Entities
                     // The old card is saved before it is overwritten, so the comparison below and
                     // later callers can see the previous value.
                     m.OldCard = m.Card;
-                    m.Card = a.Ucjxj1Vmt4(length); // 名片
+                    m.Card = a.ReadString(length); // 名片
 
                     // The != test compares string values. For example, "A" becoming "B" is counted
                     // as a change, "A" staying "A" is not, and a new entry with a non-null card is
@@ -238,7 +238,7 @@ namespace Tallenor.Framework.Entities
                     // the next record's QQ is read from the wrong position.
                     a.ReadBytes(4);
                     byte length = a.ReadByte();   // 昵称长度
-                    m.Nick = a.Ucjxj1Vmt4(length); // 昵称
+                    m.Nick = a.ReadString(length); // 昵称
                     a.ReadBytes(4);
                 }
             }

@@ -146,7 +146,7 @@ namespace Tallenor.Framework.Entities
                 this.FontFlag = (FontFlag)a.ReadByte();
                 a.ReadBytes(3);//86 02 00
                 var length = a.ReadByte();
-                this.FontName = a.Ucjxj1Vmt4(length);
+                this.FontName = a.ReadString(length);
                 a.ReadBlock();//2个00
             }
             catch (Exception exp)
@@ -181,7 +181,7 @@ namespace Tallenor.Framework.Entities
                 a.ReadBytes(2);
                 // The font name takes everything left except one final byte, measured as Length
                 // minus URiZCCVB3x minus one. That last byte is then read and dropped.
-                this.FontName = a.HstxuEEF2k(a.Length - a.URiZCCVB3x() - 1);
+                this.FontName = a.ReadString(a.Length - a.URiZCCVB3x() - 1);
                 a.ReadByte();
             }
             catch (Exception exp)
