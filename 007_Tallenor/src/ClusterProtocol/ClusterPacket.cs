@@ -712,9 +712,9 @@ namespace ClusterProtocol
 				}
 				this.Event.Cluster = this.GetCurrentCluster();
 				// The time and the QQ each follow a call with argument 5 whose result is not kept.
-				// WGNx1qtkdt gives the DateTime stored on the event.
+				// ReadTime gives the DateTime stored on the event.
 				buffer.ReadBytes(5u);
-				this.Event.DateTime = buffer.WGNx1qtkdt();
+				this.Event.DateTime = buffer.ReadTime();
 				buffer.ReadBytes(5u);
 				this.Event.QQ = buffer.ReadUInt32();
 				// The first ushort is kept as num and sizes the XML text as num - 2 bytes, read
@@ -1070,7 +1070,7 @@ namespace ClusterProtocol
 				this.QQ = buffer.ReadUInt32();
 				if (this.GetPacketType() == 3)
 				{
-					this.SetEventTime(buffer.WGNx1qtkdt());
+					this.SetEventTime(buffer.ReadTime());
 					ushort count = buffer.ReadUInt16();
 					this.SetPendingQQs(new List<uint>());
 					// The QQ already read goes first, so the list holds up to count + 1 entries:
@@ -1097,7 +1097,7 @@ namespace ClusterProtocol
 				uint externalKey = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ExternalId == externalKey));
 				this.SetPacketType(buffer.ReadByte());
-				// Type 12 reads two QQs. The first names the target member, and the WGNx1qtkdt
+				// Type 12 reads two QQs. The first names the target member, and the ReadTime
 				// time after it goes to Timestamp. The second replaces QQ with the sender's
 				// number, and the trailing uint goes to Time.
 				if (this.GetPacketType() == 12)
@@ -1105,7 +1105,7 @@ namespace ClusterProtocol
 					buffer.ReadByte();
 					this.QQ = buffer.ReadUInt32();
 					this.SetTargetMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));
-					this.Timestamp(buffer.WGNx1qtkdt());
+					this.Timestamp(buffer.ReadTime());
 					buffer.ReadBytes(2u);
 					this.QQ = buffer.ReadUInt32();
 					this.SetSenderMember(this.GetCurrentCluster() == null ? null : System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember m) => m.QQ == this.QQ));

@@ -368,7 +368,7 @@ namespace Messaging
             if (GetOpCode() == (OpCode)1)
             {
                 buffer.ReadUInt16();
-                SetTime(buffer.WGNx1qtkdt());
+                SetTime(buffer.ReadTime());
                 buffer.ReadBytes(23);
                 Message = buffer.WbIxLMZhNJ();
                 return;
@@ -384,7 +384,7 @@ namespace Messaging
                     case 3095:
                     {
                         buffer.ReadUInt16();
-                        SetTime(buffer.WGNx1qtkdt());
+                        SetTime(buffer.ReadTime());
                         if (headerLength == 10)
                         {
                             buffer.ReadBytes(11);
@@ -392,7 +392,7 @@ namespace Messaging
                         else
                         {
                             buffer.ReadUInt16();
-                            buffer.WGNx1qtkdt();
+                            buffer.ReadTime();
                             buffer.ReadBytes(5);
                             SetPieceCount(1);
                             SetPieceIndex(0);
@@ -422,7 +422,7 @@ namespace Messaging
                     case 3593:
                     {
                         buffer.ReadUInt16();
-                        SetTime(buffer.WGNx1qtkdt());
+                        SetTime(buffer.ReadTime());
                         buffer.ReadUInt16();
                         buffer.ReadUInt32();
                         var count = buffer.ReadByte();
@@ -452,7 +452,7 @@ namespace Messaging
                     default:
                     {
                         buffer.ReadUInt16();
-                        SetTime(buffer.WGNx1qtkdt());
+                        SetTime(buffer.ReadTime());
                         buffer.ReadUInt16();
                         switch (GetOpCode())
                         {
@@ -467,7 +467,7 @@ namespace Messaging
                                 buffer.ReadUInt16();
                                 SetFragmented(buffer.ReadByte() == 2);
                                 buffer.ReadBytes(8);
-                                SetTime(buffer.WGNx1qtkdt());
+                                SetTime(buffer.ReadTime());
                                 SetMessageId(buffer.ReadUInt32());
                                 SetFontStyle(new FontStyle().Read(buffer));
                                 Message = ParseContent(GetFromUin(), buffer);
@@ -488,12 +488,12 @@ namespace Messaging
                 if (messageType == 3095)
                 {
                     buffer.ReadUInt16();
-                    SetTime(buffer.WGNx1qtkdt());
+                    SetTime(buffer.ReadTime());
                     buffer.ReadUInt16();
-                    SetTime(buffer.WGNx1qtkdt());
+                    SetTime(buffer.ReadTime());
                     buffer.ReadBytes(5);
                     buffer.ReadBytes(8);
-                    SetTime(buffer.WGNx1qtkdt());
+                    SetTime(buffer.ReadTime());
                     SetMessageId(buffer.ReadUInt32());
                     SetFontStyle(new FontStyle().Read(buffer));
                     Message = ParseContent(GetFromUin(), buffer).TrimEnd(new char[1]);
@@ -501,7 +501,7 @@ namespace Messaging
                 else
                 {
                     buffer.ReadUInt16();
-                    SetTime(buffer.WGNx1qtkdt());
+                    SetTime(buffer.ReadTime());
                     buffer.ReadUInt16();
                     switch (GetOpCode())
                     {
@@ -515,7 +515,7 @@ namespace Messaging
                             buffer.ReadUInt16();
                             SetFragmented(buffer.ReadByte() == 2);
                             buffer.ReadBytes(8);
-                            SetTime(buffer.WGNx1qtkdt());
+                            SetTime(buffer.ReadTime());
                             SetMessageId(buffer.ReadUInt32());
                             SetFontStyle(new FontStyle().Read(buffer));
                             Message = ParseContent(GetFromUin(), buffer);

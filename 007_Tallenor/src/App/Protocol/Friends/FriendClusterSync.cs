@@ -149,7 +149,7 @@ entryCount=a;
                 // stay in this order or every later field is read from the wrong place.
                 this.SetSessionId(tipUnpacker.ReadUInt16());
                 tipUnpacker.ReadBytes(4);
-                this.Time = tipUnpacker.WGNx1qtkdt();
+                this.Time = tipUnpacker.ReadTime();
                 this.SetQqNumber(tipUnpacker.ReadUInt32());
                 this.SetEnabled(tipUnpacker.tbgxP4kJbo());
                 this.SetGroupCount(tipUnpacker.ReadUInt16());
