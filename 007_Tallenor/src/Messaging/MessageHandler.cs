@@ -598,7 +598,7 @@ namespace Messaging
                                 if (innerTag == 1)
                                 {
                                     var contentBuffer = new PacketBuffer(innerData);
-                                    var compressed = contentBuffer.tbgxP4kJbo();
+                                    var compressed = contentBuffer.ReadBoolean();
                                     var content = contentBuffer.ReadBlock();
                                     if (compressed)
                                     {

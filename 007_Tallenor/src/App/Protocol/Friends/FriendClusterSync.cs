@@ -151,7 +151,7 @@ entryCount=a;
                 tipUnpacker.ReadBytes(4);
                 this.Time = tipUnpacker.ReadTime();
                 this.SetQqNumber(tipUnpacker.ReadUInt32());
-                this.SetEnabled(tipUnpacker.tbgxP4kJbo());
+                this.SetEnabled(tipUnpacker.ReadBoolean());
                 this.SetGroupCount(tipUnpacker.ReadUInt16());
                 this.SetEntryCount(tipUnpacker.ReadUInt16());
 
