@@ -1077,9 +1077,9 @@ namespace ClusterProtocol
 					// count 3 gives at most 4 QQs.
 					this.GetPendingQQs().Add(this.QQ);
 					int index = 0;
-					// The loop also stops as soon as UYuZk7EKAY returns less than 4, so the list
+					// The loop also stops as soon as Remaining returns less than 4, so the list
 					// can end before count entries have been added.
-					while (buffer.UYuZk7EKAY() >= 4u && index < count)
+					while (buffer.Remaining() >= 4u && index < count)
 					{
 						this.GetPendingQQs().Add(buffer.ReadUInt32());
 						index++;

@@ -475,7 +475,7 @@ namespace Messaging
                             }
                             case (OpCode)175:
                             {
-                                SetStatusNotice(buffer.UYuZk7EKAY() == 4);
+                                SetStatusNotice(buffer.Remaining() == 4);
                                 break;
                             }
                         }
@@ -523,7 +523,7 @@ namespace Messaging
                         }
                         case (OpCode)175:
                         {
-                            SetStatusNotice(buffer.UYuZk7EKAY() == 4);
+                            SetStatusNotice(buffer.Remaining() == 4);
                             break;
                         }
                     }

@@ -129,7 +129,7 @@ namespace App.Net.ClusterJoin
 				buffer.knDZIU4v97(buffer.Length - 6U);
 				SetMarkerId(buffer.ReadUInt32());
 				buffer.knDZIU4v97(position);
-				while (buffer.UYuZk7EKAY() > 4U && buffer.ReadUInt32() != GetMarkerId())
+				while (buffer.Remaining() > 4U && buffer.ReadUInt32() != GetMarkerId())
 				{
 					// Each unmatched read restarts the scan three units before where that read
 					// ended.

@@ -27,9 +27,9 @@ namespace App.Protocol.ClusterGroups
             // A new list is assigned on every reply, so earlier categories are dropped instead of
             // merged.
             base.User().ClusterGroups = new List<Tallenor.Framework.Entities.Group>();
-            // The loop stops once UYuZk7EKAY() returns 2 or less. Each pass hands the byte array
+            // The loop stops once Remaining() returns 2 or less. Each pass hands the byte array
             // from ReadBlock to Group.Parse.
-            while (tipUnpacker.UYuZk7EKAY() > 2)
+            while (tipUnpacker.Remaining() > 2)
             {
                 base.User().ClusterGroups.Add(new Tallenor.Framework.Entities.Group().Parse(tipUnpacker.ReadBlock()));
             }

@@ -171,7 +171,7 @@ namespace Tallenor.Framework.Entities
             List<ClusterMember> changed = new List<ClusterMember>();
             try
             {
-                while (a.UYuZk7EKAY() > 4)
+                while (a.Remaining() > 4)
                 {
                     uint curQQ = a.ReadUInt32();    // 群成员ID
 
@@ -219,7 +219,7 @@ namespace Tallenor.Framework.Entities
         {
             try
             {
-                while (a.UYuZk7EKAY() > 8)
+                while (a.Remaining() > 8)
                 {
                     uint curQQ = a.ReadUInt32();    // 群成员ID
                     ClusterMember m = null;
