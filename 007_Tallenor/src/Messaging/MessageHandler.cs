@@ -535,7 +535,7 @@ namespace Messaging
         internal string ParseContent(uint uin, PacketBuffer buffer)
         {
             var builder = new StringBuilder();
-            while (buffer.kO3ZZLZmVC())
+            while (buffer.HasRemaining())
             {
                 byte tag = buffer.ReadByte();
                 byte[] data = buffer.ReadBlock();
@@ -561,7 +561,7 @@ namespace Messaging
                         {
                             var pluginBuffer = new PacketBuffer(data);
                             string pluginName = null, pluginContent = null;
-                            while (pluginBuffer.kO3ZZLZmVC())
+                            while (pluginBuffer.HasRemaining())
                             {
                                 switch (pluginBuffer.ReadByte())
                                 {
@@ -591,7 +591,7 @@ namespace Messaging
                     case 20:
                         {
                             var richBuffer = new PacketBuffer(data);
-                            while (richBuffer.kO3ZZLZmVC())
+                            while (richBuffer.HasRemaining())
                             {
                                 byte innerTag = richBuffer.ReadByte();
                                 byte[] innerData = richBuffer.ReadBlock();
@@ -615,7 +615,7 @@ namespace Messaging
                     case 25:
                         {
                             var paymentBuffer = new PacketBuffer(data);
-                            while (paymentBuffer.kO3ZZLZmVC())
+                            while (paymentBuffer.HasRemaining())
                             {
                                 byte innerTag = paymentBuffer.ReadByte();
                                 byte[] innerData = paymentBuffer.ReadBlock();

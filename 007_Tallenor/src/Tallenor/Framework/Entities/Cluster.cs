@@ -149,7 +149,7 @@ namespace Tallenor.Framework.Entities
             {
                 // A member is added only if no entry has the same QQ, so for a repeated QQ the
                 // first entry stays and the later data is dropped.
-                while (a.kO3ZZLZmVC())
+                while (a.HasRemaining())
                 {
                     ClusterMember cm = new ClusterMember();
                     cm.LoadFrom(a);
