@@ -259,7 +259,7 @@ namespace Messaging
                 for (int i = 0; i < parts.Length; i++) {
                     Match match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289712), RegexOptions.IgnoreCase);
                     if (match.Success) {
-                        if ((packet.URiZCCVB3x() + 12) > 699) {
+                        if ((packet.Position() + 12) > 699) {
                             result.Add(packet.XikxXRHrU8());
                             packet = new PacketBuffer();
                         }
@@ -297,7 +297,7 @@ namespace Messaging
                         }
                         if (buffer != null)
                         {
-                            if ((packet.URiZCCVB3x() + buffer.Length) > 699)
+                            if ((packet.Position() + buffer.Length) > 699)
                             {
                                 result.Add(packet.XikxXRHrU8());
                                 packet = new PacketBuffer();
@@ -314,37 +314,37 @@ namespace Messaging
                         parts[i] = StringTable.nAhFaVXAiS(560638);
                     }
                     {
-                        var remaining = (uint)(699 - packet.URiZCCVB3x());
+                        var remaining = (uint)(699 - packet.Position());
                         var text = new PacketBuffer();
                         var part = parts[i];
                         for (int j = 0; j < part.Length; j++)
                         {
                             var character = char.IsHighSurrogate(part[j]) && j + 1 < part.Length ? part.Substring(j++, 2) : part[j].ToString();
                             var characterBytes = Encoding.UTF8.GetBytes(character);
-                            if ((text.URiZCCVB3x() + characterBytes.Length) > remaining)
+                            if ((text.Position() + characterBytes.Length) > remaining)
                             {
                                 packet.DwYxQSLfMb(1);
-                                packet.jHlx5EKwuc((ushort)(text.URiZCCVB3x() + 3));
+                                packet.jHlx5EKwuc((ushort)(text.Position() + 3));
                                 packet.DwYxQSLfMb(1);
-                                packet.jHlx5EKwuc((ushort)text.URiZCCVB3x());
+                                packet.jHlx5EKwuc((ushort)text.Position());
                                 packet.ALZxtDptZL(text.XikxXRHrU8());
                                 result.Add(packet.XikxXRHrU8());
                                 packet = new PacketBuffer();
                                 text = new PacketBuffer();
-                                remaining = (uint)(699 - packet.URiZCCVB3x());
+                                remaining = (uint)(699 - packet.Position());
                             }
                             text.ALZxtDptZL(characterBytes);
                         }
-                        if (text.URiZCCVB3x() > 0) {
+                        if (text.Position() > 0) {
                             packet.DwYxQSLfMb(1);
-                            packet.jHlx5EKwuc((ushort)(text.URiZCCVB3x() + 3));
+                            packet.jHlx5EKwuc((ushort)(text.Position() + 3));
                             packet.DwYxQSLfMb(1);
-                            packet.jHlx5EKwuc((ushort)text.URiZCCVB3x());
+                            packet.jHlx5EKwuc((ushort)text.Position());
                             packet.ALZxtDptZL(text.XikxXRHrU8());
                         }
                     }
                 }
-                if (packet.URiZCCVB3x() > 0)
+                if (packet.Position() > 0)
                 {
                     result.Add(packet.XikxXRHrU8());
                 }
@@ -401,7 +401,7 @@ namespace Messaging
                         var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
                         PacketBuffer text = new PacketBuffer();
                         PacketBuffer raw = new PacketBuffer();
-                        while (buffer.URiZCCVB3x() < buffer.Length - trailerLength)
+                        while (buffer.Position() < buffer.Length - trailerLength)
                         {
                             var value = buffer.ReadByte();
                             raw.DwYxQSLfMb(value);
@@ -433,7 +433,7 @@ namespace Messaging
                         SetFragmented(false);
                         var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
                         PacketBuffer text = new PacketBuffer();
-                        while (buffer.URiZCCVB3x() < buffer.Length - trailerLength)
+                        while (buffer.Position() < buffer.Length - trailerLength)
                         {
                             var value = buffer.ReadByte();
                             if (value == 20)

@@ -125,7 +125,7 @@ namespace App.Net.ClusterJoin
 			if (GetMode() == 3U)
 			{
 				GetCluster().ReadClusterInfo(buffer);
-				uint position = buffer.URiZCCVB3x();
+				uint position = buffer.Position();
 				buffer.knDZIU4v97(buffer.Length - 6U);
 				SetMarkerId(buffer.ReadUInt32());
 				buffer.knDZIU4v97(position);
@@ -133,7 +133,7 @@ namespace App.Net.ClusterJoin
 				{
 					// Each unmatched read restarts the scan three units before where that read
 					// ended.
-					buffer.knDZIU4v97(buffer.URiZCCVB3x() - 3U);
+					buffer.knDZIU4v97(buffer.Position() - 3U);
 				}
 				SetIsFinished(buffer.ReadByte() == 0);
 			}

@@ -180,8 +180,8 @@ namespace Tallenor.Framework.Entities
                 a.ReadByte();
                 a.ReadBytes(2);
                 // The font name takes everything left except one final byte, measured as Length
-                // minus URiZCCVB3x minus one. That last byte is then read and dropped.
-                this.FontName = a.ReadString(a.Length - a.URiZCCVB3x() - 1);
+                // minus Position minus one. That last byte is then read and dropped.
+                this.FontName = a.ReadString(a.Length - a.Position() - 1);
                 a.ReadByte();
             }
             catch (Exception exp)
