@@ -126,7 +126,6 @@ namespace Buffers
 		// the obfuscated names the callers use
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
-		public void knDZIU4v97(long offset) => Seek(offset);
 		public byte ViLZH3VSTg(long index) => this[(int)index];
 		public PacketBuffer DwYxQSLfMb(byte value) { WriteByte(value); return this; }
 		public PacketBuffer xkpxWxo8fQ(byte value) { WriteByte(value); return this; }

@@ -152,7 +152,7 @@ namespace Transfers
 					extension.DwYxQSLfMb(65);
 					buffer.xkpxWxo8fQ(255);
 					buffer.CP8xd6r5Ed(extension.XikxXRHrU8());
-					buffer.knDZIU4v97(1u);
+					buffer.Seek(1u);
 					// The value is the buffer length at this point minus 3. A 50-byte buffer gives
 					// 47, and a length above 65538 wraps when cast to ushort.
 					buffer.npUxGRBl2G((ushort)((ulong)buffer.Length - 3uL));

@@ -2,7 +2,7 @@
  * Parses a kind-122 cluster reply and, on success, passes data from the payload into the matching
  * local cluster. OnSend discards the first value read, stores the second as the result code and
  * stops on any nonzero code. Otherwise it reads ClusterId and finds the first entry in
- * User().Clusters that IsSameCluster matches. If one exists, it calls knDZIU4v97 with an argument
+ * User().Clusters that IsSameCluster matches. If one exists, it calls Seek with an argument
  * derived from the payload length, then hands the next value read to that cluster through
  * QmaprWRSco.
  */
@@ -46,7 +46,7 @@ namespace App.Clusters.Join {
 			var list = User().Clusters.FirstOrDefault(IsSameCluster);
 			if (list != null) {
 				// The argument counts back 66 from reader.Length: with a Length of 100 it is 34.
-				reader.knDZIU4v97(reader.Length - 66);
+				reader.Seek(reader.Length - 66);
 
 
 

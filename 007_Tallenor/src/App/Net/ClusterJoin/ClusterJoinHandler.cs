@@ -126,14 +126,14 @@ namespace App.Net.ClusterJoin
 			{
 				GetCluster().ReadClusterInfo(buffer);
 				uint position = buffer.Position();
-				buffer.knDZIU4v97(buffer.Length - 6U);
+				buffer.Seek(buffer.Length - 6U);
 				SetMarkerId(buffer.ReadUInt32());
-				buffer.knDZIU4v97(position);
+				buffer.Seek(position);
 				while (buffer.Remaining() > 4U && buffer.ReadUInt32() != GetMarkerId())
 				{
 					// Each unmatched read restarts the scan three units before where that read
 					// ended.
-					buffer.knDZIU4v97(buffer.Position() - 3U);
+					buffer.Seek(buffer.Position() - 3U);
 				}
 				SetIsFinished(buffer.ReadByte() == 0);
 			}
