@@ -16,7 +16,7 @@ namespace ClusterHeartbeat
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)this.GetKind());
+			buffer.WriteByte((byte)this.GetKind());
 			return buffer.XikxXRHrU8();
 		}
 	}

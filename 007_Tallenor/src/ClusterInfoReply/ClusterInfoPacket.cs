@@ -56,7 +56,7 @@ namespace ClusterInfoReply
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)this.GetKind());
+			buffer.WriteByte((byte)this.GetKind());
 			buffer.z4DxTJHN1L(this.ClusterId);
 			PacketBuffer inner = new PacketBuffer();
 			inner.ALZxtDptZL(new byte[]
@@ -64,8 +64,8 @@ namespace ClusterInfoReply
 				0,
 				1
 			});
-			inner.DwYxQSLfMb(this.GetMessage().GetContentType());
-			inner.DwYxQSLfMb(this.GetMessage().Cogp3IaCJC());
+			inner.WriteByte(this.GetMessage().GetContentType());
+			inner.WriteByte(this.GetMessage().Cogp3IaCJC());
 			inner.ALZxtDptZL(new byte[]
 			{
 				0,

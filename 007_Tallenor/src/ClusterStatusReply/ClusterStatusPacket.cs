@@ -32,8 +32,8 @@ namespace ClusterStatusReply
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)this.GetKind());
-			buffer.DwYxQSLfMb(1);
+			buffer.WriteByte((byte)this.GetKind());
+			buffer.WriteByte(1);
 			buffer.z4DxTJHN1L(0u);
 			// Only ClusterId changes between requests; every byte before it is fixed.
 			buffer.z4DxTJHN1L(this.ClusterId);

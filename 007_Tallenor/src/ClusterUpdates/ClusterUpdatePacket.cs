@@ -57,7 +57,7 @@ namespace ClusterUpdates
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)this.GetKind());
+			buffer.WriteByte((byte)this.GetKind());
 			buffer.z4DxTJHN1L(this.ClusterId);
 			if (this.GetMembers() != null)
 			{

@@ -323,9 +323,9 @@ namespace Messaging
                             var characterBytes = Encoding.UTF8.GetBytes(character);
                             if ((text.Position() + characterBytes.Length) > remaining)
                             {
-                                packet.DwYxQSLfMb(1);
+                                packet.WriteByte(1);
                                 packet.jHlx5EKwuc((ushort)(text.Position() + 3));
-                                packet.DwYxQSLfMb(1);
+                                packet.WriteByte(1);
                                 packet.jHlx5EKwuc((ushort)text.Position());
                                 packet.ALZxtDptZL(text.XikxXRHrU8());
                                 result.Add(packet.XikxXRHrU8());
@@ -336,9 +336,9 @@ namespace Messaging
                             text.ALZxtDptZL(characterBytes);
                         }
                         if (text.Position() > 0) {
-                            packet.DwYxQSLfMb(1);
+                            packet.WriteByte(1);
                             packet.jHlx5EKwuc((ushort)(text.Position() + 3));
-                            packet.DwYxQSLfMb(1);
+                            packet.WriteByte(1);
                             packet.jHlx5EKwuc((ushort)text.Position());
                             packet.ALZxtDptZL(text.XikxXRHrU8());
                         }
@@ -404,14 +404,14 @@ namespace Messaging
                         while (buffer.Position() < buffer.Length - trailerLength)
                         {
                             var value = buffer.ReadByte();
-                            raw.DwYxQSLfMb(value);
+                            raw.WriteByte(value);
                             if (value == 20)
                             {
                                 text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {
-                                text.DwYxQSLfMb(value);
+                                text.WriteByte(value);
                             }
                         }
                         SetRawData(raw.XikxXRHrU8());
@@ -442,7 +442,7 @@ namespace Messaging
                             }
                             else
                             {
-                                text.DwYxQSLfMb(value);
+                                text.WriteByte(value);
                             }
                         }
                         Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.XikxXRHrU8());

@@ -98,28 +98,28 @@ namespace Transfers
 							break;
 						}
 					}
-					// Each field is a one-byte number from xkpxWxo8fQ followed by its value.
+					// Each field is a one-byte number from WriteByte followed by its value.
 					// Numeric fields first write 4 through npUxGRBl2G, then the uint, such as 3
 					// for the data length and 25 and 26 for width and height.
-					buffer.xkpxWxo8fQ(6);
+					buffer.WriteByte(6);
 					buffer.jHlx5EKwuc(0);
-					buffer.xkpxWxo8fQ(2);
+					buffer.WriteByte(2);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(request.GetFileKey()));
-					buffer.xkpxWxo8fQ(3);
+					buffer.WriteByte(3);
 					buffer.npUxGRBl2G(4);
 					buffer.z4DxTJHN1L(request.GetDataLength());
-					buffer.xkpxWxo8fQ(4);
+					buffer.WriteByte(4);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.Label));
-					buffer.xkpxWxo8fQ(20);
+					buffer.WriteByte(20);
 					buffer.CP8xd6r5Ed(new byte[4]);
-					buffer.xkpxWxo8fQ(11);
+					buffer.WriteByte(11);
 					buffer.npUxGRBl2G(0);
-					buffer.xkpxWxo8fQ(24);
+					buffer.WriteByte(24);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.FileName));
-					buffer.xkpxWxo8fQ(25);
+					buffer.WriteByte(25);
 					buffer.npUxGRBl2G(4);
 					buffer.z4DxTJHN1L((uint)request.GetImageWidth());
-					buffer.xkpxWxo8fQ(26);
+					buffer.WriteByte(26);
 					buffer.npUxGRBl2G(4);
 					buffer.z4DxTJHN1L((uint)request.GetImageHeight());
 					// The extension block is assembled separately and later appended whole under
@@ -144,13 +144,13 @@ namespace Transfers
 					// Strings here are mixed with single numeric markers 101, 102 and 65 between
 					// them, in a fixed order that the reader of this body depends on.
 					extension.Kf0x4Rw5OZ(string.Format(StringResources.StringTable.nAhFaVXAiS(14000), request.GetDataLength()));
-					extension.DwYxQSLfMb(101);
+					extension.WriteByte(101);
 					extension.Kf0x4Rw5OZ(Util.ToHex(request.Md5Hash, "", StringResources.StringTable.nAhFaVXAiS(1618)).ToUpper());
 					extension.Kf0x4Rw5OZ(Path.GetExtension(request.GetFileKey()));
-					extension.DwYxQSLfMb(102);
+					extension.WriteByte(102);
 					extension.Kf0x4Rw5OZ(message.Details.FileName);
-					extension.DwYxQSLfMb(65);
-					buffer.xkpxWxo8fQ(255);
+					extension.WriteByte(65);
+					buffer.WriteByte(255);
 					buffer.CP8xd6r5Ed(extension.XikxXRHrU8());
 					buffer.Seek(1u);
 					// The value is the buffer length at this point minus 3. A 50-byte buffer gives

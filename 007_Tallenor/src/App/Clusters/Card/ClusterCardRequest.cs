@@ -24,7 +24,7 @@ namespace App.Clusters.Card {
 
 
 			
-			writer.DwYxQSLfMb((byte)GetKind());
+			writer.WriteByte((byte)GetKind());
 
 			writer.z4DxTJHN1L(ClusterId);
 

@@ -25,7 +25,7 @@ namespace App.Clusters.Info {
 
 
 			
-			writer.DwYxQSLfMb((byte)GetKind());
+			writer.WriteByte((byte)GetKind());
 
 			writer.z4DxTJHN1L(ClusterId);
 

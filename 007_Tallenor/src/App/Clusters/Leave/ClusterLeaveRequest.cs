@@ -21,7 +21,7 @@ namespace App.Clusters.Leave {
 
 			
 			// The kind is cast to byte, so only its low eight bits are written.
-			writer.DwYxQSLfMb((byte)GetKind());
+			writer.WriteByte((byte)GetKind());
 
 			writer.z4DxTJHN1L(ClusterId);
 

@@ -21,7 +21,7 @@ namespace App.Clusters.Toggle {
 
 
 			
-			writer.DwYxQSLfMb((byte)GetKind());
+			writer.WriteByte((byte)GetKind());
 
 			writer.z4DxTJHN1L(ClusterId);
 
@@ -32,7 +32,7 @@ namespace App.Clusters.Toggle {
 
 			// The constant byte 0x20 always precedes the flag field; ClusterStatusRequest's fixed
 			// bytes also start with 0x20.
-			writer.DwYxQSLfMb(0x20);
+			writer.WriteByte(0x20);
 
 
 

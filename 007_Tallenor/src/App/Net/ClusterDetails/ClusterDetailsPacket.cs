@@ -61,8 +61,8 @@ namespace App.Net.ClusterDetails
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)GetKind());
-			buffer.DwYxQSLfMb(1);
+			buffer.WriteByte((byte)GetKind());
+			buffer.WriteByte(1);
 			buffer.z4DxTJHN1L(0U);
 			buffer.z4DxTJHN1L(ClusterId);
 			PacketBuffer body = new PacketBuffer();
@@ -73,8 +73,8 @@ namespace App.Net.ClusterDetails
 			});
 			// The cluster info must be set before this method runs, because a null value throws
 			// here.
-			body.DwYxQSLfMb(GetClusterInfo().GetContentType());
-			body.DwYxQSLfMb(GetClusterInfo().Cogp3IaCJC());
+			body.WriteByte(GetClusterInfo().GetContentType());
+			body.WriteByte(GetClusterInfo().Cogp3IaCJC());
 			body.ALZxtDptZL(new byte[]
 			{
 				0,

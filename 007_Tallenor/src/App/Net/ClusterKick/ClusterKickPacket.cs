@@ -33,7 +33,7 @@ namespace App.Net.ClusterKick
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)GetKind());
+			buffer.WriteByte((byte)GetKind());
 			buffer.z4DxTJHN1L(ClusterId);
 			buffer.z4DxTJHN1L(GetMemberId());
 			return buffer.XikxXRHrU8();

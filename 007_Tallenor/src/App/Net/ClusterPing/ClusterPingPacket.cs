@@ -35,7 +35,7 @@ namespace App.Net.ClusterPing
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)GetKind());
+			buffer.WriteByte((byte)GetKind());
 			return buffer.XikxXRHrU8();
 		}
 	}

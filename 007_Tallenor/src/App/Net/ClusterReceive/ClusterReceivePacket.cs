@@ -35,7 +35,7 @@ namespace App.Net.ClusterReceive
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.DwYxQSLfMb((byte)GetKind());
+			buffer.WriteByte((byte)GetKind());
 			buffer.z4DxTJHN1L(ClusterId);
 			buffer.z4DxTJHN1L(Receive);
 			return buffer.XikxXRHrU8();

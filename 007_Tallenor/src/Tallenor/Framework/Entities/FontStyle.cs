@@ -104,21 +104,21 @@ namespace Tallenor.Framework.Entities
                 // Layout: a zero byte, then color as B, G, R, then size, the flag byte, three
                 // fixed bytes, a one-byte name length, the UTF-8 font name and two zero bytes.
                 // Read consumes the same order.
-                a.DwYxQSLfMb(0);//无效属性
+                a.WriteByte(0);//无效属性
                 if (this.RandColor)
                 {
                     // With RandColor set, each Write replaces the stored Color with a new random
                     // one.
                     this.Color = Util.GetRandomColor();
                 }
-                a.DwYxQSLfMb(this.Color.B);
-                a.DwYxQSLfMb(this.Color.G);
-                a.DwYxQSLfMb(this.Color.R);
-                a.DwYxQSLfMb(this.FontSize);
-                a.DwYxQSLfMb((byte)this.FontFlag);
+                a.WriteByte(this.Color.B);
+                a.WriteByte(this.Color.G);
+                a.WriteByte(this.Color.R);
+                a.WriteByte(this.FontSize);
+                a.WriteByte((byte)this.FontFlag);
                 a.ALZxtDptZL(new byte[] { 0x86, 0x02, 0x00 });
                 var buffer = System.Text.Encoding.UTF8.GetBytes(this.FontName);
-                a.DwYxQSLfMb((byte)buffer.Length);
+                a.WriteByte((byte)buffer.Length);
                 a.ALZxtDptZL(buffer);
                 a.ALZxtDptZL(new byte[2]);
             }
