@@ -127,8 +127,6 @@ namespace Buffers
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
 		public byte ViLZH3VSTg(long index) => this[(int)index];
-		public PacketBuffer jHlx5EKwuc(ushort value) { WriteUInt16(value); return this; }
-		public PacketBuffer npUxGRBl2G(ushort value) { WriteUInt16(value); return this; }
 		public PacketBuffer z4DxTJHN1L(uint value) { WriteUInt32(value); return this; }
 		public PacketBuffer jvAx2CpmeW(DateTime value) { WriteTime(value); return this; }
 		public PacketBuffer ALZxtDptZL(byte[] value) { WriteBytes(value); return this; }

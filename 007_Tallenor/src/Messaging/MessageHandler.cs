@@ -324,9 +324,9 @@ namespace Messaging
                             if ((text.Position() + characterBytes.Length) > remaining)
                             {
                                 packet.WriteByte(1);
-                                packet.jHlx5EKwuc((ushort)(text.Position() + 3));
+                                packet.WriteUInt16((ushort)(text.Position() + 3));
                                 packet.WriteByte(1);
-                                packet.jHlx5EKwuc((ushort)text.Position());
+                                packet.WriteUInt16((ushort)text.Position());
                                 packet.ALZxtDptZL(text.XikxXRHrU8());
                                 result.Add(packet.XikxXRHrU8());
                                 packet = new PacketBuffer();
@@ -337,9 +337,9 @@ namespace Messaging
                         }
                         if (text.Position() > 0) {
                             packet.WriteByte(1);
-                            packet.jHlx5EKwuc((ushort)(text.Position() + 3));
+                            packet.WriteUInt16((ushort)(text.Position() + 3));
                             packet.WriteByte(1);
-                            packet.jHlx5EKwuc((ushort)text.Position());
+                            packet.WriteUInt16((ushort)text.Position());
                             packet.ALZxtDptZL(text.XikxXRHrU8());
                         }
                     }

@@ -99,28 +99,28 @@ namespace Transfers
 						}
 					}
 					// Each field is a one-byte number from WriteByte followed by its value.
-					// Numeric fields first write 4 through npUxGRBl2G, then the uint, such as 3
+					// Numeric fields first write 4 through WriteUInt16, then the uint, such as 3
 					// for the data length and 25 and 26 for width and height.
 					buffer.WriteByte(6);
-					buffer.jHlx5EKwuc(0);
+					buffer.WriteUInt16(0);
 					buffer.WriteByte(2);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(request.GetFileKey()));
 					buffer.WriteByte(3);
-					buffer.npUxGRBl2G(4);
+					buffer.WriteUInt16(4);
 					buffer.z4DxTJHN1L(request.GetDataLength());
 					buffer.WriteByte(4);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.Label));
 					buffer.WriteByte(20);
 					buffer.CP8xd6r5Ed(new byte[4]);
 					buffer.WriteByte(11);
-					buffer.npUxGRBl2G(0);
+					buffer.WriteUInt16(0);
 					buffer.WriteByte(24);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.FileName));
 					buffer.WriteByte(25);
-					buffer.npUxGRBl2G(4);
+					buffer.WriteUInt16(4);
 					buffer.z4DxTJHN1L((uint)request.GetImageWidth());
 					buffer.WriteByte(26);
-					buffer.npUxGRBl2G(4);
+					buffer.WriteUInt16(4);
 					buffer.z4DxTJHN1L((uint)request.GetImageHeight());
 					// The extension block is assembled separately and later appended whole under
 					// field 255.
@@ -155,7 +155,7 @@ namespace Transfers
 					buffer.Seek(1u);
 					// The value is the buffer length at this point minus 3. A 50-byte buffer gives
 					// 47, and a length above 65538 wraps when cast to ushort.
-					buffer.npUxGRBl2G((ushort)((ulong)buffer.Length - 3uL));
+					buffer.WriteUInt16((ushort)((ulong)buffer.Length - 3uL));
 					this.SetPayload(buffer.XikxXRHrU8());
 					break;
 				case 2:

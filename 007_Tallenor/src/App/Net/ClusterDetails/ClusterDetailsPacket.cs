@@ -103,7 +103,7 @@ namespace App.Net.ClusterDetails
 			GetFontStyle().Write(body);
 			body.ALZxtDptZL(GetClusterInfo().GetPayload());
 			// The body length is cast to ushort, so a body longer than 65535 units would wrap.
-			buffer.jHlx5EKwuc((ushort)body.Position());
+			buffer.WriteUInt16((ushort)body.Position());
 			buffer.ALZxtDptZL(body.XikxXRHrU8());
 			return buffer.XikxXRHrU8();
 		}

@@ -42,7 +42,7 @@ commandId=a;
         {
             PacketBuffer buffer = new PacketBuffer();
             buffer.ALZxtDptZL(new byte[8]);
-            buffer.jHlx5EKwuc(this.GetCommandId());
+            buffer.WriteUInt16(this.GetCommandId());
             buffer.ALZxtDptZL(new byte[] { 3, 0xe8 });
             buffer.CP8xd6r5Ed(new byte[0x10]);
             return buffer.XikxXRHrU8();
