@@ -57,7 +57,7 @@ namespace ClusterInfoReply
 		{
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)this.GetKind());
-			buffer.z4DxTJHN1L(this.ClusterId);
+			buffer.WriteUInt32(this.ClusterId);
 			PacketBuffer inner = new PacketBuffer();
 			inner.ALZxtDptZL(new byte[]
 			{
@@ -86,7 +86,7 @@ namespace ClusterInfoReply
 			// The time is taken from the local clock when the packet is serialised, not when the
 			// message was set.
 			inner.jvAx2CpmeW(DateTime.Now);
-			inner.z4DxTJHN1L(this.GetSequence());
+			inner.WriteUInt32(this.GetSequence());
 			if (this.GetFontStyle() == null)
 			{
 				// A missing font style is replaced by a default one and stored on the instance, so

@@ -34,9 +34,9 @@ namespace ClusterStatusReply
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)this.GetKind());
 			buffer.WriteByte(1);
-			buffer.z4DxTJHN1L(0u);
+			buffer.WriteUInt32(0u);
 			// Only ClusterId changes between requests; every byte before it is fixed.
-			buffer.z4DxTJHN1L(this.ClusterId);
+			buffer.WriteUInt32(this.ClusterId);
 			return buffer.XikxXRHrU8();
 		}
 	}

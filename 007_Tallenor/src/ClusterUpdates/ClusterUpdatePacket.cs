@@ -58,26 +58,26 @@ namespace ClusterUpdates
 		{
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)this.GetKind());
-			buffer.z4DxTJHN1L(this.ClusterId);
+			buffer.WriteUInt32(this.ClusterId);
 			if (this.GetMembers() != null)
 			{
 				this.GetMembers().ForEach(delegate(Tallenor.Framework.Entities.ClusterMember m)
 				{
-					buffer.z4DxTJHN1L(m.QQ);
+					buffer.WriteUInt32(m.QQ);
 				});
 			}
 			if (this.GetQQList() != null)
 			{
 				this.GetQQList().ForEach(delegate(uint t)
 				{
-					buffer.z4DxTJHN1L(t);
+					buffer.WriteUInt32(t);
 				});
 			}
 			// A QQ of 0, the default, or any value up to 10000 is left out, so the packet can end
 			// right after the list entries.
 			if (this.QQ > 10000u)
 			{
-				buffer.z4DxTJHN1L(this.QQ);
+				buffer.WriteUInt32(this.QQ);
 			}
 			return buffer.XikxXRHrU8();
 		}

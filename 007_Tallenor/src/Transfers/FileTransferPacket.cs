@@ -107,7 +107,7 @@ namespace Transfers
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(request.GetFileKey()));
 					buffer.WriteByte(3);
 					buffer.WriteUInt16(4);
-					buffer.z4DxTJHN1L(request.GetDataLength());
+					buffer.WriteUInt32(request.GetDataLength());
 					buffer.WriteByte(4);
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.Label));
 					buffer.WriteByte(20);
@@ -118,10 +118,10 @@ namespace Transfers
 					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.FileName));
 					buffer.WriteByte(25);
 					buffer.WriteUInt16(4);
-					buffer.z4DxTJHN1L((uint)request.GetImageWidth());
+					buffer.WriteUInt32((uint)request.GetImageWidth());
 					buffer.WriteByte(26);
 					buffer.WriteUInt16(4);
-					buffer.z4DxTJHN1L((uint)request.GetImageHeight());
+					buffer.WriteUInt32((uint)request.GetImageHeight());
 					// The extension block is assembled separately and later appended whole under
 					// field 255.
 					PacketBuffer extension = new PacketBuffer();

@@ -26,14 +26,14 @@ namespace App.Clusters.Card {
 			
 			writer.WriteByte((byte)GetKind());
 
-			writer.z4DxTJHN1L(ClusterId);
+			writer.WriteUInt32(ClusterId);
 
 
 
 			
 
 
-			writer.z4DxTJHN1L(QQ);
+			writer.WriteUInt32(QQ);
 
 
 			// new byte[3] writes three zero bytes between QQ and the card.

@@ -27,17 +27,17 @@ namespace App.Clusters.Info {
 			
 			writer.WriteByte((byte)GetKind());
 
-			writer.z4DxTJHN1L(ClusterId);
+			writer.WriteUInt32(ClusterId);
 
 
 
 			
 
 			// Slot precedes count; reversing these two writes swaps their positions in the body.
-			writer.z4DxTJHN1L(GetSlot());
+			writer.WriteUInt32(GetSlot());
 
 
-			writer.z4DxTJHN1L(GetCount());
+			writer.WriteUInt32(GetCount());
 
 
 			return writer.XikxXRHrU8();

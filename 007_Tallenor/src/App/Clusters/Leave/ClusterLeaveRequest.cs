@@ -23,7 +23,7 @@ namespace App.Clusters.Leave {
 			// The kind is cast to byte, so only its low eight bits are written.
 			writer.WriteByte((byte)GetKind());
 
-			writer.z4DxTJHN1L(ClusterId);
+			writer.WriteUInt32(ClusterId);
 
 
 			return writer.XikxXRHrU8();

@@ -27,7 +27,7 @@ namespace App.Clusters.Status {
 			
 			writer.WriteByte((byte)GetKind());
 
-			writer.z4DxTJHN1L(ClusterId);
+			writer.WriteUInt32(ClusterId);
 
 
 
@@ -43,10 +43,10 @@ namespace App.Clusters.Status {
 
 
 			// The member's number is written after the fixed bytes and before Time.
-			writer.z4DxTJHN1L(QQ);
+			writer.WriteUInt32(QQ);
 
 			// Written unchanged as a uint, with no range check; 0 is sent as is.
-			writer.z4DxTJHN1L(Time);
+			writer.WriteUInt32(Time);
 
 
 			return writer.XikxXRHrU8();

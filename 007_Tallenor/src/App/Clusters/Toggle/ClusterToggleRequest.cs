@@ -23,7 +23,7 @@ namespace App.Clusters.Toggle {
 			
 			writer.WriteByte((byte)GetKind());
 
-			writer.z4DxTJHN1L(ClusterId);
+			writer.WriteUInt32(ClusterId);
 
 
 
@@ -47,7 +47,7 @@ namespace App.Clusters.Toggle {
 				});
 			}
 			else {
-				writer.z4DxTJHN1L(0u);
+				writer.WriteUInt32(0u);
 			}
 
 

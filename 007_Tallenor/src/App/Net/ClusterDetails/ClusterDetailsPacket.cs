@@ -63,8 +63,8 @@ namespace App.Net.ClusterDetails
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)GetKind());
 			buffer.WriteByte(1);
-			buffer.z4DxTJHN1L(0U);
-			buffer.z4DxTJHN1L(ClusterId);
+			buffer.WriteUInt32(0U);
+			buffer.WriteUInt32(ClusterId);
 			PacketBuffer body = new PacketBuffer();
 			body.ALZxtDptZL(new byte[]
 			{
@@ -93,7 +93,7 @@ namespace App.Net.ClusterDetails
 				0
 			});
 			body.jvAx2CpmeW(DateTime.Now);
-			body.z4DxTJHN1L(GetSequence());
+			body.WriteUInt32(GetSequence());
 			// A missing font style is replaced by a default one, which stays in the field and is
 			// reused by later calls.
 			if (GetFontStyle() == null)

@@ -34,8 +34,8 @@ namespace App.Net.ClusterKick
 		{
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)GetKind());
-			buffer.z4DxTJHN1L(ClusterId);
-			buffer.z4DxTJHN1L(GetMemberId());
+			buffer.WriteUInt32(ClusterId);
+			buffer.WriteUInt32(GetMemberId());
 			return buffer.XikxXRHrU8();
 		}
 	}

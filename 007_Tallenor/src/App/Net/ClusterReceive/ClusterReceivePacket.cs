@@ -36,8 +36,8 @@ namespace App.Net.ClusterReceive
 		{
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)GetKind());
-			buffer.z4DxTJHN1L(ClusterId);
-			buffer.z4DxTJHN1L(Receive);
+			buffer.WriteUInt32(ClusterId);
+			buffer.WriteUInt32(Receive);
 			return buffer.XikxXRHrU8();
 		}
 	}
