@@ -85,7 +85,7 @@ namespace ClusterInfoReply
 			});
 			// The time is taken from the local clock when the packet is serialised, not when the
 			// message was set.
-			inner.jvAx2CpmeW(DateTime.Now);
+			inner.WriteTime(DateTime.Now);
 			inner.WriteUInt32(this.GetSequence());
 			if (this.GetFontStyle() == null)
 			{

@@ -92,7 +92,7 @@ namespace App.Net.ClusterDetails
 				0,
 				0
 			});
-			body.jvAx2CpmeW(DateTime.Now);
+			body.WriteTime(DateTime.Now);
 			body.WriteUInt32(GetSequence());
 			// A missing font style is replaced by a default one, which stays in the field and is
 			// reused by later calls.
