@@ -59,14 +59,14 @@ namespace ClusterInfoReply
 			buffer.WriteByte((byte)this.GetKind());
 			buffer.WriteUInt32(this.ClusterId);
 			PacketBuffer inner = new PacketBuffer();
-			inner.ALZxtDptZL(new byte[]
+			inner.WriteBytes(new byte[]
 			{
 				0,
 				1
 			});
 			inner.WriteByte(this.GetMessage().GetContentType());
 			inner.WriteByte(this.GetMessage().Cogp3IaCJC());
-			inner.ALZxtDptZL(new byte[]
+			inner.WriteBytes(new byte[]
 			{
 				0,
 				0,
@@ -94,8 +94,8 @@ namespace ClusterInfoReply
 				this.SetFontStyle(new Tallenor.Framework.Entities.FontStyle());
 			}
 			this.GetFontStyle().Write(inner);
-			inner.ALZxtDptZL(this.GetMessage().GetPayload());
-			// The finished inner block is added through CP8xd6r5Ed, not through the ALZxtDptZL
+			inner.WriteBytes(this.GetMessage().GetPayload());
+			// The finished inner block is added through CP8xd6r5Ed, not through the WriteBytes
 			// call used for the raw byte arrays.
 			buffer.CP8xd6r5Ed(inner.XikxXRHrU8());
 			return buffer.XikxXRHrU8();

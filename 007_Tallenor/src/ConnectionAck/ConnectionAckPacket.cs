@@ -15,7 +15,7 @@ namespace ConnectionAck
 		public override byte[] ReceiveData()
 		{
 			PacketBuffer buffer = new PacketBuffer();
-			buffer.ALZxtDptZL(new byte[]
+			buffer.WriteBytes(new byte[]
 			{
 				54,
 				1,

@@ -263,13 +263,13 @@ namespace Messaging
                             result.Add(packet.XikxXRHrU8());
                             packet = new PacketBuffer();
                         }
-                        packet.ALZxtDptZL(new byte[] {2, 0, 9, 1, 0, 1, byte.Parse(match.Groups[1].Value), 255, 0, 2, 20, (byte)(65 + byte.Parse(match.Groups[1].Value))});
+                        packet.WriteBytes(new byte[] {2, 0, 9, 1, 0, 1, byte.Parse(match.Groups[1].Value), 255, 0, 2, 20, (byte)(65 + byte.Parse(match.Groups[1].Value))});
                         continue;
                     }
                     match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289754), RegexOptions.IgnoreCase);
                     if (match.Success && Utf8EmojiDecoder.emojiCodes.Contains(match.Groups[1].Value.ToUpper())) {
                         var emojiBytes = Util.ToBytes(match.Groups[1].Value);
-                        packet.ALZxtDptZL(new byte[] {1, 0, (byte)(emojiBytes.Length + 3), 1});
+                        packet.WriteBytes(new byte[] {1, 0, (byte)(emojiBytes.Length + 3), 1});
                         packet.CP8xd6r5Ed(emojiBytes);
                         continue;
                     }
@@ -302,7 +302,7 @@ namespace Messaging
                                 result.Add(packet.XikxXRHrU8());
                                 packet = new PacketBuffer();
                             }
-                            packet.ALZxtDptZL(buffer);
+                            packet.WriteBytes(buffer);
                             continue;
                         }
                         parts[i] = StringTable.nAhFaVXAiS(289894);
@@ -327,20 +327,20 @@ namespace Messaging
                                 packet.WriteUInt16((ushort)(text.Position() + 3));
                                 packet.WriteByte(1);
                                 packet.WriteUInt16((ushort)text.Position());
-                                packet.ALZxtDptZL(text.XikxXRHrU8());
+                                packet.WriteBytes(text.XikxXRHrU8());
                                 result.Add(packet.XikxXRHrU8());
                                 packet = new PacketBuffer();
                                 text = new PacketBuffer();
                                 remaining = (uint)(699 - packet.Position());
                             }
-                            text.ALZxtDptZL(characterBytes);
+                            text.WriteBytes(characterBytes);
                         }
                         if (text.Position() > 0) {
                             packet.WriteByte(1);
                             packet.WriteUInt16((ushort)(text.Position() + 3));
                             packet.WriteByte(1);
                             packet.WriteUInt16((ushort)text.Position());
-                            packet.ALZxtDptZL(text.XikxXRHrU8());
+                            packet.WriteBytes(text.XikxXRHrU8());
                         }
                     }
                 }
@@ -407,7 +407,7 @@ namespace Messaging
                             raw.WriteByte(value);
                             if (value == 20)
                             {
-                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
+                                text.WriteBytes(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {
@@ -438,7 +438,7 @@ namespace Messaging
                             var value = buffer.ReadByte();
                             if (value == 20)
                             {
-                                text.ALZxtDptZL(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
+                                text.WriteBytes(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {

@@ -125,7 +125,7 @@ namespace Transfers
 					// The extension block is assembled separately and later appended whole under
 					// field 255.
 					PacketBuffer extension = new PacketBuffer();
-					extension.ALZxtDptZL(new byte[]
+					extension.WriteBytes(new byte[]
 					{
 						22,
 						32,

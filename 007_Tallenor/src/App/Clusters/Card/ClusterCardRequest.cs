@@ -37,7 +37,7 @@ namespace App.Clusters.Card {
 
 
 			// new byte[3] writes three zero bytes between QQ and the card.
-			writer.ALZxtDptZL(new byte[3]);
+			writer.WriteBytes(new byte[3]);
 
 
 
@@ -50,7 +50,7 @@ namespace App.Clusters.Card {
 
 
 			// Four fixed bytes close the body after the card text.
-			writer.ALZxtDptZL(new byte[] {
+			writer.WriteBytes(new byte[] {
 				0x2,
 				0x0,
 				0,

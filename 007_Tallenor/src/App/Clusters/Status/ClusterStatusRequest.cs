@@ -35,7 +35,7 @@ namespace App.Clusters.Status {
 
 			// Three constant bytes sit between ClusterId and QQ; changing their count shifts every
 			// later field.
-			writer.ALZxtDptZL(new byte[] {
+			writer.WriteBytes(new byte[] {
 				0x20,
 				0,
 				0x1

@@ -39,7 +39,7 @@ namespace App.Clusters.Toggle {
 			// Both branches write four bytes, so the body length is the same either way: all bits
 			// set when broadcasting, a zero uint otherwise.
 			if (this.GetBroadcast()) {
-				writer.ALZxtDptZL(new byte[] {
+				writer.WriteBytes(new byte[] {
 					0xFF,
 					0xFF,
 					0xFF,

@@ -66,7 +66,7 @@ namespace App.Net.ClusterDetails
 			buffer.WriteUInt32(0U);
 			buffer.WriteUInt32(ClusterId);
 			PacketBuffer body = new PacketBuffer();
-			body.ALZxtDptZL(new byte[]
+			body.WriteBytes(new byte[]
 			{
 				0,
 				1
@@ -75,7 +75,7 @@ namespace App.Net.ClusterDetails
 			// here.
 			body.WriteByte(GetClusterInfo().GetContentType());
 			body.WriteByte(GetClusterInfo().Cogp3IaCJC());
-			body.ALZxtDptZL(new byte[]
+			body.WriteBytes(new byte[]
 			{
 				0,
 				0,
@@ -101,10 +101,10 @@ namespace App.Net.ClusterDetails
 				SetFontStyle(new FontStyle());
 			}
 			GetFontStyle().Write(body);
-			body.ALZxtDptZL(GetClusterInfo().GetPayload());
+			body.WriteBytes(GetClusterInfo().GetPayload());
 			// The body length is cast to ushort, so a body longer than 65535 units would wrap.
 			buffer.WriteUInt16((ushort)body.Position());
-			buffer.ALZxtDptZL(body.XikxXRHrU8());
+			buffer.WriteBytes(body.XikxXRHrU8());
 			return buffer.XikxXRHrU8();
 		}
 	}

@@ -41,9 +41,9 @@ commandId=a;
         public override byte[] ReceiveData()
         {
             PacketBuffer buffer = new PacketBuffer();
-            buffer.ALZxtDptZL(new byte[8]);
+            buffer.WriteBytes(new byte[8]);
             buffer.WriteUInt16(this.GetCommandId());
-            buffer.ALZxtDptZL(new byte[] { 3, 0xe8 });
+            buffer.WriteBytes(new byte[] { 3, 0xe8 });
             buffer.CP8xd6r5Ed(new byte[0x10]);
             return buffer.XikxXRHrU8();
         }

@@ -116,11 +116,11 @@ namespace Tallenor.Framework.Entities
                 a.WriteByte(this.Color.R);
                 a.WriteByte(this.FontSize);
                 a.WriteByte((byte)this.FontFlag);
-                a.ALZxtDptZL(new byte[] { 0x86, 0x02, 0x00 });
+                a.WriteBytes(new byte[] { 0x86, 0x02, 0x00 });
                 var buffer = System.Text.Encoding.UTF8.GetBytes(this.FontName);
                 a.WriteByte((byte)buffer.Length);
-                a.ALZxtDptZL(buffer);
-                a.ALZxtDptZL(new byte[2]);
+                a.WriteBytes(buffer);
+                a.WriteBytes(new byte[2]);
             }
             catch (Exception exp)
             {
