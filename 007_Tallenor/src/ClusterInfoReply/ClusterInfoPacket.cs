@@ -95,9 +95,9 @@ namespace ClusterInfoReply
 			}
 			this.GetFontStyle().Write(inner);
 			inner.WriteBytes(this.GetMessage().GetPayload());
-			// The finished inner block is added through CP8xd6r5Ed, not through the WriteBytes
+			// The finished inner block is added through WriteBlock, not through the WriteBytes
 			// call used for the raw byte arrays.
-			buffer.CP8xd6r5Ed(inner.XikxXRHrU8());
+			buffer.WriteBlock(inner.XikxXRHrU8());
 			return buffer.XikxXRHrU8();
 		}
 	}

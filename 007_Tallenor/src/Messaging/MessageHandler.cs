@@ -270,7 +270,7 @@ namespace Messaging
                     if (match.Success && Utf8EmojiDecoder.emojiCodes.Contains(match.Groups[1].Value.ToUpper())) {
                         var emojiBytes = Util.ToBytes(match.Groups[1].Value);
                         packet.WriteBytes(new byte[] {1, 0, (byte)(emojiBytes.Length + 3), 1});
-                        packet.CP8xd6r5Ed(emojiBytes);
+                        packet.WriteBlock(emojiBytes);
                         continue;
                     }
                     match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289802), RegexOptions.IgnoreCase);

@@ -104,18 +104,18 @@ namespace Transfers
 					buffer.WriteByte(6);
 					buffer.WriteUInt16(0);
 					buffer.WriteByte(2);
-					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(request.GetFileKey()));
+					buffer.WriteBlock(Encoding.UTF8.GetBytes(request.GetFileKey()));
 					buffer.WriteByte(3);
 					buffer.WriteUInt16(4);
 					buffer.WriteUInt32(request.GetDataLength());
 					buffer.WriteByte(4);
-					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.Label));
+					buffer.WriteBlock(Encoding.UTF8.GetBytes(message.Details.Label));
 					buffer.WriteByte(20);
-					buffer.CP8xd6r5Ed(new byte[4]);
+					buffer.WriteBlock(new byte[4]);
 					buffer.WriteByte(11);
 					buffer.WriteUInt16(0);
 					buffer.WriteByte(24);
-					buffer.CP8xd6r5Ed(Encoding.UTF8.GetBytes(message.Details.FileName));
+					buffer.WriteBlock(Encoding.UTF8.GetBytes(message.Details.FileName));
 					buffer.WriteByte(25);
 					buffer.WriteUInt16(4);
 					buffer.WriteUInt32((uint)request.GetImageWidth());
@@ -151,7 +151,7 @@ namespace Transfers
 					extension.Kf0x4Rw5OZ(message.Details.FileName);
 					extension.WriteByte(65);
 					buffer.WriteByte(255);
-					buffer.CP8xd6r5Ed(extension.XikxXRHrU8());
+					buffer.WriteBlock(extension.XikxXRHrU8());
 					buffer.Seek(1u);
 					// The value is the buffer length at this point minus 3. A 50-byte buffer gives
 					// 47, and a length above 65538 wraps when cast to ushort.

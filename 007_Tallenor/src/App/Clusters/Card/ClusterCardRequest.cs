@@ -1,6 +1,6 @@
 /*
  * Builds a kind-142 cluster request that sets a member's card text. The body is the kind byte,
- * ClusterId, the member's QQ, three zero bytes, the card as UTF-8 written through CP8xd6r5Ed, and
+ * ClusterId, the member's QQ, three zero bytes, the card as UTF-8 written through WriteBlock, and
  * four fixed trailing bytes.
  */
 using System.Security.Cryptography;
@@ -46,7 +46,7 @@ namespace App.Clusters.Card {
 			// name in Chinese script encodes to nine bytes.
 			var bytes = Encoding.UTF8.GetBytes(Card);
 
-			writer.CP8xd6r5Ed(bytes);
+			writer.WriteBlock(bytes);
 
 
 			// Four fixed bytes close the body after the card text.

@@ -44,7 +44,7 @@ commandId=a;
             buffer.WriteBytes(new byte[8]);
             buffer.WriteUInt16(this.GetCommandId());
             buffer.WriteBytes(new byte[] { 3, 0xe8 });
-            buffer.CP8xd6r5Ed(new byte[0x10]);
+            buffer.WriteBlock(new byte[0x10]);
             return buffer.XikxXRHrU8();
         }
     }
