@@ -127,7 +127,6 @@ namespace Buffers
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
 		public byte ViLZH3VSTg(long index) => this[(int)index];
-		public PacketBuffer Kf0x4Rw5OZ(string value) { WriteString(value); return this; }
 		public byte[] XikxXRHrU8() => ToArray();
 	}
 }

@@ -143,12 +143,12 @@ namespace Transfers
 					});
 					// Strings here are mixed with single numeric markers 101, 102 and 65 between
 					// them, in a fixed order that the reader of this body depends on.
-					extension.Kf0x4Rw5OZ(string.Format(StringResources.StringTable.nAhFaVXAiS(14000), request.GetDataLength()));
+					extension.WriteString(string.Format(StringResources.StringTable.nAhFaVXAiS(14000), request.GetDataLength()));
 					extension.WriteByte(101);
-					extension.Kf0x4Rw5OZ(Util.ToHex(request.Md5Hash, "", StringResources.StringTable.nAhFaVXAiS(1618)).ToUpper());
-					extension.Kf0x4Rw5OZ(Path.GetExtension(request.GetFileKey()));
+					extension.WriteString(Util.ToHex(request.Md5Hash, "", StringResources.StringTable.nAhFaVXAiS(1618)).ToUpper());
+					extension.WriteString(Path.GetExtension(request.GetFileKey()));
 					extension.WriteByte(102);
-					extension.Kf0x4Rw5OZ(message.Details.FileName);
+					extension.WriteString(message.Details.FileName);
 					extension.WriteByte(65);
 					buffer.WriteByte(255);
 					buffer.WriteBlock(extension.XikxXRHrU8());
