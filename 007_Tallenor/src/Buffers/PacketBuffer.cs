@@ -127,6 +127,5 @@ namespace Buffers
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
 		public byte ViLZH3VSTg(long index) => this[(int)index];
-		public byte[] XikxXRHrU8() => ToArray();
 	}
 }

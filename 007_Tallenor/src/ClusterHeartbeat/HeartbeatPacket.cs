@@ -17,7 +17,7 @@ namespace ClusterHeartbeat
 		{
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)this.GetKind());
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

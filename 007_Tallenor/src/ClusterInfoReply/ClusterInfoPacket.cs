@@ -97,8 +97,8 @@ namespace ClusterInfoReply
 			inner.WriteBytes(this.GetMessage().GetPayload());
 			// The finished inner block is added through WriteBlock, not through the WriteBytes
 			// call used for the raw byte arrays.
-			buffer.WriteBlock(inner.XikxXRHrU8());
-			return buffer.XikxXRHrU8();
+			buffer.WriteBlock(inner.ToArray());
+			return buffer.ToArray();
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace ClusterStatusReply
 			buffer.WriteUInt32(0u);
 			// Only ClusterId changes between requests; every byte before it is fixed.
 			buffer.WriteUInt32(this.ClusterId);
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace ClusterUpdates
 			{
 				buffer.WriteUInt32(this.QQ);
 			}
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace ConnectionAck
 				0,
 				0
 			});
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

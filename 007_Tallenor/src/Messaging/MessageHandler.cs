@@ -260,7 +260,7 @@ namespace Messaging
                     Match match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289712), RegexOptions.IgnoreCase);
                     if (match.Success) {
                         if ((packet.Position() + 12) > 699) {
-                            result.Add(packet.XikxXRHrU8());
+                            result.Add(packet.ToArray());
                             packet = new PacketBuffer();
                         }
                         packet.WriteBytes(new byte[] {2, 0, 9, 1, 0, 1, byte.Parse(match.Groups[1].Value), 255, 0, 2, 20, (byte)(65 + byte.Parse(match.Groups[1].Value))});
@@ -299,7 +299,7 @@ namespace Messaging
                         {
                             if ((packet.Position() + buffer.Length) > 699)
                             {
-                                result.Add(packet.XikxXRHrU8());
+                                result.Add(packet.ToArray());
                                 packet = new PacketBuffer();
                             }
                             packet.WriteBytes(buffer);
@@ -327,8 +327,8 @@ namespace Messaging
                                 packet.WriteUInt16((ushort)(text.Position() + 3));
                                 packet.WriteByte(1);
                                 packet.WriteUInt16((ushort)text.Position());
-                                packet.WriteBytes(text.XikxXRHrU8());
-                                result.Add(packet.XikxXRHrU8());
+                                packet.WriteBytes(text.ToArray());
+                                result.Add(packet.ToArray());
                                 packet = new PacketBuffer();
                                 text = new PacketBuffer();
                                 remaining = (uint)(699 - packet.Position());
@@ -340,13 +340,13 @@ namespace Messaging
                             packet.WriteUInt16((ushort)(text.Position() + 3));
                             packet.WriteByte(1);
                             packet.WriteUInt16((ushort)text.Position());
-                            packet.WriteBytes(text.XikxXRHrU8());
+                            packet.WriteBytes(text.ToArray());
                         }
                     }
                 }
                 if (packet.Position() > 0)
                 {
-                    result.Add(packet.XikxXRHrU8());
+                    result.Add(packet.ToArray());
                 }
             }
             catch (Exception ex)
@@ -414,8 +414,8 @@ namespace Messaging
                                 text.WriteByte(value);
                             }
                         }
-                        SetRawData(raw.XikxXRHrU8());
-                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.XikxXRHrU8());
+                        SetRawData(raw.ToArray());
+                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.ToArray());
                         SetFontStyle(new FontStyle().ReadCompact(buffer));
                         break;
                     }
@@ -445,7 +445,7 @@ namespace Messaging
                                 text.WriteByte(value);
                             }
                         }
-                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.XikxXRHrU8());
+                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.ToArray());
                         SetFontStyle(new FontStyle().ReadCompact(buffer));
                         break;
                     }

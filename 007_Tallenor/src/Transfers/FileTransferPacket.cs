@@ -151,12 +151,12 @@ namespace Transfers
 					extension.WriteString(message.Details.FileName);
 					extension.WriteByte(65);
 					buffer.WriteByte(255);
-					buffer.WriteBlock(extension.XikxXRHrU8());
+					buffer.WriteBlock(extension.ToArray());
 					buffer.Seek(1u);
 					// The value is the buffer length at this point minus 3. A 50-byte buffer gives
 					// 47, and a length above 65538 wraps when cast to ushort.
 					buffer.WriteUInt16((ushort)((ulong)buffer.Length - 3uL));
-					this.SetPayload(buffer.XikxXRHrU8());
+					this.SetPayload(buffer.ToArray());
 					break;
 				case 2:
 					if (message.Targets != null && message.Targets.Paths != null)

@@ -58,7 +58,7 @@ namespace App.Clusters.Card {
 			});
 
 
-			return writer.XikxXRHrU8();
+			return writer.ToArray();
 		}
 		private uint qq;
 

@@ -40,7 +40,7 @@ namespace App.Clusters.Info {
 			writer.WriteUInt32(GetCount());
 
 
-			return writer.XikxXRHrU8();
+			return writer.ToArray();
 		}
 		/// <summary>
 		/// The value written right after ClusterId; it is 0 if SetSlot is never called.

@@ -26,7 +26,7 @@ namespace App.Clusters.Leave {
 			writer.WriteUInt32(ClusterId);
 
 
-			return writer.XikxXRHrU8();
+			return writer.ToArray();
 		}
 
 

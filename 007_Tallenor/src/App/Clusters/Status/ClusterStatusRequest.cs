@@ -49,7 +49,7 @@ namespace App.Clusters.Status {
 			writer.WriteUInt32(Time);
 
 
-			return writer.XikxXRHrU8();
+			return writer.ToArray();
 		}
 		private uint qq;
 

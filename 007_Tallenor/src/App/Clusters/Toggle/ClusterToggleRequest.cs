@@ -52,7 +52,7 @@ namespace App.Clusters.Toggle {
 
 
 
-			return writer.XikxXRHrU8();
+			return writer.ToArray();
 		}
 		/// <summary>
 		/// Defaults to false, so a request that is never configured sends the zero field.

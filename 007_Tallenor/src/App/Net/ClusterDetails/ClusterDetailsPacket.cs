@@ -104,8 +104,8 @@ namespace App.Net.ClusterDetails
 			body.WriteBytes(GetClusterInfo().GetPayload());
 			// The body length is cast to ushort, so a body longer than 65535 units would wrap.
 			buffer.WriteUInt16((ushort)body.Position());
-			buffer.WriteBytes(body.XikxXRHrU8());
-			return buffer.XikxXRHrU8();
+			buffer.WriteBytes(body.ToArray());
+			return buffer.ToArray();
 		}
 	}
 }

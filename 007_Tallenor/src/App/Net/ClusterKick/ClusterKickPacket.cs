@@ -36,7 +36,7 @@ namespace App.Net.ClusterKick
 			buffer.WriteByte((byte)GetKind());
 			buffer.WriteUInt32(ClusterId);
 			buffer.WriteUInt32(GetMemberId());
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace App.Net.ClusterPing
 		{
 			PacketBuffer buffer = new PacketBuffer();
 			buffer.WriteByte((byte)GetKind());
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

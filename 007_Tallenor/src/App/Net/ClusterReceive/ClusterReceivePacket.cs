@@ -38,7 +38,7 @@ namespace App.Net.ClusterReceive
 			buffer.WriteByte((byte)GetKind());
 			buffer.WriteUInt32(ClusterId);
 			buffer.WriteUInt32(Receive);
-			return buffer.XikxXRHrU8();
+			return buffer.ToArray();
 		}
 	}
 }

@@ -45,7 +45,7 @@ commandId=a;
             buffer.WriteUInt16(this.GetCommandId());
             buffer.WriteBytes(new byte[] { 3, 0xe8 });
             buffer.WriteBlock(new byte[0x10]);
-            return buffer.XikxXRHrU8();
+            return buffer.ToArray();
         }
     }
 }

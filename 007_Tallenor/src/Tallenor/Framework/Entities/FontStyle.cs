@@ -151,7 +151,7 @@ namespace Tallenor.Framework.Entities
             }
             catch (Exception exp)
             {
-                QQLog.Error(string.Format("Font.Decode->Invaild font encoding {0}", a.XikxXRHrU8().ToHex()), exp);
+                QQLog.Error(string.Format("Font.Decode->Invaild font encoding {0}", a.ToArray().ToHex()), exp);
             }
 
             return this;
