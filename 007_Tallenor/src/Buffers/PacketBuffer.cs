@@ -126,6 +126,5 @@ namespace Buffers
 		// the obfuscated names the callers use
 		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
 		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
-		public byte ViLZH3VSTg(long index) => this[(int)index];
 	}
 }

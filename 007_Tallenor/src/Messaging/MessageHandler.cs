@@ -398,7 +398,7 @@ namespace Messaging
                             SetPieceIndex(0);
                             SetFragmented(false);
                         }
-                        var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
+                        var trailerLength = buffer[(int)(buffer.Length - 1)];
                         PacketBuffer text = new PacketBuffer();
                         PacketBuffer raw = new PacketBuffer();
                         while (buffer.Position() < buffer.Length - trailerLength)
@@ -431,7 +431,7 @@ namespace Messaging
                         SetPieceIndex(index);
                         buffer.ReadBytes(3);
                         SetFragmented(false);
-                        var trailerLength = buffer.ViLZH3VSTg(buffer.Length - 1);
+                        var trailerLength = buffer[(int)(buffer.Length - 1)];
                         PacketBuffer text = new PacketBuffer();
                         while (buffer.Position() < buffer.Length - trailerLength)
                         {
