@@ -1,8 +1,7 @@
 /*
  * The protocol's big-endian byte buffer: one class that the files name PacketBuffer, Buffers.PacketBuffer
  * and PacketReader. One position serves reads and writes: a write overwrites the bytes at the position and
- * appends past the end, so a length can be patched in after a Seek; the obfuscated names the callers use
- * stand beside the plain ones and do the same work.
+ * appends past the end, so a length can be patched in after a Seek.
  */
 using System;
 using System.Collections.Generic;
@@ -122,9 +121,5 @@ namespace Buffers
 		public byte[] ToBytes() => ToArray();
 		public byte[] ToByteArray() => ToArray();
 		public byte[] ToPacket() => ToArray();
-
-		// the obfuscated names the callers use
-		public string sybxzaP0rI() => Encoding.UTF8.GetString(ReadBlock());
-		public string WbIxLMZhNJ() => Encoding.UTF8.GetString(ReadBlock());
 	}
 }

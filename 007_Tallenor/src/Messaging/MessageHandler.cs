@@ -370,7 +370,7 @@ namespace Messaging
                 buffer.ReadUInt16();
                 SetTime(buffer.ReadTime());
                 buffer.ReadBytes(23);
-                Message = buffer.WbIxLMZhNJ();
+                Message = Encoding.UTF8.GetString(buffer.ReadBlock());
                 return;
             }
             else if (GetOpCode() == (OpCode)73)

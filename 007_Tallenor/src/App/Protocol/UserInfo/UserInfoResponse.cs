@@ -90,7 +90,7 @@ extraData=a;
             tipUnpacker.ReadBytes(5);
             // Nickname, level and avatar are read in this order for every reply type. Reordering
             // these calls would misread every field after them.
-            this.SetNickname(tipUnpacker.sybxzaP0rI());
+            this.SetNickname(System.Text.Encoding.UTF8.GetString(tipUnpacker.ReadBlock()));
             this.SetLevel(tipUnpacker.ReadUInt16());
             this.SetAvatarData(tipUnpacker.ReadBlock());
             // For any reply type other than 1, extraData keeps its earlier value, which is null on
