@@ -634,7 +634,7 @@ namespace Messaging
                                             Intro = payment.Intro,
                                             QQ = envelope.Data.Detail.QQ
                                         };
-                                        GetClient().gZXKvuZ8rk(GetClient(), args);
+                                        GetClient().SDK.OnQQPay(GetClient(), args);
                                         return string.Empty;
                                     }
                                     catch (Exception ex)

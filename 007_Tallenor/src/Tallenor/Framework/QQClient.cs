@@ -62,10 +62,5 @@ namespace Tallenor.Framework
 
         public Cluster GetGroupInfoEn(uint externalId) => GetCluster(externalId);
         #endregion
-
-        /// <summary>
-        /// 付款通知交给插件
-        /// </summary>
-        internal void gZXKvuZ8rk(object sender, QQPayEventArgs e) => SDK.OnQQPay(sender, e);
     }
 }
