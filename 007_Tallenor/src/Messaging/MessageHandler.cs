@@ -277,7 +277,7 @@ namespace Messaging
                     if (match.Success) {
                         var mention = match.Groups[1].Value;
                         if (string.IsNullOrWhiteSpace(mention) == false) {
-                            client.SendMessage(target, client.PmUKSMGNmA(mention), null, false);
+                            client.SendMessage(target, mention, null, false);
                         }
                         continue;
                     }

@@ -61,7 +61,7 @@ namespace Tallenor.Framework
         {
             if (at && member != null)
             {
-                message = PmUKSMGNmA("@" + (string.IsNullOrEmpty(member.CardOrName) ? member.QQ.ToString() : member.CardOrName)) + " " + message;
+                message = "@" + (string.IsNullOrEmpty(member.CardOrName) ? member.QQ.ToString() : member.CardOrName) + " " + message;
             }
             if (replace && (message = OutputReplace(1, cluster.ExternalId, member?.QQ ?? 0, message)) == null)
             {
@@ -331,10 +331,5 @@ namespace Tallenor.Framework
         public void DownloadClusterAudios(uint externalId, string message) => NoFileServer("DownloadClusterAudios", externalId);
 
         private static void NoFileServer(string action, uint from) => QQLog.Write("QQClient.{0}: no file server; nothing fetched from {1}", action, from);
-
-        /// <summary>
-        /// @某人 的消息文字
-        /// </summary>
-        internal string PmUKSMGNmA(string mention) => mention;
     }
 }
