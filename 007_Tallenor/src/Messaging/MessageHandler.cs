@@ -289,7 +289,7 @@ namespace Messaging
                         request.SetSource(match.Groups[1].Value);
                         byte[] buffer = null;
                         if (request.TryLoadSource()) {
-                            var response = client.WIpKcT69xf(request, 60000) as FileTransferPacket;
+                            var response = client.SendAndWait(request, 60000) as FileTransferPacket;
                             if (response is FileTransferPacket && response.GetPayload() != null)
                             {
                                 buffer = response.GetPayload();

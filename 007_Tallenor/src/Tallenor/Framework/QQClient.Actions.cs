@@ -75,7 +75,7 @@ namespace Tallenor.Framework
                 request.SetMessage(new ClusterIM(this) { ClusterId = cluster.ClusterId, ContentType = (byte)blocks.Count, Fragment = (byte)i, Payload = blocks[i] });
                 request.SetSequence(++clusterSequence);
                 request.SetFontStyle(style);
-                var reply = WIpKcT69xf(request, ReplyTimeout) as ClusterJoinPacket;
+                var reply = SendAndWait(request, ReplyTimeout) as ClusterJoinPacket;
                 sent &= reply != null && reply.GetReplyCode() == 0;
             }
             return sent;
@@ -123,7 +123,7 @@ namespace Tallenor.Framework
         /// </summary>
         private bool Ask(ClusterRequest request)
         {
-            var reply = WIpKcT69xf(request, ReplyTimeout);
+            var reply = SendAndWait(request, ReplyTimeout);
             return reply?.Payload() != null && reply.Payload().Length > 1 && reply.Payload()[1] == 0;
         }
 
@@ -132,7 +132,7 @@ namespace Tallenor.Framework
             var cluster = Known(externalId);
             var request = new ClusterKickPacket(this) { ClusterId = cluster.ClusterId };
             request.SetMemberId(qq);
-            var reply = WIpKcT69xf(request, ReplyTimeout) as ClusterJoinHandler;
+            var reply = SendAndWait(request, ReplyTimeout) as ClusterJoinHandler;
             if (reply == null || reply.GetState() != 0)
             {
                 return false;
@@ -224,7 +224,7 @@ namespace Tallenor.Framework
         public bool JoinCluster(uint externalId, string message)
         {
             // the group's inner number first, then the request with its message
-            var found = WIpKcT69xf(new ClusterExternalIdPacket(this) { ExternalId = externalId }, ReplyTimeout);
+            var found = SendAndWait(new ClusterExternalIdPacket(this) { ExternalId = externalId }, ReplyTimeout);
             if (found?.Payload() == null || found.Payload().Length < 6 || found.Payload()[1] != 0)
             {
                 return false;
@@ -278,7 +278,7 @@ namespace Tallenor.Framework
         {
             var request = new ProfilePackets.ProfileUpdatePacket(this);
             request.SetCommandCode(Commands.CommandCode.ChangeQQStatus);
-            if (WIpKcT69xf(request, ReplyTimeout) == null)
+            if (SendAndWait(request, ReplyTimeout) == null)
             {
                 return false;
             }
@@ -291,7 +291,7 @@ namespace Tallenor.Framework
         {
             var request = new ProfilePackets.ProfileUpdatePacket(this) { Signature = signature ?? "" };
             request.SetCommandCode(Commands.CommandCode.ChangeQQSignature);
-            if (WIpKcT69xf(request, ReplyTimeout) == null)
+            if (SendAndWait(request, ReplyTimeout) == null)
             {
                 return false;
             }

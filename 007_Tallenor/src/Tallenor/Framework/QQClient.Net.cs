@@ -152,7 +152,7 @@ namespace Tallenor.Framework
             loadingContacts = true;
             try
             {
-                WIpKcT69xf(new ClusterListPacket(this), ReplyTimeout);
+                SendAndWait(new ClusterListPacket(this), ReplyTimeout);
                 List<Cluster> clusters;
                 lock (User.Clusters)
                 {
@@ -168,7 +168,7 @@ namespace Tallenor.Framework
                 {
                     var request = new FriendListPacket(this);
                     request.SetFriendList(friends);
-                    WIpKcT69xf(request, ReplyTimeout);
+                    SendAndWait(request, ReplyTimeout);
                 }
             }
             finally
@@ -180,8 +180,8 @@ namespace Tallenor.Framework
         private void LoadMembers(Cluster cluster)
         {
             // member 0: nobody is removed, the server answers with the group and its members
-            WIpKcT69xf(new ClusterKickPacket(this) { ClusterId = cluster.ClusterId }, ReplyTimeout);
-            WIpKcT69xf(new ClusterInfoRequest(this) { ClusterId = cluster.ClusterId }, ReplyTimeout);
+            SendAndWait(new ClusterKickPacket(this) { ClusterId = cluster.ClusterId }, ReplyTimeout);
+            SendAndWait(new ClusterInfoRequest(this) { ClusterId = cluster.ClusterId }, ReplyTimeout);
         }
 
         private void KeepAlive()
@@ -205,7 +205,7 @@ namespace Tallenor.Framework
         /// <summary>
         /// 发送并等待回复；没有回复时返回null
         /// </summary>
-        internal Packet WIpKcT69xf(PendingRequest request, int timeout)
+        internal Packet SendAndWait(PendingRequest request, int timeout)
         {
             Send(request, timeout);
             request.Completion().WaitOne(timeout);
