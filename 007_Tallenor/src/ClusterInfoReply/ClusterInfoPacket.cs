@@ -2,7 +2,7 @@
  * Builds the outgoing group message request: the kind byte and group id, then one inner block.
  * That block holds two content bytes, a fixed header, the send time, the sequence number, the font
  * style and the message payload. A message must be set before ReceiveData is called, because its
- * content type, its Cogp3IaCJC byte and its payload are read without a null check.
+ * content type, its Fragment byte and its payload are read without a null check.
  */
 using System;
 using Tallenor.Framework.ClusterMessages;
@@ -65,7 +65,7 @@ namespace ClusterInfoReply
 				1
 			});
 			inner.WriteByte(this.GetMessage().GetContentType());
-			inner.WriteByte(this.GetMessage().Cogp3IaCJC());
+			inner.WriteByte(this.GetMessage().Fragment);
 			inner.WriteBytes(new byte[]
 			{
 				0,

@@ -74,7 +74,7 @@ namespace App.Net.ClusterDetails
 			// The cluster info must be set before this method runs, because a null value throws
 			// here.
 			body.WriteByte(GetClusterInfo().GetContentType());
-			body.WriteByte(GetClusterInfo().Cogp3IaCJC());
+			body.WriteByte(GetClusterInfo().Fragment);
 			body.WriteBytes(new byte[]
 			{
 				0,

@@ -33,7 +33,6 @@ namespace Tallenor.Framework.Entities
         public byte[] Payload { get; set; }
 
         public byte GetContentType() => ContentType;
-        public byte Cogp3IaCJC() => Fragment;
         public byte[] GetPayload() => Payload;
 
         /// <summary>
