@@ -657,10 +657,10 @@ namespace ClusterProtocol
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
-					QQLog.Write(StringTable.nAhFaVXAiS(5938), new object[]
+					QQLog.Write(StringTable.GetString(5938), new object[]
 					{
 						this.Command(),
-						Util.ToHex(this.Payload(), "", StringTable.nAhFaVXAiS(2826))
+						Util.ToHex(this.Payload(), "", StringTable.GetString(2826))
 					});
 					return;
 				}
@@ -672,10 +672,10 @@ namespace ClusterProtocol
 				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember a) => a.QQ == qq6));
 				if (this.GetSenderMember() == null)
 				{
-					QQLog.Write(StringTable.nAhFaVXAiS(5938), new object[]
+					QQLog.Write(StringTable.GetString(5938), new object[]
 					{
 						this.Command(),
-						Util.ToHex(this.Payload(), "", StringTable.nAhFaVXAiS(2826))
+						Util.ToHex(this.Payload(), "", StringTable.GetString(2826))
 					});
 					return;
 				}
@@ -1152,11 +1152,11 @@ namespace ClusterProtocol
 			// field except the header ones keeps its default.
 			default:
 			{
-				QQLog.Write(StringTable.nAhFaVXAiS(288460), new object[]
+				QQLog.Write(StringTable.GetString(288460), new object[]
 				{
 					this.Command(),
 					this.GetOpcode(),
-					Util.ToHex(this.Payload(), "", StringTable.nAhFaVXAiS(2826))
+					Util.ToHex(this.Payload(), "", StringTable.GetString(2826))
 				});
 				return;
 			}

@@ -245,7 +245,7 @@ namespace Messaging
             }
             catch (Exception ex)
             {
-                QQLog.Error(StringTable.nAhFaVXAiS(560542), ex);
+                QQLog.Error(StringTable.GetString(560542), ex);
             }
             return merged;
         }
@@ -257,7 +257,7 @@ namespace Messaging
             {
                 var packet = new PacketBuffer();
                 for (int i = 0; i < parts.Length; i++) {
-                    Match match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289712), RegexOptions.IgnoreCase);
+                    Match match = Regex.Match(parts[i], StringTable.GetString(289712), RegexOptions.IgnoreCase);
                     if (match.Success) {
                         if ((packet.Position() + 12) > 699) {
                             result.Add(packet.ToArray());
@@ -266,14 +266,14 @@ namespace Messaging
                         packet.WriteBytes(new byte[] {2, 0, 9, 1, 0, 1, byte.Parse(match.Groups[1].Value), 255, 0, 2, 20, (byte)(65 + byte.Parse(match.Groups[1].Value))});
                         continue;
                     }
-                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289754), RegexOptions.IgnoreCase);
+                    match = Regex.Match(parts[i], StringTable.GetString(289754), RegexOptions.IgnoreCase);
                     if (match.Success && Utf8EmojiDecoder.emojiCodes.Contains(match.Groups[1].Value.ToUpper())) {
                         var emojiBytes = Util.ToBytes(match.Groups[1].Value);
                         packet.WriteBytes(new byte[] {1, 0, (byte)(emojiBytes.Length + 3), 1});
                         packet.WriteBlock(emojiBytes);
                         continue;
                     }
-                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(289802), RegexOptions.IgnoreCase);
+                    match = Regex.Match(parts[i], StringTable.GetString(289802), RegexOptions.IgnoreCase);
                     if (match.Success) {
                         var mention = match.Groups[1].Value;
                         if (string.IsNullOrWhiteSpace(mention) == false) {
@@ -281,7 +281,7 @@ namespace Messaging
                         }
                         continue;
                     }
-                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(560566), RegexOptions.IgnoreCase);
+                    match = Regex.Match(parts[i], StringTable.GetString(560566), RegexOptions.IgnoreCase);
                     if (match.Success) {
                         var request = new AvatarUploadRequest(client);
                         request.SetUploadType(1);
@@ -305,13 +305,13 @@ namespace Messaging
                             packet.WriteBytes(buffer);
                             continue;
                         }
-                        parts[i] = StringTable.nAhFaVXAiS(289894);
+                        parts[i] = StringTable.GetString(289894);
                     }
-                    match = Regex.Match(parts[i], StringTable.nAhFaVXAiS(560602), RegexOptions.IgnoreCase);
+                    match = Regex.Match(parts[i], StringTable.GetString(560602), RegexOptions.IgnoreCase);
                     if (match.Success)
                     {
                         if (client.SendAudio(target, match.Groups[1].Value)) continue;
-                        parts[i] = StringTable.nAhFaVXAiS(560638);
+                        parts[i] = StringTable.GetString(560638);
                     }
                     {
                         var remaining = (uint)(699 - packet.Position());
@@ -351,7 +351,7 @@ namespace Messaging
             }
             catch (Exception ex)
             {
-                QQLog.Error(StringTable.nAhFaVXAiS(560654), ex);
+                QQLog.Error(StringTable.GetString(560654), ex);
             }
             return result;
         }
@@ -407,7 +407,7 @@ namespace Messaging
                             raw.WriteByte(value);
                             if (value == 20)
                             {
-                                text.WriteBytes(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
+                                text.WriteBytes(Encoding.Default.GetBytes(string.Format(StringTable.GetString(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {
@@ -415,7 +415,7 @@ namespace Messaging
                             }
                         }
                         SetRawData(raw.ToArray());
-                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.ToArray());
+                        Message = Encoding.GetEncoding(StringTable.GetString(289562)).GetString(text.ToArray());
                         SetFontStyle(new FontStyle().ReadCompact(buffer));
                         break;
                     }
@@ -438,14 +438,14 @@ namespace Messaging
                             var value = buffer.ReadByte();
                             if (value == 20)
                             {
-                                text.WriteBytes(Encoding.Default.GetBytes(string.Format(StringTable.nAhFaVXAiS(6130), buffer.ReadByte() - 65)));
+                                text.WriteBytes(Encoding.Default.GetBytes(string.Format(StringTable.GetString(6130), buffer.ReadByte() - 65)));
                             }
                             else
                             {
                                 text.WriteByte(value);
                             }
                         }
-                        Message = Encoding.GetEncoding(StringTable.nAhFaVXAiS(289562)).GetString(text.ToArray());
+                        Message = Encoding.GetEncoding(StringTable.GetString(289562)).GetString(text.ToArray());
                         SetFontStyle(new FontStyle().ReadCompact(buffer));
                         break;
                     }
@@ -553,7 +553,7 @@ namespace Messaging
                         {
                             var faceBuffer = new PacketBuffer(data);
                             faceBuffer.ReadBytes(3);
-                            builder.AppendFormat(StringTable.nAhFaVXAiS(6130), faceBuffer.ReadByte());
+                            builder.AppendFormat(StringTable.GetString(6130), faceBuffer.ReadByte());
                             faceBuffer.ReadBytes(5);
                             break;
                         }
@@ -580,11 +580,11 @@ namespace Messaging
                             if (string.IsNullOrWhiteSpace(pluginName) == false && string.IsNullOrWhiteSpace(pluginContent) == false)
                             {
                                 File.WriteAllText(Path.Combine(Path.GetTempPath(), Path.GetFileName(pluginName)), pluginContent);
-                                builder.AppendFormat(StringTable.nAhFaVXAiS(7634), pluginName);
+                                builder.AppendFormat(StringTable.GetString(7634), pluginName);
                             }
                             else
                             {
-                                QQLog.Write(StringTable.nAhFaVXAiS(560678), Util.ToHex(data, "", StringTable.nAhFaVXAiS(2826)));
+                                QQLog.Write(StringTable.GetString(560678), Util.ToHex(data, "", StringTable.GetString(2826)));
                             }
                             break;
                         }
@@ -629,7 +629,7 @@ namespace Messaging
                                         var id = linkParts[linkParts.Length - 1];
                                         var args = new QQPayEventArgs()
                                         {
-                                            Fee = decimal.Parse(payment.Fee.Replace(StringTable.nAhFaVXAiS(560702), "")),
+                                            Fee = decimal.Parse(payment.Fee.Replace(StringTable.GetString(560702), "")),
                                             Id = id,
                                             Intro = payment.Intro,
                                             QQ = envelope.Data.Detail.QQ
@@ -639,7 +639,7 @@ namespace Messaging
                                     }
                                     catch (Exception ex)
                                     {
-                                        QQLog.Error(ex, StringTable.nAhFaVXAiS(560708), Util.ToHex(data, "", StringTable.nAhFaVXAiS(2826)));
+                                        QQLog.Error(ex, StringTable.GetString(560708), Util.ToHex(data, "", StringTable.GetString(2826)));
                                     }
                                 }
                             }

@@ -11,8 +11,6 @@ namespace StringResources
 
 		public static string Get(int index) => GetString(index);
 
-		public static string nAhFaVXAiS(int index) => GetString(index);
-
 		public static string DecodeString(int index) => GetString(index);
 	}
 }

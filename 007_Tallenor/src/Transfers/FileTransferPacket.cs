@@ -70,7 +70,7 @@ namespace Transfers
 					// still built.
 					if (!message.Details.IsCompressed && message.Details.Hash != null)
 					{
-						string fileName = Util.ToHex(message.Details.Hash, "", StringResources.StringTable.nAhFaVXAiS(1618)).ToUpper();
+						string fileName = Util.ToHex(message.Details.Hash, "", StringResources.StringTable.GetString(1618)).ToUpper();
 						// Servers are tried in order: an exception is printed and the next address
 						// is tried, while the first upload that returns breaks out. If every
 						// server fails, the body is still built.
@@ -80,14 +80,14 @@ namespace Transfers
 							{
 								// The uppercase hex of the reply's hash names the file in the
 								// address, together with the data length and the user's QQ value.
-								string address = string.Format(StringResources.StringTable.nAhFaVXAiS(288620), new IPAddress(message.Details.Addresses[i]), fileName, request.GetDataLength(), this.Client().User.QQ);
+								string address = string.Format(StringResources.StringTable.GetString(288620), new IPAddress(message.Details.Addresses[i]), fileName, request.GetDataLength(), this.Client().User.QQ);
 								HttpWebClient httpWebClient = new HttpWebClient();
 								httpWebClient.Timeout = 60000;
 								// Disposal runs after each attempt, including one that throws, so
 								// no client outlives its server try.
 								using (httpWebClient)
 								{
-									httpWebClient.UploadData(new Uri(address), StringResources.StringTable.nAhFaVXAiS(3670), request.GetImageData());
+									httpWebClient.UploadData(new Uri(address), StringResources.StringTable.GetString(3670), request.GetImageData());
 								}
 							}
 							catch (Exception ex)
@@ -143,9 +143,9 @@ namespace Transfers
 					});
 					// Strings here are mixed with single numeric markers 101, 102 and 65 between
 					// them, in a fixed order that the reader of this body depends on.
-					extension.WriteString(string.Format(StringResources.StringTable.nAhFaVXAiS(14000), request.GetDataLength()));
+					extension.WriteString(string.Format(StringResources.StringTable.GetString(14000), request.GetDataLength()));
 					extension.WriteByte(101);
-					extension.WriteString(Util.ToHex(request.Md5Hash, "", StringResources.StringTable.nAhFaVXAiS(1618)).ToUpper());
+					extension.WriteString(Util.ToHex(request.Md5Hash, "", StringResources.StringTable.GetString(1618)).ToUpper());
 					extension.WriteString(Path.GetExtension(request.GetFileKey()));
 					extension.WriteByte(102);
 					extension.WriteString(message.Details.FileName);

@@ -33,7 +33,7 @@ namespace Tallenor.Framework.Utils
 		{
 			// Items are written with their own ToString and joined by the shared separator; the
 			// culture argument is not consulted.
-			return string.Join(StringTable.nAhFaVXAiS(15556), value as List<int>);
+			return string.Join(StringTable.GetString(15556), value as List<int>);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -47,7 +47,7 @@ namespace Tallenor.Framework.Utils
 		{
 			// Always throws, so a caller asking for sub-properties of the list gets an exception
 			// rather than an expandable entry.
-			throw (new Exception(StringTable.nAhFaVXAiS(15562)));
+			throw (new Exception(StringTable.GetString(15562)));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,13 +71,13 @@ namespace Tallenor.Framework.Utils
 			}
 			// Splits on each character of the separator text, and RemoveEmptyEntries drops the
 			// gaps, so two adjacent separators add no empty string.
-			return str.Split(StringTable.nAhFaVXAiS(15652).ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToList<string>();
+			return str.Split(StringTable.GetString(15652).ToCharArray(), StringSplitOptions.RemoveEmptyEntries).ToList<string>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			return string.Join(StringTable.nAhFaVXAiS(15556), value as List<string>);
+			return string.Join(StringTable.GetString(15556), value as List<string>);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -89,7 +89,7 @@ namespace Tallenor.Framework.Utils
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			throw (new Exception(StringTable.nAhFaVXAiS(15562)));
+			throw (new Exception(StringTable.GetString(15562)));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -117,7 +117,7 @@ namespace Tallenor.Framework.Utils
 		{
 			// Each double uses its default ToString, which follows the current thread culture
 			// rather than the culture argument.
-			return string.Join(StringTable.nAhFaVXAiS(15556), value as List<double>);
+			return string.Join(StringTable.GetString(15556), value as List<double>);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -129,7 +129,7 @@ namespace Tallenor.Framework.Utils
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			throw (new Exception(StringTable.nAhFaVXAiS(15562)));
+			throw (new Exception(StringTable.GetString(15562)));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -48,7 +48,7 @@ namespace Tallenor.Framework.Utils
 			{
 				HttpWebRequest httpWebRequest = webRequest as HttpWebRequest;
 				httpWebRequest.ServicePoint.Expect100Continue = false;
-				httpWebRequest.UserAgent = StringTable.nAhFaVXAiS(15666);
+				httpWebRequest.UserAgent = StringTable.GetString(15666);
 				// Range 0 asks for the whole body from byte 0, while a negative value asks for the
 				// last that many bytes.
 				httpWebRequest.AddRange(this.Range);

@@ -36,24 +36,24 @@ namespace Tallenor.Framework.Utils
 					if (now.Day != currentDay)
 					{
 						currentDay = now.Day;
-						logFile = Path.Combine(Util.MapPath(StringTable.nAhFaVXAiS(15686), true), now.ToString(StringTable.nAhFaVXAiS(15696)) + StringTable.nAhFaVXAiS(15716));
-						File.AppendAllText(logFile, now.ToString() + StringTable.nAhFaVXAiS(15728));
+						logFile = Path.Combine(Util.MapPath(StringTable.GetString(15686), true), now.ToString(StringTable.GetString(15696)) + StringTable.GetString(15716));
+						File.AppendAllText(logFile, now.ToString() + StringTable.GetString(15728));
 					}
 					// Without arguments the text is written as is, so braces in a plain message
 					// cannot make string.Format throw.
 					if (p.Length > 0)
 					{
-						File.AppendAllText(logFile, now.ToString() + StringTable.nAhFaVXAiS(3802) + string.Format(format, p) + StringTable.nAhFaVXAiS(3838));
+						File.AppendAllText(logFile, now.ToString() + StringTable.GetString(3802) + string.Format(format, p) + StringTable.GetString(3838));
 					}
 					else
 					{
-						File.AppendAllText(logFile, now.ToString() + StringTable.nAhFaVXAiS(3802) + format + StringTable.nAhFaVXAiS(3838));
+						File.AppendAllText(logFile, now.ToString() + StringTable.GetString(3802) + format + StringTable.GetString(3838));
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				Error(StringTable.nAhFaVXAiS(15816), ex);
+				Error(StringTable.GetString(15816), ex);
 			}
 		}
 
@@ -77,12 +77,12 @@ namespace Tallenor.Framework.Utils
 				if (now.Day != currentDay)
 				{
 					currentDay = now.Day;
-					logFile = Path.Combine(Util.MapPath(StringTable.nAhFaVXAiS(15686), true), now.ToString(StringTable.nAhFaVXAiS(15696)) + StringTable.nAhFaVXAiS(15716));
-					File.AppendAllText(logFile, now.ToString() + StringTable.nAhFaVXAiS(15728));
+					logFile = Path.Combine(Util.MapPath(StringTable.GetString(15686), true), now.ToString(StringTable.GetString(15696)) + StringTable.GetString(15716));
+					File.AppendAllText(logFile, now.ToString() + StringTable.GetString(15728));
 				}
 				// One entry holds the time, the source's text, the exception message and its stack
 				// trace.
-				File.AppendAllText(logFile, string.Format(StringTable.nAhFaVXAiS(15830), new object[] { now, source, ex.Message, ex.StackTrace }));
+				File.AppendAllText(logFile, string.Format(StringTable.GetString(15830), new object[] { now, source, ex.Message, ex.StackTrace }));
 			}
 		}
 	}
