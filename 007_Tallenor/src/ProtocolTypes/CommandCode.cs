@@ -31,8 +31,7 @@ namespace CommandId
 		KeepAlive = 0x0134,
 		Status = 0x0195,
 		AvatarUpload = 850,
-		b0Uq5mD8U3 = 0x0002,
-		Cluster = b0Uq5mD8U3,
+		Cluster = 0x0002,
 		ClusterRequest = 0x0003,
 		Ticket = 0x0005,
 		/// <summary>the group list request; the server answers with the friend-and-group list</summary>

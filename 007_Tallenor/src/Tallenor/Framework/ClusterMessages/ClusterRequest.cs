@@ -1,6 +1,6 @@
 /*
  * Describes an outgoing cluster request. It always goes out with command code
- * CommandId.CommandCode.b0Uq5mD8U3 and records a ClusterKind along with a ClusterId.
+ * CommandId.CommandCode.Cluster and records a ClusterKind along with a ClusterId.
  */
 using Kinds;
 using Protocol;
@@ -35,7 +35,7 @@ namespace Tallenor.Framework.ClusterMessages
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterRequest(QQClient client, ClusterKind kind) : base(client, CommandId.CommandCode.b0Uq5mD8U3)
+		public ClusterRequest(QQClient client, ClusterKind kind) : base(client, CommandId.CommandCode.Cluster)
 		{
 			this.SetKind(kind);
 		}
