@@ -88,7 +88,7 @@ namespace Kinds
 	/// <summary>the first body byte of a CommandCode.Cluster packet</summary>
 	public enum ClusterKind : byte
 	{
-		b0Uq5mD8U3 = 1, Response = b0Uq5mD8U3,
+		Response = 1,
 		// Search is the 06 that ClusterExternalIdPacket writes at the head of its body (u16 1537).
 		Details = 2, Assignment = 3, Removal = 4, Registration = 5, Search = 6, Message = 7, Heartbeat = 8,
 		StateUpdate = 9,

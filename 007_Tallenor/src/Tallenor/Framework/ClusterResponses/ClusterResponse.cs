@@ -41,7 +41,7 @@ namespace Tallenor.Framework.ClusterResponses
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public ClusterResponse(ClusterPacket packet) : base(ClusterKind.b0Uq5mD8U3, packet)
+		public ClusterResponse(ClusterPacket packet) : base(ClusterKind.Response, packet)
 		{
 		}
 
