@@ -100,7 +100,7 @@ namespace Results
 {
 	public enum ResultCode : byte
 	{
-		u1vSHBqHWS = 0,
+		Success = 0,
 	}
 }
 

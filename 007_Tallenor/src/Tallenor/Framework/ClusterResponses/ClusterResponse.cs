@@ -54,9 +54,9 @@ namespace Tallenor.Framework.ClusterResponses
 			// The first value is read and thrown away so that the next read lands on the status.
 			buffer.ReadByte();
 			this.SetStatus((ResultCode)buffer.ReadByte());
-			// When the status is u1vSHBqHWS, only ClusterId is filled and Message stays null. For
+			// When the status is Success, only ClusterId is filled and Message stays null. For
 			// any other status, Message is decoded as UTF-8 and ClusterId stays 0.
-			if (this.GetStatus() == ResultCode.u1vSHBqHWS)
+			if (this.GetStatus() == ResultCode.Success)
 			{
 				this.ClusterId = buffer.ReadUInt32();
 				return;
