@@ -504,7 +504,7 @@ namespace ClusterProtocol
 			switch (command)
 			{
 			// Friend and stranger messages share one layout. After ReadBytes(2u), the same buffer
-			// goes to MessageHandler.i0lTj2GN2C, which continues from the current position.
+			// goes to MessageHandler.Parse, which continues from the current position.
 			case CommandId.FriendMessage:
 			case CommandId.StrangerMessage:
 			{
@@ -839,7 +839,7 @@ namespace ClusterProtocol
 				return;
 			}
 			// The friend is matched in User().Friends by the QQ read here. An unknown QQ gets a
-			// new Friend that is not added to the list. In both cases Signature.Ifk2zB9EVg reads
+			// new Friend that is not added to the list. In both cases Signature.ReadFullSignature reads
 			// the rest of the buffer into that friend's Signature.
 			case CommandId.SignatureChanged:
 			{

@@ -4,7 +4,7 @@
  * stops on any nonzero code. Otherwise it reads ClusterId and finds the first entry in
  * User().Clusters that IsSameCluster matches. If one exists, it calls Seek with an argument
  * derived from the payload length, then hands the next value read to that cluster through
- * QmaprWRSco.
+ * SetProfileData.
  */
 using System.Linq;
 

@@ -1,6 +1,6 @@
 /*
  * Parses a kind-115 reply that carries one member entry and stores it in the user's list from
- * wWS6Jvyeax. Older matching entries are replaced, so repeated updates for the same member do not
+ * User().GetGroups(). Older matching entries are replaced, so repeated updates for the same member do not
  * pile up duplicates.
  */
 using System;
@@ -85,8 +85,8 @@ namespace App.Net.ClusterMemberSync
 			}
 			SetMember(new MessageHeader());
 			GetMember().ReadFrom(buffer);
-			// Removed entries are those whose ropdZXv9Ai() is 512 and whose ClusterId and Receive
-			// match the new member. The new entry is added whatever its own ropdZXv9Ai() value is.
+			// Removed entries are those whose GetCommand() is 512 and whose ClusterId and Receive
+			// match the new member. The new entry is added whatever its own GetCommand() value is.
 			User().GetGroups().RemoveAll(new Predicate<MessageHeader>(this.IsSameMember));
 			User().GetGroups().Add(GetMember());
 		}
