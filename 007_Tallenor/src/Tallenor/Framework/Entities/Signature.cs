@@ -38,8 +38,8 @@ namespace Tallenor.Framework.Entities
                     {
                         // The first byte of each entry is skipped unread, and the second gives the
                         // chunk length, so one chunk holds at most 255 bytes.
-                        byteArray2.Readbyte();
-                        var count = (int)byteArray2.Readbyte();
+                        byteArray2.ReadByte();
+                        var count = (int)byteArray2.ReadByte();
                         b.Append(Encoding.UTF8.GetString(byteArray2.Readbytes(count)));
                     }
                 }
@@ -62,7 +62,7 @@ namespace Tallenor.Framework.Entities
                 {
                     // A single length byte precedes the text here, and unlike the full form, Sig
                     // is left unchanged when fewer than two bytes remain.
-                    var count = (int)byteArray.Readbyte();
+                    var count = (int)byteArray.ReadByte();
                     Sig = Encoding.UTF8.GetString(byteArray.Readbytes(count));
                 }
             }
