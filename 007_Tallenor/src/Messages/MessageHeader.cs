@@ -101,9 +101,9 @@ namespace Messages
 			PacketBuffer body = new PacketBuffer(StruckMsgInfoBA.ReadString());
 			// The discarded reads here and below keep each later field at its offset, so the order
 			// of reads must match the packet layout exactly.
-			body.Readushort();
-			this.SetCommand(body.Readushort());
-			body.Readushort();
+			body.ReadUInt16();
+			this.SetCommand(body.ReadUInt16());
+			body.ReadUInt16();
 			this.Time = body.Readtime();
 			this.SetFlags(body.Readuint());
 			this.SetSequenceNumber(body.Readuint());
