@@ -105,20 +105,20 @@ namespace Messages
 			this.SetCommand(body.ReadUInt16());
 			body.ReadUInt16();
 			this.Time = body.Readtime();
-			this.SetFlags(body.Readuint());
-			this.SetSequenceNumber(body.Readuint());
-			this.Receive = body.Readuint();
-			body.Readuint();
+			this.SetFlags(body.ReadUInt32());
+			this.SetSequenceNumber(body.ReadUInt32());
+			this.Receive = body.ReadUInt32();
+			body.ReadUInt32();
 			body.Readtime();
 			if (this.GetCommand() == 512)
 			{
-				this.ClusterId = body.Readuint();
-				this.ExternalId = body.Readuint();
+				this.ClusterId = body.ReadUInt32();
+				this.ExternalId = body.ReadUInt32();
 				return;
 			}
 			if (this.GetCommand() == 457)
 			{
-				body.Readuint();
+				body.ReadUInt32();
 				body.Readtime();
 				this.ClusterId = 0u;
 				this.ExternalId = 0u;
