@@ -104,12 +104,12 @@ namespace Messages
 			body.ReadUInt16();
 			this.SetCommand(body.ReadUInt16());
 			body.ReadUInt16();
-			this.Time = body.Readtime();
+			this.Time = body.ReadTime();
 			this.SetFlags(body.ReadUInt32());
 			this.SetSequenceNumber(body.ReadUInt32());
 			this.Receive = body.ReadUInt32();
 			body.ReadUInt32();
-			body.Readtime();
+			body.ReadTime();
 			if (this.GetCommand() == 512)
 			{
 				this.ClusterId = body.ReadUInt32();
@@ -119,7 +119,7 @@ namespace Messages
 			if (this.GetCommand() == 457)
 			{
 				body.ReadUInt32();
-				body.Readtime();
+				body.ReadTime();
 				this.ClusterId = 0u;
 				this.ExternalId = 0u;
 			}

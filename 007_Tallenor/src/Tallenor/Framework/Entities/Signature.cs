@@ -29,7 +29,7 @@ namespace Tallenor.Framework.Entities
         {
             try
             {
-                ModifiedTime = byteArray.Readtime();
+                ModifiedTime = byteArray.ReadTime();
                 var b = new StringBuilder();
                 if (byteArray.ReadableBytes >= 2U)
                 {
@@ -57,7 +57,7 @@ namespace Tallenor.Framework.Entities
         {
             try
             {
-                ModifiedTime = byteArray.Readtime();
+                ModifiedTime = byteArray.ReadTime();
                 if (byteArray.ReadableBytes >= 2U)
                 {
                     // A single length byte precedes the text here, and unlike the full form, Sig
