@@ -45,7 +45,6 @@ namespace Buffers
 		public string ReadAddress() => Encoding.UTF8.GetString(ReadBlock());
 		public DateTime ReadTime() => Tallenor.Framework.Utils.Util.GetDateTime((int)ReadUInt32());
 		public bool ReadBoolean() => ReadByte() != 0;
-		public byte[] Readbytes(long count) => ReadBytes(count);
 
 		// position
 		public uint Remaining() => (uint)(data.Count - position);

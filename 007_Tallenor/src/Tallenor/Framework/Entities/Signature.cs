@@ -40,7 +40,7 @@ namespace Tallenor.Framework.Entities
                         // chunk length, so one chunk holds at most 255 bytes.
                         byteArray2.ReadByte();
                         var count = (int)byteArray2.ReadByte();
-                        b.Append(Encoding.UTF8.GetString(byteArray2.Readbytes(count)));
+                        b.Append(Encoding.UTF8.GetString(byteArray2.ReadBytes(count)));
                     }
                 }
                 Sig = b.ToString();
@@ -63,7 +63,7 @@ namespace Tallenor.Framework.Entities
                     // A single length byte precedes the text here, and unlike the full form, Sig
                     // is left unchanged when fewer than two bytes remain.
                     var count = (int)byteArray.ReadByte();
-                    Sig = Encoding.UTF8.GetString(byteArray.Readbytes(count));
+                    Sig = Encoding.UTF8.GetString(byteArray.ReadBytes(count));
                 }
             }
             catch (Exception arg)
