@@ -39,8 +39,6 @@ namespace Buffers
 		/// <summary>u16 length, then that many bytes</summary>
 		public byte[] ReadBlock() => ReadBytes(ReadUInt16());
 		public string ReadString(long count) => Encoding.UTF8.GetString(ReadBytes(count));
-		/// <summary>u16 length, then that many bytes</summary>
-		public byte[] ReadString() => ReadBlock();
 		/// <summary>u16 length, then the address text</summary>
 		public string ReadAddress() => Encoding.UTF8.GetString(ReadBlock());
 		public DateTime ReadTime() => Tallenor.Framework.Utils.Util.GetDateTime((int)ReadUInt32());

@@ -97,8 +97,8 @@ namespace Messages
 		}
 		public void ReadFrom(PacketBuffer StruckMsgInfoBA)
 		{
-			this.SetPayload(StruckMsgInfoBA.ReadString());
-			PacketBuffer body = new PacketBuffer(StruckMsgInfoBA.ReadString());
+			this.SetPayload(StruckMsgInfoBA.ReadBlock());
+			PacketBuffer body = new PacketBuffer(StruckMsgInfoBA.ReadBlock());
 			// The discarded reads here and below keep each later field at its offset, so the order
 			// of reads must match the packet layout exactly.
 			body.ReadUInt16();

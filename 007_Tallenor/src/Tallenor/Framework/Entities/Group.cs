@@ -29,7 +29,7 @@ namespace Tallenor.Framework.Entities
             // GroupId keeps only the second byte.
             GroupId = reader.ReadByte();
             GroupId = reader.ReadByte();
-            Name = System.Text.Encoding.UTF8.GetString(reader.ReadString());
+            Name = System.Text.Encoding.UTF8.GetString(reader.ReadBlock());
             return this;
         }
         internal Group Parse(byte[] data)
@@ -37,7 +37,7 @@ namespace Tallenor.Framework.Entities
             var reader = new Buffers.PacketBuffer(data);
             GroupId = reader.ReadByte();
             GroupId = reader.ReadByte();
-            Name = System.Text.Encoding.UTF8.GetString(reader.ReadString());
+            Name = System.Text.Encoding.UTF8.GetString(reader.ReadBlock());
             return this;
         }
     }

@@ -33,7 +33,7 @@ namespace Tallenor.Framework.Entities
                 var b = new StringBuilder();
                 if (byteArray.ReadableBytes >= 2U)
                 {
-                    var byteArray2 = new PacketBuffer(byteArray.ReadString());
+                    var byteArray2 = new PacketBuffer(byteArray.ReadBlock());
                     while (byteArray2.ReadableBytes != 0U)
                     {
                         // The first byte of each entry is skipped unread, and the second gives the
