@@ -516,11 +516,11 @@ namespace ClusterProtocol
 			case CommandId.MemberJoined:
 			{
 				// The results of these leading calls are not kept. The calls stay so that the
-				// externalid call below reads its own field. Most group branches open with the
+				// externalId call below reads its own field. Most group branches open with the
 				// same prefix.
 				buffer.ReadUInt16();
 				buffer.ReadBlock();
-				uint externalid = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				// The cluster is found by the header's own cluster id. A missing cluster is
 				// created with that id and the external id but, unlike in ClusterMessage and
 				// ClusterCreated, it is not added to User().Clusters.
@@ -530,7 +530,7 @@ namespace ClusterProtocol
 					this.SetCurrentCluster(new Cluster
 					{
 						ClusterId = this.GetOwnClusterId(),
-						ExternalId = externalid
+						ExternalId = externalId
 					});
 				}
 				buffer.ReadByte();
@@ -547,15 +547,15 @@ namespace ClusterProtocol
 					this.GetCurrentCluster().members.Add(this.GetSenderMember());
 				}
 				buffer.ReadByte();
-				uint qq2 = buffer.ReadUInt32();
+				uint target = buffer.ReadUInt32();
 				// The second QQ becomes the target. Unlike the sender, a newly created target is
 				// not added to members.
-				this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq2));
+				this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == target));
 				if (this.GetTargetMember() == null)
 				{
 					this.SetTargetMember(new ClusterMember
 					{
-						QQ = qq2
+						QQ = target
 					});
 				}
 				return;
@@ -566,7 +566,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.ReadBlock();
-				uint externalid2 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				buffer.ReadByte();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster c) => c.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -574,17 +574,17 @@ namespace ClusterProtocol
 					this.SetCurrentCluster(new Cluster
 					{
 						ClusterId = this.GetOwnClusterId(),
-						ExternalId = externalid2
+						ExternalId = externalId
 					});
 				}
-				uint qq3 = buffer.ReadUInt32();
+				uint qq = buffer.ReadUInt32();
 				this.SetMemberRole(buffer.ReadByte());
-				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq3));
+				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq));
 				// When the leaving QQ is the logged-in user, the whole cluster is dropped from
 				// User().Clusters and its member list is left as it is. Otherwise a known member
 				// is removed from the cluster, and an unknown QQ only gets a new ClusterMember for
 				// the getters.
-				if (qq3 == this.User().QQ)
+				if (qq == this.User().QQ)
 				{
 					this.User().Clusters.Remove(this.GetCurrentCluster());
 				}
@@ -596,7 +596,7 @@ namespace ClusterProtocol
 				{
 					this.SetSenderMember(new ClusterMember
 					{
-						QQ = qq3
+						QQ = qq
 					});
 				}
 				// The packet carries one more QQ, read as the target, only when memberRole is 3.
@@ -604,13 +604,13 @@ namespace ClusterProtocol
 				bool flag = this.GetMemberRole() == 3;
 				if (flag)
 				{
-					uint qq5 = buffer.ReadUInt32();
-					this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq5));
+					uint target = buffer.ReadUInt32();
+					this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == target));
 					if (this.GetTargetMember() == null)
 					{
 						this.SetTargetMember(new ClusterMember
 						{
-							QQ = qq5
+							QQ = target
 						});
 					}
 				}
@@ -668,8 +668,8 @@ namespace ClusterProtocol
 				// The second byte is the role flag, and the QQ after it names the member whose
 				// role changes.
 				byte role = buffer.ReadByte();
-				uint qq6 = buffer.ReadUInt32();
-				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember a) => a.QQ == qq6));
+				uint qq = buffer.ReadUInt32();
+				this.SetSenderMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember a) => a.QQ == qq));
 				if (this.GetSenderMember() == null)
 				{
 					QQLog.Write(StringTable.GetString(5938), new object[]
@@ -699,7 +699,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.ReadBlock();
-				uint externalid3 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				this.Event = new ClusterEventArgs();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
@@ -707,7 +707,7 @@ namespace ClusterProtocol
 					this.SetCurrentCluster(new Cluster
 					{
 						ClusterId = this.GetOwnClusterId(),
-						ExternalId = externalid3
+						ExternalId = externalId
 					});
 				}
 				this.Event.Cluster = this.GetCurrentCluster();
@@ -724,30 +724,30 @@ namespace ClusterProtocol
 				this.Event.XML = System.Text.Encoding.UTF8.GetString(buffer.ReadBytes((uint)(num - 2)));
 				return;
 			}
-			// Both join-request commands share this layout. The byte b4 decides who the sender is
+			// Both join-request commands share this layout. The byte senderKind decides who the sender is
 			// and which QQ the SessionInfo added at the end is keyed by.
 			case CommandId.JoinRequest:
 			case CommandId.JoinRequestEx:
 			{
 				buffer.ReadBytes(2u);
 				buffer.ReadBlock();
-				uint externalid7 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
 					this.SetCurrentCluster(new Cluster
 					{
 						ClusterId = this.GetOwnClusterId(),
-						ExternalId = externalid7
+						ExternalId = externalId
 					});
 				}
 				buffer.ReadByte();
-				byte b4 = buffer.ReadByte();
+				byte senderKind = buffer.ReadByte();
 				buffer.ReadBytes(4u);
-				// With b4 == 4 the logged-in user is the sender and no QQ is read here. With b4 ==
+				// With senderKind == 4 the logged-in user is the sender and no QQ is read here. With senderKind ==
 				// 5 the sender's QQ is read from the buffer, so the body holds one more uint. Any
-				// other b4 leaves the sender unset.
-				if (b4 == 4)
+				// other senderKind leaves the sender unset.
+				if (senderKind == 4)
 				{
 					this.SetSenderMember(new ClusterMember
 					{
@@ -755,7 +755,7 @@ namespace ClusterProtocol
 						Nick = this.User().NickName
 					});
 				}
-				else if (b4 == 5)
+				else if (senderKind == 5)
 				{
 					this.SetSenderMember(new ClusterMember
 					{
@@ -764,13 +764,13 @@ namespace ClusterProtocol
 				}
 				// The next QQ is the target. A newly created target is not added to the cluster's
 				// members.
-				uint qq7 = buffer.ReadUInt32();
-				this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == qq7));
+				uint target = buffer.ReadUInt32();
+				this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == target));
 				if (this.GetTargetMember() == null)
 				{
 					this.SetTargetMember(new ClusterMember
 					{
-						QQ = qq7
+						QQ = target
 					});
 				}
 				// The result of the byte call is dropped. The two ReadBlock results that follow
@@ -778,26 +778,26 @@ namespace ClusterProtocol
 				buffer.ReadByte();
 				this.SetSessionKey(buffer.ReadBlock());
 				this.SetAuthToken(buffer.ReadBlock());
-				// With b4 == 4 the session is keyed by the target's QQ, and with 5 by the
+				// With senderKind == 4 the session is keyed by the target's QQ, and with 5 by the
 				// sender's. Both use command 2, the cluster's id, this packet's external id and
-				// the session key as payload. Other b4 values add no session.
-				if (b4 == 4)
+				// the session key as payload. Other senderKind values add no session.
+				if (senderKind == 4)
 				{
 					SessionInfo session = new SessionInfo();
 					session.SetCommand(2);
 					session.ClusterId = this.GetCurrentCluster().ClusterId;
-					session.ExternalId = externalid7;
+					session.ExternalId = externalId;
 					session.UserId = this.GetTargetMember().QQ;
 					session.SetPayload(this.GetSessionKey());
 					this.User().Sessions.Add(session);
 					return;
 				}
-				if (b4 == 5)
+				if (senderKind == 5)
 				{
 					SessionInfo session = new SessionInfo();
 					session.SetCommand(2);
 					session.ClusterId = this.GetCurrentCluster().ClusterId;
-					session.ExternalId = externalid7;
+					session.ExternalId = externalId;
 					session.UserId = this.GetSenderMember().QQ;
 					session.SetPayload(this.GetSessionKey());
 					this.User().Sessions.Add(session);
@@ -811,14 +811,14 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.ReadBlock();
-				uint externalid4 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				this.SetCurrentCluster(System.Linq.Enumerable.FirstOrDefault<Cluster>(this.User().Clusters, (Cluster a) => a.ClusterId == this.GetOwnClusterId()));
 				if (this.GetCurrentCluster() == null)
 				{
 					this.SetCurrentCluster(new Cluster
 					{
 						ClusterId = this.GetOwnClusterId(),
-						ExternalId = externalid4
+						ExternalId = externalId
 					});
 				}
 				return;
@@ -830,8 +830,8 @@ namespace ClusterProtocol
 				buffer.ReadUInt16();
 				buffer.ReadBlock();
 				buffer.ReadByte();
-				byte b2 = buffer.ReadByte();
-				this.SetNickName(buffer.ReadString(b2));
+				byte nickLength = buffer.ReadByte();
+				this.SetNickName(buffer.ReadString(nickLength));
 				// Each uint is widened through ulong to long, so it stays in 0..0xFFFFFFFF, the
 				// range IPAddress(long) accepts.
 				this.SetClientAddress(new System.Net.IPAddress((long)((ulong)buffer.ReadUInt32())));
@@ -920,15 +920,15 @@ namespace ClusterProtocol
 						ClusterId = this.GetOwnClusterId()
 					});
 				}
-				uint externalid8 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				buffer.ReadByte();
 				this.SetOperatorQQ(buffer.ReadUInt32());
-				byte b5 = buffer.ReadByte();
-				// b5 is the description's byte length, and 0 gives an empty string without reading
-				// anything. For example, b5 = 12 reads 12 bytes of UTF-8.
-				if (b5 > 0)
+				byte descriptionLength = buffer.ReadByte();
+				// descriptionLength is the description's byte length, and 0 gives an empty string without reading
+				// anything. For example, descriptionLength = 12 reads 12 bytes of UTF-8.
+				if (descriptionLength > 0)
 				{
-					this.SetClusterDescription(System.Text.Encoding.UTF8.GetString(buffer.ReadBytes((uint)b5)));
+					this.SetClusterDescription(System.Text.Encoding.UTF8.GetString(buffer.ReadBytes((uint)descriptionLength)));
 				}
 				else
 				{
@@ -941,7 +941,7 @@ namespace ClusterProtocol
 				SessionInfo session = new SessionInfo();
 				session.SetCommand(2);
 				session.ClusterId = this.GetCurrentCluster().ClusterId;
-				session.ExternalId = externalid8;
+				session.ExternalId = externalId;
 				session.UserId = this.GetOperatorQQ();
 				session.SetPayload(this.GetSignatureBytes());
 				this.User().Sessions.Add(session);
@@ -954,7 +954,7 @@ namespace ClusterProtocol
 			{
 				buffer.ReadUInt16();
 				buffer.ReadBlock();
-				uint externalid9 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				buffer.ReadByte();
 				lock (this.User().Clusters)
 				{
@@ -964,7 +964,7 @@ namespace ClusterProtocol
 						this.SetCurrentCluster(new Cluster
 						{
 							ClusterId = this.GetOwnClusterId(),
-							ExternalId = externalid9
+							ExternalId = externalId
 						});
 						this.User().Clusters.Add(this.GetCurrentCluster());
 					}
@@ -984,16 +984,16 @@ namespace ClusterProtocol
 			}
 			// The cluster is always new and never matched against User().Clusters, so its members
 			// list is not the stored one. The sender is the logged-in user and the next QQ is the
-			// target, followed by a note whose size comes from the byte b6, then a data block.
+			// target, followed by a note whose size comes from the byte noteLength, then a data block.
 			case CommandId.JoinApplication:
 			{
 				buffer.ReadBytes(2u);
 				buffer.ReadBlock();
-				uint num2 = buffer.ReadUInt32();
+				uint externalId = buffer.ReadUInt32();
 				this.SetCurrentCluster(new Cluster
 				{
 					ClusterId = this.GetOwnClusterId(),
-					ExternalId = num2
+					ExternalId = externalId
 				});
 				this.SetSenderMember(new ClusterMember
 				{
@@ -1005,8 +1005,8 @@ namespace ClusterProtocol
 				{
 					QQ = buffer.ReadUInt32()
 				});
-				byte b6 = buffer.ReadByte();
-				this.SetMemberNote(buffer.ReadString(b6));
+				byte noteLength = buffer.ReadByte();
+				this.SetMemberNote(buffer.ReadString(noteLength));
 				this.SetMemberData(buffer.ReadBlock());
 				return;
 			}
@@ -1018,15 +1018,15 @@ namespace ClusterProtocol
 				buffer.ReadBytes(2u);
 				buffer.ReadBlock();
 				buffer.ReadByte();
-				byte b8 = buffer.ReadByte();
+				byte length = buffer.ReadByte();
 				this.AddMeFriendNeedAuth = new AddMeFriendNeedAuthQQEventArgs
 				{
 					QQ = this.GetOwnClusterId(),
-					Message = buffer.ReadString(b8)
+					Message = buffer.ReadString(length)
 				};
 				buffer.ReadBytes(30u);
-				b8 = buffer.ReadByte();
-				this.AddMeFriendNeedAuth.Nick = buffer.ReadString(b8);
+				length = buffer.ReadByte();
+				this.AddMeFriendNeedAuth.Nick = buffer.ReadString(length);
 				return;
 			}
 			// Stores the QQ, the signature as UTF-8 text and a raw profile block on this packet
