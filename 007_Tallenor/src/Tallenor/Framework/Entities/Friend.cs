@@ -381,35 +381,35 @@ namespace Tallenor.Framework.Entities
                 // TrimStart with new char[1] strips leading '\0' characters, so zero-padded codes
                 // match the table keys. The three codes are then combined with a resource format
                 // string and split back apart below.
-                string text2 = string.Format(StringResources.StringTable.GetString(293630), Encoding.ASCII.GetString(byteBuffer.ReadBytes(4u)).TrimStart(new char[1]), Encoding.ASCII.GetString(byteBuffer.ReadBytes(4u)).TrimStart(new char[1]), Encoding.ASCII.GetString(byteBuffer.ReadBytes(4u)).TrimStart(new char[1]));
-				if (!string.IsNullOrWhiteSpace(text2))
+                string codes = string.Format(StringResources.StringTable.GetString(293630), Encoding.ASCII.GetString(byteBuffer.ReadBytes(4u)).TrimStart(new char[1]), Encoding.ASCII.GetString(byteBuffer.ReadBytes(4u)).TrimStart(new char[1]), Encoding.ASCII.GetString(byteBuffer.ReadBytes(4u)).TrimStart(new char[1]));
+				if (!string.IsNullOrWhiteSpace(codes))
 				{
-                    string[] array = text2.Split(StringResources.StringTable.GetString(15556).ToCharArray());
+                    string[] array = codes.Split(StringResources.StringTable.GetString(15556).ToCharArray());
 					// The lookup runs only when the split yields exactly three parts and the first
 					// is non-blank. Otherwise the result stays empty.
 					if (array.Length == 3 && !string.IsNullOrWhiteSpace(array[0]) && areaTable.ContainsKey(array[0]))
 					{
-						Dictionary<string, object> dictionary = areaTable[array[0]] as Dictionary<string, object>;
+						Dictionary<string, object> firstLevel = areaTable[array[0]] as Dictionary<string, object>;
                         // Each level's dictionary must carry the name entry under the resource
                         // key. A level lacking it stops the walk there.
-                        if (dictionary != null && dictionary.ContainsKey(StringResources.StringTable.GetString(6602)))
+                        if (firstLevel != null && firstLevel.ContainsKey(StringResources.StringTable.GetString(6602)))
 						{
-                            text += (dictionary[StringResources.StringTable.GetString(6602)] as string);
+                            text += (firstLevel[StringResources.StringTable.GetString(6602)] as string);
 							// Deeper levels are optional. With a known first code but an unknown
 							// second, the result is only the first name, with no trailing
 							// separator.
-							if (dictionary.ContainsKey(array[1]))
+							if (firstLevel.ContainsKey(array[1]))
 							{
-								Dictionary<string, object> dictionary2 = dictionary[array[1]] as Dictionary<string, object>;
-                                if (dictionary2 != null && dictionary2.ContainsKey(StringResources.StringTable.GetString(6602)))
+								Dictionary<string, object> secondLevel = firstLevel[array[1]] as Dictionary<string, object>;
+                                if (secondLevel != null && secondLevel.ContainsKey(StringResources.StringTable.GetString(6602)))
 								{
-                                    text = text + StringResources.StringTable.GetString(3802) + dictionary2[StringResources.StringTable.GetString(6602)];
-									if (dictionary2.ContainsKey(array[2]))
+                                    text = text + StringResources.StringTable.GetString(3802) + secondLevel[StringResources.StringTable.GetString(6602)];
+									if (secondLevel.ContainsKey(array[2]))
 									{
-										Dictionary<string, object> dictionary3 = dictionary2[array[2]] as Dictionary<string, object>;
-                                        if (dictionary3 != null && dictionary3.ContainsKey(StringResources.StringTable.GetString(6602)))
+										Dictionary<string, object> thirdLevel = secondLevel[array[2]] as Dictionary<string, object>;
+                                        if (thirdLevel != null && thirdLevel.ContainsKey(StringResources.StringTable.GetString(6602)))
 										{
-                                            text = text + StringResources.StringTable.GetString(3802) + dictionary3[StringResources.StringTable.GetString(6602)];
+                                            text = text + StringResources.StringTable.GetString(3802) + thirdLevel[StringResources.StringTable.GetString(6602)];
 										}
 									}
 								}
@@ -482,7 +482,7 @@ namespace Tallenor.Framework.Entities
 								break;
 							case 20022:
 							{
-                                    string[] array2 = new string[]
+                                    string[] constellations = new string[]
                                     {
                             StringResources.StringTable.GetString(293672),
                             StringResources.StringTable.GetString(293682),
@@ -500,9 +500,9 @@ namespace Tallenor.Framework.Entities
 								// Codes run from 1 to the table length. For example, byte 3
 								// selects the third entry, while 0 or anything above 12 leaves
 								// Constellation unchanged.
-								if (array[0] > 0 && (int)array[0] <= array2.Length)
+								if (array[0] > 0 && (int)array[0] <= constellations.Length)
 								{
-									this.Constellation = array2[(int)(array[0] - 1)];
+									this.Constellation = constellations[(int)(array[0] - 1)];
 								}
 								break;
 							}
@@ -545,7 +545,7 @@ namespace Tallenor.Framework.Entities
 								break;
 							case 20047:
 							{
-                                    string[] array3 = new string[]
+                                    string[] educations = new string[]
                                     {
                             StringResources.StringTable.GetString(293820),
                             StringResources.StringTable.GetString(293834),
@@ -556,9 +556,9 @@ namespace Tallenor.Framework.Entities
                             StringResources.StringTable.GetString(293874),
                             StringResources.StringTable.GetString(293884)
                                     };
-								if (array[0] > 0 && (int)array[0] <= array3.Length)
+								if (array[0] > 0 && (int)array[0] <= educations.Length)
 								{
-									this.Education = array3[(int)(array[0] - 1)];
+									this.Education = educations[(int)(array[0] - 1)];
 								}
 								break;
 							}
@@ -567,11 +567,11 @@ namespace Tallenor.Framework.Entities
 								if (array.Length == 4)
 								{
 									// Two big-endian ushorts. For example, bytes 00 02 00 05 give
-									// num2 = 2 and num3 = 5, so Work becomes the second array4
-									// entry, the separator, then the fifth array5 entry.
-									int num2 = (int)((int)array[0] << 8 | (int)array[1]);
-									int num3 = (int)array[2] << 8 | (int)array[3];
-                                    string[] array4 = new string[]
+									// workKind = 2 and workDetail = 5, so Work becomes the second workKinds
+									// entry, the separator, then the fifth workDetails entry.
+									int workKind = (int)((int)array[0] << 8 | (int)array[1]);
+									int workDetail = (int)array[2] << 8 | (int)array[3];
+                                    string[] workKinds = new string[]
                                     {
                             StringResources.StringTable.GetString(293898),
                             StringResources.StringTable.GetString(293910),
@@ -580,7 +580,7 @@ namespace Tallenor.Framework.Entities
                             StringResources.StringTable.GetString(293958),
                             StringResources.StringTable.GetString(293966)
                                     };
-                                    string[] array5 = new string[]
+                                    string[] workDetails = new string[]
                                     {
                             StringResources.StringTable.GetString(293974),
                             StringResources.StringTable.GetString(293988),
@@ -629,14 +629,14 @@ namespace Tallenor.Framework.Entities
                             StringResources.StringTable.GetString(294692)
                                     };
 									// The second part is appended only when the first code is
-									// valid. A valid num3 with an out-of-range num2 leaves Work
+									// valid. A valid workDetail with an out-of-range workKind leaves Work
 									// unchanged.
-									if (num2 > 0 && num2 <= array4.Length)
+									if (workKind > 0 && workKind <= workKinds.Length)
 									{
-										this.Work = array4[num2 - 1];
-										if (num3 > 0 && num3 <= array5.Length)
+										this.Work = workKinds[workKind - 1];
+										if (workDetail > 0 && workDetail <= workDetails.Length)
 										{
-                                            this.Work = this.Work + StringResources.StringTable.GetString(3802) + array5[num3 - 1];
+                                            this.Work = this.Work + StringResources.StringTable.GetString(3802) + workDetails[workDetail - 1];
 										}
 									}
 								}
