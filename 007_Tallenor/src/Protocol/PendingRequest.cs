@@ -84,7 +84,7 @@ namespace Protocol
 			this.User(client.User);
 			this.Command(command);
 			this.Completion(new AutoResetEvent(false));
-			this.Status(ProtocolConstants.HeaderSize);
+			this.Status(ProtocolConstants.SendAttempts);
 			this.Sequence(PendingRequest.NextSequenceNumber());
 			this.Flags(2);
 			this.SessionId(ProtocolConstants.DefaultSessionId);

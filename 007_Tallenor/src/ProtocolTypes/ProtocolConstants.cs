@@ -7,7 +7,7 @@ namespace Defaults
 	public static class ProtocolConstants
 	{
 		/// <summary>how many times a request is sent before it expires</summary>
-		public const int HeaderSize = 3;
+		public const int SendAttempts = 3;
 		public const ushort DefaultSessionId = 0x3635;
 		public const uint ClientRevision = 0x00010101;
 		public const uint HeaderSeed = 0x00006644;
