@@ -14,7 +14,7 @@ namespace Defaults
 		public const ushort ClientVersion = 0x3635;
 		public const int IdleTimeoutMs = 5000;
 		/// <summary>receive buffer size</summary>
-		public const int MaxPortValue = 65535;
+		public const int ReceiveBufferSize = 65535;
 		/// <summary>owner bit of the role byte</summary>
 		public const byte MajorVersion = 0x02;
 		/// <summary>admin bit of the role byte</summary>

@@ -69,7 +69,7 @@ namespace Networking.Sessions
         /// Shared by every read; each completed read copies its bytes out with ToArray before the
         /// next read is posted.
         /// </summary>
-        private byte[] _receiveBuffer = new byte[ProtocolConstants.MaxPortValue];
+        private byte[] _receiveBuffer = new byte[ProtocolConstants.ReceiveBufferSize];
 
         internal void AddPacketReceived(EventHandler<PacketEventArgs<Packet, PendingRequest>> handler)
         {
