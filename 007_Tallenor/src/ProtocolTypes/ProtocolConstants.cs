@@ -1,6 +1,6 @@
 /*
  * Fixed values of the protocol header and transport, and the two role bits of a group member's role
- * byte (ClusterMember.IsAdmin tests MinorVersion, IsSpecialRole MajorVersion).
+ * byte (ClusterMember.IsAdmin tests MinorVersion, IsSpecialRole OwnerRoleBit).
  */
 namespace Defaults
 {
@@ -16,7 +16,7 @@ namespace Defaults
 		/// <summary>receive buffer size</summary>
 		public const int ReceiveBufferSize = 65535;
 		/// <summary>owner bit of the role byte</summary>
-		public const byte MajorVersion = 0x02;
+		public const byte OwnerRoleBit = 0x02;
 		/// <summary>admin bit of the role byte</summary>
 		public const byte MinorVersion = 0x01;
 	}

@@ -224,9 +224,9 @@ namespace Tallenor.Framework.Entities
             this.SetRole(a.ReadByte());
         }
         /// <summary>
-        /// Same bit test as IsAdmin, but against MajorVersion, on the same role byte.
+        /// Same bit test as IsAdmin, but against OwnerRoleBit, on the same role byte.
         /// </summary>
-        internal bool IsSpecialRole() { return (this.GetRole() & Defaults.ProtocolConstants.MajorVersion) != 0; }
+        internal bool IsSpecialRole() { return (this.GetRole() & Defaults.ProtocolConstants.OwnerRoleBit) != 0; }
         #endregion
     }
 }
