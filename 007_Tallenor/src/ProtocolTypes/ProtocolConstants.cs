@@ -1,6 +1,6 @@
 /*
  * Fixed values of the protocol header and transport, and the two role bits of a group member's role
- * byte (ClusterMember.IsAdmin tests MinorVersion, IsSpecialRole OwnerRoleBit).
+ * byte (ClusterMember.IsAdmin tests AdminRoleBit, IsSpecialRole OwnerRoleBit).
  */
 namespace Defaults
 {
@@ -18,6 +18,6 @@ namespace Defaults
 		/// <summary>owner bit of the role byte</summary>
 		public const byte OwnerRoleBit = 0x02;
 		/// <summary>admin bit of the role byte</summary>
-		public const byte MinorVersion = 0x01;
+		public const byte AdminRoleBit = 0x01;
 	}
 }

@@ -195,9 +195,9 @@ namespace Tallenor.Framework.Entities
         {
             var member_stat = this.GetRole();
             // A member counts as admin when the role byte shares at least one set bit with
-            // Defaults.ProtocolConstants.MinorVersion. Before SetRole or LoadFrom runs, the role
+            // Defaults.ProtocolConstants.AdminRoleBit. Before SetRole or LoadFrom runs, the role
             // is 0, so this returns false.
-            return (member_stat & Defaults.ProtocolConstants.MinorVersion) != 0;
+            return (member_stat & Defaults.ProtocolConstants.AdminRoleBit) != 0;
         }
 
         /// <summary>
