@@ -12,7 +12,7 @@ namespace Defaults
 		public const uint ClientRevision = 0x00010101;
 		public const uint HeaderSeed = 0x00006644;
 		public const ushort ClientVersion = 0x3635;
-		public const int IdleTimeoutMs = 5000;
+		public const int ResendTimeoutMs = 5000;
 		/// <summary>receive buffer size</summary>
 		public const int ReceiveBufferSize = 65535;
 		/// <summary>owner bit of the role byte</summary>

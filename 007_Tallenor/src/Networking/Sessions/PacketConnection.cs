@@ -483,7 +483,7 @@ namespace Networking.Sessions
                 if (packet.Status() > 0)
                 {
                     packet.Status(packet.Status() - 1);
-                    packet.SentAt(DateTime.Now.AddMilliseconds(ProtocolConstants.IdleTimeoutMs));
+                    packet.SentAt(DateTime.Now.AddMilliseconds(ProtocolConstants.ResendTimeoutMs));
                 }
                 lock (this)
                 {
