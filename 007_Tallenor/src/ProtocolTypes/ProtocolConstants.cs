@@ -1,6 +1,6 @@
 /*
  * Fixed values of the protocol header and transport, and the two role bits of a group member's role
- * byte (ClusterMember.IsAdmin tests AdminRoleBit, IsSpecialRole OwnerRoleBit).
+ * byte (ClusterMember.IsAdmin tests AdminRoleBit, IsOwner OwnerRoleBit).
  */
 namespace Defaults
 {

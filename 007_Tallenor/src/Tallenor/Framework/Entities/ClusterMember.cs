@@ -3,7 +3,7 @@
  * byte and a role byte that LoadFrom fills from a packet buffer. Every non-blank name assigned to
  * a property goes through Util.EncodeUBB, and blank names are stored as empty strings, so the
  * getters return the encoded form. ToString and CardOrName prefer the card over the nickname.
- * IsAdmin and IsSpecialRole each test bits of the role byte against a protocol constant.
+ * IsAdmin and IsOwner each test bits of the role byte against a protocol constant.
  */
 using System;
 using Tallenor.Framework.Utils;
@@ -226,7 +226,7 @@ namespace Tallenor.Framework.Entities
         /// <summary>
         /// Same bit test as IsAdmin, but against OwnerRoleBit, on the same role byte.
         /// </summary>
-        internal bool IsSpecialRole() { return (this.GetRole() & Defaults.ProtocolConstants.OwnerRoleBit) != 0; }
+        internal bool IsOwner() { return (this.GetRole() & Defaults.ProtocolConstants.OwnerRoleBit) != 0; }
         #endregion
     }
 }
