@@ -204,14 +204,14 @@ namespace Tallenor.Framework.Entities
         /// Raw status and role bytes, read and written only through the internal Get/Set pairs
         /// below.
         /// </summary>
-        byte n_tqi_type;
-        byte n_MemberStat;
+        byte status;
+        byte role;
 
         #region 内部使用
-        internal byte GetStatus() { return n_tqi_type; }
-        internal void SetStatus(byte value) { n_tqi_type = value; }
-        internal byte GetRole() { return n_MemberStat; }
-        internal void SetRole(byte value) { n_MemberStat = value; }
+        internal byte GetStatus() { return status; }
+        internal void SetStatus(byte value) { status = value; }
+        internal byte GetRole() { return role; }
+        internal void SetRole(byte value) { role = value; }
 
         /// <summary>
         /// Reads in wire order: QQ from ReadUInt32, then the status byte and the role byte from two
