@@ -193,11 +193,10 @@ namespace Tallenor.Framework.Entities
         /// <returns></returns>
         public bool IsAdmin()
         {
-            var member_stat = this.GetRole();
             // A member counts as admin when the role byte shares at least one set bit with
             // Defaults.ProtocolConstants.AdminRoleBit. Before SetRole or LoadFrom runs, the role
             // is 0, so this returns false.
-            return (member_stat & Defaults.ProtocolConstants.AdminRoleBit) != 0;
+            return (this.GetRole() & Defaults.ProtocolConstants.AdminRoleBit) != 0;
         }
 
         /// <summary>
