@@ -51,16 +51,16 @@ namespace Protocol
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[SpecialName]
-		public int Status()
+		public int SendsLeft()
 		{
-			return this.status;
+			return this.sendsLeft;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[SpecialName]
-		public void Status(int value)
+		public void SendsLeft(int value)
 		{
-			this.status = value;
+			this.sendsLeft = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -84,7 +84,7 @@ namespace Protocol
 			this.User(client.User);
 			this.Command(command);
 			this.Completion(new AutoResetEvent(false));
-			this.Status(ProtocolConstants.SendAttempts);
+			this.SendsLeft(ProtocolConstants.SendAttempts);
 			this.Sequence(PendingRequest.NextSequenceNumber());
 			this.Flags(2);
 			this.SessionId(ProtocolConstants.DefaultSessionId);
@@ -234,7 +234,7 @@ namespace Protocol
 
 		private Packet requestPacket;
 
-		private int status;
+		private int sendsLeft;
 
 		private DateTime sentAt;
 

@@ -83,7 +83,7 @@ namespace Messages.Login
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public LoginMessage( Tallenor.Framework.QQClient client )
 			: base( client, CommandId.CommandCode.Login, false ) 
-        { Status( 0 ); }
+        { SendsLeft( 0 ); }
 
         /// <summary>
         /// A non-null raw payload overrides every other field and skips the length stamping below.

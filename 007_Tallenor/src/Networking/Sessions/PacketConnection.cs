@@ -477,12 +477,12 @@ namespace Networking.Sessions
                 // Raw payload replies are sent once and never enter the pending list.
                 if (packet is Messaging.ClientPayloadMessage) return;
                 packet.Timestamp(DateTime.Now);
-                // Status works as a retry count, e.g. Status 2: the first send leaves 1 with
+                // SendsLeft counts the sends still to make, e.g. SendsLeft 2: the first send leaves 1 with
                 // deadline D1, the timer resends after D1 and leaves 0 with D2, and after D2 the
                 // timer expires it, so two sends in all.
-                if (packet.Status() > 0)
+                if (packet.SendsLeft() > 0)
                 {
-                    packet.Status(packet.Status() - 1);
+                    packet.SendsLeft(packet.SendsLeft() - 1);
                     packet.SentAt(DateTime.Now.AddMilliseconds(ProtocolConstants.ResendTimeoutMs));
                 }
                 lock (this)
@@ -564,8 +564,8 @@ namespace Networking.Sessions
                     // would break a live enumeration. Resends are asynchronous, so their Status
                     // drops only later in HandleSendCompleted, and a packet with retries left
                     // never meets the second query in the same tick.
-                    packetList.Where(p => p.Status() > 0 && p.SentAt() < DateTime.Now).ToList().ForEach(ResendPacket);
-                    packetList.Where(p => p.Status() == 0 && p.SentAt() < DateTime.Now).ToList().ForEach(DiscardPacket);
+                    packetList.Where(p => p.SendsLeft() > 0 && p.SentAt() < DateTime.Now).ToList().ForEach(ResendPacket);
+                    packetList.Where(p => p.SendsLeft() == 0 && p.SentAt() < DateTime.Now).ToList().ForEach(DiscardPacket);
                 }
             }
             catch (Exception ex)
