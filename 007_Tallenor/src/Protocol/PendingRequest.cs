@@ -65,16 +65,16 @@ namespace Protocol
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[SpecialName]
-		public DateTime SentAt()
+		public DateTime Deadline()
 		{
-			return this.sentAt;
+			return this.deadline;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		[SpecialName]
-		public void SentAt(DateTime value)
+		public void Deadline(DateTime value)
 		{
-			this.sentAt = value;
+			this.deadline = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -236,7 +236,7 @@ namespace Protocol
 
 		private int sendsLeft;
 
-		private DateTime sentAt;
+		private DateTime deadline;
 
 		private byte[] response;
 

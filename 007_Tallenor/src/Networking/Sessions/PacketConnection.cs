@@ -483,7 +483,7 @@ namespace Networking.Sessions
                 if (packet.SendsLeft() > 0)
                 {
                     packet.SendsLeft(packet.SendsLeft() - 1);
-                    packet.SentAt(DateTime.Now.AddMilliseconds(ProtocolConstants.ResendTimeoutMs));
+                    packet.Deadline(DateTime.Now.AddMilliseconds(ProtocolConstants.ResendTimeoutMs));
                 }
                 lock (this)
                 {
@@ -564,8 +564,8 @@ namespace Networking.Sessions
                     // would break a live enumeration. Resends are asynchronous, so their Status
                     // drops only later in HandleSendCompleted, and a packet with retries left
                     // never meets the second query in the same tick.
-                    packetList.Where(p => p.SendsLeft() > 0 && p.SentAt() < DateTime.Now).ToList().ForEach(ResendPacket);
-                    packetList.Where(p => p.SendsLeft() == 0 && p.SentAt() < DateTime.Now).ToList().ForEach(DiscardPacket);
+                    packetList.Where(p => p.SendsLeft() > 0 && p.Deadline() < DateTime.Now).ToList().ForEach(ResendPacket);
+                    packetList.Where(p => p.SendsLeft() == 0 && p.Deadline() < DateTime.Now).ToList().ForEach(DiscardPacket);
                 }
             }
             catch (Exception ex)
