@@ -95,10 +95,10 @@ namespace Messages
 		{
 			this.flags = value;
 		}
-		public void ReadFrom(PacketBuffer StruckMsgInfoBA)
+		public void ReadFrom(PacketBuffer buffer)
 		{
-			this.SetPayload(StruckMsgInfoBA.ReadBlock());
-			PacketBuffer body = new PacketBuffer(StruckMsgInfoBA.ReadBlock());
+			this.SetPayload(buffer.ReadBlock());
+			PacketBuffer body = new PacketBuffer(buffer.ReadBlock());
 			// The discarded reads here and below keep each later field at its offset, so the order
 			// of reads must match the packet layout exactly.
 			body.ReadUInt16();
