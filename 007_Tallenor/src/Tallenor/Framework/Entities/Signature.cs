@@ -33,14 +33,14 @@ namespace Tallenor.Framework.Entities
                 var b = new StringBuilder();
                 if (byteArray.ReadableBytes >= 2U)
                 {
-                    var byteArray2 = new PacketBuffer(byteArray.ReadBlock());
-                    while (byteArray2.ReadableBytes != 0U)
+                    var entries = new PacketBuffer(byteArray.ReadBlock());
+                    while (entries.ReadableBytes != 0U)
                     {
                         // The first byte of each entry is skipped unread, and the second gives the
                         // chunk length, so one chunk holds at most 255 bytes.
-                        byteArray2.ReadByte();
-                        var count = (int)byteArray2.ReadByte();
-                        b.Append(Encoding.UTF8.GetString(byteArray2.ReadBytes(count)));
+                        entries.ReadByte();
+                        var count = (int)entries.ReadByte();
+                        b.Append(Encoding.UTF8.GetString(entries.ReadBytes(count)));
                     }
                 }
                 Sig = b.ToString();
