@@ -222,16 +222,16 @@ public partial class QQUser
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public QQUser(uint QQ, byte[] md5_1)
+	public QQUser(uint QQ, byte[] passwordHash)
 	{
 		// The account number must be set first, because the login key and the four device ids
 		// below all read it.
 		this.QQ = QQ;
-		PasswordHash = md5_1;
+		PasswordHash = passwordHash;
 		// Builds a buffer of the password hash followed by a 32-bit zero and the 32-bit account
 		// number, and keeps its MD5 digest, always 16 bytes, as the login key. A 16-byte hash
 		// gives a 24-byte input.
-		SetLoginKey(new MD5CryptoServiceProvider().ComputeHash(new Buffers.PacketBuffer().WriteBytes(md5_1).WriteUInt32(0u).WriteUInt32(QQ)
+		SetLoginKey(new MD5CryptoServiceProvider().ComputeHash(new Buffers.PacketBuffer().WriteBytes(passwordHash).WriteUInt32(0u).WriteUInt32(QQ)
 			.ToByteArray()));
 		// New accounts default to UDP; callers switch this before connecting if they want another
 		// transport.
