@@ -527,7 +527,7 @@ namespace NetworkReport
 				// built.
 				if (!reportRequest.PrimaryHost.IsDisabled && reportRequest.PrimaryHost.Hash != null)
 				{
-					string str = Util.ToHex(reportRequest.PrimaryHost.Hash, "", StringTable.GetString(1618));
+					string hostHash = Util.ToHex(reportRequest.PrimaryHost.Hash, "", StringTable.GetString(1618));
 					// Tries addresses in order and stops at the first upload that raises no
 					// exception; failures are only printed, so the confirmation is built even when
 					// every address fails.
@@ -538,10 +538,10 @@ namespace NetworkReport
 							// The URL comes from a string-table format filled with the address,
 							// the upper-cased hash, the data length, the client user's id and the
 							// packet's ExternalId.
-							string text = string.Format(StringTable.GetString(288842), new object[]
+							string url = string.Format(StringTable.GetString(288842), new object[]
 							{
 								new IPAddress(reportRequest.PrimaryHost.Addresses[i]),
-								str.ToUpper(),
+								hostHash.ToUpper(),
 								avatarPacket.GetDataLength(),
 								this.Client().User.QQ,
 								avatarPacket.GetTargetId()
@@ -554,7 +554,7 @@ namespace NetworkReport
 								webClient.Headers.Add(StringTable.GetString(4922), StringTable.GetString(15666));
 								// UploadData blocks until the server answers, so reaching break
 								// means this address accepted the image.
-								webClient.UploadData(new Uri(text), StringTable.GetString(3670), avatarPacket.GetImageData());
+								webClient.UploadData(new Uri(url), StringTable.GetString(3670), avatarPacket.GetImageData());
 							}
 							break;
 						}
@@ -691,35 +691,35 @@ namespace NetworkReport
 				}
 				if (reportRequest.SecondaryHost.Hash != null && reportRequest.SecondaryHost.Addresses != null)
 				{
-					string str2 = Util.ToHex(reportRequest.SecondaryHost.Hash, "", StringTable.GetString(1618));
+					string hostHash = Util.ToHex(reportRequest.SecondaryHost.Hash, "", StringTable.GetString(1618));
 					for (int j = 0; j < reportRequest.SecondaryHost.Addresses.Length; j++)
 					{
 						try
 						{
 							// This URL carries the address, the upper-cased host hash, the data
 							// length and the hex of the packet's md5 field.
-							string text2 = string.Format(StringTable.GetString(289070), new object[]
+							string url = string.Format(StringTable.GetString(289070), new object[]
 							{
 								new IPAddress(reportRequest.SecondaryHost.Addresses[j]),
-								str2.ToUpper(),
+								hostHash.ToUpper(),
 								avatarPacket.GetDataLength(),
 								Util.ToHex(avatarPacket.Md5Hash, "", StringTable.GetString(1618))
 							});
-							using (WebClient webClient2 = new HttpWebClient
+							using (WebClient webClient = new HttpWebClient
 							{
 								Timeout = 30000
 							})
 							{
-								webClient2.Headers.Add(StringTable.GetString(4922), StringTable.GetString(15666));
+								webClient.Headers.Add(StringTable.GetString(4922), StringTable.GetString(15666));
 								// UploadData blocks until the server answers, so reaching break
 								// means this address accepted the image.
-								webClient2.UploadData(new Uri(text2), StringTable.GetString(3670), avatarPacket.GetImageData());
+								webClient.UploadData(new Uri(url), StringTable.GetString(3670), avatarPacket.GetImageData());
 							}
 							break;
 						}
-						catch (Exception ex2)
+						catch (Exception ex)
 						{
-							Console.WriteLine(ex2.Message);
+							Console.WriteLine(ex.Message);
 						}
 					}
 				}
@@ -777,8 +777,8 @@ namespace NetworkReport
 				});
 				// Nested buffer of fixed bytes, then the content key and a closing 65, wrapped by
 				// tag 255 as in mode 1.
-				PacketBuffer extra2 = new PacketBuffer();
-				extra2.WriteBytes(new byte[]
+				PacketBuffer extra = new PacketBuffer();
+				extra.WriteBytes(new byte[]
 				{
 					22,
 					54,
@@ -830,10 +830,10 @@ namespace NetworkReport
 					32,
 					32
 				});
-				extra2.WriteBytes(Encoding.UTF8.GetBytes(avatarPacket.GetFileKey()));
-				extra2.WriteByte(65);
+				extra.WriteBytes(Encoding.UTF8.GetBytes(avatarPacket.GetFileKey()));
+				extra.WriteByte(65);
 				response.WriteByte(255);
-				response.WriteBytesWithLength(extra2.ToArray());
+				response.WriteBytesWithLength(extra.ToArray());
 				// Same length patch as in mode 1: total length minus the 3 header bytes goes into
 				// the 16-bit field after the leading byte.
 				response.SetPosition(1u);
