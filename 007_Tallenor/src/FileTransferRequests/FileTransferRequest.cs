@@ -116,8 +116,7 @@ namespace FileTransferRequests
 				byte[] bytes = System.IO.File.ReadAllBytes(GetFilePath());
 				s.WriteUInt32((uint)bytes.Length);
 				string fileName = Path.GetFileName(GetFilePath());
-				byte[] bytes2 = Encoding.UTF8.GetBytes(fileName);
-				s.WriteBlock(bytes2);
+				s.WriteBlock(Encoding.UTF8.GetBytes(fileName));
 				// The byte 16 before each hash copy is its length, so md5 must hold exactly 16
 				// bytes for the prefix to match.
 				s.WriteByte(16);
@@ -125,8 +124,7 @@ namespace FileTransferRequests
 				s.WriteByte(16);
 				s.WriteBytes(md5);
 				// The last block holds the full path, not just the file name.
-				bytes2 = Encoding.UTF8.GetBytes(GetFilePath());
-				s.WriteBlock(bytes2);
+				s.WriteBlock(Encoding.UTF8.GetBytes(GetFilePath()));
 				break;
 			case Enums.ResponseType.Message:
 				s.WriteByte(0);

@@ -112,8 +112,7 @@ namespace PatchRequests
 				s.WriteBlock(Md5Checksum);
 				// The file name must be set before this call, since Encoding.UTF8.GetBytes throws
 				// on a null string.
-				byte[] bytes = Encoding.UTF8.GetBytes(GetFileName());
-				s.WriteBlock(bytes);
+				s.WriteBlock(Encoding.UTF8.GetBytes(GetFileName()));
 				s.WriteBytes(new byte[6]);
 				break;
 			case EndpointKinds.EndpointKind.Alternate:
@@ -122,8 +121,7 @@ namespace PatchRequests
 				// For "patch.dat" this gives "patch", so only the name without its extension is
 				// sent in this mode.
 				string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(GetFileName());
-				byte[] bytes2 = Encoding.UTF8.GetBytes(fileNameWithoutExtension);
-				s.WriteBlock(bytes2);
+				s.WriteBlock(Encoding.UTF8.GetBytes(fileNameWithoutExtension));
 				s.WriteBytes(new byte[5]);
 				break;
 			}
