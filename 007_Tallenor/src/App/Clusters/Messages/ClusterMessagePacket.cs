@@ -130,20 +130,20 @@ namespace App.Clusters.Messages
 			case ClusterMessageKind.Deny:
 			case ClusterMessageKind.DenyInvitation:
 				buffer.WriteUInt32(this.RequestId);
-				byte[] bytes2 = Encoding.UTF8.GetBytes(this.Message);
+				byte[] reason = Encoding.UTF8.GetBytes(this.Message);
 				// The reason's byte count is written as one byte, so a longer UTF-8 reason is cut
 				// to at most 255 bytes at a character boundary.
-				if (bytes2.Length > 255)
+				if (reason.Length > 255)
 				{
 					int cut = 255;
-					while (cut > 0 && (bytes2[cut] & 0xC0) == 0x80)
+					while (cut > 0 && (reason[cut] & 0xC0) == 0x80)
 					{
 						cut--;
 					}
-					System.Array.Resize(ref bytes2, cut);
+					System.Array.Resize(ref reason, cut);
 				}
-				buffer.WriteByte((byte)bytes2.Length);
-				buffer.WriteBytes(bytes2);
+				buffer.WriteByte((byte)reason.Length);
+				buffer.WriteBytes(reason);
 				buffer.WriteBlock(this.GetPayload());
 				break;
 			}
