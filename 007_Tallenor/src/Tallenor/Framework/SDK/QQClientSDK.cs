@@ -90,30 +90,30 @@ namespace Tallenor.Framework.SDK
                 // Reads the field once, before the loop. Later passes reuse the value that
                 // CompareExchange returns, so the field is not read again outside the atomic
                 // operation.
-                EventHandler<LoginSuccessedQQEventArgs> eventHandler = this.loginSuccessed;
+                EventHandler<LoginSuccessedQQEventArgs> observed = this.loginSuccessed;
                 // Holds the snapshot the new list is built from. The loop uses it to tell whether
                 // the field still held that list when the write was attempted.
-                EventHandler<LoginSuccessedQQEventArgs> eventHandler2;
+                EventHandler<LoginSuccessedQQEventArgs> snapshot;
                 do
                 {
                     // Each pass starts from the latest observed list. On the first pass this is
                     // the value read above; after a lost race it is whatever another thread had
                     // just stored.
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Delegates are immutable, so Combine builds a new list with value appended
                     // and leaves the snapshot untouched. A raise that already read the old list
                     // keeps running it unchanged. Combine(null, value) returns value itself, so
                     // the first subscriber becomes the whole list. The cast is needed because
                     // Combine returns the base Delegate type.
-                    EventHandler<LoginSuccessedQQEventArgs> value2 = (EventHandler<LoginSuccessedQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    // CompareExchange stores value2 only if the field still refers to the
+                    EventHandler<LoginSuccessedQQEventArgs> newList = (EventHandler<LoginSuccessedQQEventArgs>)Delegate.Combine(snapshot, value);
+                    // CompareExchange stores newList only if the field still refers to the
                     // snapshot, and it always returns what the field held just before. Example:
                     // this thread snapshots null, then another thread stores handler B first. The
                     // exchange fails and returns B, so the loop runs again with B as the snapshot
                     // and stores B followed by this handler.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LoginSuccessedQQEventArgs>>(ref this.loginSuccessed, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<LoginSuccessedQQEventArgs>>(ref this.loginSuccessed, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             // Unsubscribing mirrors the add loop, with Delegate.Remove in place of Combine. It
             // also carries NoInlining, so it stays a distinct call.
@@ -122,24 +122,24 @@ namespace Tallenor.Framework.SDK
             {
                 // Takes the same single snapshot as the add accessor. The loop repeats until the
                 // removal has been applied to a field that no other thread changed in between.
-                EventHandler<LoginSuccessedQQEventArgs> eventHandler = this.loginSuccessed;
-                EventHandler<LoginSuccessedQQEventArgs> eventHandler2;
+                EventHandler<LoginSuccessedQQEventArgs> observed = this.loginSuccessed;
+                EventHandler<LoginSuccessedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Remove drops the last occurrence of value from the list and returns a new
                     // delegate. Example: with handlers A, B, A subscribed in that order, removing
                     // A leaves A, B. Removing a handler that is not subscribed returns the
                     // snapshot unchanged. Removing the only remaining handler returns null, after
                     // which OnLoginSuccessed does nothing.
-                    EventHandler<LoginSuccessedQQEventArgs> value2 = (EventHandler<LoginSuccessedQQEventArgs>)Delegate.Remove(eventHandler2, value);
+                    EventHandler<LoginSuccessedQQEventArgs> newList = (EventHandler<LoginSuccessedQQEventArgs>)Delegate.Remove(snapshot, value);
                     // If another thread changed the field in the meantime, the returned value
-                    // differs from eventHandler2 and the removal is recomputed against it. A
+                    // differs from snapshot and the removal is recomputed against it. A
                     // concurrent subscription is therefore never lost by writing back a stale
                     // list.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LoginSuccessedQQEventArgs>>(ref this.loginSuccessed, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<LoginSuccessedQQEventArgs>>(ref this.loginSuccessed, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -153,34 +153,34 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ReceiveNormalIMQQEventArgs> eventHandler = this.receiveNormalIM;
-                EventHandler<ReceiveNormalIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveNormalIMQQEventArgs> observed = this.receiveNormalIM;
+                EventHandler<ReceiveNormalIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Combine(existing, null) returns existing, so subscribing a null handler
                     // leaves the list as it was. The exchange then writes back the same reference
                     // and the loop ends after one pass.
-                    EventHandler<ReceiveNormalIMQQEventArgs> value2 = (EventHandler<ReceiveNormalIMQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveNormalIMQQEventArgs>>(ref this.receiveNormalIM, value2, eventHandler2);
+                    EventHandler<ReceiveNormalIMQQEventArgs> newList = (EventHandler<ReceiveNormalIMQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveNormalIMQQEventArgs>>(ref this.receiveNormalIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ReceiveNormalIMQQEventArgs> eventHandler = this.receiveNormalIM;
-                EventHandler<ReceiveNormalIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveNormalIMQQEventArgs> observed = this.receiveNormalIM;
+                EventHandler<ReceiveNormalIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Delegate equality compares the target object and the method. A newly created
                     // delegate for the same instance method on the same object therefore removes
                     // the handler added earlier.
-                    EventHandler<ReceiveNormalIMQQEventArgs> value2 = (EventHandler<ReceiveNormalIMQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveNormalIMQQEventArgs>>(ref this.receiveNormalIM, value2, eventHandler2);
+                    EventHandler<ReceiveNormalIMQQEventArgs> newList = (EventHandler<ReceiveNormalIMQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveNormalIMQQEventArgs>>(ref this.receiveNormalIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -194,31 +194,31 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ReceiveTempIMQQEventArgs> eventHandler = this.receiveTempIM;
-                EventHandler<ReceiveTempIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveTempIMQQEventArgs> observed = this.receiveTempIM;
+                EventHandler<ReceiveTempIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ReceiveTempIMQQEventArgs> value2 = (EventHandler<ReceiveTempIMQQEventArgs>)Delegate.Combine(eventHandler2, value);
+                    snapshot = observed;
+                    EventHandler<ReceiveTempIMQQEventArgs> newList = (EventHandler<ReceiveTempIMQQEventArgs>)Delegate.Combine(snapshot, value);
                     // The loop ends once the value returned equals the snapshot, as it does after
                     // a successful exchange. Under contention a thread may go through the loop
                     // several times, but it never blocks.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveTempIMQQEventArgs>>(ref this.receiveTempIM, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveTempIMQQEventArgs>>(ref this.receiveTempIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ReceiveTempIMQQEventArgs> eventHandler = this.receiveTempIM;
-                EventHandler<ReceiveTempIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveTempIMQQEventArgs> observed = this.receiveTempIM;
+                EventHandler<ReceiveTempIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ReceiveTempIMQQEventArgs> value2 = (EventHandler<ReceiveTempIMQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveTempIMQQEventArgs>>(ref this.receiveTempIM, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ReceiveTempIMQQEventArgs> newList = (EventHandler<ReceiveTempIMQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveTempIMQQEventArgs>>(ref this.receiveTempIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -231,33 +231,33 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ReceiveVibrationQQEventArgs> eventHandler = this.receiveVibration;
-                EventHandler<ReceiveVibrationQQEventArgs> eventHandler2;
+                EventHandler<ReceiveVibrationQQEventArgs> observed = this.receiveVibration;
+                EventHandler<ReceiveVibrationQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // If value is itself a multicast delegate, Combine appends all of its entries
                     // in order. One call can therefore subscribe several handlers at once.
-                    EventHandler<ReceiveVibrationQQEventArgs> value2 = (EventHandler<ReceiveVibrationQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveVibrationQQEventArgs>>(ref this.receiveVibration, value2, eventHandler2);
+                    EventHandler<ReceiveVibrationQQEventArgs> newList = (EventHandler<ReceiveVibrationQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveVibrationQQEventArgs>>(ref this.receiveVibration, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ReceiveVibrationQQEventArgs> eventHandler = this.receiveVibration;
-                EventHandler<ReceiveVibrationQQEventArgs> eventHandler2;
+                EventHandler<ReceiveVibrationQQEventArgs> observed = this.receiveVibration;
+                EventHandler<ReceiveVibrationQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Removing a multicast value succeeds only when its whole invocation list
                     // appears as a contiguous run in the current list. Otherwise the list comes
                     // back unchanged.
-                    EventHandler<ReceiveVibrationQQEventArgs> value2 = (EventHandler<ReceiveVibrationQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveVibrationQQEventArgs>>(ref this.receiveVibration, value2, eventHandler2);
+                    EventHandler<ReceiveVibrationQQEventArgs> newList = (EventHandler<ReceiveVibrationQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveVibrationQQEventArgs>>(ref this.receiveVibration, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -270,31 +270,31 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ReceiveSubjectIMQQEventArgs> eventHandler = this.receiveSubjectIM;
-                EventHandler<ReceiveSubjectIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveSubjectIMQQEventArgs> observed = this.receiveSubjectIM;
+                EventHandler<ReceiveSubjectIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ReceiveSubjectIMQQEventArgs> value2 = (EventHandler<ReceiveSubjectIMQQEventArgs>)Delegate.Combine(eventHandler2, value);
+                    snapshot = observed;
+                    EventHandler<ReceiveSubjectIMQQEventArgs> newList = (EventHandler<ReceiveSubjectIMQQEventArgs>)Delegate.Combine(snapshot, value);
                     // The generic CompareExchange works here because delegate types are reference
                     // types. The comparison it makes against the snapshot is by reference, not by
                     // delegate equality.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveSubjectIMQQEventArgs>>(ref this.receiveSubjectIM, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveSubjectIMQQEventArgs>>(ref this.receiveSubjectIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ReceiveSubjectIMQQEventArgs> eventHandler = this.receiveSubjectIM;
-                EventHandler<ReceiveSubjectIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveSubjectIMQQEventArgs> observed = this.receiveSubjectIM;
+                EventHandler<ReceiveSubjectIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ReceiveSubjectIMQQEventArgs> value2 = (EventHandler<ReceiveSubjectIMQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveSubjectIMQQEventArgs>>(ref this.receiveSubjectIM, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ReceiveSubjectIMQQEventArgs> newList = (EventHandler<ReceiveSubjectIMQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveSubjectIMQQEventArgs>>(ref this.receiveSubjectIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -307,32 +307,32 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ReceiveClusterIMQQEventArgs> eventHandler = this.receiveClusterIM;
-                EventHandler<ReceiveClusterIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveClusterIMQQEventArgs> observed = this.receiveClusterIM;
+                EventHandler<ReceiveClusterIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ReceiveClusterIMQQEventArgs> value2 = (EventHandler<ReceiveClusterIMQQEventArgs>)Delegate.Combine(eventHandler2, value);
+                    snapshot = observed;
+                    EventHandler<ReceiveClusterIMQQEventArgs> newList = (EventHandler<ReceiveClusterIMQQEventArgs>)Delegate.Combine(snapshot, value);
                     // A failed exchange leaves the field as the other thread set it. Nothing this
-                    // pass wrote is kept, and the value2 it built is discarded.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveClusterIMQQEventArgs>>(ref this.receiveClusterIM, value2, eventHandler2);
+                    // pass wrote is kept, and the newList it built is discarded.
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveClusterIMQQEventArgs>>(ref this.receiveClusterIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ReceiveClusterIMQQEventArgs> eventHandler = this.receiveClusterIM;
-                EventHandler<ReceiveClusterIMQQEventArgs> eventHandler2;
+                EventHandler<ReceiveClusterIMQQEventArgs> observed = this.receiveClusterIM;
+                EventHandler<ReceiveClusterIMQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Removing from a null field returns null. Unsubscribing when nobody is
                     // subscribed therefore writes null back and leaves the event empty.
-                    EventHandler<ReceiveClusterIMQQEventArgs> value2 = (EventHandler<ReceiveClusterIMQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveClusterIMQQEventArgs>>(ref this.receiveClusterIM, value2, eventHandler2);
+                    EventHandler<ReceiveClusterIMQQEventArgs> newList = (EventHandler<ReceiveClusterIMQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveClusterIMQQEventArgs>>(ref this.receiveClusterIM, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -345,30 +345,30 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ReceiveShuoShuoArgs> eventHandler = this.receiveShuoShuo;
-                EventHandler<ReceiveShuoShuoArgs> eventHandler2;
+                EventHandler<ReceiveShuoShuoArgs> observed = this.receiveShuoShuo;
+                EventHandler<ReceiveShuoShuoArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    // value2 is local to this pass, and no other thread can see it until the
+                    snapshot = observed;
+                    // newList is local to this pass, and no other thread can see it until the
                     // exchange succeeds.
-                    EventHandler<ReceiveShuoShuoArgs> value2 = (EventHandler<ReceiveShuoShuoArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveShuoShuoArgs>>(ref this.receiveShuoShuo, value2, eventHandler2);
+                    EventHandler<ReceiveShuoShuoArgs> newList = (EventHandler<ReceiveShuoShuoArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveShuoShuoArgs>>(ref this.receiveShuoShuo, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ReceiveShuoShuoArgs> eventHandler = this.receiveShuoShuo;
-                EventHandler<ReceiveShuoShuoArgs> eventHandler2;
+                EventHandler<ReceiveShuoShuoArgs> observed = this.receiveShuoShuo;
+                EventHandler<ReceiveShuoShuoArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ReceiveShuoShuoArgs> value2 = (EventHandler<ReceiveShuoShuoArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ReceiveShuoShuoArgs>>(ref this.receiveShuoShuo, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ReceiveShuoShuoArgs> newList = (EventHandler<ReceiveShuoShuoArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ReceiveShuoShuoArgs>>(ref this.receiveShuoShuo, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -381,31 +381,31 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<LostConnectionQQEventArgs> eventHandler = this.lostConnection;
-                EventHandler<LostConnectionQQEventArgs> eventHandler2;
+                EventHandler<LostConnectionQQEventArgs> observed = this.lostConnection;
+                EventHandler<LostConnectionQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<LostConnectionQQEventArgs> value2 = (EventHandler<LostConnectionQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    // Each retry recomputes value2 from the newest list. A subscription that races
+                    snapshot = observed;
+                    EventHandler<LostConnectionQQEventArgs> newList = (EventHandler<LostConnectionQQEventArgs>)Delegate.Combine(snapshot, value);
+                    // Each retry recomputes newList from the newest list. A subscription that races
                     // with an unsubscription on another thread therefore ends up with both changes
                     // applied.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LostConnectionQQEventArgs>>(ref this.lostConnection, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<LostConnectionQQEventArgs>>(ref this.lostConnection, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<LostConnectionQQEventArgs> eventHandler = this.lostConnection;
-                EventHandler<LostConnectionQQEventArgs> eventHandler2;
+                EventHandler<LostConnectionQQEventArgs> observed = this.lostConnection;
+                EventHandler<LostConnectionQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<LostConnectionQQEventArgs> value2 = (EventHandler<LostConnectionQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LostConnectionQQEventArgs>>(ref this.lostConnection, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<LostConnectionQQEventArgs> newList = (EventHandler<LostConnectionQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<LostConnectionQQEventArgs>>(ref this.lostConnection, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -418,30 +418,30 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<SignatureChangedQQEventArgs> eventHandler = this.signatureChanged;
-                EventHandler<SignatureChangedQQEventArgs> eventHandler2;
+                EventHandler<SignatureChangedQQEventArgs> observed = this.signatureChanged;
+                EventHandler<SignatureChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<SignatureChangedQQEventArgs> value2 = (EventHandler<SignatureChangedQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<SignatureChangedQQEventArgs>>(ref this.signatureChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<SignatureChangedQQEventArgs> newList = (EventHandler<SignatureChangedQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<SignatureChangedQQEventArgs>>(ref this.signatureChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<SignatureChangedQQEventArgs> eventHandler = this.signatureChanged;
-                EventHandler<SignatureChangedQQEventArgs> eventHandler2;
+                EventHandler<SignatureChangedQQEventArgs> observed = this.signatureChanged;
+                EventHandler<SignatureChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Remove does not throw for a handler that is absent, so a second unsubscribe
                     // of the same handler just rewrites the same list.
-                    EventHandler<SignatureChangedQQEventArgs> value2 = (EventHandler<SignatureChangedQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<SignatureChangedQQEventArgs>>(ref this.signatureChanged, value2, eventHandler2);
+                    EventHandler<SignatureChangedQQEventArgs> newList = (EventHandler<SignatureChangedQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<SignatureChangedQQEventArgs>>(ref this.signatureChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -454,31 +454,31 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<StatusChangedQQEventArgs> eventHandler = this.statusChanged;
-                EventHandler<StatusChangedQQEventArgs> eventHandler2;
+                EventHandler<StatusChangedQQEventArgs> observed = this.statusChanged;
+                EventHandler<StatusChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<StatusChangedQQEventArgs> value2 = (EventHandler<StatusChangedQQEventArgs>)Delegate.Combine(eventHandler2, value);
+                    snapshot = observed;
+                    EventHandler<StatusChangedQQEventArgs> newList = (EventHandler<StatusChangedQQEventArgs>)Delegate.Combine(snapshot, value);
                     // The exchange is what publishes the new list. Because it is atomic, a
                     // concurrent raise reads either the old list or the new one, never a partly
                     // built one.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<StatusChangedQQEventArgs>>(ref this.statusChanged, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<StatusChangedQQEventArgs>>(ref this.statusChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<StatusChangedQQEventArgs> eventHandler = this.statusChanged;
-                EventHandler<StatusChangedQQEventArgs> eventHandler2;
+                EventHandler<StatusChangedQQEventArgs> observed = this.statusChanged;
+                EventHandler<StatusChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<StatusChangedQQEventArgs> value2 = (EventHandler<StatusChangedQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<StatusChangedQQEventArgs>>(ref this.statusChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<StatusChangedQQEventArgs> newList = (EventHandler<StatusChangedQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<StatusChangedQQEventArgs>>(ref this.statusChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -491,30 +491,30 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<AddedToClusterInviteQQEventArgs> eventHandler = this.addedToClusterInvite;
-                EventHandler<AddedToClusterInviteQQEventArgs> eventHandler2;
+                EventHandler<AddedToClusterInviteQQEventArgs> observed = this.addedToClusterInvite;
+                EventHandler<AddedToClusterInviteQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
+                    snapshot = observed;
                     // Appending keeps subscription order, so handlers attached earlier run before
                     // this one when the invitation is raised.
-                    EventHandler<AddedToClusterInviteQQEventArgs> value2 = (EventHandler<AddedToClusterInviteQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddedToClusterInviteQQEventArgs>>(ref this.addedToClusterInvite, value2, eventHandler2);
+                    EventHandler<AddedToClusterInviteQQEventArgs> newList = (EventHandler<AddedToClusterInviteQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddedToClusterInviteQQEventArgs>>(ref this.addedToClusterInvite, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<AddedToClusterInviteQQEventArgs> eventHandler = this.addedToClusterInvite;
-                EventHandler<AddedToClusterInviteQQEventArgs> eventHandler2;
+                EventHandler<AddedToClusterInviteQQEventArgs> observed = this.addedToClusterInvite;
+                EventHandler<AddedToClusterInviteQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddedToClusterInviteQQEventArgs> value2 = (EventHandler<AddedToClusterInviteQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddedToClusterInviteQQEventArgs>>(ref this.addedToClusterInvite, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddedToClusterInviteQQEventArgs> newList = (EventHandler<AddedToClusterInviteQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddedToClusterInviteQQEventArgs>>(ref this.addedToClusterInvite, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -526,30 +526,30 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<AddedToClusterQQEventArgs> eventHandler = this.addedToCluster;
-                EventHandler<AddedToClusterQQEventArgs> eventHandler2;
+                EventHandler<AddedToClusterQQEventArgs> observed = this.addedToCluster;
+                EventHandler<AddedToClusterQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddedToClusterQQEventArgs> value2 = (EventHandler<AddedToClusterQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddedToClusterQQEventArgs>>(ref this.addedToCluster, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddedToClusterQQEventArgs> newList = (EventHandler<AddedToClusterQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddedToClusterQQEventArgs>>(ref this.addedToCluster, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<AddedToClusterQQEventArgs> eventHandler = this.addedToCluster;
-                EventHandler<AddedToClusterQQEventArgs> eventHandler2;
+                EventHandler<AddedToClusterQQEventArgs> observed = this.addedToCluster;
+                EventHandler<AddedToClusterQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddedToClusterQQEventArgs> value2 = (EventHandler<AddedToClusterQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    // Comparing with eventHandler2 rather than reading the field again makes the
+                    snapshot = observed;
+                    EventHandler<AddedToClusterQQEventArgs> newList = (EventHandler<AddedToClusterQQEventArgs>)Delegate.Remove(snapshot, value);
+                    // Comparing with snapshot rather than reading the field again makes the
                     // loop check exactly the list the removal was computed from.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddedToClusterQQEventArgs>>(ref this.addedToCluster, value2, eventHandler2);
+                    observed = Interlocked.CompareExchange<EventHandler<AddedToClusterQQEventArgs>>(ref this.addedToCluster, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -561,28 +561,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<RejectJoinClusterQQEventArgs> eventHandler = this.rejectJoinCluster;
-                EventHandler<RejectJoinClusterQQEventArgs> eventHandler2;
+                EventHandler<RejectJoinClusterQQEventArgs> observed = this.rejectJoinCluster;
+                EventHandler<RejectJoinClusterQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<RejectJoinClusterQQEventArgs> value2 = (EventHandler<RejectJoinClusterQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<RejectJoinClusterQQEventArgs>>(ref this.rejectJoinCluster, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<RejectJoinClusterQQEventArgs> newList = (EventHandler<RejectJoinClusterQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<RejectJoinClusterQQEventArgs>>(ref this.rejectJoinCluster, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<RejectJoinClusterQQEventArgs> eventHandler = this.rejectJoinCluster;
-                EventHandler<RejectJoinClusterQQEventArgs> eventHandler2;
+                EventHandler<RejectJoinClusterQQEventArgs> observed = this.rejectJoinCluster;
+                EventHandler<RejectJoinClusterQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<RejectJoinClusterQQEventArgs> value2 = (EventHandler<RejectJoinClusterQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<RejectJoinClusterQQEventArgs>>(ref this.rejectJoinCluster, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<RejectJoinClusterQQEventArgs> newList = (EventHandler<RejectJoinClusterQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<RejectJoinClusterQQEventArgs>>(ref this.rejectJoinCluster, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -595,28 +595,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<AddToClusterNeedAuthQQEventArgs> eventHandler = this.addToClusterNeedAuth;
-                EventHandler<AddToClusterNeedAuthQQEventArgs> eventHandler2;
+                EventHandler<AddToClusterNeedAuthQQEventArgs> observed = this.addToClusterNeedAuth;
+                EventHandler<AddToClusterNeedAuthQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddToClusterNeedAuthQQEventArgs> value2 = (EventHandler<AddToClusterNeedAuthQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddToClusterNeedAuthQQEventArgs>>(ref this.addToClusterNeedAuth, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddToClusterNeedAuthQQEventArgs> newList = (EventHandler<AddToClusterNeedAuthQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddToClusterNeedAuthQQEventArgs>>(ref this.addToClusterNeedAuth, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<AddToClusterNeedAuthQQEventArgs> eventHandler = this.addToClusterNeedAuth;
-                EventHandler<AddToClusterNeedAuthQQEventArgs> eventHandler2;
+                EventHandler<AddToClusterNeedAuthQQEventArgs> observed = this.addToClusterNeedAuth;
+                EventHandler<AddToClusterNeedAuthQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddToClusterNeedAuthQQEventArgs> value2 = (EventHandler<AddToClusterNeedAuthQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddToClusterNeedAuthQQEventArgs>>(ref this.addToClusterNeedAuth, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddToClusterNeedAuthQQEventArgs> newList = (EventHandler<AddToClusterNeedAuthQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddToClusterNeedAuthQQEventArgs>>(ref this.addToClusterNeedAuth, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -629,28 +629,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<MemberExitClusterQQEventArgs> eventHandler = this.memberExitCluster;
-                EventHandler<MemberExitClusterQQEventArgs> eventHandler2;
+                EventHandler<MemberExitClusterQQEventArgs> observed = this.memberExitCluster;
+                EventHandler<MemberExitClusterQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<MemberExitClusterQQEventArgs> value2 = (EventHandler<MemberExitClusterQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<MemberExitClusterQQEventArgs>>(ref this.memberExitCluster, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<MemberExitClusterQQEventArgs> newList = (EventHandler<MemberExitClusterQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<MemberExitClusterQQEventArgs>>(ref this.memberExitCluster, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<MemberExitClusterQQEventArgs> eventHandler = this.memberExitCluster;
-                EventHandler<MemberExitClusterQQEventArgs> eventHandler2;
+                EventHandler<MemberExitClusterQQEventArgs> observed = this.memberExitCluster;
+                EventHandler<MemberExitClusterQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<MemberExitClusterQQEventArgs> value2 = (EventHandler<MemberExitClusterQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<MemberExitClusterQQEventArgs>>(ref this.memberExitCluster, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<MemberExitClusterQQEventArgs> newList = (EventHandler<MemberExitClusterQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<MemberExitClusterQQEventArgs>>(ref this.memberExitCluster, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -663,28 +663,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ClusterEventArgs> eventHandler = this.clusterEvent;
-                EventHandler<ClusterEventArgs> eventHandler2;
+                EventHandler<ClusterEventArgs> observed = this.clusterEvent;
+                EventHandler<ClusterEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ClusterEventArgs> value2 = (EventHandler<ClusterEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ClusterEventArgs>>(ref this.clusterEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ClusterEventArgs> newList = (EventHandler<ClusterEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ClusterEventArgs>>(ref this.clusterEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ClusterEventArgs> eventHandler = this.clusterEvent;
-                EventHandler<ClusterEventArgs> eventHandler2;
+                EventHandler<ClusterEventArgs> observed = this.clusterEvent;
+                EventHandler<ClusterEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ClusterEventArgs> value2 = (EventHandler<ClusterEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ClusterEventArgs>>(ref this.clusterEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ClusterEventArgs> newList = (EventHandler<ClusterEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ClusterEventArgs>>(ref this.clusterEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -696,28 +696,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<AddMeFriendQQEventArgs> eventHandler = this.addMeFriend;
-                EventHandler<AddMeFriendQQEventArgs> eventHandler2;
+                EventHandler<AddMeFriendQQEventArgs> observed = this.addMeFriend;
+                EventHandler<AddMeFriendQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddMeFriendQQEventArgs> value2 = (EventHandler<AddMeFriendQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddMeFriendQQEventArgs>>(ref this.addMeFriend, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddMeFriendQQEventArgs> newList = (EventHandler<AddMeFriendQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddMeFriendQQEventArgs>>(ref this.addMeFriend, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<AddMeFriendQQEventArgs> eventHandler = this.addMeFriend;
-                EventHandler<AddMeFriendQQEventArgs> eventHandler2;
+                EventHandler<AddMeFriendQQEventArgs> observed = this.addMeFriend;
+                EventHandler<AddMeFriendQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddMeFriendQQEventArgs> value2 = (EventHandler<AddMeFriendQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddMeFriendQQEventArgs>>(ref this.addMeFriend, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddMeFriendQQEventArgs> newList = (EventHandler<AddMeFriendQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddMeFriendQQEventArgs>>(ref this.addMeFriend, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -730,28 +730,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<AddMeFriendNeedAuthQQEventArgs> eventHandler = this.addMeFriendNeedAuth;
-                EventHandler<AddMeFriendNeedAuthQQEventArgs> eventHandler2;
+                EventHandler<AddMeFriendNeedAuthQQEventArgs> observed = this.addMeFriendNeedAuth;
+                EventHandler<AddMeFriendNeedAuthQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddMeFriendNeedAuthQQEventArgs> value2 = (EventHandler<AddMeFriendNeedAuthQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddMeFriendNeedAuthQQEventArgs>>(ref this.addMeFriendNeedAuth, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddMeFriendNeedAuthQQEventArgs> newList = (EventHandler<AddMeFriendNeedAuthQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddMeFriendNeedAuthQQEventArgs>>(ref this.addMeFriendNeedAuth, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<AddMeFriendNeedAuthQQEventArgs> eventHandler = this.addMeFriendNeedAuth;
-                EventHandler<AddMeFriendNeedAuthQQEventArgs> eventHandler2;
+                EventHandler<AddMeFriendNeedAuthQQEventArgs> observed = this.addMeFriendNeedAuth;
+                EventHandler<AddMeFriendNeedAuthQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<AddMeFriendNeedAuthQQEventArgs> value2 = (EventHandler<AddMeFriendNeedAuthQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<AddMeFriendNeedAuthQQEventArgs>>(ref this.addMeFriendNeedAuth, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<AddMeFriendNeedAuthQQEventArgs> newList = (EventHandler<AddMeFriendNeedAuthQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<AddMeFriendNeedAuthQQEventArgs>>(ref this.addMeFriendNeedAuth, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -764,28 +764,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<CardChangedQQEventArgs> eventHandler = this.cardChanged;
-                EventHandler<CardChangedQQEventArgs> eventHandler2;
+                EventHandler<CardChangedQQEventArgs> observed = this.cardChanged;
+                EventHandler<CardChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<CardChangedQQEventArgs> value2 = (EventHandler<CardChangedQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<CardChangedQQEventArgs>>(ref this.cardChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<CardChangedQQEventArgs> newList = (EventHandler<CardChangedQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<CardChangedQQEventArgs>>(ref this.cardChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<CardChangedQQEventArgs> eventHandler = this.cardChanged;
-                EventHandler<CardChangedQQEventArgs> eventHandler2;
+                EventHandler<CardChangedQQEventArgs> observed = this.cardChanged;
+                EventHandler<CardChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<CardChangedQQEventArgs> value2 = (EventHandler<CardChangedQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<CardChangedQQEventArgs>>(ref this.cardChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<CardChangedQQEventArgs> newList = (EventHandler<CardChangedQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<CardChangedQQEventArgs>>(ref this.cardChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -798,28 +798,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ClusterAdminChangedQQEventArgs> eventHandler = this.clusterAdminChanged;
-                EventHandler<ClusterAdminChangedQQEventArgs> eventHandler2;
+                EventHandler<ClusterAdminChangedQQEventArgs> observed = this.clusterAdminChanged;
+                EventHandler<ClusterAdminChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ClusterAdminChangedQQEventArgs> value2 = (EventHandler<ClusterAdminChangedQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ClusterAdminChangedQQEventArgs>>(ref this.clusterAdminChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ClusterAdminChangedQQEventArgs> newList = (EventHandler<ClusterAdminChangedQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ClusterAdminChangedQQEventArgs>>(ref this.clusterAdminChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ClusterAdminChangedQQEventArgs> eventHandler = this.clusterAdminChanged;
-                EventHandler<ClusterAdminChangedQQEventArgs> eventHandler2;
+                EventHandler<ClusterAdminChangedQQEventArgs> observed = this.clusterAdminChanged;
+                EventHandler<ClusterAdminChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ClusterAdminChangedQQEventArgs> value2 = (EventHandler<ClusterAdminChangedQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ClusterAdminChangedQQEventArgs>>(ref this.clusterAdminChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ClusterAdminChangedQQEventArgs> newList = (EventHandler<ClusterAdminChangedQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ClusterAdminChangedQQEventArgs>>(ref this.clusterAdminChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -832,28 +832,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<KeepAliveQQEventArgs> eventHandler = this.keepAlive;
-                EventHandler<KeepAliveQQEventArgs> eventHandler2;
+                EventHandler<KeepAliveQQEventArgs> observed = this.keepAlive;
+                EventHandler<KeepAliveQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<KeepAliveQQEventArgs> value2 = (EventHandler<KeepAliveQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<KeepAliveQQEventArgs>>(ref this.keepAlive, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<KeepAliveQQEventArgs> newList = (EventHandler<KeepAliveQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<KeepAliveQQEventArgs>>(ref this.keepAlive, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<KeepAliveQQEventArgs> eventHandler = this.keepAlive;
-                EventHandler<KeepAliveQQEventArgs> eventHandler2;
+                EventHandler<KeepAliveQQEventArgs> observed = this.keepAlive;
+                EventHandler<KeepAliveQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<KeepAliveQQEventArgs> value2 = (EventHandler<KeepAliveQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<KeepAliveQQEventArgs>>(ref this.keepAlive, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<KeepAliveQQEventArgs> newList = (EventHandler<KeepAliveQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<KeepAliveQQEventArgs>>(ref this.keepAlive, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -865,28 +865,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<QQLevelQQEventArgs> eventHandler = this.qqLevel;
-                EventHandler<QQLevelQQEventArgs> eventHandler2;
+                EventHandler<QQLevelQQEventArgs> observed = this.qqLevel;
+                EventHandler<QQLevelQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<QQLevelQQEventArgs> value2 = (EventHandler<QQLevelQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QQLevelQQEventArgs>>(ref this.qqLevel, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<QQLevelQQEventArgs> newList = (EventHandler<QQLevelQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<QQLevelQQEventArgs>>(ref this.qqLevel, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<QQLevelQQEventArgs> eventHandler = this.qqLevel;
-                EventHandler<QQLevelQQEventArgs> eventHandler2;
+                EventHandler<QQLevelQQEventArgs> observed = this.qqLevel;
+                EventHandler<QQLevelQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<QQLevelQQEventArgs> value2 = (EventHandler<QQLevelQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QQLevelQQEventArgs>>(ref this.qqLevel, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<QQLevelQQEventArgs> newList = (EventHandler<QQLevelQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<QQLevelQQEventArgs>>(ref this.qqLevel, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -899,28 +899,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<LicenceQQEventArgs> eventHandler = this.licence;
-                EventHandler<LicenceQQEventArgs> eventHandler2;
+                EventHandler<LicenceQQEventArgs> observed = this.licence;
+                EventHandler<LicenceQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<LicenceQQEventArgs> value2 = (EventHandler<LicenceQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LicenceQQEventArgs>>(ref this.licence, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<LicenceQQEventArgs> newList = (EventHandler<LicenceQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<LicenceQQEventArgs>>(ref this.licence, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<LicenceQQEventArgs> eventHandler = this.licence;
-                EventHandler<LicenceQQEventArgs> eventHandler2;
+                EventHandler<LicenceQQEventArgs> observed = this.licence;
+                EventHandler<LicenceQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<LicenceQQEventArgs> value2 = (EventHandler<LicenceQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LicenceQQEventArgs>>(ref this.licence, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<LicenceQQEventArgs> newList = (EventHandler<LicenceQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<LicenceQQEventArgs>>(ref this.licence, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -933,28 +933,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<LoginStatusChangedQQEventArgs> eventHandler = this.loginStatusChanged;
-                EventHandler<LoginStatusChangedQQEventArgs> eventHandler2;
+                EventHandler<LoginStatusChangedQQEventArgs> observed = this.loginStatusChanged;
+                EventHandler<LoginStatusChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<LoginStatusChangedQQEventArgs> value2 = (EventHandler<LoginStatusChangedQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LoginStatusChangedQQEventArgs>>(ref this.loginStatusChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<LoginStatusChangedQQEventArgs> newList = (EventHandler<LoginStatusChangedQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<LoginStatusChangedQQEventArgs>>(ref this.loginStatusChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<LoginStatusChangedQQEventArgs> eventHandler = this.loginStatusChanged;
-                EventHandler<LoginStatusChangedQQEventArgs> eventHandler2;
+                EventHandler<LoginStatusChangedQQEventArgs> observed = this.loginStatusChanged;
+                EventHandler<LoginStatusChangedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<LoginStatusChangedQQEventArgs> value2 = (EventHandler<LoginStatusChangedQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<LoginStatusChangedQQEventArgs>>(ref this.loginStatusChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<LoginStatusChangedQQEventArgs> newList = (EventHandler<LoginStatusChangedQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<LoginStatusChangedQQEventArgs>>(ref this.loginStatusChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -966,28 +966,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<ClusterNoticeChangedEventArgs> eventHandler = this.clusterNoticeChanged;
-                EventHandler<ClusterNoticeChangedEventArgs> eventHandler2;
+                EventHandler<ClusterNoticeChangedEventArgs> observed = this.clusterNoticeChanged;
+                EventHandler<ClusterNoticeChangedEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ClusterNoticeChangedEventArgs> value2 = (EventHandler<ClusterNoticeChangedEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ClusterNoticeChangedEventArgs>>(ref this.clusterNoticeChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ClusterNoticeChangedEventArgs> newList = (EventHandler<ClusterNoticeChangedEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ClusterNoticeChangedEventArgs>>(ref this.clusterNoticeChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<ClusterNoticeChangedEventArgs> eventHandler = this.clusterNoticeChanged;
-                EventHandler<ClusterNoticeChangedEventArgs> eventHandler2;
+                EventHandler<ClusterNoticeChangedEventArgs> observed = this.clusterNoticeChanged;
+                EventHandler<ClusterNoticeChangedEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ClusterNoticeChangedEventArgs> value2 = (EventHandler<ClusterNoticeChangedEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ClusterNoticeChangedEventArgs>>(ref this.clusterNoticeChanged, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<ClusterNoticeChangedEventArgs> newList = (EventHandler<ClusterNoticeChangedEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<ClusterNoticeChangedEventArgs>>(ref this.clusterNoticeChanged, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -1000,28 +1000,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<VerifyImageQQEventArgs> eventHandler = this.verifyImage;
-                EventHandler<VerifyImageQQEventArgs> eventHandler2;
+                EventHandler<VerifyImageQQEventArgs> observed = this.verifyImage;
+                EventHandler<VerifyImageQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<VerifyImageQQEventArgs> value2 = (EventHandler<VerifyImageQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<VerifyImageQQEventArgs>>(ref this.verifyImage, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<VerifyImageQQEventArgs> newList = (EventHandler<VerifyImageQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<VerifyImageQQEventArgs>>(ref this.verifyImage, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<VerifyImageQQEventArgs> eventHandler = this.verifyImage;
-                EventHandler<VerifyImageQQEventArgs> eventHandler2;
+                EventHandler<VerifyImageQQEventArgs> observed = this.verifyImage;
+                EventHandler<VerifyImageQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<VerifyImageQQEventArgs> value2 = (EventHandler<VerifyImageQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<VerifyImageQQEventArgs>>(ref this.verifyImage, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<VerifyImageQQEventArgs> newList = (EventHandler<VerifyImageQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<VerifyImageQQEventArgs>>(ref this.verifyImage, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -1033,28 +1033,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<SilencedQQEventArgs> eventHandler = this.silencedQQEvent;
-                EventHandler<SilencedQQEventArgs> eventHandler2;
+                EventHandler<SilencedQQEventArgs> observed = this.silencedQQEvent;
+                EventHandler<SilencedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<SilencedQQEventArgs> value2 = (EventHandler<SilencedQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<SilencedQQEventArgs>>(ref this.silencedQQEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<SilencedQQEventArgs> newList = (EventHandler<SilencedQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<SilencedQQEventArgs>>(ref this.silencedQQEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<SilencedQQEventArgs> eventHandler = this.silencedQQEvent;
-                EventHandler<SilencedQQEventArgs> eventHandler2;
+                EventHandler<SilencedQQEventArgs> observed = this.silencedQQEvent;
+                EventHandler<SilencedQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<SilencedQQEventArgs> value2 = (EventHandler<SilencedQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<SilencedQQEventArgs>>(ref this.silencedQQEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<SilencedQQEventArgs> newList = (EventHandler<SilencedQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<SilencedQQEventArgs>>(ref this.silencedQQEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -1067,28 +1067,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<QQPayEventArgs> eventHandler = this.qqPayEvent;
-                EventHandler<QQPayEventArgs> eventHandler2;
+                EventHandler<QQPayEventArgs> observed = this.qqPayEvent;
+                EventHandler<QQPayEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<QQPayEventArgs> value2 = (EventHandler<QQPayEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QQPayEventArgs>>(ref this.qqPayEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<QQPayEventArgs> newList = (EventHandler<QQPayEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<QQPayEventArgs>>(ref this.qqPayEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<QQPayEventArgs> eventHandler = this.qqPayEvent;
-                EventHandler<QQPayEventArgs> eventHandler2;
+                EventHandler<QQPayEventArgs> observed = this.qqPayEvent;
+                EventHandler<QQPayEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<QQPayEventArgs> value2 = (EventHandler<QQPayEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<QQPayEventArgs>>(ref this.qqPayEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<QQPayEventArgs> newList = (EventHandler<QQPayEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<QQPayEventArgs>>(ref this.qqPayEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -1457,28 +1457,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<SignQQEventArgs> eventHandler = this.signQQEvent;
-                EventHandler<SignQQEventArgs> eventHandler2;
+                EventHandler<SignQQEventArgs> observed = this.signQQEvent;
+                EventHandler<SignQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<SignQQEventArgs> value2 = (EventHandler<SignQQEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<SignQQEventArgs>>(ref this.signQQEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<SignQQEventArgs> newList = (EventHandler<SignQQEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<SignQQEventArgs>>(ref this.signQQEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<SignQQEventArgs> eventHandler = this.signQQEvent;
-                EventHandler<SignQQEventArgs> eventHandler2;
+                EventHandler<SignQQEventArgs> observed = this.signQQEvent;
+                EventHandler<SignQQEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<SignQQEventArgs> value2 = (EventHandler<SignQQEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<SignQQEventArgs>>(ref this.signQQEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<SignQQEventArgs> newList = (EventHandler<SignQQEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<SignQQEventArgs>>(ref this.signQQEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -1496,28 +1496,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<RecallEventArgs> eventHandler = this.recallQQEvent;
-                EventHandler<RecallEventArgs> eventHandler2;
+                EventHandler<RecallEventArgs> observed = this.recallQQEvent;
+                EventHandler<RecallEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<RecallEventArgs> value2 = (EventHandler<RecallEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<RecallEventArgs>>(ref this.recallQQEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<RecallEventArgs> newList = (EventHandler<RecallEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<RecallEventArgs>>(ref this.recallQQEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<RecallEventArgs> eventHandler = this.recallQQEvent;
-                EventHandler<RecallEventArgs> eventHandler2;
+                EventHandler<RecallEventArgs> observed = this.recallQQEvent;
+                EventHandler<RecallEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<RecallEventArgs> value2 = (EventHandler<RecallEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<RecallEventArgs>>(ref this.recallQQEvent, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<RecallEventArgs> newList = (EventHandler<RecallEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<RecallEventArgs>>(ref this.recallQQEvent, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
@@ -1535,28 +1535,28 @@ namespace Tallenor.Framework.SDK
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                EventHandler<OutputReplaceEventArgs> eventHandler = this.outputReplace;
-                EventHandler<OutputReplaceEventArgs> eventHandler2;
+                EventHandler<OutputReplaceEventArgs> observed = this.outputReplace;
+                EventHandler<OutputReplaceEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<OutputReplaceEventArgs> value2 = (EventHandler<OutputReplaceEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<OutputReplaceEventArgs>>(ref this.outputReplace, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<OutputReplaceEventArgs> newList = (EventHandler<OutputReplaceEventArgs>)Delegate.Combine(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<OutputReplaceEventArgs>>(ref this.outputReplace, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                EventHandler<OutputReplaceEventArgs> eventHandler = this.outputReplace;
-                EventHandler<OutputReplaceEventArgs> eventHandler2;
+                EventHandler<OutputReplaceEventArgs> observed = this.outputReplace;
+                EventHandler<OutputReplaceEventArgs> snapshot;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<OutputReplaceEventArgs> value2 = (EventHandler<OutputReplaceEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<OutputReplaceEventArgs>>(ref this.outputReplace, value2, eventHandler2);
+                    snapshot = observed;
+                    EventHandler<OutputReplaceEventArgs> newList = (EventHandler<OutputReplaceEventArgs>)Delegate.Remove(snapshot, value);
+                    observed = Interlocked.CompareExchange<EventHandler<OutputReplaceEventArgs>>(ref this.outputReplace, newList, snapshot);
                 }
-                while (eventHandler != eventHandler2);
+                while (observed != snapshot);
             }
         }
 
