@@ -684,11 +684,11 @@ namespace ClusterProtocol
 				// current 3 with flag 2 gives 2.
 				if (role == 1)
 				{
-					this.GetSenderMember().SetRole((byte)((int)this.GetSenderMember().GetRole() | (int)role));
+					this.GetSenderMember().SetRole((byte)(this.GetSenderMember().GetRole() | role));
 				}
 				else
 				{
-					this.GetSenderMember().SetRole((byte)((int)this.GetSenderMember().GetRole() & (int)role));
+					this.GetSenderMember().SetRole((byte)(this.GetSenderMember().GetRole() & role));
 				}
 				buffer.ReadByte();
 				return;
@@ -832,10 +832,9 @@ namespace ClusterProtocol
 				buffer.ReadByte();
 				byte nickLength = buffer.ReadByte();
 				this.SetNickName(buffer.ReadString(nickLength));
-				// Each uint is widened through ulong to long, so it stays in 0..0xFFFFFFFF, the
-				// range IPAddress(long) accepts.
-				this.SetClientAddress(new System.Net.IPAddress((long)((ulong)buffer.ReadUInt32())));
-				this.SetServerAddress(new System.Net.IPAddress((long)((ulong)buffer.ReadUInt32())));
+				// Each uint stays in 0..0xFFFFFFFF, the range IPAddress(long) accepts.
+				this.SetClientAddress(new System.Net.IPAddress(buffer.ReadUInt32()));
+				this.SetServerAddress(new System.Net.IPAddress(buffer.ReadUInt32()));
 				return;
 			}
 			// The friend is matched in User().Friends by the QQ read here. An unknown QQ gets a
@@ -928,7 +927,7 @@ namespace ClusterProtocol
 				// anything. For example, descriptionLength = 12 reads 12 bytes of UTF-8.
 				if (descriptionLength > 0)
 				{
-					this.SetClusterDescription(System.Text.Encoding.UTF8.GetString(buffer.ReadBytes((uint)descriptionLength)));
+					this.SetClusterDescription(System.Text.Encoding.UTF8.GetString(buffer.ReadBytes(descriptionLength)));
 				}
 				else
 				{
@@ -1130,7 +1129,7 @@ namespace ClusterProtocol
 					// second one sizes the reason. For example, 20 reads 20 bytes of UTF-8.
 					length = inner.ReadByte();
 					inner.ReadByte();
-					this.SetReason(System.Text.Encoding.UTF8.GetString(inner.ReadBytes((uint)length)));
+					this.SetReason(System.Text.Encoding.UTF8.GetString(inner.ReadBytes(length)));
 					return;
 				}
 				if (this.GetPacketType() == 17)
