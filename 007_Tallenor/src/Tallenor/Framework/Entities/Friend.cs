@@ -313,7 +313,7 @@ namespace Tallenor.Framework.Entities
 				ushort num = buffer.ReadByte();
 				// Wrapping the slice in its own buffer means a read past the slice's end fails
 				// inside the try instead of eating into the next record.
-				Buffers.PacketBuffer body = new Buffers.PacketBuffer(buffer.ReadBytes((uint)num));
+				Buffers.PacketBuffer body = new Buffers.PacketBuffer(buffer.ReadBytes(num));
 				this.QQ = body.ReadUInt32();
                 // One byte between the number and the status is skipped, and 4 more after the
                 // status.
@@ -354,9 +354,8 @@ namespace Tallenor.Framework.Entities
                 buffer.ReadByte();
                 this.QQStatus = (QQStatus)buffer.ReadByte();
                 byte nickSize = buffer.ReadByte();
-                // The nickname is decoded explicitly as UTF-8 from the counted bytes. The widening
-                // casts only turn the length byte into the uint that ReadBytes takes.
-                this.NickName = Encoding.UTF8.GetString(buffer.ReadBytes((uint)((ulong)nickSize)));
+                // The nickname is decoded explicitly as UTF-8 from the counted bytes.
+                this.NickName = Encoding.UTF8.GetString(buffer.ReadBytes(nickSize));
                 this.Area = this.LookupArea(buffer.ReadBytes(12u));
 				this.Header = buffer.ReadUInt16();
 				// Skipping the 3 tail bytes leaves the buffer at the next summary record.
@@ -500,20 +499,20 @@ namespace Tallenor.Framework.Entities
 								// Codes run from 1 to the table length. For example, byte 3
 								// selects the third entry, while 0 or anything above 12 leaves
 								// Constellation unchanged.
-								if (array[0] > 0 && (int)array[0] <= constellations.Length)
+								if (array[0] > 0 && array[0] <= constellations.Length)
 								{
-									this.Constellation = constellations[(int)(array[0] - 1)];
+									this.Constellation = constellations[array[0] - 1];
 								}
 								break;
 							}
 							case 20023:
-								if (array[0] > 0 && (int)array[0] <= 12)
+								if (array[0] > 0 && array[0] <= 12)
 								{
                                     // Picks the nth character of one resource string rather than
                                     // an array entry, so code 1 gives the first character and code
                                     // 12 the twelfth. The string must therefore have at least 12
                                     // characters.
-                                    char c = StringResources.StringTable.GetString(293792)[(int)(array[0] - 1)];
+                                    char c = StringResources.StringTable.GetString(293792)[array[0] - 1];
 									this.Shengxiao = c.ToString();
 								}
 								break;
@@ -528,7 +527,7 @@ namespace Tallenor.Framework.Entities
 										// 2000, month 5 and day 17. An impossible date such as
 										// month 13 makes the constructor throw, and the empty
 										// catch leaves Birthday as it was.
-										this.Birthday = new DateTime((int)((int)array[0] << 8 | (int)array[1]), (int)array[2], (int)array[3]);
+										this.Birthday = new DateTime(array[0] << 8 | array[1], array[2], array[3]);
 									}
 									catch
 									{
@@ -556,9 +555,9 @@ namespace Tallenor.Framework.Entities
                             StringResources.StringTable.GetString(293874),
                             StringResources.StringTable.GetString(293884)
                                     };
-								if (array[0] > 0 && (int)array[0] <= educations.Length)
+								if (array[0] > 0 && array[0] <= educations.Length)
 								{
-									this.Education = educations[(int)(array[0] - 1)];
+									this.Education = educations[array[0] - 1];
 								}
 								break;
 							}
@@ -569,8 +568,8 @@ namespace Tallenor.Framework.Entities
 									// Two big-endian ushorts. For example, bytes 00 02 00 05 give
 									// workKind = 2 and workDetail = 5, so Work becomes the second workKinds
 									// entry, the separator, then the fifth workDetails entry.
-									int workKind = (int)((int)array[0] << 8 | (int)array[1]);
-									int workDetail = (int)array[2] << 8 | (int)array[3];
+									int workKind = array[0] << 8 | array[1];
+									int workDetail = array[2] << 8 | array[3];
                                     string[] workKinds = new string[]
                                     {
                             StringResources.StringTable.GetString(293898),
