@@ -128,16 +128,16 @@ namespace App.Net.Peers
 				{
 					// IPAddress(long) treats the lowest byte of the value as the first octet, so
 					// the resulting address depends on the byte order ReadUInt32 uses.
-					IPAddress address = new IPAddress((long)((ulong)buffer.ReadUInt32()));
+					IPAddress address = new IPAddress(buffer.ReadUInt32());
 					ushort port = buffer.ReadUInt16();
-					Peers().Add(new IPEndPoint(address, (int)port));
+					Peers().Add(new IPEndPoint(address, port));
 					buffer.ReadUInt32();
 				}
 				if (buffer.Remaining() >= 10u)
 				{
-					IPAddress address = new IPAddress((long)((ulong)buffer.ReadUInt32()));
+					IPAddress address = new IPAddress(buffer.ReadUInt32());
 					ushort port = buffer.ReadUInt16();
-					Peers().Add(new IPEndPoint(address, (int)port));
+					Peers().Add(new IPEndPoint(address, port));
 					buffer.ReadUInt32();
 				}
 			}
