@@ -601,8 +601,7 @@ namespace ClusterProtocol
 				}
 				// The packet carries one more QQ, read as the target, only when memberRole is 3.
 				// For any other value the target stays null.
-				bool flag = this.GetMemberRole() == 3;
-				if (flag)
+				if (this.GetMemberRole() == 3)
 				{
 					uint target = buffer.ReadUInt32();
 					this.SetTargetMember(System.Linq.Enumerable.FirstOrDefault<ClusterMember>(this.GetCurrentCluster().members, (ClusterMember cm) => cm.QQ == target));
