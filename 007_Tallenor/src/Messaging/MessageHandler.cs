@@ -377,7 +377,7 @@ namespace Messaging
             {
                 return;
             }
-            if (command == (CommandCode)23)
+            if (command == CommandCode.ClusterMessage)
             {
                 switch (messageType)
                 {
@@ -483,7 +483,7 @@ namespace Messaging
                     }
                 }
             }
-            else if (command == (CommandCode)206)
+            else if (command == CommandCode.StatusNotice)
             {
                 if (messageType == 3095)
                 {

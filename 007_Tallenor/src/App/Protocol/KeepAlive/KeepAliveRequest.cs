@@ -33,7 +33,7 @@ commandId=a;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public KeepAliveRequest(QQClient a) : base(a, (CommandCode) 0x134)
+        public KeepAliveRequest(QQClient a) : base(a, CommandCode.KeepAlive)
         {
         }
 

@@ -13,7 +13,7 @@ namespace App.Protocol.Status
     internal class StatusRequest : PendingRequest
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public StatusRequest(QQClient a) : base(a, (CommandCode) 0x195)
+        public StatusRequest(QQClient a) : base(a, CommandCode.Status)
         {
         }
 
