@@ -75,7 +75,7 @@ namespace App.Net.ClusterEntry
 		/// The ClusterPacket argument is passed to the base together with kind 115.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterEntryPacket(ClusterPacket a) : base((ClusterKind)115, a)
+		public ClusterEntryPacket(ClusterPacket a) : base(ClusterKind.MemberSync, a)
 		{
 		}
 

@@ -78,7 +78,7 @@ namespace App.Net.ClusterJoin
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterJoinHandler(ClusterPacket a) : base((ClusterKind)114, a)
+		public ClusterJoinHandler(ClusterPacket a) : base(ClusterKind.JoinRequest, a)
 		{
 		}
 

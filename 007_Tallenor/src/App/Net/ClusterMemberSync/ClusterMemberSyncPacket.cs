@@ -68,7 +68,7 @@ namespace App.Net.ClusterMemberSync
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterMemberSyncPacket(ClusterPacket a) : base((ClusterKind)115, a)
+		public ClusterMemberSyncPacket(ClusterPacket a) : base(ClusterKind.MemberSync, a)
 		{
 		}
 
