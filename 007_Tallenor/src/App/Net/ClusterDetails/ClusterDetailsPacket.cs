@@ -27,9 +27,9 @@ namespace App.Net.ClusterDetails
 			return this.sequence;
 		}
 
-		public void SetSequence(uint a)
+		public void SetSequence(uint value)
 		{
-			this.sequence = a;
+			this.sequence = value;
 		}
 
 		public ClusterIM GetClusterInfo()
@@ -37,9 +37,9 @@ namespace App.Net.ClusterDetails
 			return this.clusterInfo;
 		}
 
-		public void SetClusterInfo(ClusterIM a)
+		public void SetClusterInfo(ClusterIM value)
 		{
-			this.clusterInfo = a;
+			this.clusterInfo = value;
 		}
 
 		public FontStyle GetFontStyle()
@@ -47,13 +47,13 @@ namespace App.Net.ClusterDetails
 			return this.fontStyle;
 		}
 
-		public void SetFontStyle(FontStyle a)
+		public void SetFontStyle(FontStyle value)
 		{
-			this.fontStyle = a;
+			this.fontStyle = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterDetailsPacket(QQClient a) : base(a, (ClusterKind)59)
+		public ClusterDetailsPacket(QQClient client) : base(client, (ClusterKind)59)
 		{
 		}
 
