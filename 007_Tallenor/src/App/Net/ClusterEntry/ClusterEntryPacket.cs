@@ -54,9 +54,9 @@ namespace App.Net.ClusterEntry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void SetAction(byte a)
+		public void SetAction(byte value)
 		{
-			this.action = a;
+			this.action = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -66,16 +66,16 @@ namespace App.Net.ClusterEntry
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void SetMember(MessageHeader a)
+		public void SetMember(MessageHeader value)
 		{
-			this.member = a;
+			this.member = value;
 		}
 
 		/// <summary>
 		/// The ClusterPacket argument is passed to the base together with kind 115.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterEntryPacket(ClusterPacket a) : base(ClusterKind.MemberSync, a)
+		public ClusterEntryPacket(ClusterPacket packet) : base(ClusterKind.MemberSync, packet)
 		{
 		}
 
