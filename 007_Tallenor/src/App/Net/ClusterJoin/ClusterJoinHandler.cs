@@ -32,9 +32,9 @@ namespace App.Net.ClusterJoin
 			return this.state;
 		}
 
-		public void SetState(byte a)
+		public void SetState(byte value)
 		{
-			this.state = a;
+			this.state = value;
 		}
 
 		public Cluster GetCluster()
@@ -42,9 +42,9 @@ namespace App.Net.ClusterJoin
 			return this.cluster;
 		}
 
-		public void SetCluster(Cluster a)
+		public void SetCluster(Cluster value)
 		{
-			this.cluster = a;
+			this.cluster = value;
 		}
 
 		public uint GetMode()
@@ -52,9 +52,9 @@ namespace App.Net.ClusterJoin
 			return this.mode;
 		}
 
-		public void SetMode(uint a)
+		public void SetMode(uint value)
 		{
-			this.mode = a;
+			this.mode = value;
 		}
 
 		public uint GetMarkerId()
@@ -62,9 +62,9 @@ namespace App.Net.ClusterJoin
 			return this.markerId;
 		}
 
-		public void SetMarkerId(uint a)
+		public void SetMarkerId(uint value)
 		{
-			this.markerId = a;
+			this.markerId = value;
 		}
 
 		public bool GetIsFinished()
@@ -72,13 +72,13 @@ namespace App.Net.ClusterJoin
 			return this.isFinished;
 		}
 
-		public void SetIsFinished(bool a)
+		public void SetIsFinished(bool value)
 		{
-			this.isFinished = a;
+			this.isFinished = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterJoinHandler(ClusterPacket a) : base(ClusterKind.JoinRequest, a)
+		public ClusterJoinHandler(ClusterPacket packet) : base(ClusterKind.JoinRequest, packet)
 		{
 		}
 
