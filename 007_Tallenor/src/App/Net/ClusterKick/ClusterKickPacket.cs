@@ -19,13 +19,13 @@ namespace App.Net.ClusterKick
 			return this.memberId;
 		}
 
-		public void SetMemberId(uint a)
+		public void SetMemberId(uint value)
 		{
-			this.memberId = a;
+			this.memberId = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterKickPacket(QQClient a) : base(a, (ClusterKind)114)
+		public ClusterKickPacket(QQClient client) : base(client, (ClusterKind)114)
 		{
 		}
 
