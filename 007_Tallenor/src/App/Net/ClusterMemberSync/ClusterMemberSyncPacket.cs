@@ -28,9 +28,9 @@ namespace App.Net.ClusterMemberSync
 			return this.action;
 		}
 
-		public void SetAction(byte a)
+		public void SetAction(byte value)
 		{
-			this.action = a;
+			this.action = value;
 		}
 
 		public uint ClusterId
@@ -62,13 +62,13 @@ namespace App.Net.ClusterMemberSync
 			return this.member;
 		}
 
-		public void SetMember(MessageHeader a)
+		public void SetMember(MessageHeader value)
 		{
-			this.member = a;
+			this.member = value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterMemberSyncPacket(ClusterPacket a) : base(ClusterKind.MemberSync, a)
+		public ClusterMemberSyncPacket(ClusterPacket packet) : base(ClusterKind.MemberSync, packet)
 		{
 		}
 
