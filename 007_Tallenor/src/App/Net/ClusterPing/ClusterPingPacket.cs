@@ -27,7 +27,7 @@ namespace App.Net.ClusterPing
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterPingPacket(QQClient a) : base(a, (ClusterKind)120)
+		public ClusterPingPacket(QQClient client) : base(client, (ClusterKind)120)
 		{
 		}
 
