@@ -27,7 +27,7 @@ namespace App.Net.ClusterReceive
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterReceivePacket(QQClient a) : base(a, (ClusterKind)115)
+		public ClusterReceivePacket(QQClient client) : base(client, (ClusterKind)115)
 		{
 		}
 
