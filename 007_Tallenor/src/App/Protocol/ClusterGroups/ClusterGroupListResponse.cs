@@ -14,7 +14,7 @@ namespace App.Protocol.ClusterGroups
     internal class ClusterGroupListResponse : Packet
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ClusterGroupListResponse(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+        public ClusterGroupListResponse(QQClient client, PendingRequest b, byte[] c) : base(client, b, c)
         {
         }
 
