@@ -38,10 +38,10 @@ resultCode;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetResultCode(byte a)
+        public void SetResultCode(byte value)
         {
             
-resultCode=a;
+resultCode=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -52,10 +52,10 @@ sessionId;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetSessionId(ushort a)
+        public void SetSessionId(ushort value)
         {
             
-sessionId=a;
+sessionId=value;
         }
 
         public DateTime Time
@@ -82,10 +82,10 @@ qqNumber;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetQqNumber(uint a)
+        public void SetQqNumber(uint value)
         {
             
-qqNumber=a;
+qqNumber=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -96,10 +96,10 @@ enabled;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetEnabled(bool a)
+        public void SetEnabled(bool value)
         {
             
-enabled=a;
+enabled=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -110,10 +110,10 @@ groupCount;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetGroupCount(ushort a)
+        public void SetGroupCount(ushort value)
         {
             
-groupCount=a;
+groupCount=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -124,14 +124,14 @@ entryCount;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetEntryCount(ushort a)
+        public void SetEntryCount(ushort value)
         {
             
-entryCount=a;
+entryCount=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public FriendClusterSync(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+        public FriendClusterSync(QQClient client, PendingRequest b, byte[] c) : base(client, b, c)
         {
         }
 
