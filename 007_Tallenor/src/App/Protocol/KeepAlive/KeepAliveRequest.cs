@@ -26,14 +26,14 @@ commandId;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetCommandId(ushort a)
+        public void SetCommandId(ushort value)
         {
             
-commandId=a;
+commandId=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public KeepAliveRequest(QQClient a) : base(a, CommandCode.KeepAlive)
+        public KeepAliveRequest(QQClient client) : base(client, CommandCode.KeepAlive)
         {
         }
 
