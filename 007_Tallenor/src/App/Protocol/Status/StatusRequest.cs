@@ -13,7 +13,7 @@ namespace App.Protocol.Status
     internal class StatusRequest : PendingRequest
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public StatusRequest(QQClient a) : base(a, CommandCode.Status)
+        public StatusRequest(QQClient client) : base(client, CommandCode.Status)
         {
         }
 
