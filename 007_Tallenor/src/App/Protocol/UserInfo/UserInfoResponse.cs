@@ -26,10 +26,10 @@ nickname;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetNickname(string a)
+        public void SetNickname(string value)
         {
             
-nickname=a;
+nickname=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -40,10 +40,10 @@ level;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetLevel(ushort a)
+        public void SetLevel(ushort value)
         {
             
-level=a;
+level=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -54,10 +54,10 @@ avatarData;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetAvatarData(byte[] a)
+        public void SetAvatarData(byte[] value)
         {
             
-avatarData=a;
+avatarData=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -68,14 +68,14 @@ extraData;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetExtraData(byte[] a)
+        public void SetExtraData(byte[] value)
         {
             
-extraData=a;
+extraData=value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public UserInfoResponse(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+        public UserInfoResponse(QQClient client, PendingRequest b, byte[] c) : base(client, b, c)
         {
         }
 
