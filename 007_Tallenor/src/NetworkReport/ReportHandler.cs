@@ -464,9 +464,9 @@ namespace NetworkReport
 			return this.mode;
 		}
 
-		public void SetMode(byte a)
+		public void SetMode(byte value)
 		{
-			this.mode = a;
+			this.mode = value;
 		}
 
 		public byte[] GetResponseData()
@@ -474,16 +474,16 @@ namespace NetworkReport
 			return this.responseData;
 		}
 
-		public void SetResponseData(byte[] a)
+		public void SetResponseData(byte[] value)
 		{
-			this.responseData = a;
+			this.responseData = value;
 		}
 
 		/// <summary>
 		/// Hands client, pending request and payload to Packet; all parsing and building happens in
 		/// OnSend.
 		/// </summary>
-		public ReportHandler(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+		public ReportHandler(QQClient client, PendingRequest b, byte[] c) : base(client, b, c)
 		{
 		}
 
