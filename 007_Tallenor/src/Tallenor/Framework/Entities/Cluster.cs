@@ -116,24 +116,24 @@ namespace Tallenor.Framework.Entities
         /// Each length byte is read just before the string that uses it, and it is passed as the
         /// count to ReadString; moving any read out of order shifts every field after it.
         /// </summary>
-        internal void ReadClusterInfo(Buffers.PacketBuffer a)
+        internal void ReadClusterInfo(Buffers.PacketBuffer buffer)
         {
             try
             {
-                a.ReadBytes(9);
-                Creator = a.ReadUInt32();      // 创建者
+                buffer.ReadBytes(9);
+                Creator = buffer.ReadUInt32();      // 创建者
                 // The enum cast does no range check, so a value that no ClusterRole member names
                 // is stored unchanged.
-                SetRole((ClusterRole)(a.ReadByte()));
-                a.ReadBytes(21);
-                byte len = a.ReadByte();   // 长度
-                Name = a.ReadString(len); // 群名
-                a.ReadBytes(2);
-                len = a.ReadByte();    // 长度
-                Notice = a.ReadString(len); // 群公告
-                len = a.ReadByte();      // 长度
-                Description = a.ReadString(len); // 群简介
-                a.ReadBlock();
+                SetRole((ClusterRole)(buffer.ReadByte()));
+                buffer.ReadBytes(21);
+                byte len = buffer.ReadByte();   // 长度
+                Name = buffer.ReadString(len); // 群名
+                buffer.ReadBytes(2);
+                len = buffer.ReadByte();    // 长度
+                Notice = buffer.ReadString(len); // 群公告
+                len = buffer.ReadByte();      // 长度
+                Description = buffer.ReadString(len); // 群简介
+                buffer.ReadBlock();
             }
             catch (Exception ex)
             {
@@ -143,16 +143,16 @@ namespace Tallenor.Framework.Entities
             }
         }
 
-        internal void ReadNewMembers(Buffers.PacketBuffer a)
+        internal void ReadNewMembers(Buffers.PacketBuffer buffer)
         {
             try
             {
                 // A member is added only if no entry has the same QQ, so for a repeated QQ the
                 // first entry stays and the later data is dropped.
-                while (a.HasRemaining())
+                while (buffer.HasRemaining())
                 {
                     ClusterMember cm = new ClusterMember();
-                    cm.LoadFrom(a);
+                    cm.LoadFrom(buffer);
                     lock (members)
                     {
                         if (members.FirstOrDefault(m => m.QQ == cm.QQ) == null)
@@ -166,14 +166,14 @@ namespace Tallenor.Framework.Entities
             }
         }
 
-        internal List<ClusterMember> ReadCardUpdates(Buffers.PacketBuffer a)
+        internal List<ClusterMember> ReadCardUpdates(Buffers.PacketBuffer buffer)
         {
             List<ClusterMember> changed = new List<ClusterMember>();
             try
             {
-                while (a.Remaining() > 4)
+                while (buffer.Remaining() > 4)
                 {
-                    uint curQQ = a.ReadUInt32();    // 群成员ID
+                    uint curQQ = buffer.ReadUInt32();    // 群成员ID
 
                     ClusterMember m = null;
                     lock (members)
@@ -189,11 +189,11 @@ namespace Tallenor.Framework.Entities
                         members.Add(m);
                     }
 
-                    byte length = a.ReadByte();   // 名片长度
+                    byte length = buffer.ReadByte();   // 名片长度
                     // The old card is saved before it is overwritten, so the comparison below and
                     // later callers can see the previous value.
                     m.OldCard = m.Card;
-                    m.Card = a.ReadString(length); // 名片
+                    m.Card = buffer.ReadString(length); // 名片
 
                     // The != test compares string values. For example, "A" becoming "B" is counted
                     // as a change, "A" staying "A" is not, and a new entry with a non-null card is
@@ -204,7 +204,7 @@ namespace Tallenor.Framework.Entities
             }
             catch (Exception ex)
             {
-                QQLog.Error(ex, "解包失败[SetMemerCard()][{0}]！可能服务器返回数据包有变化！", a);
+                QQLog.Error(ex, "解包失败[SetMemerCard()][{0}]！可能服务器返回数据包有变化！", buffer);
             }
 
             // After an exception, the list holds only the members changed before the failure.
@@ -215,13 +215,13 @@ namespace Tallenor.Framework.Entities
         /// Uses the same find-or-add step by QQ as ReadCardUpdates, but it overwrites Nick without
         /// recording any change.
         /// </summary>
-        internal void ReadNickUpdates(Buffers.PacketBuffer a)
+        internal void ReadNickUpdates(Buffers.PacketBuffer buffer)
         {
             try
             {
-                while (a.Remaining() > 8)
+                while (buffer.Remaining() > 8)
                 {
-                    uint curQQ = a.ReadUInt32();    // 群成员ID
+                    uint curQQ = buffer.ReadUInt32();    // 群成员ID
                     ClusterMember m = null;
                     lock (members)
                     {
@@ -236,15 +236,15 @@ namespace Tallenor.Framework.Entities
 
                     // The two ReadBytes(4) calls around the nickname reads must stay in place, or
                     // the next record's QQ is read from the wrong position.
-                    a.ReadBytes(4);
-                    byte length = a.ReadByte();   // 昵称长度
-                    m.Nick = a.ReadString(length); // 昵称
-                    a.ReadBytes(4);
+                    buffer.ReadBytes(4);
+                    byte length = buffer.ReadByte();   // 昵称长度
+                    m.Nick = buffer.ReadString(length); // 昵称
+                    buffer.ReadBytes(4);
                 }
             }
             catch (Exception ex)
             {
-                QQLog.Error(ex, "解包失败[SetMemerNick()][{0}]！可能服务器返回数据包有变化！", a);
+                QQLog.Error(ex, "解包失败[SetMemerNick()][{0}]！可能服务器返回数据包有变化！", buffer);
             }
         }
     }
