@@ -216,11 +216,11 @@ namespace Tallenor.Framework.Entities
         /// Reads in wire order: QQ from ReadUInt32, then the status byte and the role byte from two
         /// successive ReadByte calls. Swapping the two Set calls would swap the fields.
         /// </summary>
-        internal void LoadFrom(Buffers.PacketBuffer a)
+        internal void LoadFrom(Buffers.PacketBuffer buffer)
         {
-            QQ = a.ReadUInt32();
-            this.SetStatus(a.ReadByte());
-            this.SetRole(a.ReadByte());
+            QQ = buffer.ReadUInt32();
+            this.SetStatus(buffer.ReadByte());
+            this.SetRole(buffer.ReadByte());
         }
         /// <summary>
         /// Same bit test as IsAdmin, but against OwnerRoleBit, on the same role byte.
