@@ -130,28 +130,28 @@ namespace Tallenor.Framework.Entities
             }
         }
 
-        internal FontStyle Read(Buffers.PacketBuffer a)
+        internal FontStyle Read(Buffers.PacketBuffer buffer)
         {
             try
             {
-                a.ReadByte();//0               
-                var b = a.ReadByte();
-                var r = a.ReadByte();
-                var g = a.ReadByte();
+                buffer.ReadByte();//0               
+                var b = buffer.ReadByte();
+                var r = buffer.ReadByte();
+                var g = buffer.ReadByte();
                 // The local names are crossed: b, r and g receive the wire's B, G and R bytes, and
                 // FromArgb(g, r, b) passes them on as red, green and blue. For example, wire bytes
                 // 10 20 30 give R=30, G=20, B=10.
                 this.Color = Color.FromArgb(g, r, b);
-                this.FontSize = a.ReadByte();
-                this.FontFlag = (FontFlag)a.ReadByte();
-                a.ReadBytes(3);//86 02 00
-                var length = a.ReadByte();
-                this.FontName = a.ReadString(length);
-                a.ReadBlock();//2个00
+                this.FontSize = buffer.ReadByte();
+                this.FontFlag = (FontFlag)buffer.ReadByte();
+                buffer.ReadBytes(3);//86 02 00
+                var length = buffer.ReadByte();
+                this.FontName = buffer.ReadString(length);
+                buffer.ReadBlock();//2个00
             }
             catch (Exception exp)
             {
-                QQLog.Error(string.Format("Font.Decode->Invaild font encoding {0}", a.ToArray().ToHex()), exp);
+                QQLog.Error(string.Format("Font.Decode->Invaild font encoding {0}", buffer.ToArray().ToHex()), exp);
             }
 
             return this;
@@ -160,29 +160,29 @@ namespace Tallenor.Framework.Entities
         /// <summary>
         /// 版本2660007
         /// </summary>
-        /// <param name="a"></param>
+        /// <param name="buffer"></param>
         /// <returns></returns>
-        internal FontStyle ReadCompact(Buffers.PacketBuffer a)
+        internal FontStyle ReadCompact(Buffers.PacketBuffer buffer)
         {
             try
             {
-                a.ReadBytes(2);
-                var bt = a.ReadByte();
+                buffer.ReadBytes(2);
+                var bt = buffer.ReadByte();
                 // One byte packs flag and size: the top three bits are the flag and the low four
                 // are the size. For example, 0x29 gives flag 1 and size 9. Bit 4 is ignored.
                 this.FontFlag = (FontFlag)(bt >> 5);
                 this.FontSize = (byte)(bt & 0x0F);//其他的字体大小
-                var b = a.ReadByte();
-                var r = a.ReadByte();
-                var g = a.ReadByte();
+                var b = buffer.ReadByte();
+                var r = buffer.ReadByte();
+                var g = buffer.ReadByte();
                 // Same B, G, R wire order as in Read.
                 this.Color = Color.FromArgb(g, r, b);
-                a.ReadByte();
-                a.ReadBytes(2);
+                buffer.ReadByte();
+                buffer.ReadBytes(2);
                 // The font name takes everything left except one final byte, measured as Length
                 // minus Position minus one. That last byte is then read and dropped.
-                this.FontName = a.ReadString(a.Length - a.Position() - 1);
-                a.ReadByte();
+                this.FontName = buffer.ReadString(buffer.Length - buffer.Position() - 1);
+                buffer.ReadByte();
             }
             catch (Exception exp)
             {
