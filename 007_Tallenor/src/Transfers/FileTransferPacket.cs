@@ -40,7 +40,7 @@ namespace Transfers
 		[MethodImpl(MethodImplOptions.NoInlining)] public void SetFileNames(List<string> a) => this.fileNames = a;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public FileTransferPacket(QQClient a, PendingRequest b, byte[] c) : base(a, b, c)
+		public FileTransferPacket(QQClient client, PendingRequest b, byte[] c) : base(client, b, c)
 		{
 		}
 
