@@ -35,9 +35,9 @@ namespace Transfers
 		private List<string> fileNames;
 
 		[MethodImpl(MethodImplOptions.NoInlining)] public byte[] GetPayload() => this.payload;
-		[MethodImpl(MethodImplOptions.NoInlining)] public void SetPayload(byte[] a) => this.payload = a;
+		[MethodImpl(MethodImplOptions.NoInlining)] public void SetPayload(byte[] value) => this.payload = value;
 		[MethodImpl(MethodImplOptions.NoInlining)] public List<string> GetFileNames() => this.fileNames;
-		[MethodImpl(MethodImplOptions.NoInlining)] public void SetFileNames(List<string> a) => this.fileNames = a;
+		[MethodImpl(MethodImplOptions.NoInlining)] public void SetFileNames(List<string> value) => this.fileNames = value;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public FileTransferPacket(QQClient client, PendingRequest b, byte[] c) : base(client, b, c)
