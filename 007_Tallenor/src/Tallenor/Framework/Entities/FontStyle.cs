@@ -97,30 +97,30 @@ namespace Tallenor.Framework.Entities
         }
 
         #region 内部使用
-        internal void Write(Buffers.PacketBuffer a)
+        internal void Write(Buffers.PacketBuffer buffer)
         {
             try
             {
                 // Layout: a zero byte, then color as B, G, R, then size, the flag byte, three
                 // fixed bytes, a one-byte name length, the UTF-8 font name and two zero bytes.
                 // Read consumes the same order.
-                a.WriteByte(0);//无效属性
+                buffer.WriteByte(0);//无效属性
                 if (this.RandColor)
                 {
                     // With RandColor set, each Write replaces the stored Color with a new random
                     // one.
                     this.Color = Util.GetRandomColor();
                 }
-                a.WriteByte(this.Color.B);
-                a.WriteByte(this.Color.G);
-                a.WriteByte(this.Color.R);
-                a.WriteByte(this.FontSize);
-                a.WriteByte((byte)this.FontFlag);
-                a.WriteBytes(new byte[] { 0x86, 0x02, 0x00 });
-                var buffer = System.Text.Encoding.UTF8.GetBytes(this.FontName);
-                a.WriteByte((byte)buffer.Length);
-                a.WriteBytes(buffer);
-                a.WriteBytes(new byte[2]);
+                buffer.WriteByte(this.Color.B);
+                buffer.WriteByte(this.Color.G);
+                buffer.WriteByte(this.Color.R);
+                buffer.WriteByte(this.FontSize);
+                buffer.WriteByte((byte)this.FontFlag);
+                buffer.WriteBytes(new byte[] { 0x86, 0x02, 0x00 });
+                var nameBytes = System.Text.Encoding.UTF8.GetBytes(this.FontName);
+                buffer.WriteByte((byte)nameBytes.Length);
+                buffer.WriteBytes(nameBytes);
+                buffer.WriteBytes(new byte[2]);
             }
             catch (Exception exp)
             {
