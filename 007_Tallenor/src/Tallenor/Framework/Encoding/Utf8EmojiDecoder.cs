@@ -20,59 +20,59 @@ namespace Tallenor.Framework.Encodings
         /// </summary>
         internal static List<string> emojiCodes = new List<string>("😀 😃 😄 😁 😆 😅 😂 ☺😊 😇 🙂 🙃 😉 😓 😪 😴 😍 😘 😗 😙 😚 😜 😝 😛 😳 😁 😔 😌 😒 😞 😣 😢 😭 😨 😰 😥 😤 😠 😡 😷 👻 ☀ 🌸 ☔ ☕ ☎ 🌍 🌝 🌞 ❤ 🚬 🔆 🏃 🚹 🚺 ⚠ 🔫 🌱 👟 📖 💞 💘 💝 💟 💔 💌 💲 💡 💤 💷 ➕ ✔👍 👌 👊 👏 👇 👀 👉 👈 👎 ☝ 🌙 🔅 😋 😎 😏 😈 👿 😲 😧 😦 🙁 ☹ 🔥 🌟 ◐作者： ☜ ☞ ☼ ☾☯ ◕ ◔シ Orz ˇ ⊙ ∈⌒ ⌒ — ▔ ∪".Split(" 	\n\r".ToCharArray(),StringSplitOptions.RemoveEmptyEntries));
 
-        public static string Decode(byte[] a)
+        public static string Decode(byte[] data)
         {
-            if (a == null || a.Length == 0)
+            if (data == null || data.Length == 0)
             {
                 return String.Empty;
             }
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
-            for (int i = 0; i < a.Length; )
+            for (int i = 0; i < data.Length; )
             {
                 // The sequence length comes from the lead byte alone: up to 0xDF means two bytes,
                 // up to 0xEF three, and anything higher four. A continuation byte (0x80 to 0xBF)
                 // met here is taken as a two-byte lead. A sequence cut off at the end of the array
                 // throws.
-                if (a[i] > 0x7F) // Non-ASCII territory
+                if (data[i] > 0x7F) // Non-ASCII territory
                 {
-                    if (a[i] <= 0xDF) // Two-byte sequence
+                    if (data[i] <= 0xDF) // Two-byte sequence
                     {
-                        builder.Append(System.Text.Encoding.UTF8.GetString(a, i, 2));
+                        builder.Append(System.Text.Encoding.UTF8.GetString(data, i, 2));
                         i += 2;
                     }
-                    else if (a[i] <= 0xEF) // Three-byte sequence
+                    else if (data[i] <= 0xEF) // Three-byte sequence
                     {
                         // Each byte is printed as lowercase hex without padding, and the parts are
                         // joined with dots. For example, bytes E5 80 81 give "e5.80.81", which is
                         // the string placed in the tag.
-                        String One = String.Format("{0}.{1}.{2}", a[i].ToString("x"), a[i + 1].ToString("x"), a[i + 2].ToString("x"));
-                        if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(a, i, 3)))
+                        String One = String.Format("{0}.{1}.{2}", data[i].ToString("x"), data[i + 1].ToString("x"), data[i + 2].ToString("x"));
+                        if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(data, i, 3)))
                         {
                             builder.AppendFormat("[emoji={0}/]", One);
                         }
                         else
                         {
-                            builder.Append(System.Text.Encoding.UTF8.GetString(a, i, 3));
+                            builder.Append(System.Text.Encoding.UTF8.GetString(data, i, 3));
                         }
                         i += 3;
                     }
                     else // Four-byte sequence
                     {
-                        String One = String.Format("{0}.{1}.{2}.{3}", a[i].ToString("x"), a[i + 1].ToString("x"), a[i + 2].ToString("x"), a[i + 3].ToString("x"));
-                        if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(a, i, 4)))
+                        String One = String.Format("{0}.{1}.{2}.{3}", data[i].ToString("x"), data[i + 1].ToString("x"), data[i + 2].ToString("x"), data[i + 3].ToString("x"));
+                        if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(data, i, 4)))
                         {
                             builder.AppendFormat("[emoji={0}/]", One);
                         }
                         else
                         {
-                            builder.Append(System.Text.Encoding.UTF8.GetString(a, i, 4));
+                            builder.Append(System.Text.Encoding.UTF8.GetString(data, i, 4));
                         }
                         i += 4;
                     }
                 }
                 else // ASCII
                 {
-                    builder.Append(System.Text.Encoding.UTF8.GetString(a, i, 1));
+                    builder.Append(System.Text.Encoding.UTF8.GetString(data, i, 1));
                     i++;
                 }
             }
