@@ -45,10 +45,10 @@ namespace Tallenor.Framework.Encodings
                         // Each byte is printed as lowercase hex without padding, and the parts are
                         // joined with dots. For example, bytes E5 80 81 give "e5.80.81", which is
                         // the string placed in the tag.
-                        String One = String.Format("{0}.{1}.{2}", data[i].ToString("x"), data[i + 1].ToString("x"), data[i + 2].ToString("x"));
+                        String hexCode = String.Format("{0}.{1}.{2}", data[i].ToString("x"), data[i + 1].ToString("x"), data[i + 2].ToString("x"));
                         if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(data, i, 3)))
                         {
-                            builder.AppendFormat("[emoji={0}/]", One);
+                            builder.AppendFormat("[emoji={0}/]", hexCode);
                         }
                         else
                         {
@@ -58,10 +58,10 @@ namespace Tallenor.Framework.Encodings
                     }
                     else // Four-byte sequence
                     {
-                        String One = String.Format("{0}.{1}.{2}.{3}", data[i].ToString("x"), data[i + 1].ToString("x"), data[i + 2].ToString("x"), data[i + 3].ToString("x"));
+                        String hexCode = String.Format("{0}.{1}.{2}.{3}", data[i].ToString("x"), data[i + 1].ToString("x"), data[i + 2].ToString("x"), data[i + 3].ToString("x"));
                         if (emojiCodes.Contains(System.Text.Encoding.UTF8.GetString(data, i, 4)))
                         {
-                            builder.AppendFormat("[emoji={0}/]", One);
+                            builder.AppendFormat("[emoji={0}/]", hexCode);
                         }
                         else
                         {
