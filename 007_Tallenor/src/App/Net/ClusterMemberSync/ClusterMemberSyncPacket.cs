@@ -92,10 +92,10 @@ namespace App.Net.ClusterMemberSync
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private bool IsSameMember(MessageHeader a)
+		private bool IsSameMember(MessageHeader entry)
 		{
 			// This depends on the member being set, which OnSend does before calling RemoveAll.
-			return a.GetCommand() == 512 && a.ClusterId == this.GetMember().ClusterId && a.Receive == this.GetMember().Receive;
+			return entry.GetCommand() == 512 && entry.ClusterId == this.GetMember().ClusterId && entry.Receive == this.GetMember().Receive;
 		}
 	}
 }
