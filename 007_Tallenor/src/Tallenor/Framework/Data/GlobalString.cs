@@ -66,7 +66,6 @@ namespace Tallenor.Framework.Data
 		public const string Name = "Name";
 		public const string Nick = "Nick";
 		public const string NoProblem = "0";
-		public const string Pan = KeepAlive;
 		public const string QQ = "QQ";
 		public const string QQLevel = "QQLevel";
 		public const string QQPayEvent = "QQPayEvent";

@@ -443,8 +443,8 @@ namespace Tallenor.Framework.SDK
             // GlobalString.Name key and args[1] is the event name.
             try
             {
-                // Events whose name equals GlobalString.Pan are sent without being logged.
-                if (!GlobalString.Pan.Equals(args[1]))
+                // Events whose name equals GlobalString.KeepAlive are sent without being logged.
+                if (!GlobalString.KeepAlive.Equals(args[1]))
                 {
                     // A copy is masked, so the values sent to the plugin stay intact; a shallow
                     // clone is enough because only array slots are replaced.
