@@ -85,7 +85,7 @@ namespace Tallenor.Qqunguanjia
             public DateTime dMin;
             public DateTime dMax;
 
-            internal bool IsLastTimeInRange(ClusterMember t)
+            internal bool IsLastTimeOutsideRange(ClusterMember t)
             {
                 return t.LastTime > dMin || t.LastTime < dMax;
             }
@@ -244,7 +244,7 @@ namespace Tallenor.Qqunguanjia
             public DateTime dMin;
             public DateTime dMax;
 
-            internal bool IsJoinTimeInRange(ClusterMember t)
+            internal bool IsJoinTimeOutsideRange(ClusterMember t)
             {
                 return t.JoinTime > dMin || t.JoinTime < dMax;
             }

@@ -119,7 +119,7 @@ namespace Tallenor.Qqunguanjia
                         // range.
                         if (lastFilter.dMin != lastFilter.dMax)
                         {
-                            members.RemoveAll(lastFilter.IsLastTimeInRange);
+                            members.RemoveAll(lastFilter.IsLastTimeOutsideRange);
                         }
                     }
                     else if ((match = Regex.Match(item, TallenorLanguage.GetLang(ResourceStrings.StringTable.GetString(18430)), RegexOptions.IgnoreCase)).Success)
@@ -251,7 +251,7 @@ namespace Tallenor.Qqunguanjia
                             }
                             if (joinFilter.dMin != joinFilter.dMax)
                             {
-                                members.RemoveAll(joinFilter.IsJoinTimeInRange);
+                                members.RemoveAll(joinFilter.IsJoinTimeOutsideRange);
                             }
                         }
                     }
