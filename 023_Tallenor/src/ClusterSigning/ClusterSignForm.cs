@@ -123,7 +123,7 @@ namespace ClusterSigning
             {
                 // This value is shown as the total and drives the page count. Both depend on it
                 // matching the number of rows.
-                var count = ClusterRepository.GetMaxSignId();
+                var count = ClusterRepository.GetSignCount();
                 lblCount.Text = "总数：" + count.ToString();
                 if (count == 0)
                 {

@@ -241,7 +241,7 @@ namespace ClusterStorage
 			}
 		}
 		
-		internal static long GetMaxSignId()
+		internal static long GetSignCount()
 		{
 			lock (syncLock)
 			{
