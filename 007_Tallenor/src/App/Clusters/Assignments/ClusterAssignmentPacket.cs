@@ -46,7 +46,7 @@ namespace App.Clusters.Assignments
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterAssignmentPacket(ClusterPacket packet) : base(ClusterKind.Message, packet)
+		public ClusterAssignmentPacket(ClusterPacket packet) : base(ClusterKind.Assignment, packet)
 		{
 		}
 

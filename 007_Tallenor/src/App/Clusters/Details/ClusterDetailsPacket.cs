@@ -60,7 +60,7 @@ namespace App.Clusters.Details
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterDetailsPacket(ClusterPacket packet) : base(ClusterKind.Search, packet)
+		public ClusterDetailsPacket(ClusterPacket packet) : base(ClusterKind.Details, packet)
 		{
 		}
 

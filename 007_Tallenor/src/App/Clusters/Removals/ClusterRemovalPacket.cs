@@ -47,7 +47,7 @@ namespace App.Clusters.Removals
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public ClusterRemovalPacket(ClusterPacket packet) : base(ClusterKind.Heartbeat, packet)
+		public ClusterRemovalPacket(ClusterPacket packet) : base(ClusterKind.Removal, packet)
 		{
 		}
 
