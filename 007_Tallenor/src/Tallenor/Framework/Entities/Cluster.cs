@@ -179,14 +179,14 @@ namespace Tallenor.Framework.Entities
                     lock (members)
                     {
                         m = members.FirstOrDefault(m1 => m1.QQ == curQQ);
-                    }
 
-                    // An unknown QQ gets a new entry that holds only the QQ, so its OldCard is
-                    // null.
-                    if (m == null)
-                    {
-                        m = new ClusterMember() { QQ = curQQ };
-                        members.Add(m);
+                        // An unknown QQ gets a new entry that holds only the QQ, so its OldCard is
+                        // null.
+                        if (m == null)
+                        {
+                            m = new ClusterMember() { QQ = curQQ };
+                            members.Add(m);
+                        }
                     }
 
                     byte length = buffer.ReadByte();   // 名片长度
@@ -226,12 +226,12 @@ namespace Tallenor.Framework.Entities
                     lock (members)
                     {
                         m = members.FirstOrDefault(m1 => m1.QQ == curQQ);
-                    }
 
-                    if (m == null)
-                    {
-                        m = new ClusterMember() { QQ = curQQ };
-                        members.Add(m);
+                        if (m == null)
+                        {
+                            m = new ClusterMember() { QQ = curQQ };
+                            members.Add(m);
+                        }
                     }
 
                     // The two ReadBytes(4) calls around the nickname reads must stay in place, or
