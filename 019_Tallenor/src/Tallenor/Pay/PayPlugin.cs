@@ -200,48 +200,62 @@ namespace Tallenor.Pay
 
         private void TimerCallback(object o)
         {
-            config.Users.ForEach(user =>
+            // One pass at a time: a pass slower than the period makes the next tick wait, so the
+            // same trades are not handled twice at once.
+            lock (_timerLock)
             {
-                List<Trade> trades = user.GetNewTrades();
-                if (user.ErrorCount > 0)
+                try
                 {
-                    if (new int[] { 3, 10, 50, 200 }.Contains(user.ErrorCount))
+                    config.Users.ForEach(user =>
                     {
-                        SendAdminQQMessage("Cookie已失效，请登录：{0}，失败次数{1}", user.UserName, user.ErrorCount);
-                    }
-                }
-                else if (trades != null && trades.Count > 0)
-                {
-                    System.Text.StringBuilder sb = new System.Text.StringBuilder();
-                    trades.ForEach(t =>
-                    {
-                        //流水处理
-                        List<uint> uids = Tallenor.Framework.Utils.Util.ToUintList(t.Info);
-                        if (uids != null && uids.Count > 0)
+                        List<Trade> trades = user.GetNewTrades();
+                        if (user.ErrorCount > 0)
                         {
-                            uint uid = uids[0];
-                            if (uid > 10000 && uid < uint.MaxValue)
+                            if (new int[] { 3, 10, 50, 200 }.Contains(user.ErrorCount))
                             {
-                                decimal left = Dapper.TallenorDb.UpdateQQPay(uid, t.Amount);
-                                t.PutStatus = string.Format("{0}领取了，剩余Q币{1}，领取时间：{2}", uid, left, DateTime.Now);
+                                SendAdminQQMessage("Cookie已失效，请登录：{0}，失败次数{1}", user.UserName, user.ErrorCount);
                             }
                         }
-                        // Not credited: stored as '未入账' (PutStatus is NOT NULL), so it can be claimed.
-                        if (string.IsNullOrWhiteSpace(t.PutStatus)) t.PutStatus = "未入账";
-                        TradeRepository.SaveTrade(t);
-                        PutTrade(t);
-                        if (config.PushAdmin)
-                            sb.AppendLine(string.Join(" ", new object[] { t.UserName, t.Amount, t.Info, t.PutStatus }));
+                        else if (trades != null && trades.Count > 0)
+                        {
+                            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                            trades.ForEach(t =>
+                            {
+                                //流水处理
+                                List<uint> uids = Tallenor.Framework.Utils.Util.ToUintList(t.Info);
+                                if (uids != null && uids.Count > 0)
+                                {
+                                    uint uid = uids[0];
+                                    if (uid > 10000 && uid < uint.MaxValue)
+                                    {
+                                        decimal left = Dapper.TallenorDb.UpdateQQPay(uid, t.Amount);
+                                        t.PutStatus = string.Format("{0}领取了，剩余Q币{1}，领取时间：{2}", uid, left, DateTime.Now);
+                                    }
+                                }
+                                // Not credited: stored as '未入账' (PutStatus is NOT NULL), so it can be claimed.
+                                if (string.IsNullOrWhiteSpace(t.PutStatus)) t.PutStatus = "未入账";
+                                TradeRepository.SaveTrade(t);
+                                PutTrade(t);
+                                if (config.PushAdmin)
+                                    sb.AppendLine(string.Join(" ", new object[] { t.UserName, t.Amount, t.Info, t.PutStatus }));
+                            });
+                            if (config.PushAdmin)
+                                SendAdminQQMessage(sb.ToString().Trim());
+                        }
                     });
-                    if (config.PushAdmin)
-                        SendAdminQQMessage(sb.ToString().Trim());
                 }
-            });
+                catch (Exception e)
+                {
+                    OnLog("BeemPayPlugin-Error:{0},{1}", e.Message, e.StackTrace);
+                }
+            }
         }
 
         private Timer _timer = null;
 
         private static readonly object _claimLock = new object();
+
+        private readonly object _timerLock = new object();
     }
 
     public class User
