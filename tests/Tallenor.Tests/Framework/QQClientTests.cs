@@ -152,6 +152,8 @@ namespace Tallenor.Tests
         {
             new object[] { "group 123456 10004 你好", "ReceiveClusterIM", "Message", "你好" },
             new object[] { "friend 10002 在吗", "ReceiveNormalIM", "Message", "在吗" },
+            // a text element whose last character is cut short: 在 E5 9C A8, then E5 80
+            new object[] { "elements 10002 010008010005E59CA8E580", "ReceiveNormalIM", "Message", "在" + System.Text.Encoding.UTF8.GetString(new byte[] { 0xE5, 0x80 }) },
             new object[] { "temp 123456 10005 私聊", "ReceiveTempIM", "ExternalId", 123456u },
             new object[] { "discuss 77 10002 讨论", "ReceiveSubjectIM", "ClusterId", 77u },
             new object[] { "join 123456 20001", "AddedToCluster", "ClusterMember.QQ", 20001u },

@@ -32,9 +32,14 @@ namespace Tallenor.Framework.Encodings
                 // The sequence length comes from the lead byte alone: up to 0xDF means two bytes,
                 // up to 0xEF three, and anything higher four. A continuation byte (0x80 to 0xBF)
                 // met here is taken as a two-byte lead. A sequence cut off at the end of the array
-                // throws.
+                // is decoded as it stands (Encoding.UTF8 marks it) and ends the text.
                 if (data[i] > 0x7F) // Non-ASCII territory
                 {
+                    if (i + (data[i] <= 0xDF ? 2 : data[i] <= 0xEF ? 3 : 4) > data.Length)
+                    {
+                        builder.Append(System.Text.Encoding.UTF8.GetString(data, i, data.Length - i));
+                        break;
+                    }
                     if (data[i] <= 0xDF) // Two-byte sequence
                     {
                         builder.Append(System.Text.Encoding.UTF8.GetString(data, i, 2));
