@@ -314,11 +314,14 @@ namespace Tallenor.Tests
         {
             File.Delete(Txt);
             var kept = File.ReadAllBytes(Store);   // the zip's Data/yule.db replaces the store this process holds open
+            var picture = Path.Combine(Util.MapPath("keygifs/看图", true), "1.gif");
+            File.WriteAllText(picture, "GIF89a");
             try
             {
                 using (var stub = new WebStandIn())
                 {
                     Assert.EndsWith("早上好", Say(A, "早安"));
+                    Assert.EndsWith("#[img=" + picture + "]#", Say(A, "看图"));
                     stub.WaitFor("GET http://www.plugins.example/Plugins/Yule/Yule/latest.zip");
                 }
                 Assert.True(File.Exists(Txt));

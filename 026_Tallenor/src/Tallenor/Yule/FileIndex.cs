@@ -44,6 +44,11 @@ namespace Tallenor.Yule
                 switch (Path.GetExtension(path).ToLower())
                 {
                     case ".image":
+                    case ".jpg":
+                    case ".jpeg":
+                    case ".png":
+                    case ".gif":
+                    case ".bmp":
                         return string.Format("#[img={0}]#", path);
                     case ".txt":
                         // Encoding.Default is the system ANSI code page, so text files must use
