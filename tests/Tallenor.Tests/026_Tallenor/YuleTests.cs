@@ -178,10 +178,10 @@ namespace Tallenor.Tests
         public void ApplyReplyEffects_Tags()
         {
             var u = new RobUser { Tili = 50, Fengxian = 10 };
-            var args = new object[] { G, u, "扣除5) (3) [tili+20%] [tili-4]" };
+            var args = new object[] { G, u, "扣除5) (+3) (7) [tili+20%] [tili-4]" };
             typeof(YulePlugin).GetMethod("ApplyReplyEffects", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new YulePlugin(), args);
-            // 扣除N) adds risk, (N) takes it off; stamina -4 first, then +20% of 46.
-            Assert.Equal("扣除5) +3 (+9) (-4)", args[2]);
+            // 扣除N) adds risk, (+N) takes it off, a plain (N) is text; stamina -4 first, then +20% of 46.
+            Assert.Equal("扣除5) +3 (7) (+9) (-4)", args[2]);
             Assert.Equal(12, u.Fengxian);
             Assert.Equal(55, u.Tili);
         }

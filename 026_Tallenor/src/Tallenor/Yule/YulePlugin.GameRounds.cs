@@ -248,7 +248,7 @@ namespace Tallenor.Yule
         User.Fengxian += int.Parse(match.Groups[1].Value);
       }
 
-      match = Regex.Match(msg, @"\(+([\d]+)+\)");
+      match = Regex.Match(msg, @"\(\+([\d]+)\)");
       if (match.Success)
       {
         User.Fengxian -= int.Parse(match.Groups[1].Value);
