@@ -227,6 +227,8 @@ namespace Tallenor.Qiushibaike
 
         private static string FormatMessage(Qiushi qiushiObj)
         {
+            // No row (an empty table or an unknown number) gives no reply.
+            if (qiushiObj == null) return null;
             StringBuilder stringBuilder = new StringBuilder();
             // The number shown is the row Id, the key that the numbered keyword lookup passes to
             // Get.
