@@ -129,6 +129,9 @@ namespace Tallenor.Qiushibaike
             }), null, (int)config.SendSleep * 60 * 1000, (int)config.SendSleep * 60 * 1000);
 
         }
+        // One download at a time: Start's download and the timer's first tick would otherwise
+        // both store the same jokes.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private void DoDownQiushibaike()
         {
             try
