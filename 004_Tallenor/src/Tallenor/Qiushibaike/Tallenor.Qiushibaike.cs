@@ -21,6 +21,7 @@ namespace Tallenor.Qiushibaike
         private HashSet<long> qiushiIds;
         private Timer timerSend;
         private Timer timerDown;
+        private readonly object sendLock = new object();
 
         public QiushibaikePlugin()
         {
@@ -253,16 +254,21 @@ namespace Tallenor.Qiushibaike
                 return;
             }
             OnLog("*****开始发送糗事*****");
-            using (var db = new SchemaInitializer())
+            // A send that outlasts the period makes the next tick wait, so it picks the next
+            // unsent item and not the same one.
+            lock (sendLock)
             {
-                var item = db.Conn.Query<Qiushi>("select * from Qiushibaike where sendcount=0 limit 0,1").FirstOrDefault();
-                if (item != null)
+                using (var db = new SchemaInitializer())
                 {
-                    DoSendTextCluster(item);
-                    // The count rises only after every cluster was sent to. The query picks only
-                    // rows with sendcount 0, so an item goes out on one tick.
-                    item.SendCount += 1;
-                    db.Conn.Update(item);
+                    var item = db.Conn.Query<Qiushi>("select * from Qiushibaike where sendcount=0 limit 0,1").FirstOrDefault();
+                    if (item != null)
+                    {
+                        DoSendTextCluster(item);
+                        // The count rises only after every cluster was sent to. The query picks only
+                        // rows with sendcount 0, so an item goes out on one tick.
+                        item.SendCount += 1;
+                        db.Conn.Update(item);
+                    }
                 }
             }
         }
