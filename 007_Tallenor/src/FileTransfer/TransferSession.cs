@@ -127,6 +127,8 @@ namespace FileTransfer
             req.SetSequence(_fileSize);
             connection.SendPacket(req);
             GetWaitEvent().WaitOne(timeout);
+            // The upload connection is done with either way; the result goes out on the client.
+            _connection.Disconnect();
             if (!_isSuccess)
                 return null;
 
@@ -194,6 +196,8 @@ namespace FileTransfer
         private void ConnectToServer(IPEndPoint server)
         {
             SetServerEndPoint(server);
+            // A retry on another server closes the connection to the last one.
+            this._connection?.Disconnect();
             this._connection = new PacketConnection(GetClient(), System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
             this._connection.AddPacketReceived(new EventHandler<PacketEventArgs<Packet, PendingRequest>>(_connection_Received));
             this._connection.AddPacketExpired(new EventHandler<PacketEventArgs<Packet, PendingRequest>>(OnSocketError));
