@@ -89,11 +89,15 @@ namespace Tallenor.Tests
                 Assert.Same(answered, replies[0].GetPacket().RequestPacket());
 
                 var unanswered = new ClusterLeaveRequest(client) { ClusterId = 8 };
+                var expired = new ManualResetEvent(false);
+                connection.AddPacketExpired((s, e) => { if (e.GetRequest() == unanswered) expired.Set(); });
                 connection.SendPacket(unanswered);
                 var first = peer.Receive(ref from);
                 var again = peer.Receive(ref from);
                 Assert.Equal(first, again);
+                // with a send left, a lost connection expires the request at its next deadline
                 connection.Disconnect();
+                Assert.True(expired.WaitOne(8000));
             }
         }
     }

@@ -561,9 +561,9 @@ namespace Networking.Sessions
                 lock (this)
                 {
                     // ToList takes a snapshot because DiscardPacket removes from packetList, which
-                    // would break a live enumeration. Resends are asynchronous, so their Status
-                    // drops only later in HandleSendCompleted, and a packet with retries left
-                    // never meets the second query in the same tick.
+                    // would break a live enumeration. A resend sets a new deadline, so a packet
+                    // with retries left meets the second query in the same tick only when the
+                    // connection is lost (ResendPacket).
                     packetList.Where(p => p.SendsLeft() > 0 && p.Deadline() < DateTime.Now).ToList().ForEach(ResendPacket);
                     packetList.Where(p => p.SendsLeft() == 0 && p.Deadline() < DateTime.Now).ToList().ForEach(DiscardPacket);
                 }
@@ -576,6 +576,9 @@ namespace Networking.Sessions
 
         private void ResendPacket(PendingRequest connectionPacket)
         {
+            // A lost connection sends nothing more: the request has no sends left, so the same
+            // tick expires it and PacketExpired tells its sender.
+            if (!IsConnected()) connectionPacket.SendsLeft(0);
             SendPacket(connectionPacket);
         }
 
