@@ -64,7 +64,7 @@ namespace Tallenor.Tests
         }
 
         [Fact]
-        public void ReplyIsMatchedToItsPendingRequestAndAnUnansweredOneIsSentAgain()
+        public void ReplyIsMatchedToItsPendingRequestAndAnUnansweredOneIsSentAgainThenExpiresOnALostConnection()
         {
             var client = SignedClient();
             using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
